@@ -1,0 +1,7 @@
+namespace BLM21.Control
+{
+    public interface IAdInterstitial
+    {
+        void ShowAd(bool show = true);
+    }
+}

@@ -1,0 +1,7 @@
+namespace BLM21.Control
+{
+    public interface IOnClick
+    {
+        string Text { get; set; }
+    }
+}

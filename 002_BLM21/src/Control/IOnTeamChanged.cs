@@ -1,0 +1,7 @@
+namespace BLM21.Control
+{
+    public interface IOnTeamChanged
+    {
+        void OnTeamChanged();
+    }
+}

@@ -1,0 +1,17 @@
+namespace BLM21.Control
+{
+    public enum ListWidth
+    {
+        Name,
+        Contract,
+        Position,
+        DoubleStat,
+        Potential,
+        Status,
+        TripleStat,
+        TradeValue,
+        SingleStat,
+        Six,
+        Seven,
+    }
+}

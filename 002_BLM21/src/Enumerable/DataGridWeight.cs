@@ -1,0 +1,8 @@
+namespace BLM21.Enumerable
+{
+    public enum DataGridWeight
+    {
+        Thin,
+        Fat,
+    }
+}

@@ -1,0 +1,9 @@
+namespace BLM21.Enumerable
+{
+    public enum ImageSize
+    {
+        Small,
+        Medium,
+        Large
+    }
+}

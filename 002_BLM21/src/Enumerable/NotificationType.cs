@@ -1,0 +1,9 @@
+namespace BLM21.Enumerable
+{
+    public enum NotificationType
+    {
+        Success,
+        Error,
+        Warning,
+    }
+}

@@ -1,0 +1,10 @@
+namespace BLM21.Enumerable
+{
+    public enum Platform
+    {
+        iOS,
+        Android,
+        UWP,
+        MacOS
+    }
+}

@@ -1,0 +1,11 @@
+namespace BLM21.View
+{
+    public enum FromPage
+    {
+        Office,
+        Calendar,
+        TournamentWJC,
+        TournamentWC,
+        Playoffs,
+    }
+}
