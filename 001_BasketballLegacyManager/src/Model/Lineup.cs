@@ -393,7 +393,7 @@ namespace BasketballLegacyManager.Model
             LegacyCore.Model.LegacyTeam affi = null;
             if (team.LeagueId == LeagueId.N)
             {
-                affi = team.Affiliate;
+                affi = team.GetAffiliate();
             }
 
 

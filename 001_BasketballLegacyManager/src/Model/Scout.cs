@@ -1,6 +1,5 @@
 using LegacyCore.Model;
 using System;
-using LegacyCore.Proxies;
 using LegacyCore.Utils;
 
 namespace BasketballLegacyManager.Model

@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using LegacyCore.Model;
-using LegacyCore.Proxies;
 using LegacyCore.Utils;
 
 namespace BasketballLegacyManager.Model

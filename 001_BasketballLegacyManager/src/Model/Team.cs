@@ -1,3 +1,4 @@
+using BasketballLegacyManager.Utils;
 using LegacyCore.Model;
 using LegacyCore.Utils;
 using System;

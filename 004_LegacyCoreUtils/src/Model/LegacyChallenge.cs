@@ -1,0 +1,68 @@
+using System;
+using LegacyCore.Utils;
+
+namespace LegacyCore.Model
+{
+    /// <summary>
+    /// A career goal: win the championship with a given team within a number of seasons. The
+    /// challenge ends in June of EndingYear. New challenges start Locked.
+    /// </summary>
+    [Serializable]
+    public class LegacyChallenge
+    {
+        private readonly ChallengeType type;
+        private readonly int years;
+        private readonly int teamId;
+
+        public void CheckChallenge()
+        {
+            throw new NotImplementedException();
+        }
+
+        /// <summary>
+        /// Type of goal, number of seasons, the challenge team id and the challenge id.
+        /// </summary>
+        public LegacyChallenge(ChallengeType type, int a, int b, int c)
+        {
+            this.type = type;
+            years = a;
+            teamId = b;
+            Id = c;
+            Locked = true;
+            EndingYear = SportLeague.Instance.Year + years;
+            EndDate = new DateTime(EndingYear, 6, 30);
+            Team = SportLeague.Instance.GetTeam(teamId);
+        }
+        public bool Locked { get; set; }
+        public DateTime EndDate { get; set; }
+        public int EndingYear { get; set; }
+        public bool Expired { get; set; }
+        public string GetDescription()
+        {
+            return "Win the championship with " + (Team == null ? "your team" : Team.City + " " + Team.Name) + " in " + years + " seasons, before June " + EndingYear + ".";
+        }
+        public string GetTitle()
+        {
+            return (Team == null ? "#" + (Id + 1) : Team.City) + " Challenge";
+        }
+        public int Id { get; set; }
+
+        /// <summary>
+        /// Attaches the challenge to the team object of the league now loaded.
+        /// </summary>
+        public void Load()
+        {
+            Team = SportLeague.Instance.GetTeam(teamId);
+        }
+        public bool Success { get; set; }
+        public LegacyTeam Team { get; set; }
+
+        /// <summary>
+        /// The name of the challenge's save files, for example "World-3".
+        /// </summary>
+        public override string ToString()
+        {
+            return type + "-" + Id;
+        }
+    }
+}

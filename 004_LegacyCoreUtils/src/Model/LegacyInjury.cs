@@ -1,0 +1,39 @@
+using System;
+using LegacyCore.Utils;
+
+namespace LegacyCore.Model
+{
+    /// <summary>
+    /// An injury that happened on Date and keeps the athlete out for Recovery days.
+    /// </summary>
+    [Serializable]
+    public class LegacyInjury
+    {
+        public int Recovery { get; set; }
+        public DateTime Date { get; set; }
+        public string Description { get; set; }
+
+        /// <summary>
+        /// The recovery time in days ("5d"), weeks ("3w") or months ("2m").
+        /// </summary>
+        public string GetRecoveryTimeShortString()
+        {
+            if (Recovery < 7)
+            {
+                return Recovery + "d";
+            }
+
+            return Recovery < 30 ? (Recovery / 7) + "w" : (Recovery / 30) + "m";
+        }
+
+        /// <summary>
+        /// The days of recovery left on the given day, never below 0.
+        /// </summary>
+        public int GetTimeLeft(DateTime today)
+        {
+            return Math.Max(0, Recovery - (today.Date - Date.Date).Days);
+        }
+
+        public InjuryType InjuryType { get; set; }
+    }
+}

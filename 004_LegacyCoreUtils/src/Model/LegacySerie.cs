@@ -1,0 +1,60 @@
+using System;
+using System.Collections.Generic;
+using LegacyCore.Utils;
+
+namespace LegacyCore.Model
+{
+    /// <summary>
+    /// A best-of-seven playoff series. Win[0] counts the Higher seed's wins and Win[1] the Lower
+    /// seed's. The seven games are scheduled at creation, one every other day from the start date,
+    /// with the Higher seed at home in games 1, 2, 5 and 7.
+    /// </summary>
+    [Serializable]
+    public abstract class LegacySerie
+    {
+        public LegacyTeam Looser { get; set; }
+        public int GameSum()
+        {
+            return Win[0] + Win[1];
+        }
+        public List<LegacyGame> Games { get; set; }
+
+        /// <summary>
+        /// Index in Games of the game being played.
+        /// </summary>
+        public int Game { get; set; }
+        public void CompileWinner()
+        {
+            throw new NotImplementedException();
+        }
+
+        /// <summary>
+        /// The team with the better overall rating; the Higher seed on a tie.
+        /// </summary>
+        public LegacyTeam GetFavorite()
+        {
+            return Lower.GetOverall() > Higher.GetOverall() ? Lower : Higher;
+        }
+        public LegacyTeam Higher { get; set; }
+        public LegacyTeam Lower { get; set; }
+        public int Round { get; set; }
+        public int[] Win { get; set; }
+        public LegacyTeam Winner { get; set; }
+        public LegacySerie(LegacyTeam h, LegacyTeam l, bool f, DateTime start, int round)
+        {
+            Higher = h;
+            Lower = l;
+            Round = round;
+            Win = new int[2];
+            Games = new List<LegacyGame>();
+            bool[] higherAtHome = { true, true, false, false, true, false, true };
+            for (int i = 0; i < higherAtHome.Length; i++)
+            {
+                LegacyTeam home = higherAtHome[i] ? h : l;
+                LegacyTeam away = higherAtHome[i] ? l : h;
+                Games.Add(SportLeague.Instance.Factory.Game(home, away, true, start.AddDays(i * 2), StatType.Playoffs));
+            }
+        }
+        protected abstract void SetTeamResult(LegacyTeam team, int round);
+    }
+}

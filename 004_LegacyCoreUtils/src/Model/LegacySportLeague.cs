@@ -1,0 +1,389 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using LegacyCore.Controllers;
+using LegacyCore.Interface;
+using LegacyCore.Utils;
+
+namespace LegacyCore.Model
+{
+    public abstract class LegacySportLeague : SportLeague
+    {
+        /// <summary>
+        /// Every list starts empty and the generator exists before the derived constructor runs.
+        /// </summary>
+        protected LegacySportLeague()
+        {
+            Generator = new Random();
+            SEPARATOR = ";";
+            UFA_TEAM_ID = 100;
+            MAX_COACH_TOTAL = 3;
+            MAX_SCOUT_TOTAL = 4;
+            MAX_STAFF_CAP = 7500000;
+            MIN_COACH_SALARY = 500000;
+            MAX_COACH_SALARY = 10000000;
+            MIN_COACH_YEAR = 1;
+            MAX_SCOUT_PROSPECT = 10;
+            MAX_SCOUT_REGION = 4;
+            MAX_RETIRED_NUMBERS = 10;
+            MAX_DEMO_CHALLENGES = 5;
+            MAX_YEAR_DEFAULT = 3;
+            MAX_YEAR = MAX_YEAR_DEFAULT;
+            CUSTOM_PLAYER_MIN_IDS = 100000;
+            CUSTOM_TEAM_MIN_IDS = 1000;
+            // Salaries are paid over the days of the regular season.
+            SeasonDays = GetSeasonDayLength();
+            TeamList = new List<LegacyTeam>();
+            MinorTeamList = new List<LegacyTeam>();
+            InternationalTeams = new List<LegacyTeam>();
+            ActiveTeamList = new List<LegacyTeam>();
+            CustomTeamList = new List<LegacyTeam>();
+            PlayerList = new List<Athlete>();
+            RookieList = new List<LegacyRookie>();
+            GeneratedRookieList = new List<LegacyRookie>();
+            CustomPlayer = new List<Athlete>();
+            CustomRookie = new List<LegacyRookie>();
+            EditedPlayer = new List<Athlete>();
+            EditedPick = new List<LegacyPick>();
+            WatchList = new List<Athlete>();
+            Retired = new List<Athlete>();
+            RetiredList = new List<LegacyRetired>();
+            CoachList = new List<LegacyCoach>();
+            CustomsCoaches = new List<LegacyCoach>();
+            RetiredCoaches = new List<LegacyCoach>();
+            ReorientingCoaches = new List<LegacyCoach>();
+            ScoutList = new List<LegacyScout>();
+            Leagues = new List<LegacyLeague>();
+            Challenges = new List<LegacyChallenge>();
+            Notifications = new List<LegacyAlert>();
+            PickList = new List<LegacyPick>();
+            GameList = new List<LegacyGame>();
+            Tournaments = new List<LegacyTournament>();
+            TradeHistory = new List<LegacyTradeHistory>();
+            DraftItemList = new List<LegacyDraftItem>();
+            ContractAnswer = new List<string[]>();
+            Rosters = new List<LegacyRosterItem>();
+        }
+
+        /// <summary>
+        /// Every scout of the league, hired or not.
+        /// </summary>
+        public List<LegacyScout> ScoutList { get; set; }
+        public bool Trade(bool force, LegacyTradeOffer offer, List<float> retentionOne, List<float> retentionTwo)
+        {
+            throw new NotImplementedException();
+        }
+        public LeagueId ActiveLeague { get; set; }
+        public LegacyRoster ActiveRoster { get; set; }
+        public LegacyTeam ActiveTeam { get; set; }
+        public List<LegacyTeam> ActiveTeamList { get; set; }
+        public int CUSTOM_PLAYER_MIN_IDS { get; set; }
+        public int CUSTOM_TEAM_MIN_IDS { get; set; }
+        public void ChangeTeam(LegacyTeam team)
+        {
+            UserTeam = team;
+            USERTEAM = team.Id;
+            ActiveTeam = team;
+        }
+        public List<string[]> ContractAnswer { get; set; }
+        public List<Athlete> CustomPlayer { get; set; }
+        public List<LegacyRookie> CustomRookie { get; set; }
+        public List<LegacyTeam> CustomTeamList { get; set; }
+        public bool DraftDone { get; set; }
+        public List<LegacyDraftItem> DraftItemList { get; set; }
+        public List<LegacyPick> EditedPick { get; set; }
+        public List<Athlete> EditedPlayer { get; set; }
+        public bool Expansion { get; set; }
+        public IFileLoader FileLoad { get; set; }
+        public List<LegacyGame> GameList { get; set; }
+        public bool GameOver { get; set; }
+        public List<LegacyRookie> GeneratedRookieList { get; set; }
+        public LegacyCoach GetCoach(int id)
+        {
+            return CoachList.FirstOrDefault(x => x.Id == id);
+        }
+        public List<LegacyRookie> GetCustomGeneratedRookieList()
+        {
+            return CustomRookie.ToList();
+        }
+        public List<LegacyPick> GetCustomPickList()
+        {
+            return EditedPick.ToList();
+        }
+        public Athlete GetCustomPlayer(int id)
+        {
+            return CustomPlayer.FirstOrDefault(x => x.Id == id);
+        }
+        public List<Athlete> GetCustomPlayerList()
+        {
+            return CustomPlayer.ToList();
+        }
+        public Athlete GetEditedPlayer(int id)
+        {
+            return EditedPlayer.FirstOrDefault(x => x.Id == id);
+        }
+        public List<Athlete> GetInjuredPlayers(LegacyTeam team)
+        {
+            return GetPlayerList(team.Id).Where(x => x.Injured).ToList();
+        }
+        public List<Athlete> GetInjuredPlayersNotIR(LegacyTeam team)
+        {
+            return GetPlayerList(team.Id).Where(x => x.Injured && x.OnInjuryReserve == 0).ToList();
+        }
+        public Athlete GetPlayer(int id, bool b)
+        {
+            // With b, a retired player is found too.
+            return GetPlayer(id) ?? (b ? GetRetired(id) : null);
+        }
+        public Athlete GetPlayerFromPickId(int pickId)
+        {
+            throw new NotImplementedException();
+        }
+        public List<Athlete> GetPlayerList(int teamId)
+        {
+            return PlayerList.Where(x => x.TeamId == teamId).ToList();
+        }
+        public LegacyPlayoffs GetPlayoffs(LeagueId league)
+        {
+            return league == LeagueId.Minor ? MinorPlayoffs : MajorPlayoffs;
+        }
+        public Athlete GetRetired(int id)
+        {
+            return Retired.FirstOrDefault(x => x.Id == id);
+        }
+        public LegacyCoach GetRetiredCoach(int id)
+        {
+            return RetiredCoaches.FirstOrDefault(x => x.Id == id);
+        }
+        public LegacyRookie GetRookie(int id)
+        {
+            return RookieList.FirstOrDefault(x => x.Id == id);
+        }
+        public LegacyScout GetScout(int id)
+        {
+            return ScoutList.FirstOrDefault(x => x.Id == id);
+        }
+        public List<LegacyScout> GetScoutFreeAgents()
+        {
+            return ScoutList.Where(x => !x.Employed).ToList();
+        }
+        public LegacyTeam GetTeamAndCustom(int id)
+        {
+            return GetTeam(id) ?? CustomTeamList.FirstOrDefault(x => x.Id == id);
+        }
+        public void InvalidateOfferSheet(Athlete player, LegacyContract contract)
+        {
+            throw new NotImplementedException();
+        }
+        public void Load()
+        {
+            throw new NotImplementedException();
+        }
+        public void UnLoad()
+        {
+            throw new NotImplementedException();
+        }
+        public void LoadTeamAssets()
+        {
+            throw new NotImplementedException();
+        }
+        public void LoadTeams()
+        {
+            throw new NotImplementedException();
+        }
+        public void LoadTrophies()
+        {
+            throw new NotImplementedException();
+        }
+        public void Lottery(List<LegacyTeam> lotteryStanding)
+        {
+            throw new NotImplementedException();
+        }
+        public bool LotteryDone { get; set; }
+        public int MAX_COACH_SALARY { get; set; }
+        public int MIN_COACH_SALARY { get; set; }
+        public int MAX_DEMO_CHALLENGES { get; set; }
+        public int MAX_RETIRED_NUMBERS { get; set; }
+        public int MAX_SCOUT_PROSPECT { get; set; }
+        public int MAX_SCOUT_REGION { get; set; }
+        public int MAX_STAFF_CAP { get; set; }
+        public int MAX_YEAR { get; set; }
+        public int MAX_YEAR_DEFAULT { get; set; }
+        public int MIN_COACH_YEAR { get; set; }
+        public LegacyTeam MinorUserTeam { get; set; }
+        public void Mouvement(LegacyTeam team, LegacyTeam minorTeam, List<Athlete> up, List<Athlete> down, bool b1, bool b2)
+        {
+            throw new NotImplementedException();
+        }
+        public void NewGame(int teamId, List<LegacyTeam> teams, LegacyConfig config, bool expansion = false, LegacyChallenge challenge = null)
+        {
+            throw new NotImplementedException();
+        }
+        public List<LegacyPick> PickList { get; set; }
+        public List<LegacyCoach> ReorientingCoaches { get; set; }
+        public List<Athlete> Retired { get; set; }
+        public List<LegacyCoach> RetiredCoaches { get; set; }
+        public List<LegacyRetired> RetiredList { get; set; }
+        public List<LegacyRosterItem> Rosters { get; set; }
+        public bool Save()
+        {
+            throw new NotImplementedException();
+        }
+        public bool SaveChallenge(LegacyChallenge challenge, LegacySaveFile saveFile, bool auto)
+        {
+            throw new NotImplementedException();
+        }
+        public LegacySaveFile SaveFile { get; set; }
+        public void ScoutAutoAssign()
+        {
+            throw new NotImplementedException();
+        }
+        public void SetActiveRoster(LegacyRoster roster, bool b = false)
+        {
+            throw new NotImplementedException();
+        }
+        public void SetExpansionTeam(Athlete[] selected)
+        {
+            throw new NotImplementedException();
+        }
+        public void Sim(int dayId)
+        {
+            throw new NotImplementedException();
+        }
+        public List<LegacyTournament> Tournaments { get; set; }
+        public bool Trade(LegacyTeam one, LegacyTeam two, List<Athlete> playerOne, List<Athlete> playerTwo, List<LegacyPick> pickOne, List<LegacyPick> pickTwo)
+        {
+            throw new NotImplementedException();
+        }
+        public List<LegacyTradeHistory> TradeHistory { get; set; }
+        public List<Athlete> WatchList { get; set; }
+        public LegacyChallenge Challenge { get; set; }
+        public LegacyGame IsGame(int teamId, LegacyDay day, bool b = true)
+        {
+            throw new NotImplementedException();
+        }
+        public int SeasonDayId { get; set; }
+        public int SeasonDays { get; set; }
+        public void SignPlayer(Athlete player, LegacyContract contract)
+        {
+            throw new NotImplementedException();
+        }
+        public bool Trade(LegacyTradeOffer offer)
+        {
+            throw new NotImplementedException();
+        }
+        public int USERTEAM { get; set; }
+        public int YearStartingMonth { get; set; }
+        public void SetDefaultSalaryCap(int salaryCap, int upperLimit, float ratio)
+        {
+            // The cap is the soft cap and the base that asking salaries are scaled from; the upper
+            // limit is the hard cap; the ratio is the share of the cap that one salary may reach.
+            SoftSalaryCap = salaryCap;
+            BASE_CAP_SOFT = salaryCap;
+            HardSalaryCap = upperLimit;
+            MaxSalary = (int)(salaryCap * ratio);
+        }
+        public int MinSalary { get; set; }
+        public int MaxSalary { get; set; }
+        public int MaxOnLineup { get; set; }
+        public int MAX_ON_ROSTER { get; set; }
+        public int MaxContract { get; set; }
+        public int MinContract { get; set; }
+        public int GamePerSeason { get; set; }
+        public int MAX_CONTRACT_YEAR { get; set; }
+        public int MAX_COACH_YEAR { get; set; }
+        public int MAX_CONTRACT_YEAR_OWN_PLAYER { get; set; }
+        public int RFA_MATCH_DAYS { get; set; }
+        public int MIN_JERSEY_NUMBER { get; set; }
+        public string APP_NAME { get; set; }
+        public string ROSTER_FILE_NAME { get; set; }
+        public string SAVE_FILE_NAME { get; set; }
+        public int MAX_SCOUT_TOTAL { get; set; }
+        public int MAX_COACH_TOTAL { get; set; }
+        public string SEPARATOR { get; set; }
+        public int UFA_TEAM_ID { get; set; }
+        public int SoftSalaryCap { get; set; }
+        public int HardSalaryCap { get; set; }
+        public int BASE_CAP_SOFT { get; set; }
+        public void SetBaseYear(int year)
+        {
+            YEAR = year;
+            Year = year;
+        }
+        public int Year { get; set; }
+        public int YEAR { get; set; }
+        public bool ShortenedSeason { get; set; }
+        public Random Generator { get; set; }
+        public Factory Factory { get; set; }
+        public IVerificable Verification { get; set; }
+        public LegacyContractAI ContractAI { get; set; }
+        public TradeAI TradeAI { get; set; }
+        public LegacyRookieFactory RookieFactory { get; set; }
+        public LegacyTeamFactory TeamFactory { get; set; }
+        public LegacyTrophyManager TrophyManager { get; set; }
+        public LegacyConfig GameConfig { get; set; }
+        public LegacyDay Today { get; set; }
+        public LegacyDayManager DayManager { get; set; }
+        public LegacyTeam UserTeam { get; set; }
+        public List<LegacyTeam> MinorTeamList { get; set; }
+        public List<LegacyTeam> InternationalTeams { get; set; }
+        public List<Athlete> PlayerList { get; set; }
+        public List<LegacyRookie> RookieList { get; set; }
+        public List<LegacyCoach> CoachList { get; set; }
+        public List<LegacyCoach> CustomsCoaches { get; set; }
+        public List<LegacyLeague> Leagues { get; set; }
+        public List<LegacyChallenge> Challenges { get; set; }
+        public List<LegacyAlert> Notifications { get; set; }
+        public LegacyPlayoffs MajorPlayoffs { get; set; }
+        public LegacyPlayoffs MinorPlayoffs { get; set; }
+        public LegacyManager Manager { get; set; }
+        public object FakeFacePack { get; set; }
+        public int GetId()
+        {
+            // One above every id in use by players, rookies, coaches, scouts and the retired.
+            IEnumerable<int> ids = PlayerList.Select(x => x.Id).Concat(RookieList.Select(x => x.Id)).Concat(CoachList.Select(x => x.Id))
+                .Concat(ScoutList.Select(x => x.Id)).Concat(Retired.Select(x => x.Id)).Concat(RetiredCoaches.Select(x => x.Id));
+            return ids.DefaultIfEmpty(0).Max() + 1;
+        }
+        public (string firstName, string lastName) GetNameFromCountry(Country country)
+        {
+            throw new NotImplementedException();
+        }
+        public LegacyTeam GetTeam(int id)
+        {
+            return TeamList.FirstOrDefault(x => x.Id == id) ?? MinorTeamList.FirstOrDefault(x => x.Id == id) ?? InternationalTeams.FirstOrDefault(x => x.Id == id);
+        }
+        public Athlete GetPlayer(int id)
+        {
+            return PlayerList.FirstOrDefault(x => x.Id == id);
+        }
+        public List<Athlete> GetFreeAgents()
+        {
+            return PlayerList.Where(x => x.TeamId == UFA_TEAM_ID).ToList();
+        }
+        public abstract void SetInstance(LegacySportLeague league, IFileLoader fileLoader);
+        public abstract void CoachSigning();
+        public abstract LegacyCoach FindBestCoachAvailable(LegacyTeam team, int role, LegacyCoach butNot = null);
+        public abstract void GenerateTeamCoaches();
+        public abstract void GenerateLeagueCoaches();
+        public abstract void GenerateOverseaPlayer();
+        public abstract Athlete GeneratePlayer(int teamId, int position, int playerType, Country country, int baseOvr, int variability, Potential potential, int year, bool bestLines = true, bool addToTeamList = true);
+        protected abstract void GenerateInternationalTeams();
+        public abstract List<LegacyTeam> GetStanding(List<LegacyTeam> teams, StandingType standingType = StandingType.Default);
+        public abstract List<Country> GetMainScoutGenerationCountries();
+        public abstract List<Country> GetSecondaryScoutGenerationCountries();
+        public abstract void LoadChallenges();
+        public abstract void MidSeasonCoachFiring();
+        public abstract List<LegacyPick> RFACompensation(int salary, int year, LegacyTeam team);
+        public abstract List<LegacyPick> RFACompensationEstimate(int salary, int year);
+        public abstract void RFAToUFA();
+        public abstract List<Athlete> Search(Country? country, int[] position, Handed? handed, int? playertype, Potential? potential, Motivation? motivation, int ageMin, int ageMax, int overallMin, int overallMax, int salaryMin, int salaryMax, int lenghtMin, int lenghtMax, int minDefense, int maxDefense, int minOffense, int maxOffense, Motivation? injury, Motivation? discipline = null);
+        public abstract void SetJuneAsStartingDate(bool expansion);
+        protected abstract void GenerateRookies(List<LegacyRookie> thisYearGenerated, int year);
+        protected abstract List<int> GetLotteryOdds();
+        protected abstract List<LegacyTeam> PickFromPlayoffsPosition(List<LegacyTeam> order);
+        protected abstract DateTime GetSeasonStartDay();
+        protected abstract int GetSeasonDayLength();
+    }
+}

@@ -1,0 +1,76 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using LegacyCore.Utils;
+
+namespace LegacyCore.Model
+{
+    /// <summary>
+    /// An award given once a season. WinnerList holds the id of each winner in award order: a
+    /// team id for team awards, a player or coach id for personal ones.
+    /// </summary>
+    [Serializable]
+    public abstract class LegacyTrophy
+    {
+        public LegacyTrophy(string name, string description)
+        {
+            Name = name;
+            OriginalName = name;
+            Description = description;
+            WinnerList = new List<int>();
+        }
+
+        public AwardType AwardType { get; set; }
+        public LeagueId LeagueId { get; set; }
+        public int Metadata { get; set; }
+        public string Name { get; set; }
+        public string OriginalName { get; set; }
+        public string Description { get; set; }
+        public string ShortDesc { get; set; }
+        public List<int> WinnerList { get; set; }
+
+        public void SetTrophy(LegacyTeam team)
+        {
+            WinnerList.Add(team.Id);
+            team.TrophyList?.Add(this);
+        }
+
+        /// <summary>
+        /// The team id is the team the athlete won the award with; it is kept in Metadata.
+        /// </summary>
+        public void SetTrophy(Athlete athlete, int teamId)
+        {
+            WinnerList.Add(athlete.Id);
+            Metadata = teamId;
+            athlete.AddTrophy(this);
+        }
+
+        public void SetTrophy(LegacyCoach coach)
+        {
+            WinnerList.Add(coach.Id);
+            coach.AddTrophy(this);
+        }
+
+        protected virtual Athlete GetWinnerPlayer()
+        {
+            return WinnerList.Count == 0 ? null : SportLeague.Instance.GetPlayer(WinnerList.Last()) ?? SportLeague.Instance.GetRetired(WinnerList.Last());
+        }
+
+        protected virtual LegacyCoach GetWinnerCoach()
+        {
+            return WinnerList.Count == 0 ? null : SportLeague.Instance.GetCoach(WinnerList.Last());
+        }
+
+        protected virtual LegacyTeam GetWinnerTeam()
+        {
+            return WinnerList.Count == 0 ? null : SportLeague.Instance.GetTeam(WinnerList.Last());
+        }
+
+        protected virtual string GetTrophyPoint()
+        {
+            return "";
+        }
+
+        public abstract void Award();
+    }
+}

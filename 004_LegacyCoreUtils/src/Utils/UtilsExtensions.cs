@@ -1,0 +1,53 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using LegacyCore.Model;
+
+namespace LegacyCore.Utils
+{
+    public static class UtilsExtensions
+    {
+        /// <summary>
+        /// A random element, drawn with the league's generator. Throws on an empty list.
+        /// </summary>
+        public static T Random<T>(this List<T> list)
+        {
+            return list[SportLeague.Instance.Generator.Next(list.Count)];
+        }
+
+        /// <summary>
+        /// Whole years from one date to the other, counting a year only once its anniversary is
+        /// reached.
+        /// </summary>
+        public static int YearBetweenDate(this DateTime from, DateTime to)
+        {
+            int years = to.Year - from.Year;
+            if (to.Month < from.Month || (to.Month == from.Month && to.Day < from.Day))
+            {
+                years--;
+            }
+            return years;
+        }
+
+        /// <summary>
+        /// The potential as a star count: FiveStar gives "5", FourHalfStar "4.5" and OneStar "1".
+        /// </summary>
+        public static string GetString(this Potential p)
+        {
+            return (5f - (int)p * 0.5f).ToString("0.#", CultureInfo.InvariantCulture);
+        }
+
+        public static string GetString(this ContractStatus status)
+        {
+            return status.ToString().ToSpaceCapital();
+        }
+
+        /// <summary>
+        /// The country name with spaces: "United_States" gives "United States".
+        /// </summary>
+        public static string GetFullName(this Country c)
+        {
+            return c.ToString().ToSpaceCapital();
+        }
+    }
+}
