@@ -136,5 +136,25 @@ namespace BLM21.Tests
                 Assert.Equal(3, contract.GetBuyoutLength());
             }
         }
+    
+        [Fact]
+        public void Player_and_team_read_back_what_they_write()
+        {
+            lock (LeagueFixture.Lock)
+            {
+                League league = LeagueFixture.NewLeague();
+                Team team = LeagueFixture.NewTeam(league, 4);
+                Player player = (Player)team.Players[0];
+
+                // Loading sets the contract status from the contract, so a second pass is stable.
+                Player copy = new Player(player.GetLoadString());
+                Assert.Equal(copy.GetLoadString(), new Player(copy.GetLoadString()).GetLoadString());
+                Assert.Equal((player.FullName, player.TeamId, player.Overall, player.Contract.Salary, player.Contract.Length), (copy.FullName, copy.TeamId, copy.Overall, copy.Contract.Salary, copy.Contract.Length));
+                Assert.Equal(player.GetPosition(), copy.GetPosition());
+
+                Team teamCopy = new Team(team.GetLoadString());
+                Assert.Equal((team.Id, team.City, team.Name, team.LeagueId), (teamCopy.Id, teamCopy.City, teamCopy.Name, teamCopy.LeagueId));
+            }
+        }
     }
 }
