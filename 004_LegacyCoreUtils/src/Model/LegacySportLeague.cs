@@ -18,6 +18,7 @@ namespace LegacyCore.Model
             Generator = new Random();
             SEPARATOR = ";";
             UFA_TEAM_ID = 100;
+            UNSIGNED_RFA_TEAM_ID = 100;
             MAX_COACH_TOTAL = 3;
             MAX_SCOUT_TOTAL = 4;
             MAX_STAFF_CAP = 7500000;
@@ -350,6 +351,16 @@ namespace LegacyCore.Model
         {
             throw new NotImplementedException();
         }
+        /// <summary>
+        /// Team ids from this one up belong to no club: free agents and other pools.
+        /// </summary>
+        public int UNSIGNED_RFA_TEAM_ID { get; set; }
+
+        public LegacyPick GetPick(int id)
+        {
+            return PickList.FirstOrDefault(x => x.Id == id);
+        }
+
         public LegacyTeam GetTeam(int id)
         {
             return TeamList.FirstOrDefault(x => x.Id == id) ?? MinorTeamList.FirstOrDefault(x => x.Id == id) ?? InternationalTeams.FirstOrDefault(x => x.Id == id);
