@@ -8,8 +8,11 @@ namespace BasketballLegacyManager.Utils
     {
         FieldGoal,
         TwoFieldGoal = FieldGoal,
+        TwoPointFieldGoalMade = FieldGoal,
         ThreeFieldGoal,
-        FreeThrow
+        ThreePointFieldGoalMade = ThreeFieldGoal,
+        FreeThrow,
+        FreeThrowMade = FreeThrow
     }
 
     public enum CoachingRole

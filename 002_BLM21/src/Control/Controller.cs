@@ -18,11 +18,10 @@ using PCLStorage;
 using Plugin.InAppBilling;
 using Plugin.SimpleAudioPlayer;
 using Plugin.StoreReview;
-using Rg.Plugins.Popup.Extensions;
 using Rg.Plugins.Popup.Services;
-using Spillman.Xamarin.Forms.ColorPicker;
 using Xamarin.Forms;
 using SystemDiag = System.Diagnostics;
+using Device = Xamarin.Forms.Device;
 
 namespace BLM21.Control
 {
@@ -424,7 +423,7 @@ namespace BLM21.Control
            return SportLeague.Instance.Save();
         }
 
-        public static bool SaveChallenge(LegacyChallenge c, LegacySaveFile saveFile, bool auto) {
+        public static bool SaveChallenge(LegacyChallenge c, LegacySaveFile saveFile, bool auto = false) {
             return SportLeague.Instance.SaveChallenge(c, saveFile, auto);
         }
 
@@ -636,7 +635,7 @@ namespace BLM21.Control
 
             return "fl" + c.ToLower() + size_name;
         }
-        public static String GetFlag(this Country country, ImageSize size)
+        public static String GetFlag(this Country country, ImageSize size = ImageSize.Small)
         {
             String size_name = ".png";
             if (size == ImageSize.Medium)

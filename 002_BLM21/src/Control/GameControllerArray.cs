@@ -37,8 +37,14 @@ namespace BLM21.Control
             Y = 0;
         }
 
-        public void AddRow(List<IGameController> list)
+        /// <summary>
+        /// With validate, null entries are dropped from the row (in place), since the navigation
+        /// reads every cell; without it the row goes in as given.
+        /// </summary>
+        public void AddRow(List<IGameController> list, bool validate = true)
         {
+            if (validate)
+                list?.RemoveAll(x => x == null);
             GameControllers.Add(list);
         }
 
@@ -80,6 +86,14 @@ namespace BLM21.Control
         public void SetActive()
         {
             Select(X, Y, true);
+        }
+
+        /// <summary>
+        /// Selects column x of the current row.
+        /// </summary>
+        public void SetActive(int x)
+        {
+            SetActive(x, Y);
         }
 
         public void SetSecondaryActive(int x)
@@ -159,7 +173,7 @@ namespace BLM21.Control
                         // ScrollViewScroll.
                         if (ListView == null || !FullListView)
                         {
-                            if (gc is View)
+                            if (gc is Xamarin.Forms.View)
                             {
                                 // A GenericGameController with no view cannot be scrolled to, so
                                 // selection stops after setting the flag.
@@ -171,7 +185,7 @@ namespace BLM21.Control
                                         return;
                                     }
                                 }
-                                ScrollView.ScrollToAsync((View)gc, ScrollToPosition.MakeVisible, true);
+                                ScrollView.ScrollToAsync((Xamarin.Forms.View)gc, ScrollToPosition.MakeVisible, true);
                             }
                         }
                     }
@@ -187,7 +201,7 @@ namespace BLM21.Control
                 gc.GCSelected = select;
                 if (select == true && ScrollView != null)
                 {
-                    ScrollView.ScrollToAsync((View)gc, ScrollToPosition.MakeVisible, true);
+                    ScrollView.ScrollToAsync((Xamarin.Forms.View)gc, ScrollToPosition.MakeVisible, true);
                 }
 
             }
@@ -460,17 +474,17 @@ namespace BLM21.Control
         {
             if (ScrollView != null && ScrollView.Orientation == ScrollOrientation.Vertical)
             {
-                if (GameControllers[Y][X] is View)
+                if (GameControllers[Y][X] is Xamarin.Forms.View)
                 {
-                    View view = (View)GameControllers[Y][X];
-                    View parent = (View)view.Parent;
+                    Xamarin.Forms.View view = (Xamarin.Forms.View)GameControllers[Y][X];
+                    Xamarin.Forms.View parent = (Xamarin.Forms.View)view.Parent;
                     // Walks up through View parents, adding each offset, to turn the item's Y into
                     // a position in the scroll content.
                     double position = view.Y - ScrollView.Y;
-                    while (parent != null && parent.Parent.GetType().IsSubclassOf(typeof(View)))
+                    while (parent != null && parent.Parent.GetType().IsSubclassOf(typeof(Xamarin.Forms.View)))
                     {
                         position += parent.Y;
-                        parent = (View)parent.Parent;
+                        parent = (Xamarin.Forms.View)parent.Parent;
                     }
                     double height = view.Height;
                     double scrollY = ScrollView.ScrollY;
@@ -539,7 +553,7 @@ namespace BLM21.Control
         /// row and the visible headers become the secondary row; otherwise rows are appended with
         /// Meta linking each to its list.
         /// </summary>
-        public void AddListview(DataListView listview, bool fullListView)
+        public void AddListview(DataListView listview, bool fullListView = false)
         {
             if(listview != null && listview.Items.Count > 0) {
                 FullListView = fullListView;

@@ -4,7 +4,6 @@ using System.IO;
 using System.IO.Compression;
 using System.Linq;
 using BasketballLegacyManager.Model;
-using BLM21.Effect;
 using BLM21.Enumerable;
 using BLM21.Lists;
 using BLM21.Notifications;
@@ -16,10 +15,11 @@ using LegacyCore.Utils;
 using Plugin.StoreReview;
 using Rg.Plugins.Popup.Services;
 using SkiaSharp.Views.Forms;
-using Spillman.Pickers;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
+using Device = Xamarin.Forms.Device;
+using PlayerStats = BasketballLegacyManager.Model.PlayerStats;
 
 namespace BLM21.Control
 {
@@ -427,7 +427,7 @@ namespace BLM21.Control
             return layout;
         }
 
-        public static StackLayout GetPlayerStatsFilter(List<LegacyTeam> teamList, DataListView list, List<List<Badge>> badges, Func<bool, int, DataListView> update, string teamCity, Action<string> updateTeam, int from, Func<int, DataListView> updateCategory, Func<int, List<LegacyTeam>> onTeamListUpdated)
+        public static StackLayout GetPlayerStatsFilter(List<LegacyTeam> teamList, DataListView list, List<List<Badge>> badges, Func<bool, int, DataListView> update, string teamCity, Action<string> updateTeam, int from = -1, Func<int, DataListView> updateCategory = null, Func<int, List<LegacyTeam>> onTeamListUpdated = null)
         {
             var layout = new StackLayout {Orientation = StackOrientation.Vertical, Spacing = 15};
             layout.BackgroundColor = Controller.Theme.ItemColor;
@@ -1344,7 +1344,7 @@ namespace BLM21.Control
             return values;
         }
 
-        public static void SetLongPress(Xamarin.Forms.View view, Action action)
+        public static void SetLongPress(this Xamarin.Forms.View view, Action action)
         {
             if (action != null)
             {
@@ -1354,7 +1354,7 @@ namespace BLM21.Control
             }
         }
 
-        public static void SetLongPress(Xamarin.Forms.View view, Action<object> action, object param)
+        public static void SetLongPress(this Xamarin.Forms.View view, Action<object> action, object param)
         {
             if (action != null)
             {
@@ -1366,7 +1366,7 @@ namespace BLM21.Control
             }
         }
 
-        public static void SetPress(Xamarin.Forms.View view, Action action)
+        public static void SetPress(this Xamarin.Forms.View view, Action action)
         {
             // On platforms other than Android a tap recognizer is used, and a null action is
             // tolerated there. On Android a press effect is attached only when an action is given.
@@ -1391,7 +1391,7 @@ namespace BLM21.Control
         /// <summary>
         /// This overload always uses the effect, on every platform, and passes param to the action.
         /// </summary>
-        public static void SetPress(Xamarin.Forms.View view, Action<object> action, object param)
+        public static void SetPress(this Xamarin.Forms.View view, Action<object> action, object param)
         {
             if (action != null)
             {

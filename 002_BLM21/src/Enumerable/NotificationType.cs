@@ -5,5 +5,7 @@ namespace BLM21.Enumerable
         Success,
         Error,
         Warning,
+        Done = Success,
+        Fail = Error,
     }
 }

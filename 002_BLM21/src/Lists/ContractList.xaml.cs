@@ -16,6 +16,7 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 using BasketballLegacyManager.Utils;
+using Device = Xamarin.Forms.Device;
 
 namespace BLM21.Lists
 {

@@ -6,7 +6,7 @@ using Xamarin.Forms.Xaml;
 using LegacyCore.Model;
 using BLM21.Control;
 using BLM21.Renderer;
-using static BLM21.Enumerable;
+using BLM21.Enumerable;
 using BLM21.View;
 using BLM21.Visual;
 

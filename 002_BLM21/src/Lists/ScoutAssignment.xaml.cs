@@ -12,6 +12,7 @@ using LegacyCore.Utils;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
+using Device = Xamarin.Forms.Device;
 
 namespace BLM21.Lists
 {

@@ -13,8 +13,8 @@ using BLM21.Notifications;
 
 using LegacyCore.Utils;
 using LegacyCore.Model;
-using BLM21.Utils;
 using BLM21.Enumerable;
+using Device = Xamarin.Forms.Device;
 
 namespace BLM21.Lists
 {

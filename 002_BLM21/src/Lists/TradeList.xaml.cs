@@ -13,6 +13,7 @@ using Xamarin.Forms.Xaml;
 using Color = Xamarin.Forms.Color;
 using LegacyCore.Model;
 using LegacyCore.Utils;
+using Device = Xamarin.Forms.Device;
 
 namespace BLM21.Lists
 {

@@ -25,7 +25,12 @@ namespace BLM21.Notifications {
 		private bool IsRunning { get; set; } = false;
 		private object LockObject { get; set; }
 
-		public Alert (LegacyTeam team, string title, string desc, List<CustomButton> buttons, bool preventDefault = false, bool dismissable = false) {
+		/// <summary>
+		/// noSign hides the round logo sign. noNavBar leaves out the default bar (Dismiss, and the
+		/// closing of the popup by each button), so the caller's own buttons close it.
+		/// </summary>
+		public Alert (LegacyTeam team, string title, string desc, List<CustomButton> buttons = null, bool preventDefault = false, bool dismissable = false, bool noSign = false, bool noNavBar = false) {
+			preventDefault |= noNavBar;
 			GameControllerArray = new GameControllerArray ();
 
 			Team = team;
@@ -44,6 +49,7 @@ namespace BLM21.Notifications {
 			CloseWhenBackgroundIsClicked = dismissable;
 
 			SetImagesAndColors ();
+			roundedFrame.IsVisible = !noSign;
 			SetText ();
 			if (!preventDefault)
 				SetGesture ();

@@ -8,13 +8,9 @@ using Rg.Plugins.Popup.Pages;
 
 using LegacyCore.Utils;
 using LegacyCore.Model;
-using LegacyCore.Model.Persons;
-using LegacyCore.General;
 
 using BLM21.Renderer;
 using BLM21.Control;
-using BLM21.Images;
-using BLM21.Text;
 using static BLM21.Control.Controller;
 using Rg.Plugins.Popup.Services;
 
@@ -42,7 +38,7 @@ namespace BLM21.Notifications
             // 250000 is cut short: min 1,000,000 and max 2,100,000 give a maximum of 4 steps, and
             // the top position is then forced to Max.
             slider.Maximum = Convert.ToInt32((max - min) / 250000);
-            slider.MinimumTrackColor = GetPrimaryColor(SportLeague.Instance.UserTeam);
+            slider.MinimumTrackColor = Controller.GetPrimaryColor(SportLeague.Instance.UserTeam);
             slider.ValueChanged += Slider_ValueChanged;
             // The handler is attached first so this assignment fills Salary and the label; a value
             // of 0 raises no ValueChanged, so Salary keeps the amount passed in.
@@ -51,7 +47,7 @@ namespace BLM21.Notifications
             lblLeft.Text = Conv.ToString(max);
             lblRight.Text = Conv.ToString(min);
 
-            btnConfirm.BackgroundColor = GetPrimaryColor(SportLeague.Instance.UserTeam);
+            btnConfirm.BackgroundColor = Controller.GetPrimaryColor(SportLeague.Instance.UserTeam);
             btnConfirm.TextColor = Color.White;
             btnConfirm.HorizontalOptions = LayoutOptions.EndAndExpand;
             btnConfirm.Text = "CLOSE";

@@ -8,6 +8,7 @@ using BLM21.Control;
 using BLM21.Enumerable;
 using BLM21.Renderer;
 using LegacyCore.Model;
+using Device = Xamarin.Forms.Device;
 
 namespace BLM21.Notifications
 {
@@ -146,7 +147,7 @@ namespace BLM21.Notifications
 
             GameControllerArray.AddRow(new List<IGameController>() { (IGameController)buttona, (IGameController)buttonb });
 
-            foreach (View v in stack.Children)
+            foreach (Xamarin.Forms.View v in stack.Children)
             {
                 if (v is DropDown)
                 {
@@ -166,7 +167,7 @@ namespace BLM21.Notifications
                     {
                         StackLayout grid = (StackLayout)s.Children[1];
                         List<IGameController> gcs = new List<IGameController>();
-                        foreach (View v2 in grid.Children)
+                        foreach (Xamarin.Forms.View v2 in grid.Children)
                         {
                             if (v2 is Badge)
                             {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using BLM21.Control;
 using BLM21.Renderer;
-using Rg.Plugins.Popup.Extensions;
 using Rg.Plugins.Popup.Pages;
 using Rg.Plugins.Popup.Services;
 using Xamarin.Essentials;

@@ -18,7 +18,7 @@ namespace BLM21.Notifications
 
         private Action OnPurchase { get; set; }
 
-        public ProNotification(Action onPurchase)
+        public ProNotification(Action onPurchase = null)
         {
             OnPurchase = onPurchase;
 

@@ -8,13 +8,11 @@ using Xamarin.Forms.Xaml;
 
 using Plugin.CrossPlatformTintedImage.Abstractions;
 
-using LegacyCore.Driver;
 using LegacyCore.Model;
 
 using Rg.Plugins.Popup.Pages;
 using Rg.Plugins.Popup.Services;
 
-using BLM21.Updater;
 using BLM21.Control;
 using BLM21.Renderer;
 using BLM21.Enumerable;

@@ -7,7 +7,6 @@ using Xamarin.Forms.Xaml;
 using BLM21.Control;
 using BLM21.View;
 using BLM21.Renderer;
-using LegacyCore.ServerClasses;
 using LegacyCore.Model;
 
 namespace BLM21.Notifications

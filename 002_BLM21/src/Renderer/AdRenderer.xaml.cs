@@ -1,5 +1,4 @@
 using BLM21.Control;
-using LegacyCore.Resources;
 using Rg.Plugins.Popup.Services;
 using Xamarin.Essentials;
 using Xamarin.Forms;

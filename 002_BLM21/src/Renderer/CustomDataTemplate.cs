@@ -1,4 +1,3 @@
-using Legacy.Database;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -29,7 +29,7 @@ namespace BLM21.Renderer
         public Action OnUnselect { get; set; }
         public bool HasView { get; set; }
 
-        public GenericGameController(View view, Action onSelect, Action onUnselect, Action onPress, Action onLongPress)
+        public GenericGameController(Xamarin.Forms.View view, Action onSelect, Action onUnselect, Action onPress, Action onLongPress)
         {
             Content = view;
             OnPress = onPress;

@@ -2,7 +2,7 @@ using Xamarin.Forms;
 
 namespace BLM21.Renderer
 {
-    public class IconView : View
+    public class IconView : Xamarin.Forms.View
     {
         /// <summary>
         /// The name string must match Foreground for bindings to resolve; OneWay means changes

@@ -7,7 +7,6 @@ using LegacyCore.Model;
 using SkiaSharp.Views.Forms;
 using System.IO;
 using System.Reflection;
-using Rg.Plugins.Popup.Extensions;
 using SkiaSharp;
 
 namespace BLM21.Renderer

@@ -1,4 +1,5 @@
 using BasketballLegacyManager.Model;
+using BasketballLegacyManager.Utils;
 using BLM21.Control;
 using LegacyCore.Utils;
 using System;

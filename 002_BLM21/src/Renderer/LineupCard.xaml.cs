@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using BasketballLegacyManager.Model;
-using BasketballLegacyManager.ViewModel;
 using BLM21.Control;
 using BLM21.Enumerable;
 using BLM21.View;
@@ -11,7 +10,6 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 namespace BLM21.Renderer {
-    [XamlFilePath("Renderer\\LineupCard.xaml")]
     public partial class LineupCard : ContentView, IGameController {
         public EventHandler Clicked;
 

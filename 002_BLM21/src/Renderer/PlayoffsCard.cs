@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using BLM21.Control;
 using BLM21.Enumerable;
 using BLM21.View;
-using BLM21.ViewModel;
 using FFImageLoading.Forms;
 using LegacyCore.Model;
 using Xamarin.Forms;

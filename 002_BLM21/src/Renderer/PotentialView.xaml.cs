@@ -117,7 +117,7 @@ namespace BLM21.Renderer
             InitializeComponent();
             SetImages();
             // StarCount is never assigned here, so it stays 0, unlike in the other constructors.
-            SetPotential(athlete.GetPotential(), athlete.GetMotivation());
+            SetPotential((LegacyCore.Utils.Potential)athlete.GetPotential(), (LegacyCore.Utils.Motivation)athlete.GetMotivation());
         }
 
         private void SetImages()
@@ -166,7 +166,7 @@ namespace BLM21.Renderer
 
         public void SetPotential(LegacyCore.Model.Athlete athlete)
         {
-            SetPotential(athlete.GetPotential(), athlete.GetMotivation());
+            SetPotential((LegacyCore.Utils.Potential)athlete.GetPotential(), (LegacyCore.Utils.Motivation)athlete.GetMotivation());
         }
 
         public void SetPotential(LegacyCore.Utils.Potential potential, LegacyCore.Utils.Motivation motivation)

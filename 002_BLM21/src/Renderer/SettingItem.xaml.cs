@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 
 using BLM21.Control;
-using BLM21.Translation;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;
 using Xamarin.Forms.Xaml;

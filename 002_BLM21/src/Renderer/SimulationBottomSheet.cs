@@ -12,6 +12,7 @@ using Rg.Plugins.Popup.Pages;
 using Rg.Plugins.Popup.Services;
 using BLM21.View;
 using BLM21.Notifications;
+using Device = Xamarin.Forms.Device;
 
 namespace BLM21.Renderer
 {

@@ -9,7 +9,6 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 using LegacyCore.Model;
-using LegacyCore.Network;
 
 using Xamarin.Essentials;
 

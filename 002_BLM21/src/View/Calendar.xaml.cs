@@ -13,6 +13,7 @@ using System.ComponentModel;
 using System.Collections.ObjectModel;
 using BLM21.Enumerable;
 using LegacyCore.Utils;
+using Device = Xamarin.Forms.Device;
 
 namespace BLM21.View
 {

@@ -6,14 +6,11 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using BLM21.Control;
 using BasketballLegacyManager.Model;
-using BasketballLegacyManager.Simulation;
-using LegacyBuilder;
 using LegacyCore.Model;
-using BasketballLegacyManager.Builder;
+using Device = Xamarin.Forms.Device;
 using BLM21.Visual;
 using BLM21.Enumerable;
 using BLM21.Renderer;
-using LegacyCore.Tool;
 
 namespace BLM21.View
 {
@@ -29,8 +26,8 @@ namespace BLM21.View
 
         private void Constructor()
         {
-            frameHistory.BorderColor = ((BLMTheme)Theme).SeparatorColor;
-            frameHistory.BackgroundColor = ((BLMTheme)Theme).ItemColor;
+            frameHistory.BorderColor = ((Theme)Theme).SeparatorColor;
+            frameHistory.BackgroundColor = ((Theme)Theme).ItemColor;
             stkHistoryHeader.BackgroundColor = Controller.GetSecondaryColor(UserTeam);
             // The cast assumes the career stat is always a TeamStats; any other type throws here.
             TeamStats teamStat = (TeamStats)SportLeague.Instance.Manager.GetCareerStat();
@@ -64,20 +61,20 @@ namespace BLM21.View
         }
         public override void SetColors()
         {
-            xLayout.BackgroundColor = ((BLMTheme)Theme).ContentColor;
-            lblName.TextColor = ((BLMTheme)Theme).MainTextColor;
-            frameInfo.BackgroundColor = ((BLMTheme)Theme).ItemColor;
-            frameAwards.BackgroundColor = ((BLMTheme)Theme).ItemColor;
-            frameAwards.BorderColor = ((BLMTheme)Theme).SeparatorColor;
-            lblAwards.TextColor = ((BLMTheme)Theme).MainTextColor;
-            frameInfo.BorderColor = ((BLMTheme)Theme).SeparatorColor;
-            lblLegacy.TextColor = ((BLMTheme)Theme).MainTextColor;
-            descLegacy.TextColor = ((BLMTheme)Theme).MainTextColor;
-            lblPresident.TextColor = ((BLMTheme)Theme).MainTextColor;
-            descPresident.TextColor = ((BLMTheme)Theme).MainTextColor;
-            lblMinor.TextColor = ((BLMTheme)Theme).MainTextColor;
-            descMinor.TextColor = ((BLMTheme)Theme).MainTextColor;
-            lblDescription.TextColor = ((BLMTheme)Theme).LightTextColor;
+            xLayout.BackgroundColor = ((Theme)Theme).ContentColor;
+            lblName.TextColor = ((Theme)Theme).MainTextColor;
+            frameInfo.BackgroundColor = ((Theme)Theme).ItemColor;
+            frameAwards.BackgroundColor = ((Theme)Theme).ItemColor;
+            frameAwards.BorderColor = ((Theme)Theme).SeparatorColor;
+            lblAwards.TextColor = ((Theme)Theme).MainTextColor;
+            frameInfo.BorderColor = ((Theme)Theme).SeparatorColor;
+            lblLegacy.TextColor = ((Theme)Theme).MainTextColor;
+            descLegacy.TextColor = ((Theme)Theme).MainTextColor;
+            lblPresident.TextColor = ((Theme)Theme).MainTextColor;
+            descPresident.TextColor = ((Theme)Theme).MainTextColor;
+            lblMinor.TextColor = ((Theme)Theme).MainTextColor;
+            descMinor.TextColor = ((Theme)Theme).MainTextColor;
+            lblDescription.TextColor = ((Theme)Theme).LightTextColor;
         }
         private void SetAwards()
         {
@@ -185,8 +182,8 @@ namespace BLM21.View
 
             DataListView lst = new DataListView(dataList, 
                                        header, 
-                                       ((BLMTheme)Theme).RowColor, 
-                                       ((BLMTheme)Theme).AlternateRowColor, 
+                                       ((Theme)Theme).RowColor, 
+                                       ((Theme)Theme).AlternateRowColor, 
                                        ListViewCachingStrategy.RecycleElement);
             // Four widths and four alignments, one per header column; all of them have to change
             // together with the header.

@@ -7,7 +7,6 @@ using BLM21.Enumerable;
 using BLM21.Notifications;
 using BLM21.Renderer;
 using BLM21.Visual;
-using LegacyCore.Control;
 using LegacyCore.Model;
 using Plugin.CrossPlatformTintedImage.Abstractions;
 using Rg.Plugins.Popup.Services;

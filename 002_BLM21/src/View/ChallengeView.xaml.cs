@@ -1,18 +1,13 @@
 using System;
 using System.Linq;
 using System.Runtime.CompilerServices;
-using BLM21.Component;
 using BLM21.Control;
 using BLM21.Visual;
-using LegacyCore.Control;
 using LegacyCore.Model;
-using Rg.Plugins.Popup.Animations;
-using Rg.Plugins.Popup.Extensions;
 using Rg.Plugins.Popup.Pages;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using WebClient = BLM21.Component.WebClient;
 
 namespace BLM21.View {
     public partial class ChallengeView : HLMPage {

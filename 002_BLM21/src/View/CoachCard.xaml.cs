@@ -14,6 +14,7 @@ using BLM21.Renderer;
 using BLM21.Enumerable;
 using BLM21.Notifications;
 using BLM21.Visual;
+using Device = Xamarin.Forms.Device;
 
 namespace BLM21.View
 {

@@ -17,6 +17,7 @@ namespace BLM21.View {
     using System.Linq;
     using Xamarin.Forms;
     using Xamarin.Forms.Xaml;
+    using Device = Xamarin.Forms.Device;
 
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class CoachEditor:HLMPage {

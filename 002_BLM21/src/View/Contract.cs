@@ -12,6 +12,7 @@ using LegacyCore.Utils;
 using Rg.Plugins.Popup.Services;
 using Xamarin.Essentials;
 using Xamarin.Forms;
+using Device = Xamarin.Forms.Device;
 using Xamarin.Forms.Xaml;
 using BLM21.Control;
 

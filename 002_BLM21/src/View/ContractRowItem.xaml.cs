@@ -73,7 +73,7 @@ namespace BLM21.View {
         /// <summary>
         /// Expects ten entries in this fixed order. A short array or a wrong type throws here.
         /// </summary>
-        public ContractRowItem(object[] data) {
+        public ContractRowItem(params object[] data) {
             Name = (string)data[0];
             Contract = (string)data[1];
             Color = (string)data[2];

@@ -16,6 +16,7 @@ using Conv = LegacyCore.Utils.Conv;
 using Color = Xamarin.Forms.Color;
 using Image = Xamarin.Forms.Image;
 using Label = Xamarin.Forms.Label;
+using Device = Xamarin.Forms.Device;
 
 namespace BLM21.View
 {
@@ -37,6 +38,8 @@ namespace BLM21.View
         private bool IsFantasyDraft { get; set; }
         private bool OnAppearingDone { get; set; }
         private LegacyCore.Model.LegacyFantasyDraft FantasyDraft { get; set; }
+        private readonly object lockTag = new object();
+        private bool tagOn3;
 
         /// <summary>
         /// A draftMode of 1 opens the expansion draft. Every other value falls through to the

@@ -14,7 +14,7 @@ using BLM21.Enumerable;
 using BLM21.Visual;
 
 using LegacyCore.Model;
-using BasketballLegacyManager.Util;
+using Device = Xamarin.Forms.Device;
 
 namespace BLM21.View
 {

@@ -13,6 +13,7 @@ using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Image = Xamarin.Forms.Image;
+using Device = Xamarin.Forms.Device;
 
 namespace BLM21.View
 {

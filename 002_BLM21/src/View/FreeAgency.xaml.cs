@@ -13,6 +13,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
+using Device = Xamarin.Forms.Device;
 
 namespace BLM21.View{
     [XamlCompilation(XamlCompilationOptions.Compile)]

@@ -3,6 +3,7 @@ namespace BLM21.View
     public enum FromPage
     {
         Office,
+        HomePage = Office,
         Calendar,
         TournamentWJC,
         TournamentWC,

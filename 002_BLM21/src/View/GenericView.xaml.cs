@@ -1,12 +1,10 @@
 using BLM21.Control;
-using BLM21.Model;
 using BLM21.Renderer;
 using Firebase.Storage;
 using System;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using static Xamarin.Essentials.Permissions;
 
 namespace BLM21.View
 {

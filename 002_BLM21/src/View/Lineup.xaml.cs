@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using BasketballLegacyManager.Enumerable;
 using BasketballLegacyManager.Model;
 using BasketballLegacyManager.Utils;
 using BLM21.Control;
@@ -14,6 +13,7 @@ using LegacyCore.Utils;
 using Rg.Plugins.Popup.Services;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
+using Device = Xamarin.Forms.Device;
 
 namespace BLM21.View
 {

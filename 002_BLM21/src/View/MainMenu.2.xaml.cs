@@ -1,7 +1,6 @@
 using BLM21.Control;
 using BLM21.Notifications;
 using BLM21.Renderer;
-using LegacyCore.ModelExtension.Roster;
 using Plugin.LatestVersion;
 using Rg.Plugins.Popup.Services;
 using System;

@@ -1,15 +1,11 @@
-using BLM21.Model;
-using BLM21.Presenter;
 using Plugin.LatestVersion;
 using Plugin.StoreReview;
-using Rg.Plugins.Popup.Extensions;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 namespace BLM21.View
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class MainMenu : ContentPage, Control.IGameControllerArray
     {
         private ScrollView sv;
@@ -65,7 +61,7 @@ namespace BLM21.View
         /// </summary>
         public void Dispose()
         {
-            GameController?.Dispose();
+            GameControllerArray?.ClearRows();
 
         }
 

@@ -182,7 +182,7 @@ namespace BLM21.View
             {
                 // Switching league is allowed in the Nationale league outside the off-season, or
                 // in the International league. Otherwise an error notification is shown instead.
-                if ((SportLeague.Instance.ActiveLeague == Utils.LeagueId.Nationale && !SportLeague.Instance.Today.OffSeason) || SportLeague.Instance.ActiveLeague == Utils.LeagueId.International)
+                if ((SportLeague.Instance.ActiveLeague == LegacyCore.Utils.LeagueId.Nationale && !SportLeague.Instance.Today.OffSeason) || SportLeague.Instance.ActiveLeague == LegacyCore.Utils.LeagueId.International)
                     Controller.App.OnLeagueChanged();
                 else
                     PopupNavigation.Instance.PushAsync(new Notification("Minor leagues are available on september 1st", Enumerable.NotificationType.Error));

@@ -255,8 +255,8 @@ namespace BLM21.View {
             }
             // Null entries are dropped so a starting lineup with open spots does not break the
             // starter check below.
-            List<Athlete> starters = ( (Lineup)team.LineUp ).GetStartingFive().Where(x => x != null).ToList();
-            ( (Lineup)team.LineUp ).GetBench();
+            List<Athlete> starters = ( (BasketballLegacyManager.Model.Lineup)team.LineUp ).GetStartingFive().Where(x => x != null).ToList();
+            ( (BasketballLegacyManager.Model.Lineup)team.LineUp ).GetBench();
             // Players on the roster or on injury reserve are listed by overall, highest first.
             foreach (Athlete i in team.Players.Where(x => x.OnRoster || x.OnInjuryReserve > 0).OrderByDescending(x => x.Overall)){
                 // In the off-season, players with number 0 are hidden.

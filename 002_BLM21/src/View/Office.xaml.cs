@@ -14,6 +14,7 @@ using Rg.Plugins.Popup.Services;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Color = Xamarin.Forms.Color;
+using Device = Xamarin.Forms.Device;
 
 namespace BLM21.View
 {

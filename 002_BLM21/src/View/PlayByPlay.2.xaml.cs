@@ -4,22 +4,17 @@ using System.Linq;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
-using BasketballLegacyManager.Extensions;
 using BasketballLegacyManager.Model;
-using BasketballLegacyManager.View;
 using BLM21.Enumerable;
 using BLM21.Renderer;
 using BLM21.Visual;
 using BLM21.Control;
-using LegacyCore.Extensions;
-using LegacyCore.Helpers;
-using LegacyCore.Loader;
 using LegacyCore.Model;
 using LegacyCore.Utils;
+using GameAction = BasketballLegacyManager.Utils.GameEventType;
 
 namespace BLM21.View
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class PlayByPlay : HLMPage
     {
         /// <summary>
@@ -28,7 +23,7 @@ namespace BLM21.View
         /// </summary>
         private void SetTeamLeader(int time, int period)
         {
-            List<PlayerStats> team = new List<PlayerStats>();
+            List<BasketballLegacyManager.Model.PlayerStats> team = new List<BasketballLegacyManager.Model.PlayerStats>();
 
             // The comparison is strict, so an event stamped exactly at time is left out until a
             // later call.
@@ -37,11 +32,11 @@ namespace BLM21.View
             {
                 // Each player starts from a stats object from the factory (season type, 0), and
                 // the event counts below are added on top of it.
-                team.Add(SportLeague.Instance.Factory.PlayerStats(LeagueId.BasketballLeague, Game.Home.Id, StatType.Season, 0, player.Id) as PlayerStats);
+                team.Add(SportLeague.Instance.Factory.PlayerStats(LeagueId.BasketballLeague, Game.Home.Id, StatType.Season, 0, player.Id) as BasketballLegacyManager.Model.PlayerStats);
             }
             foreach (var player in PlayersAway.Where(x => x != null))
             {
-                team.Add(SportLeague.Instance.Factory.PlayerStats(LeagueId.BasketballLeague, Game.Away.Id, StatType.Season, 0, player.Id) as PlayerStats);
+                team.Add(SportLeague.Instance.Factory.PlayerStats(LeagueId.BasketballLeague, Game.Away.Id, StatType.Season, 0, player.Id) as BasketballLegacyManager.Model.PlayerStats);
             }
             // Players[0] is taken as the actor of a made shot. Any event with a second player
             // credits that player with an assist, whatever the action is.
@@ -76,11 +71,11 @@ namespace BLM21.View
             var homeStats = team.Where(x => x.Team == Game.Home.Id).ToList();
             // OrderByDescending is a stable sort, so on a tie the earliest player in PlayersHome
             // order wins. First throws if the side has no players.
-            PlayerStats leaderHomePoints = homeStats.OrderByDescending(x => x.Points).First();
-            PlayerStats leaderHomeFG = homeStats.OrderByDescending(x => x.FieldGoals).First();
-            PlayerStats leaderHomeThreeFG = homeStats.OrderByDescending(x => x.ThreeFieldGoals).First();
-            PlayerStats leaderHomeFT = homeStats.OrderByDescending(x => x.FreeThrows).First();
-            PlayerStats leaderHomeAST = homeStats.OrderByDescending(x => x.Assists).First();
+            BasketballLegacyManager.Model.PlayerStats leaderHomePoints = homeStats.OrderByDescending(x => x.Points).First();
+            BasketballLegacyManager.Model.PlayerStats leaderHomeFG = homeStats.OrderByDescending(x => x.FieldGoals).First();
+            BasketballLegacyManager.Model.PlayerStats leaderHomeThreeFG = homeStats.OrderByDescending(x => x.ThreeFieldGoals).First();
+            BasketballLegacyManager.Model.PlayerStats leaderHomeFT = homeStats.OrderByDescending(x => x.FreeThrows).First();
+            BasketballLegacyManager.Model.PlayerStats leaderHomeAST = homeStats.OrderByDescending(x => x.Assists).First();
 
             lblHomeLeaderOne.Text = SportLeague.Instance.GetPlayer(leaderHomePoints.Id).ShortName;
             lblHomeLeaderTwo.Text = SportLeague.Instance.GetPlayer(leaderHomeFG.Id).ShortName;
@@ -91,11 +86,11 @@ namespace BLM21.View
             var awayStats = team.Where(x => x.Team == Game.Away.Id).ToList();
             // The away leaders follow the same rules: ties go to the earliest player in
             // PlayersAway order, and First throws on an empty side.
-            PlayerStats leaderAwayPoints = awayStats.OrderByDescending(x => x.Points).First();
-            PlayerStats leaderAwayFG = awayStats.OrderByDescending(x => x.FieldGoals).First();
-            PlayerStats leaderAwayThreeFG = awayStats.OrderByDescending(x => x.ThreeFieldGoals).First();
-            PlayerStats leaderAwayFT = awayStats.OrderByDescending(x => x.FreeThrows).First();
-            PlayerStats leaderAwayAST = awayStats.OrderByDescending(x => x.Assists).First();
+            BasketballLegacyManager.Model.PlayerStats leaderAwayPoints = awayStats.OrderByDescending(x => x.Points).First();
+            BasketballLegacyManager.Model.PlayerStats leaderAwayFG = awayStats.OrderByDescending(x => x.FieldGoals).First();
+            BasketballLegacyManager.Model.PlayerStats leaderAwayThreeFG = awayStats.OrderByDescending(x => x.ThreeFieldGoals).First();
+            BasketballLegacyManager.Model.PlayerStats leaderAwayFT = awayStats.OrderByDescending(x => x.FreeThrows).First();
+            BasketballLegacyManager.Model.PlayerStats leaderAwayAST = awayStats.OrderByDescending(x => x.Assists).First();
 
             lblAwayLeaderOne.Text = SportLeague.Instance.GetPlayer(leaderAwayPoints.Id).ShortName;
             lblAwayLeaderTwo.Text = SportLeague.Instance.GetPlayer(leaderAwayFG.Id).ShortName;

@@ -1,9 +1,7 @@
 using BLM21.Control;
 using BLM21.Renderer;
-using BLM21.Service;
 using BLM21.Visual;
 using LegacyCore.Model;
-using LegacyCore.Service;
 using Rg.Plugins.Popup.Services;
 using System;
 using System.Collections.Generic;
@@ -59,6 +57,16 @@ namespace BLM21.View
         private int PlayByPlayActivePeriod { get; set; }
 
         private FromPage FromPage { get; set; }
+
+        /// <summary>
+        /// Set once the game has ended; from then on the start button exits the page.
+        /// </summary>
+        private bool GameOver { get; set; }
+
+        /// <summary>
+        /// Set by the sim button, which simulates the rest of the game only once.
+        /// </summary>
+        private bool SimmedClicked { get; set; }
 
         public PlayByPlay(LegacyGame game, FromPage fromPage = FromPage.Office) : base(true)
         {

@@ -98,7 +98,7 @@ namespace BLM21.View
             // the bottom above the total.
             foreach (LegacyStats stats in Player.CareerStats.Where(cs => cs.Season >= SportLeague.Instance.Leagues[0].Season && type.Contains(cs.Type)).Where<LegacyStats>(x => x.Games > 0).OrderBy<LegacyStats, int>(x => x.Season).ToList())
             {
-                PlayerStats playerStats = stats as PlayerStats;
+                BasketballLegacyManager.Model.PlayerStats playerStats = stats as BasketballLegacyManager.Model.PlayerStats;
                 BasketballLegacyManager.Model.Team team = SportLeague.Instance.GetTeam(stats.Team) as BasketballLegacyManager.Model.Team;
                 // Stats whose team lookup does not give a basketball Team are left out of the
                 // season rows. They are still counted in the career total below, which reads
@@ -121,7 +121,7 @@ namespace BLM21.View
                         // Only regular league rows get a league logo. International and WJBL rows
                         // show a text suffix instead, and First throws if no league matches
                         // stats.League.
-                        logo = Controller.GetLeagueLogo(SportLeague.Instance.Leagues.First(x => x.Id == stats.League), ImageSize.Small, false);
+                        logo = Controller.GetLeagueLogo(SportLeague.Instance.Leagues.First(x => x.LeagueId == stats.League), ImageSize.Small, false);
                     }
                     string season = stats.Season.ToString() + "/" + (stats.Season + 1).ToString();
                     // Characters 2-3 and 7-8 of "YYYY/YYYY" give a short label; for season 2023
@@ -139,14 +139,14 @@ namespace BLM21.View
             // The career total adds every matching stat line, with no season or games filter. It
             // can therefore include rows the table above hides. With no lines at all, an empty
             // PlayerStats gives a zero total row.
-            List<PlayerStats> ps = Player.CareerStats.Where(x => type.Contains(x.Type)).OfType<PlayerStats>().ToList();
-            PlayerStats career = new PlayerStats(LeagueId.NONE, 0, StatType.Season, 0, 0);
+            List<BasketballLegacyManager.Model.PlayerStats> ps = Player.CareerStats.Where(x => type.Contains(x.Type)).OfType<BasketballLegacyManager.Model.PlayerStats>().ToList();
+            BasketballLegacyManager.Model.PlayerStats career = new BasketballLegacyManager.Model.PlayerStats(LeagueId.NONE, 0, StatType.Season, 0, 0);
             if (ps.Count > 0)
             {
                 career = ps[0];
                 for (int i = 1; i < ps.Count; i++)
                 {
-                    career = career.Add(ps[i]) as PlayerStats;
+                    career = career.Add(ps[i]) as BasketballLegacyManager.Model.PlayerStats;
                 }
             }
 

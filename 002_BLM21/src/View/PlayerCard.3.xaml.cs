@@ -1,19 +1,14 @@
 using Firebase.Auth;
-using LegacyCore.LegacyCore.Classes;
-using LegacyCore.LegacyCore.DataService;
 using Microcharts;
 using Microcharts.Forms;
 using BLM21.Visual;
-using BLM21.ViewModel;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using CircularProgressBar = BLM21.Renderer.CircularProgressBar;
-using Point = LegacyCore.LegacyCore.Classes.Point;
 
 namespace BLM21.View
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class PlayerCard : HLMPage
     {
         /// <summary>
@@ -253,7 +248,7 @@ namespace BLM21.View
             frameRating.Content = ratingContent;
 
             var adBanner = new Renderer.AdRenderer();
-            adBanner.SetValue(Layout.PaddingProperty, new Thickness(-15));
+            adBanner.SetValue(Xamarin.Forms.Layout.PaddingProperty, new Thickness(-15));
 
             // Progression
             lblProgression = new Label { FontAttributes = FontAttributes.Bold, FontSize = 22, Text = "Progression" };

@@ -7,7 +7,6 @@ using BasketballLegacyManager.Utils;
 using BLM21.Control;
 using BLM21.Renderer;
 using BLM21.Visual;
-using LegacyCore.Enums;
 using LegacyCore.Model;
 using LegacyCore.Utils;
 using Microcharts;

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using BasketballLegacyManager.Managers;
 using BasketballLegacyManager.Model;
 using BLM21.Control;
 using BLM21.Lists;

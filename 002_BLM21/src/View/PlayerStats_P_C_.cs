@@ -13,6 +13,7 @@ using BLM21.Enumerable;
 using BLM21.Visual;
 
 using Xamarin.Forms;
+using Device = Xamarin.Forms.Device;
 
 namespace BLM21.View
 {
@@ -26,7 +27,7 @@ namespace BLM21.View
         private bool PerGame { get; set; }
         private int Category { get; set; }
 
-        public PlayerStats(int from, LegacyTeam team = null) : base(true)
+        public PlayerStats(int from = 0, LegacyTeam team = null) : base(true)
         {
             // SetStats reads PerGame, so it has to be set before Constructor runs. The default is
             // per-game, which matches badge 0 of the stat mode row.

@@ -1,4 +1,3 @@
-using LegacyCore.Extended;
 using LegacyCore.Model;
 using LegacyCore.Utils;
 using System;

@@ -287,7 +287,7 @@ namespace BLM21.View
             Athlete = athlete;
             // The lineup is cast to Lineup; if the cast yields null, a healthy athlete fails at
             // the minute lookup below.
-            var lineUp = team.LineUp as Lineup;
+            var lineUp = team.LineUp as BasketballLegacyManager.Model.Lineup;
 
             // The frame, label and buttons use the team's primary colour chosen against the item
             // background. Button text then takes a colour readable on that fill.

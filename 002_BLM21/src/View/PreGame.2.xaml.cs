@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 
 using BLM21.Control;
-using BLM21.Class;
 using LegacyCore.Model;
 using BasketballLegacyManager.Model;
 using BLM21.Enumerable;
@@ -78,11 +77,11 @@ namespace BLM21.View
             // rows. First() throws on an empty roster, and the cast throws if the returned stats
             // are not PlayerStats. On a tie, OrderByDescending is stable, so the player listed
             // earlier in Players wins.
-            leadersHome[0] = home.Players.OrderByDescending(x => ((PlayerStats)x.GetThisYearStats(this.Game.StatType, this.Game.LeagueId)).PointsPerGame).First();
-            leadersHome[1] = home.Players.OrderByDescending(x => ((PlayerStats)x.GetThisYearStats(this.Game.StatType, this.Game.LeagueId)).FieldGoalsPerGame).First();
-            leadersHome[2] = home.Players.OrderByDescending(x => ((PlayerStats)x.GetThisYearStats(this.Game.StatType, this.Game.LeagueId)).ThreeFieldGoalsPerGame).First();
-            leadersHome[3] = home.Players.OrderByDescending(x => ((PlayerStats)x.GetThisYearStats(this.Game.StatType, this.Game.LeagueId)).FreeThrowsPerGame).First();
-            leadersHome[4] = home.Players.OrderByDescending(x => ((PlayerStats)x.GetThisYearStats(this.Game.StatType, this.Game.LeagueId)).AssistsPerGame).First();
+            leadersHome[0] = home.Players.OrderByDescending(x => ((BasketballLegacyManager.Model.PlayerStats)x.GetThisYearStats(this.Game.StatType, this.Game.LeagueId)).PointsPerGame).First();
+            leadersHome[1] = home.Players.OrderByDescending(x => ((BasketballLegacyManager.Model.PlayerStats)x.GetThisYearStats(this.Game.StatType, this.Game.LeagueId)).FieldGoalsPerGame).First();
+            leadersHome[2] = home.Players.OrderByDescending(x => ((BasketballLegacyManager.Model.PlayerStats)x.GetThisYearStats(this.Game.StatType, this.Game.LeagueId)).ThreeFieldGoalsPerGame).First();
+            leadersHome[3] = home.Players.OrderByDescending(x => ((BasketballLegacyManager.Model.PlayerStats)x.GetThisYearStats(this.Game.StatType, this.Game.LeagueId)).FreeThrowsPerGame).First();
+            leadersHome[4] = home.Players.OrderByDescending(x => ((BasketballLegacyManager.Model.PlayerStats)x.GetThisYearStats(this.Game.StatType, this.Game.LeagueId)).AssistsPerGame).First();
 
             this.lblHomeLeaderOne.Text = leadersHome[0].ShortName;
             // The lambda captures the leadersHome array and reads it when tapped, so reassigning
@@ -124,11 +123,11 @@ namespace BLM21.View
             // like across the two sides.
             LegacyCore.Model.Athlete[] leadersAway = new LegacyCore.Model.Athlete[5];
 
-            leadersAway[0] = away.Players.OrderByDescending(x => ((PlayerStats)x.GetThisYearStats(this.Game.StatType, this.Game.LeagueId)).PointsPerGame).First();
-            leadersAway[1] = away.Players.OrderByDescending(x => ((PlayerStats)x.GetThisYearStats(this.Game.StatType, this.Game.LeagueId)).FieldGoalsPerGame).First();
-            leadersAway[2] = away.Players.OrderByDescending(x => ((PlayerStats)x.GetThisYearStats(this.Game.StatType, this.Game.LeagueId)).ThreeFieldGoalsPerGame).First();
-            leadersAway[3] = away.Players.OrderByDescending(x => ((PlayerStats)x.GetThisYearStats(this.Game.StatType, this.Game.LeagueId)).FreeThrowsPerGame).First();
-            leadersAway[4] = away.Players.OrderByDescending(x => ((PlayerStats)x.GetThisYearStats(this.Game.StatType, this.Game.LeagueId)).AssistsPerGame).First();
+            leadersAway[0] = away.Players.OrderByDescending(x => ((BasketballLegacyManager.Model.PlayerStats)x.GetThisYearStats(this.Game.StatType, this.Game.LeagueId)).PointsPerGame).First();
+            leadersAway[1] = away.Players.OrderByDescending(x => ((BasketballLegacyManager.Model.PlayerStats)x.GetThisYearStats(this.Game.StatType, this.Game.LeagueId)).FieldGoalsPerGame).First();
+            leadersAway[2] = away.Players.OrderByDescending(x => ((BasketballLegacyManager.Model.PlayerStats)x.GetThisYearStats(this.Game.StatType, this.Game.LeagueId)).ThreeFieldGoalsPerGame).First();
+            leadersAway[3] = away.Players.OrderByDescending(x => ((BasketballLegacyManager.Model.PlayerStats)x.GetThisYearStats(this.Game.StatType, this.Game.LeagueId)).FreeThrowsPerGame).First();
+            leadersAway[4] = away.Players.OrderByDescending(x => ((BasketballLegacyManager.Model.PlayerStats)x.GetThisYearStats(this.Game.StatType, this.Game.LeagueId)).AssistsPerGame).First();
 
             this.lblAwayLeaderOne.Text = leadersAway[0].ShortName;
             this.lblAwayLeaderOne.OnClick = new Action(() =>
@@ -166,11 +165,11 @@ namespace BLM21.View
             // same category order as leadersHome and leadersAway. Index 0 is points, 1 field
             // goals, 2 three-pointers, 3 free throws and 4 assists, so reordering either array
             // desynchronises names and numbers.
-            this.lblLeaderOne.Text =      ((PlayerStats)leadersHome[0].GetThisYearStats(this.Game.StatType, this.Game.LeagueId)).FormattedPointsPerGame + "   " + ((PlayerStats)leadersAway[0].GetThisYearStats(this.Game.StatType, this.Game.LeagueId)).FormattedPointsPerGame;
-            this.lblLeaderTwo.Text =      ((PlayerStats)leadersHome[1].GetThisYearStats(this.Game.StatType, this.Game.LeagueId)).FormattedFieldGoalsPerGame + "   " + ((PlayerStats)leadersAway[1].GetThisYearStats(this.Game.StatType, this.Game.LeagueId)).FormattedFieldGoalsPerGame;
-            this.lblLeaderThree.Text =    ((PlayerStats)leadersHome[2].GetThisYearStats(this.Game.StatType, this.Game.LeagueId)).FormattedThreeFieldGoalsPerGame + "   " + ((PlayerStats)leadersAway[2].GetThisYearStats(this.Game.StatType, this.Game.LeagueId)).FormattedThreeFieldGoalsPerGame;
-            this.lblLeaderFour.Text =     ((PlayerStats)leadersHome[3].GetThisYearStats(this.Game.StatType, this.Game.LeagueId)).FormattedFreeThrowsPerGame + "   " + ((PlayerStats)leadersAway[3].GetThisYearStats(this.Game.StatType, this.Game.LeagueId)).FormattedFreeThrowsPerGame;
-            this.lblLeaderFive.Text =   ((PlayerStats)leadersHome[4].GetThisYearStats(this.Game.StatType, this.Game.LeagueId)).FormattedAssistsPerGame + "   " + ((PlayerStats)leadersAway[4].GetThisYearStats(this.Game.StatType, this.Game.LeagueId)).FormattedAssistsPerGame;
+            this.lblLeaderOne.Text =      ((BasketballLegacyManager.Model.PlayerStats)leadersHome[0].GetThisYearStats(this.Game.StatType, this.Game.LeagueId)).FormattedPointsPerGame + "   " + ((BasketballLegacyManager.Model.PlayerStats)leadersAway[0].GetThisYearStats(this.Game.StatType, this.Game.LeagueId)).FormattedPointsPerGame;
+            this.lblLeaderTwo.Text =      ((BasketballLegacyManager.Model.PlayerStats)leadersHome[1].GetThisYearStats(this.Game.StatType, this.Game.LeagueId)).FormattedFieldGoalsPerGame + "   " + ((BasketballLegacyManager.Model.PlayerStats)leadersAway[1].GetThisYearStats(this.Game.StatType, this.Game.LeagueId)).FormattedFieldGoalsPerGame;
+            this.lblLeaderThree.Text =    ((BasketballLegacyManager.Model.PlayerStats)leadersHome[2].GetThisYearStats(this.Game.StatType, this.Game.LeagueId)).FormattedThreeFieldGoalsPerGame + "   " + ((BasketballLegacyManager.Model.PlayerStats)leadersAway[2].GetThisYearStats(this.Game.StatType, this.Game.LeagueId)).FormattedThreeFieldGoalsPerGame;
+            this.lblLeaderFour.Text =     ((BasketballLegacyManager.Model.PlayerStats)leadersHome[3].GetThisYearStats(this.Game.StatType, this.Game.LeagueId)).FormattedFreeThrowsPerGame + "   " + ((BasketballLegacyManager.Model.PlayerStats)leadersAway[3].GetThisYearStats(this.Game.StatType, this.Game.LeagueId)).FormattedFreeThrowsPerGame;
+            this.lblLeaderFive.Text =   ((BasketballLegacyManager.Model.PlayerStats)leadersHome[4].GetThisYearStats(this.Game.StatType, this.Game.LeagueId)).FormattedAssistsPerGame + "   " + ((BasketballLegacyManager.Model.PlayerStats)leadersAway[4].GetThisYearStats(this.Game.StatType, this.Game.LeagueId)).FormattedAssistsPerGame;
         }
 
         public override void SetColors()

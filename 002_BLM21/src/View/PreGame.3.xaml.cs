@@ -2,19 +2,15 @@ using BasketballLegacyManager;
 using BasketballLegacyManager.Model;
 
 using LegacyCore;
-using LegacyCore.Extension;
 using LegacyCore.Model;
 
 using BLM21.Control;
 using BLM21.Enumerable;
 using BLM21.Renderer;
-using BLM21.Style;
 using BLM21.Visual;
 using Plugin.InAppBilling;
-using Rg.Plugins.Popup.Extensions;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using XamarinEssentialAccelerometer = Xamarin.Essentials.Accelerometer;
 
 namespace BLM21.View
 {

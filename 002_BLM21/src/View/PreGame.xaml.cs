@@ -90,7 +90,7 @@ namespace BLM21.View
                 {
                     if (Game.Date.Day == SportLeague.Instance.Today.Date.Day)
                     {
-                        btnStartGame.BackgroundColor = ActiveTeam.PrimaryColorFromBackground(Theme.ContentColor);
+                        btnStartGame.BackgroundColor = Controller.PrimaryColorFromBackground(ActiveTeam, Theme.ContentColor);
                         btnStartGame.TextColor = Controller.GetTextColor(btnStartGame.BackgroundColor);
 
                         // Adds the app's bottom margin to the button's own, so it sits above the
@@ -134,7 +134,7 @@ namespace BLM21.View
             {
                 PlayoffsCard playoffsCard = new PlayoffsCard();
 
-                string track = game.Date.ToString("MMMM") + " " + game.Date.Day.ToString() + game.Date.Day.GetFullIntSuffix(false);
+                string track = game.Date.ToString("MMMM") + " " + game.Date.Day.ToString() + Controller.GetFullIntSuffix(game.Date.Day, false);
 
                 // Capitalises the first character of the month name produced by the current
                 // culture; the string is never empty because it always holds the day number.
@@ -204,22 +204,22 @@ namespace BLM21.View
             lblTeamStatsHomePF.Text = (Game.Home.Stats as TeamStats).FormattedPointsForPerGame;
             // IndexOf is zero-based, so one is added; a team missing from the standing would give
             // -1 and show as rank 0.
-            lblTeamStatsHomePFRank.Text = (standingPointsFor.IndexOf(Game.Home) + 1).GetFullIntSuffix(true);
+            lblTeamStatsHomePFRank.Text = Controller.GetFullIntSuffix(standingPointsFor.IndexOf(Game.Home) + 1, true);
 
             lblTeamStatsAwayPF.Text = (Game.Away.Stats as TeamStats).FormattedPointsForPerGame;
-            lblTeamStatsAwayPFRank.Text = (standingPointsFor.IndexOf(Game.Away) + 1).GetFullIntSuffix(true);
+            lblTeamStatsAwayPFRank.Text = Controller.GetFullIntSuffix(standingPointsFor.IndexOf(Game.Away) + 1, true);
 
             lblTeamStatsHomePA.Text = (Game.Home.Stats as TeamStats).FormattedPointsAgainstPerGame;
-            lblTeamStatsHomePARank.Text = (standingPointsAgainst.IndexOf(Game.Home) + 1).GetFullIntSuffix(true);
+            lblTeamStatsHomePARank.Text = Controller.GetFullIntSuffix(standingPointsAgainst.IndexOf(Game.Home) + 1, true);
 
             lblTeamStatsAwayPA.Text = (Game.Away.Stats as TeamStats).FormattedPointsAgainstPerGame;
-            lblTeamStatsAwayPARank.Text = (standingPointsAgainst.IndexOf(Game.Away) + 1).GetFullIntSuffix(true);
+            lblTeamStatsAwayPARank.Text = Controller.GetFullIntSuffix(standingPointsAgainst.IndexOf(Game.Away) + 1, true);
 
             lblTeamStatsHomePts.Text = (Game.Home.Stats as TeamStats).FormattedPointPercentage;
-            lblTeamStatsHomePtsRank.Text = (standingPercentage.IndexOf(Game.Home) + 1).GetFullIntSuffix(true);
+            lblTeamStatsHomePtsRank.Text = Controller.GetFullIntSuffix(standingPercentage.IndexOf(Game.Home) + 1, true);
 
             lblTeamStatsAwayPts.Text = (Game.Away.Stats as TeamStats).FormattedPointPercentage;
-            lblTeamStatsAwayPtsRank.Text = (standingPercentage.IndexOf(Game.Away) + 1).GetFullIntSuffix(true);
+            lblTeamStatsAwayPtsRank.Text = Controller.GetFullIntSuffix(standingPercentage.IndexOf(Game.Away) + 1, true);
         }
 
         private void SetTeamRecords()

@@ -554,7 +554,7 @@ namespace BLM21.View
 		/// lastIndex is both the column used for the final sort and the one compared with the
 		/// cutoff from the retired rows.
 		/// </summary>
-		private List<string[]> BuildRecordList(bool playoffs, bool activeOnly, Func<PlayerStats, int> playerSumBy, Func<Retired, int> retiredSumBy, int lastIndex)
+		private List<string[]> BuildRecordList(bool playoffs, bool activeOnly, Func<BasketballLegacyManager.Model.PlayerStats, int> playerSumBy, Func<Retired, int> retiredSumBy, int lastIndex)
 		{
 			List<string[]> toReturn = new List<string[]>();
 			StatType stat = playoffs ? StatType.Playoffs : StatType.Regular;
@@ -564,7 +564,7 @@ namespace BLM21.View
 			var players = SportLeague.Instance.PlayerList
 						.Where(x => this.Eligible((x as Player).Position) && x.CareerStats.Count(y => y.Type == stat && y.League == LeagueId.Regular && (this.SelectedTeam == -1 || y.Team == this.SelectedTeam)) > 0)
 						.OrderByDescending(x => x.CareerStats.Where(y => y.Type == stat && y.League == LeagueId.Regular && (this.SelectedTeam == -1 || y.Team == this.SelectedTeam))
-						.OfType<PlayerStats>().Sum(playerSumBy))
+						.OfType<BasketballLegacyManager.Model.PlayerStats>().Sum(playerSumBy))
 						.Take((int)50).ToList();
 
 			// With the active filter on, retired players are skipped entirely, so the lists hold
@@ -611,9 +611,9 @@ namespace BLM21.View
 			int last = toReturn.Count < (int)50 ? -1000 : System.Convert.ToInt32(toReturn.Last<string[]>()[lastIndex]);
 			foreach (var p in players)
 			{
-				if (p.CareerStats.Where(x => x.Type == stat && x.League == LeagueId.Regular && (this.SelectedTeam == -1 || x.Team == this.SelectedTeam)).OfType<PlayerStats>().Sum(playerSumBy) > last)
+				if (p.CareerStats.Where(x => x.Type == stat && x.League == LeagueId.Regular && (this.SelectedTeam == -1 || x.Team == this.SelectedTeam)).OfType<BasketballLegacyManager.Model.PlayerStats>().Sum(playerSumBy) > last)
 				{
-					var stats = p.CareerStats.Where(x => x.Type == stat && x.League == LeagueId.Regular && (this.SelectedTeam == -1 || x.Team == this.SelectedTeam)).OfType<PlayerStats>().ToList();
+					var stats = p.CareerStats.Where(x => x.Type == stat && x.League == LeagueId.Regular && (this.SelectedTeam == -1 || x.Team == this.SelectedTeam)).OfType<BasketballLegacyManager.Model.PlayerStats>().ToList();
 					if (stats.Count > 0)
 					{
 						// Players whose matching lines add up to zero games are left out, as

@@ -312,8 +312,8 @@ namespace BLM21.View
             foreach (var player in SportLeague.Instance.Retired.OrderByDescending(x => x.CareerStats.Where(y => y.League == LeagueId.Universe && y.Type == StatType.Regular).Sum(y => y.Points)).ThenByDescending(x => x.Overall).Take(max))
             {
                 var playerBgStats = player.CareerStats.Where(x => x.Type == StatType.Regular && x.League == LeagueId.Universe).ToList();
-                var bgStats = new PlayerStats();
-                bgStats = bgStats.Add(playerBgStats) as PlayerStats;
+                var bgStats = new BasketballLegacyManager.Model.PlayerStats();
+                bgStats = bgStats.Add(playerBgStats) as BasketballLegacyManager.Model.PlayerStats;
                 content.Add(new string[]
                 {
                         count.ToString(),

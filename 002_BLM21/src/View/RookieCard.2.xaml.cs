@@ -5,7 +5,6 @@ using LegacyCore.Model;
 using Rg.Plugins.Popup.Services;
 using PCLStorage;
 using FFImageLoading.Forms;
-using BLM21.Util;
 using BLM21.Visual;
 using BLM21.Control;
 using BLM21.Renderer;

@@ -6,69 +6,8 @@ using Plugin.SimpleAudioPlayer;
 
 namespace BLM21.View 
 {
-  [XamlCompilation(XamlCompilationOptions.Compile)]
   public partial class RookieCard : Visual.HLMPage
   {
-    private ScrollView sv;
-    private StackLayout xLayout;
-    private StackLayout stkTop;
-    private Grid gridHeader;
-    private Image imgFlag;
-    private Image imgFace;
-    private Image imgWatchList;
-    private Frame frameInfo;
-    private Label lblName;
-    private Label lblDescription;
-    private Label lblHeightWeight;
-    private Label lblScouted;
-    /// <summary>
-    /// Each tier pairs a caption with a 5-high bar stack, and the five tiers sit side by side.
-    /// </summary>
-    private Label lblTier1;
-    private StackLayout stkTier1;
-    private Label lblTier2;
-    private StackLayout stkTier2;
-    private Label lblTier3;
-    private StackLayout stkTier3;
-    private Label lblTier4;
-    private StackLayout stkTier4;
-    private Label lblTier5;
-    private StackLayout stkTier5;
-    private Label lblInfoHelp;
-    private Frame frameScout;
-    private Label lblScout;
-    /// <summary>
-    /// Report labels start as "???" with an "Unlock at tier N" hint. Tiers 1 to 5 gate
-    /// handed/playertype, offense/defense, motivation, injury and projected overall.
-    /// </summary>
-    private Label lblHanded;
-    private Label lblHandedUnlock;
-    private Label lblPlayertype;
-    private Label lblPlayertypeUnlock;
-    private Label lblOffense;
-    private Label lblOffenseUnlock;
-    private Label lblDefense;
-    private Label lblDefenseUnlock;
-    private Label lblMotivation;
-    private Label lblMotivationUnlock;
-    private PotentialView potentialView;
-    private Label lblInjury;
-    private Label lblInjuryUnlock;
-    private Badge badgeInjury;
-    private Label lblProjected;
-    private Label lblProjectedUnlock;
-    private Frame frameStats;
-    private StackLayout stkStatsHeader;
-    private Label lblStatsHeader;
-    private Image imgSeason;
-    private StackLayout stkStats;
-    private Frame frameHistory;
-    private Label lblHistory;
-    /// <summary>
-    /// Two auto-width columns with no rows.
-    /// </summary>
-    private Grid stkHistory;
-
     public RookieCard ()
     {
       InitializeComponent ();

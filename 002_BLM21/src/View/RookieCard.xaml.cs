@@ -87,6 +87,9 @@ namespace BLM21.View
 		[GeneratedCode("Xamarin.Forms.Build.Tasks.XamlG", "2.0.0.0")]
 		private Label lblScouted;
 
+		/// <summary>
+		/// Each tier pairs a caption with a 5-high bar stack, and the five tiers sit side by side.
+		/// </summary>
 		[GeneratedCode("Xamarin.Forms.Build.Tasks.XamlG", "2.0.0.0")]
 		private Label lblTier1;
 
@@ -126,6 +129,10 @@ namespace BLM21.View
 		[GeneratedCode("Xamarin.Forms.Build.Tasks.XamlG", "2.0.0.0")]
 		private Label lblScout;
 
+		/// <summary>
+		/// Report labels start as "???" with an "Unlock at tier N" hint. Tiers 1 to 5 gate
+		/// handed/playertype, offense/defense, motivation, injury and projected overall.
+		/// </summary>
 		[GeneratedCode("Xamarin.Forms.Build.Tasks.XamlG", "2.0.0.0")]
 		private Label lblHanded;
 
@@ -195,6 +202,9 @@ namespace BLM21.View
 		[GeneratedCode("Xamarin.Forms.Build.Tasks.XamlG", "2.0.0.0")]
 		private Label lblHistory;
 
+		/// <summary>
+		/// Two auto-width columns with no rows.
+		/// </summary>
 		[GeneratedCode("Xamarin.Forms.Build.Tasks.XamlG", "2.0.0.0")]
 		private Grid stkHistory;
 
@@ -438,10 +448,10 @@ namespace BLM21.View
 				"TEAM"
 			}, LayoutFactory.GetPlayerStatsHeader());
 			List<FontAttributes[]> list4 = new List<FontAttributes[]>();
-			List<PlayerStats> list5 = (from x in Rookie.CareerStats.Where((LegacyStats x) => x.Type != StatType.Playoffs)
-				where x is PlayerStats
-				select x as PlayerStats).ToList();
-			foreach (PlayerStats item in list5)
+			List<BasketballLegacyManager.Model.PlayerStats> list5 = (from x in Rookie.CareerStats.Where((LegacyStats x) => x.Type != StatType.Playoffs)
+				where x is BasketballLegacyManager.Model.PlayerStats
+				select x as BasketballLegacyManager.Model.PlayerStats).ToList();
+			foreach (BasketballLegacyManager.Model.PlayerStats item in list5)
 			{
 				Team team = SportLeague.Instance.GetTeam(item.Team) as Team;
 				if (team != null)
@@ -480,13 +490,13 @@ namespace BLM21.View
 					list4.Add(collection);
 				}
 			}
-			PlayerStats playerStats = new PlayerStats(LeagueId.Finland, 0, StatType.Regular, 0, 0);
+			BasketballLegacyManager.Model.PlayerStats playerStats = new BasketballLegacyManager.Model.PlayerStats(LeagueId.Finland, 0, StatType.Regular, 0, 0);
 			if (list5.Count > 0)
 			{
 				playerStats = list5[0];
 				for (int num = 1; num < list5.Count; num++)
 				{
-					playerStats = playerStats.Add(list5[num]) as PlayerStats;
+					playerStats = playerStats.Add(list5[num]) as BasketballLegacyManager.Model.PlayerStats;
 				}
 			}
 			list.Add(LayoutFactory.AddRange(new string[3]

@@ -2,23 +2,16 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using BasketballLegacyManager;
-using BasketballLegacyManager.Encapsulation;
-using BasketballLegacyManager.Extension;
 using BasketballLegacyManager.Model;
-using BasketballLegacyManager.CustomInterface;
 using BLM21.Control;
-using BLM21.Database;
 using BLM21.Enumerable;
 using BLM21.Renderer;
-using BLM21.Style;
 using BLM21.Visual;
 using Color = Xamarin.Forms.Color;
 
 using LegacyCore;
-using LegacyCore.Extension;
 using LegacyCore.Model;
 
-using Rg.Plugins.Popup.Extensions;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

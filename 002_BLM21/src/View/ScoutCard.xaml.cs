@@ -4,7 +4,6 @@ using System.Linq;
 using BasketballLegacyManager.Model;
 using BLM21.Control;
 using BLM21.Enumerable;
-using BLM21.Model;
 using BLM21.Notifications;
 using BLM21.Renderer;
 using LegacyCore.Model;

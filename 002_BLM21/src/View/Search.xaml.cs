@@ -7,7 +7,6 @@ using BLM21.Enumerable;
 using BLM21.Lists;
 using BLM21.Notifications;
 using BLM21.Renderer;
-using BLM21.Resources;
 using LegacyCore.Model;
 using LegacyCore.Utils;
 using Rg.Plugins.Popup.Services;

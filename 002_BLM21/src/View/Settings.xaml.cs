@@ -13,7 +13,6 @@ using System.Linq;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using Map = BLM21.Control.Map;
 
 namespace BLM21.View
 {
@@ -79,7 +78,7 @@ namespace BLM21.View
         /// <summary>
         /// Settings opened from the menu or from in-game. A new-career button is never shown.
         /// </summary>
-        public Settings(bool isMainMenu) : base(true)
+        public Settings(bool isMainMenu = false) : base(true)
         {
             IsMainMenu = isMainMenu;
             InitializeComponent();

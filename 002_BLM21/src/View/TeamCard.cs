@@ -4,6 +4,7 @@ using System.Linq;
 using BasketballLegacyManager.Model;
 using BLM21.Control;
 using BLM21.Enumerable;
+using BLM21.Renderer;
 using BLM21.Visual;
 using LegacyCore.Model;
 using LegacyCore.Utils;
@@ -178,7 +179,7 @@ namespace BLM21.View
         {
             // Each card is matched by the player's position index from 0 to 4, not by the player's
             // place in the starting five.
-            var startingFive = (Team.LineUp as Lineup).GetStartingFive();
+            var startingFive = (Team.LineUp as BasketballLegacyManager.Model.Lineup).GetStartingFive();
             // Null slots are skipped. If no starter has this position, SetPlayer receives null.
             positionOne.SetPlayer(startingFive.FirstOrDefault(x => x != null && x.GetPosition() == 0), 0);
             positionTwo.SetPlayer(startingFive.FirstOrDefault(x => x != null && x.GetPosition() == 1), 0);
@@ -284,5 +285,403 @@ namespace BLM21.View
                 }
             }
         }
+
+        #region Layout
+
+        ScrollView sv;
+        StackLayout xLayout;
+        StackLayout stkTop;
+        Grid gridTopRow;
+        StackLayout stkRow;
+        Image imgFace;
+        Frame frameInfo;
+        Label lblName;
+        Image imgCountry;
+        Label lblDescription;
+        PercentBar percentCap;
+        Frame frameRating;
+        Label lblRating;
+        CircularProgressBar Offense;
+        CircularProgressBar Defense;
+        AdRenderer adRenderer;
+        Frame frameAwards;
+        Label lblAwards;
+        Grid gridAward;
+        Label lblLegacy;
+        Label descLegacy;
+        Frame frameLineup;
+        Label lblLineup;
+        Grid gridLineup;
+        LineupCard positionOne;
+        LineupCard positionTwo;
+        LineupCard positionThree;
+        LineupCard positionFour;
+        LineupCard positionFive;
+        CustomLabel lblViewMoreLineup;
+        Frame frameDraftPicks;
+        StackLayout stkDraftPicksHeader;
+        Label lblDraftPicksHeader;
+        ScrollView svPicks;
+        StackLayout stkPicks;
+        Grid gridDraftPicks;
+        Label lblPicksYear;
+        Label lblPicksOne;
+        Label lblPicksTwo;
+        Label lblPicksYearContent;
+        StackLayout stkRoundOne;
+        StackLayout stkRoundTwo;
+        Label lblPicksYearContent2;
+        StackLayout stkRoundOne2;
+        StackLayout stkRoundTwo2;
+        Label lblPicksYearContent3;
+        StackLayout stkRoundOne3;
+        StackLayout stkRoundTwo3;
+        Frame frameCoaches;
+        StackLayout stkCoachesHeader;
+        Label lblCoachesHeader;
+        ScrollView svCoaches;
+        StackLayout stkCoaches;
+        Frame frameStats;
+        StackLayout stkStatsHeader;
+        Label lblStatsHeader;
+        ScrollView svStats;
+        StackLayout stkStats;
+        CustomLabel lblViewMore;
+
+        /// <summary>
+        /// The layout is built in code. Field names match those used by the display methods, and
+        /// the order the frames are added is the order they appear on the page.
+        /// </summary>
+        private void InitializeComponent()
+        {
+            // Top row with the team's face
+            stkRow = new StackLayout { BackgroundColor = Color.Black, HeightRequest = 200 };
+            Grid.SetColumn(stkRow, 1);
+            Grid.SetRow(stkRow, 0);
+
+            var stkRowRight = new StackLayout { BackgroundColor = Color.White, HeightRequest = 200 };
+            Grid.SetColumn(stkRowRight, 2);
+            Grid.SetRow(stkRowRight, 0);
+
+            gridTopRow = new Grid { ColumnSpacing = 0 };
+            Grid.SetColumn(gridTopRow, 0);
+            Grid.SetRow(gridTopRow, 0);
+            gridTopRow.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(1, GridUnitType.Star) });
+            gridTopRow.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(1, GridUnitType.Star) });
+            gridTopRow.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(1, GridUnitType.Star) });
+            gridTopRow.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(2, GridUnitType.Star) });
+            gridTopRow.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(5, GridUnitType.Star) });
+            gridTopRow.RowDefinitions.Add(new RowDefinition { Height = new GridLength(1, GridUnitType.Star) });
+            gridTopRow.Children.Add(stkRow);
+            gridTopRow.Children.Add(stkRowRight);
+
+            imgFace = new Image
+            {
+                HorizontalOptions = LayoutOptions.CenterAndExpand,
+                VerticalOptions = LayoutOptions.CenterAndExpand,
+                HeightRequest = 100,
+                WidthRequest = 100
+            };
+            Grid.SetColumn(imgFace, 0);
+            Grid.SetRow(imgFace, 0);
+
+            var gridTop = new Grid();
+            gridTop.Children.Add(gridTopRow);
+            gridTop.Children.Add(imgFace);
+
+            stkTop = new StackLayout { Orientation = StackOrientation.Vertical, HeightRequest = 200, Spacing = 0 };
+            stkTop.Children.Add(gridTop);
+
+            // Info
+            lblName = new Label
+            {
+                FontAttributes = FontAttributes.Bold,
+                FontSize = 22,
+                VerticalTextAlignment = TextAlignment.Center,
+                VerticalOptions = LayoutOptions.FillAndExpand
+            };
+            imgCountry = new Image { Source = "", HeightRequest = 20, WidthRequest = 20, Aspect = Aspect.AspectFit };
+
+            var stkName = new StackLayout { Orientation = StackOrientation.Horizontal };
+            stkName.Children.Add(lblName);
+            stkName.Children.Add(imgCountry);
+
+            lblDescription = new Label { FontSize = 13, Margin = new Thickness(0, 0, 0, 5) };
+            percentCap = new PercentBar();
+
+            var stkInfo = new StackLayout { Orientation = StackOrientation.Vertical, Padding = new Thickness(10), Spacing = 0 };
+            stkInfo.Children.Add(stkName);
+            stkInfo.Children.Add(lblDescription);
+            stkInfo.Children.Add(percentCap);
+
+            frameInfo = new Frame { Margin = new Thickness(0), Padding = new Thickness(0), HasShadow = false, CornerRadius = 10, Content = stkInfo };
+
+            // Rating
+            lblRating = new Label { FontAttributes = FontAttributes.Bold, FontSize = 22, Text = "Rating" };
+
+            Offense = new CircularProgressBar { HorizontalOptions = LayoutOptions.CenterAndExpand };
+            Offense.SetValue(CircularProgressBar.TextProperty, "OFF");
+            Defense = new CircularProgressBar { HorizontalOptions = LayoutOptions.CenterAndExpand };
+            Defense.SetValue(CircularProgressBar.TextProperty, "DEF");
+
+            var stkOffenseDefense = new StackLayout { Orientation = StackOrientation.Horizontal };
+            stkOffenseDefense.Children.Add(Offense);
+            stkOffenseDefense.Children.Add(Defense);
+
+            var stkRating = new StackLayout { Orientation = StackOrientation.Vertical, Padding = new Thickness(10) };
+            stkRating.Children.Add(lblRating);
+            stkRating.Children.Add(stkOffenseDefense);
+
+            frameRating = new Frame { Margin = new Thickness(0), Padding = new Thickness(0), HasShadow = false, CornerRadius = 10, Content = stkRating };
+
+            adRenderer = new AdRenderer { Padding = new Thickness(-15) };
+
+            // Awards
+            lblAwards = new Label { FontAttributes = FontAttributes.Bold, FontSize = 22, Text = "Awards" };
+
+            lblLegacy = new Label
+            {
+                FontAttributes = FontAttributes.Bold,
+                FontSize = 20,
+                HorizontalTextAlignment = TextAlignment.Center,
+                HorizontalOptions = LayoutOptions.FillAndExpand
+            };
+            descLegacy = new Label
+            {
+                FontSize = 11,
+                HorizontalTextAlignment = TextAlignment.Center,
+                HorizontalOptions = LayoutOptions.FillAndExpand
+            };
+
+            var stkLegacy = new StackLayout { Orientation = StackOrientation.Vertical, HorizontalOptions = LayoutOptions.FillAndExpand };
+            Grid.SetColumn(stkLegacy, 0);
+            Grid.SetRow(stkLegacy, 0);
+            stkLegacy.Children.Add(lblLegacy);
+            stkLegacy.Children.Add(descLegacy);
+
+            gridAward = new Grid();
+            gridAward.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(1, GridUnitType.Star) });
+            gridAward.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(1, GridUnitType.Star) });
+            gridAward.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(1, GridUnitType.Star) });
+            gridAward.Children.Add(stkLegacy);
+
+            var stkAwards = new StackLayout { Orientation = StackOrientation.Vertical, Padding = new Thickness(10) };
+            stkAwards.Children.Add(lblAwards);
+            stkAwards.Children.Add(gridAward);
+
+            frameAwards = new Frame { Margin = new Thickness(0), Padding = new Thickness(0), HasShadow = false, CornerRadius = 10, Content = stkAwards };
+
+            // Lineup
+            lblLineup = new Label { FontAttributes = FontAttributes.Bold, FontSize = 22, Text = "Lineup" };
+
+            positionOne = new LineupCard();
+            Grid.SetRow(positionOne, 0);
+            Grid.SetColumn(positionOne, 0);
+            positionTwo = new LineupCard();
+            Grid.SetRow(positionTwo, 0);
+            Grid.SetColumn(positionTwo, 1);
+            positionThree = new LineupCard();
+            Grid.SetRow(positionThree, 0);
+            Grid.SetColumn(positionThree, 2);
+            positionFour = new LineupCard();
+            Grid.SetRow(positionFour, 1);
+            Grid.SetColumn(positionFour, 0);
+            positionFive = new LineupCard();
+            Grid.SetRow(positionFive, 1);
+            Grid.SetColumn(positionFive, 1);
+
+            gridLineup = new Grid();
+            gridLineup.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(1, GridUnitType.Star) });
+            gridLineup.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(1, GridUnitType.Star) });
+            gridLineup.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(1, GridUnitType.Star) });
+            gridLineup.Children.Add(positionOne);
+            gridLineup.Children.Add(positionTwo);
+            gridLineup.Children.Add(positionThree);
+            gridLineup.Children.Add(positionFour);
+            gridLineup.Children.Add(positionFive);
+
+            lblViewMoreLineup = new CustomLabel
+            {
+                Text = "VIEW MORE",
+                FontAttributes = FontAttributes.Bold,
+                FontSize = 15,
+                HorizontalOptions = LayoutOptions.FillAndExpand,
+                HorizontalTextAlignment = TextAlignment.End,
+                Padding = new Thickness(5)
+            };
+
+            var stkLineup = new StackLayout { Orientation = StackOrientation.Vertical, Padding = new Thickness(10) };
+            stkLineup.Children.Add(lblLineup);
+            stkLineup.Children.Add(gridLineup);
+            stkLineup.Children.Add(lblViewMoreLineup);
+
+            frameLineup = new Frame { Margin = new Thickness(0), Padding = new Thickness(0), HasShadow = false, CornerRadius = 10, Content = stkLineup };
+
+            // Draft picks
+            lblDraftPicksHeader = new Label
+            {
+                FontAttributes = FontAttributes.Bold,
+                FontSize = 22,
+                Text = "Draft Picks",
+                HorizontalOptions = LayoutOptions.FillAndExpand
+            };
+            stkDraftPicksHeader = new StackLayout { Orientation = StackOrientation.Horizontal, Padding = new Thickness(5) };
+            stkDraftPicksHeader.Children.Add(lblDraftPicksHeader);
+
+            gridDraftPicks = new Grid { ColumnSpacing = 0, RowSpacing = 0 };
+            gridDraftPicks.RowDefinitions.Add(new RowDefinition { Height = new GridLength(1, GridUnitType.Star) });
+            gridDraftPicks.RowDefinitions.Add(new RowDefinition { Height = new GridLength(1, GridUnitType.Star) });
+            gridDraftPicks.RowDefinitions.Add(new RowDefinition { Height = new GridLength(1, GridUnitType.Star) });
+            gridDraftPicks.RowDefinitions.Add(new RowDefinition { Height = new GridLength(1, GridUnitType.Star) });
+
+            Label CreatePicksLabel(int row, int column, string text)
+            {
+                var label = new Label
+                {
+                    Padding = new Thickness(5),
+                    HorizontalTextAlignment = TextAlignment.Center,
+                    VerticalTextAlignment = TextAlignment.Center,
+                    FontSize = 13
+                };
+                if (text != null)
+                {
+                    label.FontAttributes = FontAttributes.Bold;
+                    label.Text = text;
+                }
+                Grid.SetRow(label, row);
+                Grid.SetColumn(label, column);
+                gridDraftPicks.Children.Add(label);
+                return label;
+            }
+
+            StackLayout CreateRoundStack(int row, int column)
+            {
+                var stack = new StackLayout
+                {
+                    Orientation = StackOrientation.Horizontal,
+                    Padding = new Thickness(5),
+                    Spacing = 3,
+                    HorizontalOptions = LayoutOptions.CenterAndExpand,
+                    VerticalOptions = LayoutOptions.CenterAndExpand
+                };
+                Grid.SetRow(stack, row);
+                Grid.SetColumn(stack, column);
+                gridDraftPicks.Children.Add(stack);
+                return stack;
+            }
+
+            lblPicksYear = CreatePicksLabel(0, 0, "DRAFT");
+            lblPicksOne = CreatePicksLabel(0, 1, "ROUND 1");
+            lblPicksTwo = CreatePicksLabel(0, 2, "ROUND 2");
+            lblPicksYearContent = CreatePicksLabel(1, 0, null);
+            stkRoundOne = CreateRoundStack(1, 1);
+            stkRoundTwo = CreateRoundStack(1, 2);
+            lblPicksYearContent2 = CreatePicksLabel(2, 0, null);
+            stkRoundOne2 = CreateRoundStack(2, 1);
+            stkRoundTwo2 = CreateRoundStack(2, 2);
+            lblPicksYearContent3 = CreatePicksLabel(3, 0, null);
+            stkRoundOne3 = CreateRoundStack(3, 1);
+            stkRoundTwo3 = CreateRoundStack(3, 2);
+
+            stkPicks = new StackLayout { Spacing = 0 };
+            stkPicks.Children.Add(gridDraftPicks);
+
+            svPicks = new ScrollView { Orientation = ScrollOrientation.Horizontal, Content = stkPicks };
+
+            var stkDraftPicks = new StackLayout { Orientation = StackOrientation.Vertical, Padding = new Thickness(0), Margin = new Thickness(0), Spacing = 0 };
+            stkDraftPicks.Children.Add(stkDraftPicksHeader);
+            stkDraftPicks.Children.Add(svPicks);
+
+            frameDraftPicks = new Frame { Margin = new Thickness(0), Padding = new Thickness(0), HasShadow = false, CornerRadius = 0, Content = stkDraftPicks };
+
+            // Coaches
+            lblCoachesHeader = new Label
+            {
+                FontAttributes = FontAttributes.Bold,
+                FontSize = 22,
+                Text = "Coaches",
+                HorizontalOptions = LayoutOptions.FillAndExpand
+            };
+            stkCoachesHeader = new StackLayout { Orientation = StackOrientation.Horizontal, Padding = new Thickness(5) };
+            stkCoachesHeader.Children.Add(lblCoachesHeader);
+
+            stkCoaches = new StackLayout();
+            svCoaches = new ScrollView { Orientation = ScrollOrientation.Horizontal, Content = stkCoaches };
+
+            var stkCoachesContent = new StackLayout { Orientation = StackOrientation.Vertical, Padding = new Thickness(0), Margin = new Thickness(0), Spacing = 0 };
+            stkCoachesContent.Children.Add(stkCoachesHeader);
+            stkCoachesContent.Children.Add(svCoaches);
+
+            frameCoaches = new Frame
+            {
+                HasShadow = false,
+                Padding = new Thickness(0),
+                Margin = new Thickness(0),
+                IsVisible = true,
+                CornerRadius = 0,
+                Content = stkCoachesContent
+            };
+
+            // History
+            lblStatsHeader = new Label
+            {
+                FontAttributes = FontAttributes.Bold,
+                FontSize = 22,
+                TextColor = Color.White,
+                Text = "History",
+                HorizontalOptions = LayoutOptions.FillAndExpand
+            };
+            stkStatsHeader = new StackLayout { Orientation = StackOrientation.Horizontal, Padding = new Thickness(5) };
+            stkStatsHeader.Children.Add(lblStatsHeader);
+
+            stkStats = new StackLayout();
+            svStats = new ScrollView { Orientation = ScrollOrientation.Horizontal, Content = stkStats };
+
+            lblViewMore = new CustomLabel
+            {
+                Text = "VIEW MORE",
+                FontAttributes = FontAttributes.Bold,
+                FontSize = 15,
+                HorizontalOptions = LayoutOptions.FillAndExpand,
+                HorizontalTextAlignment = TextAlignment.End,
+                Padding = new Thickness(5)
+            };
+
+            var stkStatsContent = new StackLayout { Orientation = StackOrientation.Vertical, Padding = new Thickness(0), Margin = new Thickness(0), Spacing = 0 };
+            stkStatsContent.Children.Add(stkStatsHeader);
+            stkStatsContent.Children.Add(svStats);
+            stkStatsContent.Children.Add(lblViewMore);
+
+            frameStats = new Frame
+            {
+                HasShadow = false,
+                Padding = new Thickness(0),
+                Margin = new Thickness(0),
+                IsVisible = true,
+                CornerRadius = 0,
+                Content = stkStatsContent
+            };
+
+            // Page
+            var stkContent = new StackLayout { Orientation = StackOrientation.Vertical, Padding = new Thickness(15), Spacing = 20 };
+            stkContent.Children.Add(frameInfo);
+            stkContent.Children.Add(frameRating);
+            stkContent.Children.Add(adRenderer);
+            stkContent.Children.Add(frameAwards);
+            stkContent.Children.Add(frameLineup);
+            stkContent.Children.Add(frameDraftPicks);
+            stkContent.Children.Add(frameCoaches);
+            stkContent.Children.Add(frameStats);
+
+            xLayout = new StackLayout { Orientation = StackOrientation.Vertical, Spacing = 0 };
+            xLayout.Children.Add(stkTop);
+            xLayout.Children.Add(stkContent);
+
+            sv = new ScrollView { Content = xLayout };
+
+            Content = sv;
+        }
+
+        #endregion
     }
 }

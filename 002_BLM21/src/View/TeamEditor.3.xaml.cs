@@ -9,6 +9,7 @@ using BLM21.Notifications;
 using BLM21.Renderer;
 using BLM21.Visual;
 using Xamarin.Forms;
+using Device = Xamarin.Forms.Device;
 using Xamarin.Forms.PlatformConfiguration;
 using Xamarin.Forms.PlatformConfiguration.AndroidSpecific;
 using Xamarin.Forms.Xaml;

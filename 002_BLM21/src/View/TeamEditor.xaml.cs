@@ -1,5 +1,4 @@
 using BasketballLegacyManager;
-using BasketballLegacyManager.Game;
 using BLM21.Control;
 using BLM21.Enumerable;
 using BLM21.Renderer;

@@ -1,18 +1,15 @@
 using BLM21.Control;
 using BLM21.Enumerable;
 using BLM21.Notifications;
-using BLM21.Query;
 using BLM21.Renderer;
 using BLM21.Visual;
 using LegacyCore.Model;
-using LegacyCore.Util;
 using Rg.Plugins.Popup.Services;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using static Xamarin.Essentials.Permissions;
 
 namespace BLM21.View
 {

@@ -2,7 +2,6 @@ using BasketballLegacyManager.Model;
 
 using BLM21.Control;
 using BLM21.Enumerable;
-using BLM21.Model;
 using BLM21.Renderer;
 using BLM21.Visual;
 
@@ -17,7 +16,7 @@ using System.Collections.Generic;
 using System.Linq;
 
 using Xamarin.Forms;
-using BasketballLegacyManager.Model.Enumerable;
+using Device = Xamarin.Forms.Device;
 
 namespace BLM21.View
 {
@@ -99,7 +98,7 @@ namespace BLM21.View
             {
                 foreach(var item in GameCards)
                 {
-                    GameControllerArray.AddRow(item.GetButtons().ToList());
+                    GameControllerArray.AddRow(item.GetButtons().ToList<IGameController>());
                 }
                 GameControllerArray.SetActive(0, 0);
             }

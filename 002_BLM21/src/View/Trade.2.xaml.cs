@@ -1,11 +1,9 @@
 using BLM21.Control;
 using BLM21.Enumerable;
-using BLM21.Finder;
 using BLM21.Notifications;
 using BLM21.Renderer;
 using BLM21.Visual;
 using LegacyCore.Model;
-using LegacyCore.Stat;
 using LegacyCore.Utils;
 using Rg.Plugins.Popup.Services;
 using System;
@@ -13,6 +11,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.CompilerServices;
 using Xamarin.Forms;
+using Device = Xamarin.Forms.Device;
 using Xamarin.Forms.Xaml;
 
 namespace BLM21.View {

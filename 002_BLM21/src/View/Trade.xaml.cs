@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using BasketballLegacyManager.Renderer;
 using BLM21.Control;
 using BLM21.Lists;
 using BLM21.Notifications;

@@ -2,8 +2,6 @@ using BLM21.Renderer;
 using BLM21.Visual;
 using BasketballLegacyManager;
 using BasketballLegacyManager.Model;
-using BasketballLegacyManager.Simulator;
-using BasketballLegacyManager.Utility;
 using FFImageLoading.Forms;
 using Xamarin.Essentials;
 using Xamarin.Forms;

@@ -1,7 +1,6 @@
 using BLM21.Control;
 using BLM21.Enumerable;
 using BLM21.Lists;
-using BLM21.Navigation;
 using BLM21.Notifications;
 using BLM21.Renderer;
 using BLM21.Visual;
@@ -560,6 +559,26 @@ namespace BLM21.View
                     SportLeague.Instance.ActiveRoster.DeletePick(pickTmp.Id);
                 }
             }
+        }
+
+        /// <summary>
+        /// Shows both teams again as they stand after the trade, so their cap space and contract
+        /// counts are read afresh.
+        /// </summary>
+        void SetActiveRoster()
+        {
+            topTeamTrade.SetTeam(TeamTop);
+            bottomTeamTrade.SetTeam(TeamBottom);
+        }
+
+        /// <summary>
+        /// Forgets the card last touched and the rows chosen in the trade list, whose players
+        /// have just changed teams.
+        /// </summary>
+        void ClearRoster()
+        {
+            LastTouched = null;
+            TradeList.ResetSelected(new List<int>());
         }
     }
 }

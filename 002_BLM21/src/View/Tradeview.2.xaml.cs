@@ -7,7 +7,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Xamarin.Forms.Xaml;
 using Xamarin.Essentials;
-using LegacyCore.Data;
 using BLM21.Control;
 using Firebase.Storage;
 using Rg.Plugins.Popup.Services;

@@ -21,6 +21,11 @@ namespace LegacyCore.Model
             return stats.Count == 0 ? null : stats.Aggregate((a, b) => a.Add(b));
         }
 
+        public LegacyStats GetThisYearStats(StatType type, LeagueId league)
+        {
+            return GetStats(type, league);
+        }
+
         /// <summary>
         /// The asking contract, shortened to what the team may offer, as "length x salary".
         /// </summary>
@@ -310,6 +315,15 @@ namespace LegacyCore.Model
         public int GetValue(LegacyContract contract)
         {
             return contract.GetContractValue(this);
+        }
+
+        /// <summary>
+        /// The trade value the athlete would have on the given contract instead of one paying
+        /// the given salary.
+        /// </summary>
+        public int GetValue(LegacyContract contract, float salary)
+        {
+            throw new NotImplementedException();
         }
 
         public bool HasBadContract()

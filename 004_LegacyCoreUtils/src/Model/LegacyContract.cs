@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using LegacyCore.Utils;
 
 namespace LegacyCore.Model
@@ -78,6 +79,19 @@ namespace LegacyCore.Model
         public abstract int GetBuyoutLength();
         public abstract int GetBuyoutSalary(int age);
         public abstract int GetContractValue(Athlete athlete);
+        /// <summary>
+        /// A copy that keeps the given share of the salary, as the receiving team of a trade with
+        /// retention would pay it: 0.75 keeps 75%.
+        /// </summary>
+        public LegacyContract CopyWithRetention(float percent)
+        {
+            LegacyContract copy = (LegacyContract)MemberwiseClone();
+            copy.Salaries = Salaries?.Select(x => (int)(x * percent)).ToArray();
+            copy.Salary = (int)(salary * percent);
+            copy.IsRetainedContract = true;
+            return copy;
+        }
+
         public bool IsRetainedContract { get; set; }
         public string PlayerName { get; set; }
 

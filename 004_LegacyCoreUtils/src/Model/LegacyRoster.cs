@@ -14,7 +14,7 @@ namespace LegacyCore.Model
         {
             throw new NotImplementedException();
         }
-        public string GetFace(int id, bool b)
+        public string GetFace(int id, bool b = false)
         {
             throw new NotImplementedException();
         }
@@ -147,6 +147,26 @@ namespace LegacyCore.Model
             throw new NotImplementedException();
         }
         public string GetLogo(string id)
+        {
+            throw new NotImplementedException();
+        }
+        public string GetLogo(int id)
+        {
+            throw new NotImplementedException();
+        }
+        public void SaveTeam(string content)
+        {
+            throw new NotImplementedException();
+        }
+        public void SaveJersey(string content)
+        {
+            throw new NotImplementedException();
+        }
+        public void DeleteRetired(int teamId)
+        {
+            throw new NotImplementedException();
+        }
+        public void SaveRetired(string content)
         {
             throw new NotImplementedException();
         }

@@ -18,6 +18,7 @@ namespace LegacyCore.Model
             OriginalName = name;
             Description = description;
             WinnerList = new List<int>();
+            History = new List<string>();
         }
 
         public AwardType AwardType { get; set; }
@@ -29,10 +30,16 @@ namespace LegacyCore.Model
         public string ShortDesc { get; set; }
         public List<int> WinnerList { get; set; }
 
+        /// <summary>
+        /// One line a winner, oldest first: "season,team id,winner name,trophy point".
+        /// </summary>
+        public List<string> History { get; set; }
+
         public void SetTrophy(LegacyTeam team)
         {
             WinnerList.Add(team.Id);
             team.TrophyList?.Add(this);
+            AddHistory(team.Id, team.City + " " + team.Name);
         }
 
         /// <summary>
@@ -43,12 +50,20 @@ namespace LegacyCore.Model
             WinnerList.Add(athlete.Id);
             Metadata = teamId;
             athlete.AddTrophy(this);
+            AddHistory(teamId, athlete.FullName);
         }
 
         public void SetTrophy(LegacyCoach coach)
         {
             WinnerList.Add(coach.Id);
             coach.AddTrophy(this);
+            AddHistory(coach.TeamId, coach.FullName);
+        }
+
+        private void AddHistory(int teamId, string name)
+        {
+            int year = SportLeague.Instance.Year;
+            History.Add(year + "-" + ((year + 1) % 100).ToString("00") + "," + teamId + "," + name.Replace(",", " ") + "," + GetTrophyPoint().Replace(",", " "));
         }
 
         protected virtual Athlete GetWinnerPlayer()

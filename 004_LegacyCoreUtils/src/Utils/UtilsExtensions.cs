@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.Linq;
 using LegacyCore.Model;
 
 namespace LegacyCore.Utils
@@ -40,6 +41,19 @@ namespace LegacyCore.Utils
         public static string GetString(this ContractStatus status)
         {
             return status.ToString().ToSpaceCapital();
+        }
+
+        /// <summary>
+        /// The country whose full name (GetFullName) this is.
+        /// </summary>
+        public static Country GetCountryFromLong(this string fullName)
+        {
+            return Enum<Country>.ToList().First(x => x.GetFullName() == fullName);
+        }
+
+        public static string GetString(this TeamResult result)
+        {
+            return result.ToString().ToSpaceCapital();
         }
 
         /// <summary>
