@@ -33,6 +33,32 @@ namespace LegacyCore.Model
             EndDate = new DateTime(EndingYear, 6, 30);
             Team = SportLeague.Instance.GetTeam(teamId);
         }
+        /// <summary>
+        /// Rebuilds a challenge from GetLoadString's content.
+        /// </summary>
+        public LegacyChallenge(string content)
+        {
+            string[] split = content.Split(SportLeague.Instance.SEPARATOR[0]);
+            type = (ChallengeType)Enum.Parse(typeof(ChallengeType), split[0]);
+            years = Convert.ToInt32(split[1]);
+            teamId = Convert.ToInt32(split[2]);
+            Id = Convert.ToInt32(split[3]);
+            Locked = Convert.ToBoolean(split[4]);
+            Success = Convert.ToBoolean(split[5]);
+            Expired = Convert.ToBoolean(split[6]);
+            EndingYear = SportLeague.Instance.Year + years;
+            EndDate = new DateTime(EndingYear, 6, 30);
+            Team = SportLeague.Instance.GetTeam(teamId);
+        }
+
+        /// <summary>
+        /// Type, seasons, team id, id, then the progression: locked, success, expired.
+        /// </summary>
+        public string GetLoadString()
+        {
+            return string.Join(SportLeague.Instance.SEPARATOR, type, years, teamId, Id, Locked, Success, Expired);
+        }
+
         public bool Locked { get; set; }
         public DateTime EndDate { get; set; }
         public int EndingYear { get; set; }

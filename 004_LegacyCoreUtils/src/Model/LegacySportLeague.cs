@@ -35,6 +35,15 @@ namespace LegacyCore.Model
             CUSTOM_TEAM_MIN_IDS = 1000;
             // Salaries are paid over the days of the regular season.
             SeasonDays = GetSeasonDayLength();
+            Rosters = new List<LegacyRosterItem>();
+            ResetState();
+        }
+
+        /// <summary>
+        /// Empties every list of the league's game and data.
+        /// </summary>
+        private void ResetState()
+        {
             TeamList = new List<LegacyTeam>();
             MinorTeamList = new List<LegacyTeam>();
             InternationalTeams = new List<LegacyTeam>();
@@ -64,7 +73,6 @@ namespace LegacyCore.Model
             TradeHistory = new List<LegacyTradeHistory>();
             DraftItemList = new List<LegacyDraftItem>();
             ContractAnswer = new List<string[]>();
-            Rosters = new List<LegacyRosterItem>();
         }
 
         /// <summary>
@@ -179,23 +187,74 @@ namespace LegacyCore.Model
         }
         public void Load()
         {
-            throw new NotImplementedException();
+            // Throws when the active roster can't be read; the app then falls back to Default.
+            LoadTeamAssets();
+            LoadTeams();
+            LoadChallenges();
         }
         public void UnLoad()
         {
-            throw new NotImplementedException();
+            // Back to a league with no game: the settings stay, every list of the game is emptied.
+            ResetState();
+            Year = YEAR;
+            Today = null;
+            DayManager = null;
+            UserTeam = null;
+            ActiveTeam = null;
+            MinorUserTeam = null;
+            MajorPlayoffs = null;
+            MinorPlayoffs = null;
+            Challenge = null;
+            Manager = null;
+            SaveFile = null;
+            TrophyManager = null;
+            Expansion = false;
+            GameOver = false;
+            DraftDone = false;
+            LotteryDone = false;
         }
         public void LoadTeamAssets()
         {
-            throw new NotImplementedException();
+            // The leagues with their divisions, then what the user made or edited in this roster.
+            Leagues = ActiveRoster.GetLines(LegacyRoster.LEAGUES).Select(x => Factory.LegacyLeague(x)).ToList();
+            foreach (LegacyDivision division in ActiveRoster.GetLines(LegacyRoster.DIVISIONS).Select(x => new LegacyDivision(x)))
+            {
+                Leagues.First(x => x.LeagueId == division.LeagueId).Divisions.Add(division);
+            }
+            CustomTeamList = ActiveRoster.GetLines(LegacyRoster.CUSTOM_TEAMS).Select(x => Factory.LegacyTeam(x)).ToList();
+            CustomPlayer = ActiveRoster.GetLines(LegacyRoster.CUSTOM_PLAYERS).Select(x => Factory.Athlete(x)).ToList();
+            EditedPlayer = CustomPlayer.Where(x => x.Edited && !x.Custom).ToList();
+            CustomRookie = ActiveRoster.GetLines(LegacyRoster.CUSTOM_ROOKIES).Select(x => Factory.LegacyRookie(x)).ToList();
+            EditedPick = ActiveRoster.GetLines(LegacyRoster.EDITED_PICKS).Select(x => Factory.LegacyPick(x)).ToList();
+            LoadTrophies();
         }
         public void LoadTeams()
         {
-            throw new NotImplementedException();
+            // The roster's teams with their players, jerseys and lineups; a team of the minor league goes
+            // to MinorTeamList.
+            TeamList = new List<LegacyTeam>();
+            MinorTeamList = new List<LegacyTeam>();
+            PlayerList = ActiveRoster.GetLines(LegacyRoster.PLAYERS).Select(x => Factory.Athlete(x)).ToList();
+            List<LegacyJersey> jerseys = ActiveRoster.GetLines(LegacyRoster.JERSEYS).Select(x => new LegacyJersey(x)).ToList();
+            foreach (LegacyTeam team in ActiveRoster.GetLines(LegacyRoster.TEAMS).Select(x => Factory.LegacyTeam(x)))
+            {
+                (team.LeagueId == LeagueId.Minor ? MinorTeamList : TeamList).Add(team);
+                team.Players = PlayerList.Where(x => x.TeamId == team.Id).ToList();
+                team.Jersey = jerseys.FirstOrDefault(x => x.TeamId == team.Id);
+                team.LineUp.BestLines(true, true, false);
+            }
         }
         public void LoadTrophies()
         {
-            throw new NotImplementedException();
+            // The trophies keep their original names unless the roster renames them.
+            if (TrophyManager == null)
+            {
+                TrophyManager = Factory.TrophyManager();
+            }
+            foreach (string[] record in ActiveRoster.GetLines(LegacyRoster.TROPHIES).Select(x => x.Split(SEPARATOR[0])))
+            {
+                TrophyManager.Trophies.Where(x => x.OriginalName == record[0]).ToList().ForEach(x => x.Name = record[1]);
+            }
         }
         public void Lottery(List<LegacyTeam> lotteryStanding)
         {
@@ -242,7 +301,14 @@ namespace LegacyCore.Model
         }
         public void SetActiveRoster(LegacyRoster roster, bool b = false)
         {
-            throw new NotImplementedException();
+            // With b the roster's data is loaded at once.
+            ActiveRoster = roster;
+            roster.SetActive(true);
+            if (b)
+            {
+                UnLoad();
+                Load();
+            }
         }
         public void SetExpansionTeam(Athlete[] selected)
         {

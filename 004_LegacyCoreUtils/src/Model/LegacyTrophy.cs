@@ -87,5 +87,13 @@ namespace LegacyCore.Model
         }
 
         public abstract void Award();
+
+        /// <summary>
+        /// The roster record of the trophy's name: the original name, then the name shown.
+        /// </summary>
+        public override string ToString()
+        {
+            return OriginalName + SportLeague.Instance.SEPARATOR + Name;
+        }
     }
 }
