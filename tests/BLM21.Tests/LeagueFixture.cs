@@ -8,7 +8,7 @@ using LegacyCore.Interface;
 using LegacyCore.Model;
 using LegacyCore.Utils;
 
-namespace BLM21.Tests
+namespace BLM21Tests
 {
     /// <summary>
     /// The file root of a test league: a new temporary folder.

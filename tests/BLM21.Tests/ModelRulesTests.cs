@@ -6,7 +6,7 @@ using LegacyCore.Model;
 using LegacyCore.Utils;
 using Xunit;
 
-namespace BLM21.Tests
+namespace BLM21Tests
 {
     /// <summary>
     /// The rules of the basketball model, on leagues built with new League(loader).

@@ -241,7 +241,11 @@ namespace LegacyCore.Model
                 (team.LeagueId == LeagueId.Minor ? MinorTeamList : TeamList).Add(team);
                 team.Players = PlayerList.Where(x => x.TeamId == team.Id).ToList();
                 team.Jersey = jerseys.FirstOrDefault(x => x.TeamId == team.Id);
-                team.LineUp.BestLines(true, true, false);
+                // The expansion slot holds no players and gets no lineup.
+                if (team.Players.Count > 0)
+                {
+                    team.LineUp.BestLines(true, true, false);
+                }
             }
         }
         public void LoadTrophies()

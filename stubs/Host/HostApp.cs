@@ -1,0 +1,86 @@
+// Stand-in for the phone's start of the app (Android's MainActivity): the platform services,
+// the registrations the app looks up, Controller.SetUp, then the app itself, started.
+using System;
+using BLM21.Control;
+using BLM21.Enumerable;
+using Xamarin.Forms;
+using Xamarin.Forms.Internals;
+using Device = Xamarin.Forms.Device;
+
+namespace BLM21.Host
+{
+    public static class HostApp
+    {
+        static readonly object gate = new object();
+        static bool platformReady;
+
+        /// <summary>
+        /// The platform services of the game registered for the app.
+        /// </summary>
+        public static HostHLM HLM { get; private set; }
+
+        /// <summary>
+        /// The full-screen ads registered for the app.
+        /// </summary>
+        public static HostAdInterstitial Ads { get; private set; }
+
+        /// <summary>
+        /// Starts the app as the phone does and gives it. The platform is set up and the services
+        /// registered once per process; each call makes and starts a new app.
+        /// </summary>
+        public static App Start()
+        {
+            SetUpPlatform();
+            // The phone's documents folder (SpecialFolder.MyDocuments, where the app keeps its
+            // rosters) lies in its storage, as on Android: home is a folder of BLM21_DATA.
+            string data = StandIns.DataFolder.Path;
+            Environment.SetEnvironmentVariable("BLM21_DATA", data);
+            Environment.SetEnvironmentVariable("HOME", System.IO.Path.Combine(data, "home"));
+            System.IO.Directory.CreateDirectory(System.IO.Path.Combine(data, "home", "Documents"));
+            Controller.SetUp(Platform.Android);
+            var app = new App();
+            app.SendStart();
+            return app;
+        }
+
+        /// <summary>
+        /// The page now shown: the main page, or the page on top when it is a navigation page
+        /// (also inside a flyout page's detail).
+        /// </summary>
+        public static Page CurrentPage(Application app)
+        {
+            Page page = app.MainPage;
+            while (true)
+            {
+                if (page is NavigationPage navigation && navigation.CurrentPage != null)
+                    page = navigation.CurrentPage;
+                else if (page is FlyoutPage flyout && flyout.Detail != null)
+                    page = flyout.Detail;
+                else
+                    return page;
+            }
+        }
+
+        static void SetUpPlatform()
+        {
+            lock (gate)
+            {
+                if (platformReady)
+                    return;
+
+                Device.PlatformServices = new HostPlatformServices();
+                Device.Info = new HostDeviceInfo();
+                Device.SetIdiom(TargetIdiom.Phone);
+                Device.SetFlowDirection(FlowDirection.LeftToRight);
+
+                HLM = new HostHLM();
+                Ads = new HostAdInterstitial();
+                DependencyService.RegisterSingleton<ISystemResourcesProvider>(new HostSystemResources());
+                DependencyService.RegisterSingleton<IHLM>(HLM);
+                DependencyService.RegisterSingleton<IAdInterstitial>(Ads);
+
+                platformReady = true;
+            }
+        }
+    }
+}

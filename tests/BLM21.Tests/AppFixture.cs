@@ -1,0 +1,69 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using BLM21;
+using BLM21.Host;
+using Rg.Plugins.Popup.Services;
+using Xamarin.Forms;
+using View = Xamarin.Forms.View;
+using Xunit;
+
+namespace BLM21Tests
+{
+    /// <summary>
+    /// The app's tests share the process-wide app state (Controller, SportLeague.Instance), so
+    /// they run one at a time.
+    /// </summary>
+    [CollectionDefinition("App", DisableParallelization = true)]
+    public class AppCollection
+    {
+    }
+
+    /// <summary>
+    /// Starts the app through the host, as the phone does, on a storage folder of its own.
+    /// </summary>
+    internal static class AppFixture
+    {
+        public static string NewDataFolder()
+        {
+            string data = Directory.CreateTempSubdirectory("blm21-app-").FullName;
+            Environment.SetEnvironmentVariable("BLM21_DATA", data);
+            return data;
+        }
+
+        public static App Start()
+        {
+            while (PopupNavigation.Instance.PopupStack.Count > 0)
+            {
+                PopupNavigation.Instance.PopAsync().Wait();
+            }
+            return HostApp.Start();
+        }
+
+        /// <summary>
+        /// Every element below the given one, depth first.
+        /// </summary>
+        public static IEnumerable<Element> Descendants(Element element)
+        {
+            foreach (Element child in ((IElementController)element).LogicalChildren)
+            {
+                yield return child;
+                foreach (Element below in Descendants(child))
+                {
+                    yield return below;
+                }
+            }
+        }
+
+        /// <summary>
+        /// Taps the first view holding a tap gesture whose label shows the text.
+        /// </summary>
+        public static void Tap(Page page, string text)
+        {
+            View view = Descendants(page).OfType<View>().First(x => x.GestureRecognizers.OfType<TapGestureRecognizer>().Any()
+                && Descendants(x).OfType<Label>().Any(y => y.Text == text));
+            view.GestureRecognizers.OfType<TapGestureRecognizer>().First().SendTapped(view);
+        }
+    }
+}
