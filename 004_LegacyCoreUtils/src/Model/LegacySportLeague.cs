@@ -8,7 +8,7 @@ using LegacyCore.Utils;
 
 namespace LegacyCore.Model
 {
-    public abstract class LegacySportLeague : SportLeague
+    public abstract partial class LegacySportLeague : SportLeague
     {
         /// <summary>
         /// Every list starts empty and the generator exists before the derived constructor runs.
@@ -280,10 +280,6 @@ namespace LegacyCore.Model
         {
             throw new NotImplementedException();
         }
-        public void NewGame(int teamId, List<LegacyTeam> teams, LegacyConfig config, bool expansion = false, LegacyChallenge challenge = null)
-        {
-            throw new NotImplementedException();
-        }
         public List<LegacyPick> PickList { get; set; }
         public List<LegacyCoach> ReorientingCoaches { get; set; }
         public List<Athlete> Retired { get; set; }
@@ -318,10 +314,6 @@ namespace LegacyCore.Model
         {
             throw new NotImplementedException();
         }
-        public void Sim(int dayId)
-        {
-            throw new NotImplementedException();
-        }
         public List<LegacyTournament> Tournaments { get; set; }
         public bool Trade(LegacyTeam one, LegacyTeam two, List<Athlete> playerOne, List<Athlete> playerTwo, List<LegacyPick> pickOne, List<LegacyPick> pickTwo)
         {
@@ -330,10 +322,6 @@ namespace LegacyCore.Model
         public List<LegacyTradeHistory> TradeHistory { get; set; }
         public List<Athlete> WatchList { get; set; }
         public LegacyChallenge Challenge { get; set; }
-        public LegacyGame IsGame(int teamId, LegacyDay day, bool b = true)
-        {
-            throw new NotImplementedException();
-        }
         public int SeasonDayId { get; set; }
         public int SeasonDays { get; set; }
         public void SignPlayer(Athlete player, LegacyContract contract)
@@ -416,10 +404,6 @@ namespace LegacyCore.Model
             IEnumerable<int> ids = PlayerList.Select(x => x.Id).Concat(RookieList.Select(x => x.Id)).Concat(CoachList.Select(x => x.Id))
                 .Concat(ScoutList.Select(x => x.Id)).Concat(Retired.Select(x => x.Id)).Concat(RetiredCoaches.Select(x => x.Id));
             return ids.DefaultIfEmpty(0).Max() + 1;
-        }
-        public (string firstName, string lastName) GetNameFromCountry(Country country)
-        {
-            throw new NotImplementedException();
         }
         /// <summary>
         /// Team ids from this one up belong to no club: free agents and other pools.
