@@ -7,11 +7,99 @@ namespace LegacyCore.Model
 {
     public abstract partial class LegacySportLeague
     {
+        /// <summary>
+        /// Simulates the days from Today up to the day before dayId, then makes dayId Today. Each
+        /// simulated day plays its games, runs its events, heals the injured, sets the AI
+        /// lineups and charges each team's daily salary. A dayId past the last day of the
+        /// calendar moves the league into the new year.
+        /// </summary>
         public void Sim(int dayId)
         {
-            throw new NotImplementedException();
+            LegacyDay last = DayManager.DayList.Last();
+            while (Today.Id < Math.Min(dayId, last.Id + 1))
+            {
+                if (!Today.Simmed)
+                {
+                    SimDay(Today);
+                }
+                if (Today.Id == last.Id)
+                {
+                    break;
+                }
+                SetToday(DayManager.DayList[Today.Id - DayManager.DayList[0].Id + 1]);
+            }
+
+            if (dayId > last.Id)
+            {
+                NewYear();
+            }
         }
+
+        /// <summary>
+        /// The game the team plays on the day, or null. With b, only a game not yet played.
+        /// </summary>
         public LegacyGame IsGame(int teamId, LegacyDay day, bool b = true)
+        {
+            return GetGames(day).FirstOrDefault(x => (x.Home.Id == teamId || x.Away.Id == teamId) && !(b && x.Simmed));
+        }
+
+        /// <summary>
+        /// The games of the league's calendar and of its playoffs on the day.
+        /// </summary>
+        private IEnumerable<LegacyGame> GetGames(LegacyDay day)
+        {
+            IEnumerable<LegacyGame> playoffs = new[] { MajorPlayoffs, MinorPlayoffs }.Where(x => x != null)
+                .SelectMany(x => x.PlayoffList).SelectMany(x => x.Games);
+            // Playoff series are dated with the season's starting year, so days match on the
+            // month and the day.
+            return GameList.Where(x => x.Date.Date == day.Date.Date)
+                .Concat(playoffs.Where(x => x.Date.Month == day.Date.Month && x.Date.Day == day.Date.Day));
+        }
+
+        private void SimDay(LegacyDay day)
+        {
+            foreach (LegacyGame game in GetGames(day).Where(x => !x.Simmed).ToList())
+            {
+                game.Play();
+            }
+
+            day.RunEvents();
+
+            foreach (Athlete athlete in PlayerList)
+            {
+                athlete.Injuries.RemoveAll(x => x.GetTimeLeft(day.Date.AddDays(1)) == 0);
+            }
+
+            // The AI teams put their healthy best players on the floor for the next day.
+            foreach (LegacyTeam team in TeamList.Concat(MinorTeamList).Where(x => x.Id != UserTeam.Id && x.Players.Count > 0))
+            {
+                team.LineUp.BestLines(true, true);
+            }
+
+            // Salaries are charged for the days of the regular season.
+            if (day.Date >= GetSeasonStartDay() && SeasonDayId < SeasonDays)
+            {
+                foreach (LegacyTeam team in TeamList.Concat(MinorTeamList))
+                {
+                    team.CompileDailySalaryCap();
+                }
+                SeasonDayId++;
+            }
+
+            day.Simmed = true;
+        }
+
+        private void SetToday(LegacyDay day)
+        {
+            Today = day;
+            DayManager.Today = day;
+            DayManager.DayId = day.Id;
+        }
+
+        /// <summary>
+        /// The off-season rollover into the next league year.
+        /// </summary>
+        private void NewYear()
         {
             throw new NotImplementedException();
         }

@@ -79,10 +79,6 @@ namespace LegacyCore.Model
         /// Every scout of the league, hired or not.
         /// </summary>
         public List<LegacyScout> ScoutList { get; set; }
-        public bool Trade(bool force, LegacyTradeOffer offer, List<float> retentionOne, List<float> retentionTwo)
-        {
-            throw new NotImplementedException();
-        }
         public LeagueId ActiveLeague { get; set; }
         public LegacyRoster ActiveRoster { get; set; }
         public LegacyTeam ActiveTeam { get; set; }
@@ -145,10 +141,6 @@ namespace LegacyCore.Model
             // With b, a retired player is found too.
             return GetPlayer(id) ?? (b ? GetRetired(id) : null);
         }
-        public Athlete GetPlayerFromPickId(int pickId)
-        {
-            throw new NotImplementedException();
-        }
         public List<Athlete> GetPlayerList(int teamId)
         {
             return PlayerList.Where(x => x.TeamId == teamId).ToList();
@@ -180,10 +172,6 @@ namespace LegacyCore.Model
         public LegacyTeam GetTeamAndCustom(int id)
         {
             return GetTeam(id) ?? CustomTeamList.FirstOrDefault(x => x.Id == id);
-        }
-        public void InvalidateOfferSheet(Athlete player, LegacyContract contract)
-        {
-            throw new NotImplementedException();
         }
         public void Load()
         {
@@ -276,10 +264,6 @@ namespace LegacyCore.Model
         public int MAX_YEAR_DEFAULT { get; set; }
         public int MIN_COACH_YEAR { get; set; }
         public LegacyTeam MinorUserTeam { get; set; }
-        public void Mouvement(LegacyTeam team, LegacyTeam minorTeam, List<Athlete> up, List<Athlete> down, bool b1, bool b2)
-        {
-            throw new NotImplementedException();
-        }
         public List<LegacyPick> PickList { get; set; }
         public List<LegacyCoach> ReorientingCoaches { get; set; }
         public List<Athlete> Retired { get; set; }
@@ -315,23 +299,11 @@ namespace LegacyCore.Model
             throw new NotImplementedException();
         }
         public List<LegacyTournament> Tournaments { get; set; }
-        public bool Trade(LegacyTeam one, LegacyTeam two, List<Athlete> playerOne, List<Athlete> playerTwo, List<LegacyPick> pickOne, List<LegacyPick> pickTwo)
-        {
-            throw new NotImplementedException();
-        }
         public List<LegacyTradeHistory> TradeHistory { get; set; }
         public List<Athlete> WatchList { get; set; }
         public LegacyChallenge Challenge { get; set; }
         public int SeasonDayId { get; set; }
         public int SeasonDays { get; set; }
-        public void SignPlayer(Athlete player, LegacyContract contract)
-        {
-            throw new NotImplementedException();
-        }
-        public bool Trade(LegacyTradeOffer offer)
-        {
-            throw new NotImplementedException();
-        }
         public int USERTEAM { get; set; }
         public int YearStartingMonth { get; set; }
         public void SetDefaultSalaryCap(int salaryCap, int upperLimit, float ratio)
