@@ -289,6 +289,13 @@ namespace LegacyCore.Utils
 
     public enum InjuryType
     {
+        AnkleSprain,
+        HamstringStrain,
+        KneeSprain,
+        BackSpasms,
+        Concussion,
+        BrokenHand,
+        TornLigament
     }
 
     /// <summary>

@@ -40,6 +40,12 @@ namespace BLM21.Host
             Controller.SetUp(Platform.Android);
             var app = new App();
             app.SendStart();
+            Show(app.MainPage);
+            app.PropertyChanged += (s, e) =>
+            {
+                if (e.PropertyName == nameof(Application.MainPage))
+                    Show(app.MainPage);
+            };
             return app;
         }
 
@@ -59,6 +65,46 @@ namespace BLM21.Host
                 else
                     return page;
             }
+        }
+
+        /// <summary>
+        /// What the phone does when a page comes on screen: it tells the page it appears, and
+        /// the page shown inside it (a navigation page's top page, a flyout page's detail), and
+        /// follows the pushes, pops and detail changes that replace it.
+        /// </summary>
+        static void Show(Page page)
+        {
+            if (page == null)
+                return;
+            ((IPageController)page).SendAppearing();
+            if (page is NavigationPage navigation)
+            {
+                navigation.Pushed -= OnPushed;
+                navigation.Pushed += OnPushed;
+                navigation.Popped -= OnPopped;
+                navigation.Popped += OnPopped;
+                Show(navigation.CurrentPage);
+            }
+            else if (page is FlyoutPage flyout)
+            {
+                flyout.PropertyChanged -= OnFlyoutChanged;
+                flyout.PropertyChanged += OnFlyoutChanged;
+                Show(flyout.Detail);
+            }
+        }
+
+        static void OnPushed(object sender, NavigationEventArgs e) => Show(e.Page);
+
+        static void OnPopped(object sender, NavigationEventArgs e)
+        {
+            ((IPageController)e.Page).SendDisappearing();
+            Show(((NavigationPage)sender).CurrentPage);
+        }
+
+        static void OnFlyoutChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
+        {
+            if (e.PropertyName == nameof(FlyoutPage.Detail))
+                Show(((FlyoutPage)sender).Detail);
         }
 
         static void SetUpPlatform()

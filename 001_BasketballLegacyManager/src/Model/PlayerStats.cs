@@ -214,6 +214,7 @@ namespace BasketballLegacyManager.Model
                 PlusMinus = this.PlusMinus + (stats as PlayerStats).PlusMinus,
                 Minutes = this.Minutes + (stats as PlayerStats).Minutes,
                 GamePlayed = this.GamePlayed + (stats as PlayerStats).GamePlayed,
+                Points = this.Points + (stats as PlayerStats).Points,
                 Assists = this.Assists + (stats as PlayerStats).Assists,
                 OffensiveRebounds = this.OffensiveRebounds + (stats as PlayerStats).OffensiveRebounds,
                 DefensiveRebounds = this.DefensiveRebounds + (stats as PlayerStats).DefensiveRebounds,

@@ -233,9 +233,31 @@ namespace LegacyCore.Model
             Trophy.Add(trophy);
         }
 
+        /// <summary>
+        /// Releases the athlete from his team: the team keeps the buyout (Contract.GetBuyoutLength
+        /// years at GetBuyoutSalary) as dead cap, the buyout is recorded in TeamBuyout and he
+        /// becomes an unrestricted free agent.
+        /// </summary>
         public void Buyout()
         {
-            throw new NotImplementedException();
+            LegacyTeam team = GetTeam();
+            LegacySportLeague league = SportLeague.Instance;
+            if (team == null || !HasValidContract())
+            {
+                return;
+            }
+            LegacyContract dead = league.Factory.Contract(team.Id, Contract.GetBuyoutLength(), Contract.GetBuyoutSalary(Age));
+            dead.PlayerName = FullName;
+            team.DeadCapSpace.Add(dead);
+            TeamBuyout.Add((team.Id, league.Year));
+            league.LeaveTeam(this, team);
+            Contract = null;
+            AskingContract = null;
+            TeamId = league.UFA_TEAM_ID;
+            ContractStatus = ContractStatus.FreeAgent;
+            OnBecomingFreeAgent();
+            AddHistory(HistoryTransaction.Buyout, league.Today?.Date ?? DateTime.Now, "Bought out by " + team.CityName);
+            league.UpdateLineup(team, false);
         }
 
         /// <summary>
@@ -277,9 +299,15 @@ namespace LegacyCore.Model
             return AskingContract;
         }
 
+        /// <summary>
+        /// The cheapest of the asked deals of 1 to length years: a contract of that length at
+        /// its asked salary.
+        /// </summary>
         public LegacyContract GetMinAsk(int length)
         {
-            throw new NotImplementedException();
+            LegacyContract ask = GetAskContract();
+            int years = Enumerable.Range(1, Math.Max(1, length)).OrderBy(x => ask.GetSalary(x - 1)).First();
+            return SportLeague.Instance.Factory.Contract(TeamId, years, ask.GetSalary(years - 1));
         }
 
         /// <summary>
@@ -323,7 +351,9 @@ namespace LegacyCore.Model
         /// </summary>
         public int GetValue(LegacyContract contract, float salary)
         {
-            throw new NotImplementedException();
+            TradeAI ai = SportLeague.Instance.TradeAI;
+            LegacyContract paying = contract.Salary > 0 ? contract.CopyWithRetention(salary / contract.Salary) : contract;
+            return Value + ai.GetValue(this, contract) - ai.GetValue(this, paying);
         }
 
         public bool HasBadContract()
@@ -336,9 +366,13 @@ namespace LegacyCore.Model
             return Contract != null && !Contract.IsExpired();
         }
 
+        /// <summary>
+        /// An offer is enough when it pays at least 90% of the salary asked for its length (the
+        /// AI offers 90% to 99% of the ask).
+        /// </summary>
         public bool IsOfferEnough(LegacyContract contract)
         {
-            throw new NotImplementedException();
+            return contract.Salary >= GetAskContract().GetSalary(Math.Max(1, contract.Length) - 1) * 0.9f;
         }
 
         public bool IsRFA()
@@ -354,9 +388,15 @@ namespace LegacyCore.Model
             return HasValidContract() && TeamId != SportLeague.Instance.UFA_TEAM_ID;
         }
 
+        /// <summary>
+        /// The qualifying offer of the team to its restricted free agent: he stays its qualified
+        /// RFA, with his asking contract, until he signs or his rights end.
+        /// </summary>
         public void Qualify()
         {
-            throw new NotImplementedException();
+            ContractStatus = ContractStatus.Qualified;
+            GetAskContract();
+            AddHistory(HistoryTransaction.Option, SportLeague.Instance.Today?.Date ?? DateTime.Now, "Qualifying offer from " + GetTeam()?.CityName);
         }
 
         public LegacyStats ThisYearStats(LeagueId league)

@@ -50,6 +50,17 @@ namespace LegacyCore.Model
             AwayPlayer = new List<Athlete>();
             UserPlayer = new List<Athlete>();
         }
+        /// <summary>
+        /// An alert that the team's athlete got injured or, with healthy, is back from injury.
+        /// </summary>
+        public LegacyAlert(int dayId, Athlete athlete, LegacyTeam team, bool healthy) : this(dayId, null, athlete, false)
+        {
+            IsContract = false;
+            IsInjury = true;
+            IsInjuryHealty = healthy;
+            AwayTeam = team;
+        }
+
         public int DayID { get; set; }
         public bool IsTrade { get; set; }
         public bool IsInjury { get; set; }

@@ -100,5 +100,29 @@ namespace LegacyCore.Model
         public bool ScoutingAllowed { get; set; }
         public bool Simmed { get; set; }
         public bool Trade { get; set; }
+
+        /// <summary>
+        /// Runs the day's events once its games are played: the AI's pre-season and main
+        /// free-agency passes, a trade offer to the user's team in the trade period, the answers to
+        /// contract offers and the mid-season coach firing. Each hook checks the date itself.
+        /// </summary>
+        internal void RunEvents()
+        {
+            OnPreSeasonTrade();
+            OnPreSeasonFreeAgency();
+            OnMainFreeAgencyPeriod();
+            if (Trade)
+            {
+                OnTradeOfferSendToUserTeam();
+            }
+            if (IsContractAnsweringPeriod())
+            {
+                SportLeague.Instance.AnswerContractOffers();
+            }
+            if (IsSeasonCoachFiringPeriod())
+            {
+                SportLeague.Instance.MidSeasonCoachFiring();
+            }
+        }
     }
 }

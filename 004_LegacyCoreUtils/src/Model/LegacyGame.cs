@@ -96,10 +96,12 @@ namespace LegacyCore.Model
         public LegacyTeam Home { get; set; }
         public DateTime Date { get; set; }
         public List<LegacyGameEvent> Events { get; set; }
-        public void Forfeit(LegacyTeam team)
-        {
-            throw new NotImplementedException();
-        }
+
+        /// <summary>
+        /// Gives the game to the other team by the sport's forfeit score, then compiles the
+        /// result like a played game (Simmed is set).
+        /// </summary>
+        public abstract void Forfeit(LegacyTeam team);
         public string GameDescription { get; set; }
 
         /// <summary>
@@ -139,10 +141,12 @@ namespace LegacyCore.Model
         }
         public LeagueId LeagueId { get; set; }
         public bool OT { get; set; }
-        public void Play()
-        {
-            throw new NotImplementedException();
-        }
+
+        /// <summary>
+        /// Plays the whole game: Events, the scores, OT, Winner and ThreeStars. It leaves Simmed
+        /// unset, so that the play-by-play page can show the game live; CompileStats records it.
+        /// </summary>
+        public abstract void Play();
         public int ScoreAway { get; set; }
         public int ScoreHome { get; set; }
         public bool Simmed { get; set; }
@@ -154,9 +158,11 @@ namespace LegacyCore.Model
         /// team }.
         /// </summary>
         public List<int[]> ThreeStars { get; set; }
-        public void CompileStats()
-        {
-            throw new NotImplementedException();
-        }
+
+        /// <summary>
+        /// Records the played game (played first when it was not) into the players', teams' and
+        /// coaches' stats and sets Simmed; a game already Simmed is left as it is.
+        /// </summary>
+        public abstract void CompileStats();
     }
 }

@@ -60,14 +60,21 @@ namespace LegacyCore.Model
         {
             foreach (LegacyGame game in GetGames(day).Where(x => !x.Simmed).ToList())
             {
-                game.Play();
+                game.CompileStats();
+                Injure(game, day);
             }
 
+            // Values, needs and trade blocks are set again before the AI deals.
+            TradeAI.SetTradeBlocks();
             day.RunEvents();
 
-            foreach (Athlete athlete in PlayerList)
+            foreach (Athlete athlete in PlayerList.Where(x => x.Injured))
             {
                 athlete.Injuries.RemoveAll(x => x.GetTimeLeft(day.Date.AddDays(1)) == 0);
+                if (!athlete.Injured && IsUserAthlete(athlete))
+                {
+                    Notifications.Add(new LegacyAlert(day.Id + 1, athlete, athlete.GetTeam(), true));
+                }
             }
 
             // The AI teams put their healthy best players on the floor for the next day.
@@ -87,6 +94,39 @@ namespace LegacyCore.Model
             }
 
             day.Simmed = true;
+        }
+
+        /// <summary>
+        /// Each player of the game may get hurt: at the normal frequency (GameConfig.InjuryFrequency
+        /// 2) a one in 450 chance for the soundest health (0), rising with Health. The user's team
+        /// is told the next day.
+        /// </summary>
+        private void Injure(LegacyGame game, LegacyDay day)
+        {
+            if (!game.Injury || !GameConfig.Injury || GameConfig.InjuryFrequency <= 0)
+            {
+                return;
+            }
+            foreach (Athlete athlete in game.AthleteHomeList.Concat(game.AthleteAwayList).Where(x => !x.Injured))
+            {
+                if (Generator.NextDouble() * 900 < GameConfig.InjuryFrequency * (1 + athlete.Health))
+                {
+                    List<InjuryType> types = Enum<InjuryType>.ToList();
+                    int type = Generator.Next(types.Count);
+                    // The worse the injury type, the longer the recovery: up to a week for the
+                    // first, up to three months for the last.
+                    athlete.Injuries.Add(new LegacyInjury { Date = day.Date, InjuryType = types[type], Recovery = Generator.Next(1, 8 + type * 14) });
+                    if (IsUserAthlete(athlete))
+                    {
+                        Notifications.Add(new LegacyAlert(day.Id + 1, athlete, athlete.GetTeam(), false));
+                    }
+                }
+            }
+        }
+
+        private bool IsUserAthlete(Athlete athlete)
+        {
+            return athlete.TeamId == UserTeam.Id || (MinorUserTeam != null && athlete.TeamId == MinorUserTeam.Id);
         }
 
         private void SetToday(LegacyDay day)

@@ -395,9 +395,12 @@ namespace LegacyCore.Model
         {
             return PlayerList.FirstOrDefault(x => x.Id == id);
         }
+        /// <summary>
+        /// The unrestricted free agents and the restricted ones still held by their team.
+        /// </summary>
         public List<Athlete> GetFreeAgents()
         {
-            return PlayerList.Where(x => x.TeamId == UFA_TEAM_ID).ToList();
+            return PlayerList.Where(x => x.TeamId == UFA_TEAM_ID || (!x.HasValidContract() && x.IsRFA())).ToList();
         }
         public abstract void SetInstance(LegacySportLeague league, IFileLoader fileLoader);
         public abstract void CoachSigning();
