@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using BasketballLegacyManager.Model;
 using BLM21;
@@ -33,8 +34,10 @@ namespace BLM21Tests
             PressedEffect.GetCommand(view).Execute(PressedEffect.GetCommandParameter(view));
         }
 
-        [Fact]
-        public void A_classic_career_started_through_the_pages_reaches_the_office_with_a_full_schedule()
+        /// <summary>
+        /// Starts a classic career through the pages with the eighth team by city.
+        /// </summary>
+        internal static App StartCareer()
         {
             AppFixture.NewDataFolder();
             App app = AppFixture.Start();
@@ -46,6 +49,15 @@ namespace BLM21Tests
             AppFixture.Tap(HostApp.CurrentPage(app), chosen.CityName.ToUpper());
             Click(Assert.IsType<Alert>(PopupNavigation.Instance.PopupStack.Last()), "START CAREER");
             Click(Assert.IsType<Settings>(HostApp.CurrentPage(app)), "START CAREER");
+            Assert.Equal(chosen.Id, SportLeague.Instance.UserTeam.Id);
+            return app;
+        }
+
+        [Fact]
+        public void A_classic_career_started_through_the_pages_reaches_the_office_with_a_full_schedule()
+        {
+            App app = StartCareer();
+            LegacyTeam chosen = SportLeague.Instance.UserTeam;
             Assert.IsType<Office>(HostApp.CurrentPage(app));
             Assert.IsType<MasterPage>(app.MainPage);
             // September 1: trading is open, the draft is not.
@@ -54,7 +66,6 @@ namespace BLM21Tests
             Assert.False(shown("Trade History"));
             Assert.False(shown("Draft"));
             LegacySportLeague league = SportLeague.Instance;
-            Assert.Same(chosen, league.UserTeam);
             Assert.Equal(30, league.TeamList.Count);
             Assert.Equal(0, league.Today.Id);
             Assert.Same(league.DayManager.DayList[0], league.Today);
@@ -69,6 +80,43 @@ namespace BLM21Tests
                 Assert.NotNull(((Team)team).HeadCoach);
                 Assert.True(team.LineUp.IsValid());
             });
+        }
+    
+        [Fact]
+        public void Simulating_days_plays_their_games_and_moves_today_standings_and_stats()
+        {
+            StartCareer();
+            LegacySportLeague league = SportLeague.Instance;
+            LegacyDay opening = league.DayManager.DayList.First(x => x.Date == new DateTime(league.Year, 10, 16));
+            while (league.Today.Id < opening.Id)
+            {
+                league.Sim(league.Today.Id + 1);
+            }
+            List<LegacyGame> games = league.GameList.Where(x => x.Date == opening.Date).ToList();
+            Assert.All(games, x => Assert.False(x.Simmed));
+
+            league.Sim(league.Today.Id + 1);
+
+            Assert.Equal(opening.Id + 1, league.Today.Id);
+            Assert.All(games, x => Assert.True(x.Simmed && x.ScoreHome != x.ScoreAway));
+            Assert.Equal(games.Count, league.TeamList.Sum(x => ((TeamStats)x.Stats).Win));
+            LegacyGame game = games[0];
+            Assert.Equal(1, game.Winner.Stats.GamePlayed);
+            Assert.Equal(game.Winner, league.GetStanding(new List<LegacyTeam> { game.Home, game.Away })[0]);
+            Assert.All(game.AthleteHomeList, x => Assert.Equal(1, x.ThisYearStats(game.LeagueId).GamePlayed));
+        }
+
+        [Fact]
+        public void The_regular_season_simulates_to_its_last_day()
+        {
+            StartCareer();
+            LegacySportLeague league = SportLeague.Instance;
+            LegacyDay end = league.DayManager.DayList.First(x => x.Date == new DateTime(league.Year + 1, 4, 11));
+
+            league.Sim(end.Id);
+
+            Assert.All(league.GameList, x => Assert.True(x.Simmed));
+            Assert.All(league.TeamList, x => Assert.Equal(league.GamePerSeason, x.Stats.GamePlayed));
         }
     }
 }
