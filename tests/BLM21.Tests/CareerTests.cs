@@ -77,7 +77,7 @@ namespace BLM21Tests
             {
                 Assert.Equal(league.GamePerSeason, league.GameList.Count(x => x.Home == team || x.Away == team));
                 Assert.InRange(league.GameList.Count(x => x.Home == team), league.GamePerSeason / 2 - 1, league.GamePerSeason / 2 + 1);
-                Assert.NotNull(((Team)team).HeadCoach);
+                Assert.All(((Team)team).Coaches, x => Assert.NotNull(x));
                 Assert.True(team.LineUp.IsValid());
             });
         }

@@ -210,13 +210,14 @@ namespace BasketballLegacyManager.Model
             foreach (Team team in TeamList)
             {
                 // Slots 0..2 are the head, associate and assistant coaches. Slot 0 gets the major
-                // head coach role and the rest get the assistant role.
+                // head coach role and the rest get the assistant role. A hired assistant takes the
+                // assistant slot (2) first, so the second pass checks slot 2 and the third slot 1.
                 for (int i = 0; i < 3; i++)
                 {
                     // This list is rebuilt on every slot, so removing a goodness below does not
                     // carry over to the team's other slots.
                     List<CoachingGoodness> testGoodness = new List<CoachingGoodness>() { CoachingGoodness.Bad, CoachingGoodness.Average, CoachingGoodness.Good };
-                    if (team.Coaches[i] == null)
+                    if (team.Coaches[i == 0 ? 0 : 3 - i] == null)
                     {
                         CoachingGoodness goodness;
                         CoachingRole role = i == 0 ? CoachingRole.MajorHeadCoach : CoachingRole.MajorAssistantCoach;
