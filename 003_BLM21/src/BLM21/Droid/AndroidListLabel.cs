@@ -24,7 +24,7 @@ namespace BLM21.Droid
             DP = this.Resources.DisplayMetrics.Density;
         }
 
-        protected override void OnElementChanged(ElementChangedEventArgs<View> e)
+        protected override void OnElementChanged(ElementChangedEventArgs<Xamarin.Forms.View> e)
         {
             base.OnElementChanged(e);
 
@@ -35,9 +35,9 @@ namespace BLM21.Droid
             var fontAttributes = element.FontAttributes;
 
             TextView.Text = element.Text;
-            TextView.LayoutParameters = new Android.Widget.LinearLayout.LayoutParams(Android.Views.ViewGroup.LayoutParams.WrapContent, Android.Views.ViewGroup.LayoutParams.MatchParent);
+            TextView.LayoutParameters = new global::Android.Widget.LinearLayout.LayoutParams(global::Android.Views.ViewGroup.LayoutParams.WrapContent, global::Android.Views.ViewGroup.LayoutParams.MatchParent);
             TextView.SetTextColor(element.TextColor.ToAndroid());
-            TextView.SetTextSize(Android.Util.ComplexUnitType.Sp, (float)element.FontSize);
+            TextView.SetTextSize(global::Android.Util.ComplexUnitType.Sp, (float)element.FontSize);
 
             if (element.AutoSize)
             {
@@ -51,11 +51,11 @@ namespace BLM21.Droid
 
             if (align == TextAlignment.Center)
             {
-                TextView.Gravity = Android.Views.GravityFlags.Center;
+                TextView.Gravity = global::Android.Views.GravityFlags.Center;
             }
             else if (align == TextAlignment.End)
             {
-                TextView.Gravity = Android.Views.GravityFlags.End;
+                TextView.Gravity = global::Android.Views.GravityFlags.End;
             }
 
             if (fontAttributes == FontAttributes.Bold)
@@ -67,7 +67,7 @@ namespace BLM21.Droid
             {
                 TextView.SetPadding(ToDP(6), ToDP(3), ToDP(6), ToDP(3));
 
-                var circle = new Android.Graphics.Drawables.GradientDrawable();
+                var circle = new global::Android.Graphics.Drawables.GradientDrawable();
                 // The eight values are x and y radii for the four corners, giving 8 dp on every
                 // corner.
                 circle.SetCornerRadii(new float[] { ToDP(8), ToDP(8), ToDP(8), ToDP(8), ToDP(8), ToDP(8), ToDP(8), ToDP(8) });
@@ -76,9 +76,9 @@ namespace BLM21.Droid
 
                 // The badge sits in a centred full-size layout so the text view can wrap its
                 // content and the rounded background covers only the text.
-                var layout = new Android.Widget.LinearLayout(Context);
-                layout.LayoutParameters = new Android.Widget.LinearLayout.LayoutParams(Android.Views.ViewGroup.LayoutParams.MatchParent, Android.Views.ViewGroup.LayoutParams.MatchParent);
-                layout.SetGravity(Android.Views.GravityFlags.Center);
+                var layout = new global::Android.Widget.LinearLayout(Context);
+                layout.LayoutParameters = new global::Android.Widget.LinearLayout.LayoutParams(global::Android.Views.ViewGroup.LayoutParams.MatchParent, global::Android.Views.ViewGroup.LayoutParams.MatchParent);
+                layout.SetGravity(global::Android.Views.GravityFlags.Center);
                 layout.AddView(TextView);
 
                 SetNativeControl(layout);
@@ -107,7 +107,7 @@ namespace BLM21.Droid
                 TextView.Text = (Element as ListLabel).Text;
                 // The layout parameters are reset to the same values used when the view is
                 // created.
-                TextView.LayoutParameters = new Android.Widget.LinearLayout.LayoutParams(Android.Views.ViewGroup.LayoutParams.WrapContent, Android.Views.ViewGroup.LayoutParams.MatchParent);
+                TextView.LayoutParameters = new global::Android.Widget.LinearLayout.LayoutParams(global::Android.Views.ViewGroup.LayoutParams.WrapContent, global::Android.Views.ViewGroup.LayoutParams.MatchParent);
             }
             else if (e.PropertyName == Label.TextColorProperty.PropertyName)
             {
@@ -116,17 +116,17 @@ namespace BLM21.Droid
             }
             else if (e.PropertyName == Label.FontSizeProperty.PropertyName)
             {
-                TextView.SetTextSize(Android.Util.ComplexUnitType.Sp, (float)(Element as ListLabel).FontSize);
+                TextView.SetTextSize(global::Android.Util.ComplexUnitType.Sp, (float)(Element as ListLabel).FontSize);
             }
             else if (e.PropertyName == Label.HorizontalTextAlignmentProperty.PropertyName)
             {
                 if ((Element as ListLabel).HorizontalTextAlignment == TextAlignment.Center)
                 {
-                    TextView.Gravity = Android.Views.GravityFlags.Center;
+                    TextView.Gravity = global::Android.Views.GravityFlags.Center;
                 }
                 else if ((Element as ListLabel).HorizontalTextAlignment == TextAlignment.End)
                 {
-                    TextView.Gravity = Android.Views.GravityFlags.End;
+                    TextView.Gravity = global::Android.Views.GravityFlags.End;
                 }
 
             }
@@ -147,11 +147,11 @@ namespace BLM21.Droid
             // colour is reapplied each time.
             if ((Element as ListLabel).IsBadge)
             {
-                (TextView.Background as Android.Graphics.Drawables.GradientDrawable).SetColor((Element as ListLabel).BadgeColor.ToAndroid());
+                (TextView.Background as global::Android.Graphics.Drawables.GradientDrawable).SetColor((Element as ListLabel).BadgeColor.ToAndroid());
             }
             else
             {
-                TextView.SetBackgroundColor(Android.Graphics.Color.Transparent);
+                TextView.SetBackgroundColor(global::Android.Graphics.Color.Transparent);
             }
         }
     }

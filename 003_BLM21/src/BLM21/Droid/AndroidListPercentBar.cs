@@ -7,6 +7,8 @@ using System;
 using System.ComponentModel;
 using Xamarin.Forms.Platform.Android;
 
+[assembly: Xamarin.Forms.ExportRenderer(typeof(ListPercentBar), typeof(BLM21.Droid.AndroidListPercentBar))]
+
 namespace BLM21.Droid
 {
     /// <summary>
@@ -58,7 +60,7 @@ namespace BLM21.Droid
             // A tiny one-character label gives the value layout content, so it is not laid out
             // empty.
             tv.Text = ".";
-            tv.SetTextSize(Android.Util.ComplexUnitType.Px, 10);
+            tv.SetTextSize(global::Android.Util.ComplexUnitType.Px, 10);
             ValueLayout.AddView(tv);
             linearLayout.AddView(ValueLayout);
 

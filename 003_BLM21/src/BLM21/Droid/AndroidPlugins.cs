@@ -13,6 +13,11 @@ using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 using AdView = BLM21.Renderer.AdView;
 
+[assembly: ExportRenderer(typeof(BLM21.Renderer.AdView), typeof(BLM21.Droid.AndroidAdView))]
+[assembly: ExportRenderer(typeof(Xamarin.Forms.ListView), typeof(BLM21.Droid.AndroidCustomListView))]
+[assembly: ExportRenderer(typeof(Xamarin.Forms.Entry), typeof(BLM21.Droid.AndroidEntry))]
+[assembly: ExportRenderer(typeof(ListImage), typeof(BLM21.Droid.AndroidListImage))]
+
 namespace BLM21.Droid
 {
     public class AndroidAdView : ViewRenderer<AdView, global::Android.Gms.Ads.AdView>
@@ -181,7 +186,7 @@ namespace BLM21.Droid
             }
         }
 
-        protected override void OnElementChanged(Xamarin.Forms.Platform.Android.ElementChangedEventArgs<View> e)
+        protected override void OnElementChanged(Xamarin.Forms.Platform.Android.ElementChangedEventArgs<Xamarin.Forms.View> e)
         {
             base.OnElementChanged(e);
 

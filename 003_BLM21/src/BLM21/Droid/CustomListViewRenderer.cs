@@ -12,6 +12,8 @@ using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 using BLM21.Control;
 
+[assembly: ExportRenderer(typeof(AndroidListView), typeof(BLM21.Droid.CustomListViewRenderer))]
+
 namespace BLM21.Droid
 {
     /// <summary>
@@ -32,7 +34,7 @@ namespace BLM21.Droid
 
         private RecyclerView RecyclerView { get; set; }
 
-        private Android.Widget.RelativeLayout RelativeLayout { get; set; }
+        private global::Android.Widget.RelativeLayout RelativeLayout { get; set; }
 
         private AndroidListView alv { get; set; }
 
@@ -102,8 +104,8 @@ namespace BLM21.Droid
         {
             base.OnElementChanged(e);
 
-            RelativeLayout = new Android.Widget.RelativeLayout(base.Context);
-            RelativeLayout.LayoutParameters = new Android.Widget.RelativeLayout.LayoutParams(ViewGroup.LayoutParams.MatchParent, ViewGroup.LayoutParams.MatchParent);
+            RelativeLayout = new global::Android.Widget.RelativeLayout(base.Context);
+            RelativeLayout.LayoutParameters = new global::Android.Widget.RelativeLayout.LayoutParams(ViewGroup.LayoutParams.MatchParent, ViewGroup.LayoutParams.MatchParent);
 
             alv = (AndroidListView)this.Element;
             // Hands the shared element callbacks so it can push new data or a scroll position into

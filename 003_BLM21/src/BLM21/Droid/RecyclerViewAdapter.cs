@@ -29,7 +29,7 @@ namespace BLM21.Droid
         private float DP { get; set; }
         private Xamarin.Forms.TextAlignment[] TextAlignments { get; set; }
         private int Columns { get; set; }
-        private Android.Content.Context Context { get; set; }
+        private global::Android.Content.Context Context { get; set; }
         public List<RowItem> Data { get; set; }
         private bool[] IsImage { get; set; }
         private bool[] IsBadge { get; set; }
@@ -37,7 +37,7 @@ namespace BLM21.Droid
         private bool IsShortPotential { get; set; }
         private int PercentBar { get; set; }
 
-        public RecyclerViewAdapter(Android.Content.Context context, List<RowItem> data, int columns, Xamarin.Forms.TextAlignment[] textAlignments, bool[] isImage, bool[] isBadge, int isPercentBar,bool[] isPotential,bool isShortPotential)
+        public RecyclerViewAdapter(global::Android.Content.Context context, List<RowItem> data, int columns, Xamarin.Forms.TextAlignment[] textAlignments, bool[] isImage, bool[] isBadge, int isPercentBar,bool[] isPotential,bool isShortPotential)
         {
             PackageName = context.PackageName;
             Context = context;
@@ -63,36 +63,36 @@ namespace BLM21.Droid
             {
                 if (IsBadge[i])
                 {
-                    var textView = (h.Layout.GetChildAt(i) as Android.Widget.LinearLayout).GetChildAt(0) as Android.Widget.TextView;
+                    var textView = (h.Layout.GetChildAt(i) as global::Android.Widget.LinearLayout).GetChildAt(0) as global::Android.Widget.TextView;
                     textView.Text = Data[position].Text[i];
                     // A transparent badge shows the row's own text colour. Any other badge colour
                     // gets white text.
                     var isTransparent = Xamarin.Forms.Color.Transparent == Data[position].Badges[i];
-                    textView.SetTextColor(isTransparent ? Data[position].TextColor[i].ToAndroid() : Android.Graphics.Color.White);
+                    textView.SetTextColor(isTransparent ? Data[position].TextColor[i].ToAndroid() : global::Android.Graphics.Color.White);
                     // Pink marks a badge with no fill. Its text is still white, because Pink is
                     // not Transparent.
                     if (Data[position].Badges[i] == Xamarin.Forms.Color.Pink)
                     {
-                        (textView.Background as Android.Graphics.Drawables.GradientDrawable).SetColor((int)Android.Graphics.Color.Transparent);
+                        (textView.Background as global::Android.Graphics.Drawables.GradientDrawable).SetColor((int)global::Android.Graphics.Color.Transparent);
                     }
                     else
                     {
-                        (textView.Background as Android.Graphics.Drawables.GradientDrawable).SetColor((int)(Data[position].Badges[i].ToAndroid()));
+                        (textView.Background as global::Android.Graphics.Drawables.GradientDrawable).SetColor((int)(Data[position].Badges[i].ToAndroid()));
                     }
                 }
                 else if (IsImage[i])
                 {
-                    var image = (h.Layout.GetChildAt(i) as Android.Widget.LinearLayout).GetChildAt(0) as Android.Widget.ImageView;
+                    var image = (h.Layout.GetChildAt(i) as global::Android.Widget.LinearLayout).GetChildAt(0) as global::Android.Widget.ImageView;
                     var path = GetImagePath(Data[position].Images[i]);
                     image.SetImageURI(path);
-                    var textView = (h.Layout.GetChildAt(i) as Android.Widget.LinearLayout).GetChildAt(1) as Android.Widget.TextView;
+                    var textView = (h.Layout.GetChildAt(i) as global::Android.Widget.LinearLayout).GetChildAt(1) as global::Android.Widget.TextView;
                     textView.Text = Data[position].Text[i];
                     textView.SetTextColor(Data[position].TextColor[i].ToAndroid());
                     textView.SetTypeface(null, ToTypefaceStyle(Data[position].FontAttributesList[i]));
                 }
                 else if (IsPotential[i])
                 {
-                    var linearLayout = h.Layout.GetChildAt(i) as Android.Widget.LinearLayout;
+                    var linearLayout = h.Layout.GetChildAt(i) as global::Android.Widget.LinearLayout;
                     int potentialCount;
                     if (IsShortPotential)
                     {
@@ -106,7 +106,7 @@ namespace BLM21.Droid
                     // Potentials[i].Colors needs at least that many entries.
                     for (int j = 0; j < potentialCount; j++)
                     {
-                        var image = linearLayout.GetChildAt(j) as Android.Widget.ImageView;
+                        var image = linearLayout.GetChildAt(j) as global::Android.Widget.ImageView;
                         // A null potential hides every marker with Invisible rather than Gone, so
                         // the column keeps its width.
                         if (Data[position].Potentials[i] == null)
@@ -122,34 +122,34 @@ namespace BLM21.Droid
                 {
                     // The path is container > track > fill, matching the nesting built in
                     // OnCreateViewHolder.
-                    var progressbar = ((h.Layout.GetChildAt(i) as Android.Widget.LinearLayout).GetChildAt(0) as Android.Widget.LinearLayout).GetChildAt(0) as Android.Widget.LinearLayout;
+                    var progressbar = ((h.Layout.GetChildAt(i) as global::Android.Widget.LinearLayout).GetChildAt(0) as global::Android.Widget.LinearLayout).GetChildAt(0) as global::Android.Widget.LinearLayout;
                     // The layout params are replaced on every bind, so a recycled row never keeps
                     // the previous row's fill.
-                    progressbar.LayoutParameters = new Android.Widget.LinearLayout.LayoutParams(0, Android.Widget.LinearLayout.LayoutParams.MatchParent, (float)Data[position].PercentBarValue);
-                    (progressbar.Background as Android.Graphics.Drawables.GradientDrawable).SetColor((int)(Data[position].PercentBarColor.ToAndroid()));
+                    progressbar.LayoutParameters = new global::Android.Widget.LinearLayout.LayoutParams(0, global::Android.Widget.LinearLayout.LayoutParams.MatchParent, (float)Data[position].PercentBarValue);
+                    (progressbar.Background as global::Android.Graphics.Drawables.GradientDrawable).SetColor((int)(Data[position].PercentBarColor.ToAndroid()));
                 }
                 else
                 {
-                    var textView = h.Layout.GetChildAt(i) as Android.Widget.TextView;
+                    var textView = h.Layout.GetChildAt(i) as global::Android.Widget.TextView;
                     textView.Text = Data[position].Text[i];
                     textView.SetTextColor(Data[position].TextColor[i].ToAndroid());
                     textView.SetTypeface(null, ToTypefaceStyle(Data[position].FontAttributesList[i]));
                 }
             }
         }
-        private Android.Net.Uri GetImagePath(string source)
+        private global::Android.Net.Uri GetImagePath(string source)
         {
             var imagePath = "";
             // A source containing a slash is used as a URI as is. Anything else is treated as a
             // drawable name without its ".png".
             if (source.Contains("/"))
             {
-                return Android.Net.Uri.Parse(source);
+                return global::Android.Net.Uri.Parse(source);
             }
             else
             {
-                imagePath = "android.resource://com.basketballlegacymanager.a21/" + GetResourceId(source.Replace(".png", ""), "drawable", PackageName); 
-                return Android.Net.Uri.Parse(imagePath);
+                imagePath = "android.resource://" + PackageName + "/" + GetResourceId(source.Replace(".png", ""), "drawable", PackageName); 
+                return global::Android.Net.Uri.Parse(imagePath);
             }
         }
         private int GetResourceId(string pVariableName, string pResourcename, string pPackageName)
@@ -178,22 +178,22 @@ namespace BLM21.Droid
             // Any alignment other than Start or Center, that is End, aligns right.
             return GravityFlags.CenterVertical | GravityFlags.Right;
         }
-        private Android.Graphics.TypefaceStyle ToTypefaceStyle(Xamarin.Forms.FontAttributes a)
+        private global::Android.Graphics.TypefaceStyle ToTypefaceStyle(Xamarin.Forms.FontAttributes a)
         {
             // Only plain Bold maps to bold. Italic or Bold|Italic fall back to Normal.
             if (a == Xamarin.Forms.FontAttributes.Bold)
             {
-                return Android.Graphics.TypefaceStyle.Bold;
+                return global::Android.Graphics.TypefaceStyle.Bold;
             }
             else
             {
-                return Android.Graphics.TypefaceStyle.Normal;
+                return global::Android.Graphics.TypefaceStyle.Normal;
             }
         }
         public override RecyclerView.ViewHolder OnCreateViewHolder(ViewGroup parent, int viewType)
         {
-            Android.Widget.LinearLayout tableview = new Android.Widget.LinearLayout(Context);
-            tableview.LayoutParameters = new Android.Widget.LinearLayout.LayoutParams(Android.Widget.LinearLayout.LayoutParams.WrapContent, Android.Widget.LinearLayout.LayoutParams.WrapContent);
+            global::Android.Widget.LinearLayout tableview = new global::Android.Widget.LinearLayout(Context);
+            tableview.LayoutParameters = new global::Android.Widget.LinearLayout.LayoutParams(global::Android.Widget.LinearLayout.LayoutParams.WrapContent, global::Android.Widget.LinearLayout.LayoutParams.WrapContent);
             for (int i = 0; i < Columns; i++)
             {
                 // The column kinds are tested in the same order here and in OnBindViewHolder:
@@ -201,17 +201,17 @@ namespace BLM21.Droid
                 // than one way takes the first match.
                 if (IsBadge[i])
                 {
-                    Android.Widget.LinearLayout badgeLayout = new Android.Widget.LinearLayout(Context);
+                    global::Android.Widget.LinearLayout badgeLayout = new global::Android.Widget.LinearLayout(Context);
                     // Column widths come from the first row only, so every row shares them, and
                     // Data must hold at least one row when a holder is created. Rows are 40dp
                     // tall.
-                    badgeLayout.LayoutParameters = new Android.Widget.LinearLayout.LayoutParams(Convert.ToInt32(Data[0].Width[i] * DP), Convert.ToInt32(40 * DP));
+                    badgeLayout.LayoutParameters = new global::Android.Widget.LinearLayout.LayoutParams(Convert.ToInt32(Data[0].Width[i] * DP), Convert.ToInt32(40 * DP));
                     badgeLayout.SetGravity(GravityFlags.Center);
 
-                    Android.Widget.TextView textview = new Android.Widget.TextView(Context);
-                    textview.SetTextSize(Android.Util.ComplexUnitType.Sp, 13);
+                    global::Android.Widget.TextView textview = new global::Android.Widget.TextView(Context);
+                    textview.SetTextSize(global::Android.Util.ComplexUnitType.Sp, 13);
                     textview.Gravity = ToGravity(TextAlignments[i]);
-                    textview.SetTypeface(textview.Typeface, Android.Graphics.TypefaceStyle.Normal);
+                    textview.SetTypeface(textview.Typeface, global::Android.Graphics.TypefaceStyle.Normal);
                     textview.SetPadding(ToDP(6), ToDP(3), ToDP(6), ToDP(3));
                     var shape = new GradientDrawable();
                     shape.SetCornerRadii(new float[] { ToDP(8), ToDP(8), ToDP(8), ToDP(8), ToDP(8), ToDP(8), ToDP(8), ToDP(8) });
@@ -223,21 +223,21 @@ namespace BLM21.Droid
                 }
                 else if (IsImage[i])
                 {
-                    Android.Widget.LinearLayout imageLayout = new Android.Widget.LinearLayout(Context);
-                    imageLayout.LayoutParameters = new Android.Widget.LinearLayout.LayoutParams(Convert.ToInt32(Data[0].Width[i] * DP), Convert.ToInt32(40 * DP));
+                    global::Android.Widget.LinearLayout imageLayout = new global::Android.Widget.LinearLayout(Context);
+                    imageLayout.LayoutParameters = new global::Android.Widget.LinearLayout.LayoutParams(Convert.ToInt32(Data[0].Width[i] * DP), Convert.ToInt32(40 * DP));
                     imageLayout.SetGravity(GravityFlags.CenterVertical);
 
                     //View image LayoutParameterを設定しないと子要素の大きさを超えて、子要素の像まで変わってしまう
-                    Android.Widget.ImageView image = new Android.Widget.ImageView(Context);
-                    image.LayoutParameters = new Android.Widget.LinearLayout.LayoutParams(ToDP(15), ToDP(15));
+                    global::Android.Widget.ImageView image = new global::Android.Widget.ImageView(Context);
+                    image.LayoutParameters = new global::Android.Widget.LinearLayout.LayoutParams(ToDP(15), ToDP(15));
                     imageLayout.AddView(image);
 
-                    Android.Widget.TextView textview = new Android.Widget.TextView(Context);
-                    textview.SetTextSize(Android.Util.ComplexUnitType.Sp, 13);
+                    global::Android.Widget.TextView textview = new global::Android.Widget.TextView(Context);
+                    textview.SetTextSize(global::Android.Util.ComplexUnitType.Sp, 13);
                     // This padding is 10 raw pixels and is not scaled by density.
                     textview.SetPadding(10, 0, 0, 0);
                     textview.Gravity = ToGravity(TextAlignments[i]);
-                    textview.SetTypeface(textview.Typeface, Android.Graphics.TypefaceStyle.Normal);
+                    textview.SetTypeface(textview.Typeface, global::Android.Graphics.TypefaceStyle.Normal);
                     imageLayout.AddView(textview);
 
 
@@ -245,8 +245,8 @@ namespace BLM21.Droid
                 }
                 else if (IsPotential[i])
                 {
-                    Android.Widget.LinearLayout potentialLayout = new Android.Widget.LinearLayout(Context);
-                    potentialLayout.LayoutParameters = new Android.Widget.LinearLayout.LayoutParams(Convert.ToInt32(Data[0].Width[i] * DP), Convert.ToInt32(40 * DP));
+                    global::Android.Widget.LinearLayout potentialLayout = new global::Android.Widget.LinearLayout(Context);
+                    potentialLayout.LayoutParameters = new global::Android.Widget.LinearLayout.LayoutParams(Convert.ToInt32(Data[0].Width[i] * DP), Convert.ToInt32(40 * DP));
                     potentialLayout.SetGravity(GravityFlags.Center);
                     int potentialCount;
                     if (IsShortPotential)
@@ -259,8 +259,8 @@ namespace BLM21.Droid
                     }
                     for (int j = 0; j < potentialCount; j++)
                     {
-                        Android.Widget.ImageView image = new Android.Widget.ImageView(Context);
-                        image.LayoutParameters = new Android.Widget.LinearLayout.LayoutParams(ToDP(7), ToDP(14));
+                        global::Android.Widget.ImageView image = new global::Android.Widget.ImageView(Context);
+                        image.LayoutParameters = new global::Android.Widget.LinearLayout.LayoutParams(ToDP(7), ToDP(14));
                         // Markers alternate left and right halves, each 7x14dp. With 10 markers
                         // that makes five pairs, and with 2 markers one pair.
                         if (j % 2 == 0)
@@ -277,12 +277,12 @@ namespace BLM21.Droid
                 }
                 else if(i == PercentBar)
                 {
-                    Android.Widget.LinearLayout percentbarContainer = new Android.Widget.LinearLayout(Context);
-                    percentbarContainer.LayoutParameters = new Android.Widget.LinearLayout.LayoutParams(Convert.ToInt32(Data[0].Width[i] * DP), Convert.ToInt32(40 * DP));
+                    global::Android.Widget.LinearLayout percentbarContainer = new global::Android.Widget.LinearLayout(Context);
+                    percentbarContainer.LayoutParameters = new global::Android.Widget.LinearLayout.LayoutParams(Convert.ToInt32(Data[0].Width[i] * DP), Convert.ToInt32(40 * DP));
                     percentbarContainer.SetGravity(GravityFlags.Center);
-                    Android.Widget.LinearLayout percentbar = new Android.Widget.LinearLayout(Context);
-                    Android.Widget.LinearLayout progressbar = new Android.Widget.LinearLayout(Context);
-                    percentbar.LayoutParameters = new Android.Widget.LinearLayout.LayoutParams(Android.Widget.LinearLayout.LayoutParams.MatchParent, Android.Widget.LinearLayout.LayoutParams.WrapContent);
+                    global::Android.Widget.LinearLayout percentbar = new global::Android.Widget.LinearLayout(Context);
+                    global::Android.Widget.LinearLayout progressbar = new global::Android.Widget.LinearLayout(Context);
+                    percentbar.LayoutParameters = new global::Android.Widget.LinearLayout.LayoutParams(global::Android.Widget.LinearLayout.LayoutParams.MatchParent, global::Android.Widget.LinearLayout.LayoutParams.WrapContent);
                     // With WeightSum 100, the fill's weight is read as a percentage of the track.
                     // For example, a weight of 35 fills 35% of the width.
                     percentbar.WeightSum = 100;
@@ -292,15 +292,15 @@ namespace BLM21.Droid
                     percentbar.SetBackground(shape);
                     // The weight starts at 0, so the bar is empty until OnBindViewHolder sets
                     // PercentBarValue.
-                    progressbar.LayoutParameters = new Android.Widget.LinearLayout.LayoutParams(0, Android.Widget.LinearLayout.LayoutParams.MatchParent, 0);
+                    progressbar.LayoutParameters = new global::Android.Widget.LinearLayout.LayoutParams(0, global::Android.Widget.LinearLayout.LayoutParams.MatchParent, 0);
                     shape = new GradientDrawable();
                     shape.SetCornerRadii(new float[] { ToDP(4), ToDP(4), ToDP(4), ToDP(4), ToDP(4), ToDP(4), ToDP(4), ToDP(4) });
                     progressbar.SetBackground(shape);
                     // The track wraps its content and the fill matches the track, so this small
                     // text is what gives the bar its height.
-                    Android.Widget.TextView dummy = new Android.Widget.TextView(Context);
+                    global::Android.Widget.TextView dummy = new global::Android.Widget.TextView(Context);
                     dummy.Text = ".";
-                    dummy.SetTextSize(Android.Util.ComplexUnitType.Px, 10);
+                    dummy.SetTextSize(global::Android.Util.ComplexUnitType.Px, 10);
                     progressbar.AddView(dummy);
                     percentbar.AddView(progressbar);
                     percentbarContainer.AddView(percentbar);
@@ -308,11 +308,11 @@ namespace BLM21.Droid
                 }
                 else
                 {
-                    Android.Widget.TextView textview = new Android.Widget.TextView(Context);
-                    textview.SetTextSize(Android.Util.ComplexUnitType.Sp, 13);
+                    global::Android.Widget.TextView textview = new global::Android.Widget.TextView(Context);
+                    textview.SetTextSize(global::Android.Util.ComplexUnitType.Sp, 13);
                     textview.Gravity = ToGravity(TextAlignments[i]);
-                    textview.SetTypeface(textview.Typeface, Android.Graphics.TypefaceStyle.Normal);
-                    textview.LayoutParameters = new Android.Widget.LinearLayout.LayoutParams(Convert.ToInt32(Data[0].Width[i] * DP), Convert.ToInt32(40 * DP));
+                    textview.SetTypeface(textview.Typeface, global::Android.Graphics.TypefaceStyle.Normal);
+                    textview.LayoutParameters = new global::Android.Widget.LinearLayout.LayoutParams(Convert.ToInt32(Data[0].Width[i] * DP), Convert.ToInt32(40 * DP));
                     tableview.AddView(textview);
                 }
             }
@@ -334,12 +334,12 @@ namespace BLM21.Droid
     }
     public class RecyclerViewHolder : RecyclerView.ViewHolder
     {
-        public Android.Widget.LinearLayout Layout { get; set; }
+        public global::Android.Widget.LinearLayout Layout { get; set; }
         public OnClick OnClickIndex { get; set; }
-        public RecyclerViewHolder(View itemView, Action<object> click, Action<object> longClick)
+        public RecyclerViewHolder(global::Android.Views.View itemView, Action<object> click, Action<object> longClick)
             : base(itemView)
         {
-            Layout = itemView as Android.Widget.LinearLayout;
+            Layout = itemView as global::Android.Widget.LinearLayout;
             itemView.SetOnClickListener(null);
             itemView.SetOnLongClickListener(null);
             // With no action supplied, no handler is attached and the row ignores that gesture.
