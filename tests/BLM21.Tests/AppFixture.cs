@@ -9,6 +9,10 @@ using Xamarin.Forms;
 using View = Xamarin.Forms.View;
 using Xunit;
 
+// Every test works on the one process-wide league (SportLeague.Instance), so none run at the
+// same time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace BLM21Tests
 {
     /// <summary>
