@@ -80,7 +80,10 @@ namespace BLM21.Droid
 
             try
             {
-                string path = System.IO.Path.Combine(CacheDir.AbsolutePath, "picked-" + requestCode + "-" + DateTime.Now.Ticks + ".png");
+                // The picked image becomes the active roster's pending logo or face, which the
+                // editors save under the team's or the player's id.
+                LegacyCore.Model.LegacyRoster roster = LegacyCore.Model.SportLeague.Instance.ActiveRoster;
+                string path = (requestCode == LogoRequest ? roster.GetLogos() : roster.GetFaces()) + "pending.png";
                 using (Stream input = ContentResolver.OpenInputStream(data.Data))
                 using (FileStream output = File.Create(path))
                 {

@@ -41,6 +41,16 @@ namespace BLM21.Host
             var app = new App();
             app.SendStart();
             Show(app.MainPage);
+            // A scroll the app asks for ends at once: the phone has no frames to animate here.
+            app.DescendantAdded += (s, e) =>
+            {
+                if (e.Element is ScrollView scrollView)
+                    scrollView.ScrollToRequested += (sender, request) =>
+                    {
+                        ((IScrollViewController)sender).SetScrolledPosition(request.ScrollX, request.ScrollY);
+                        ((IScrollViewController)sender).SendScrollFinished();
+                    };
+            };
             app.PropertyChanged += (s, e) =>
             {
                 if (e.PropertyName == nameof(Application.MainPage))

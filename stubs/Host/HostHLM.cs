@@ -128,7 +128,12 @@ namespace BLM21.Host
                 Console.WriteLine("[picker] nothing picked (" + id + ")");
                 return;
             }
-            Controller.OnImagePickerResult?.Invoke(Path.GetFullPath(path));
+            // As the phone's picker result handler does: the picked image becomes the active
+            // roster's pending image (1000: a logo, 2000: a face), which the editors save.
+            var roster = LegacyCore.Model.SportLeague.Instance.ActiveRoster;
+            var pending = (id == 1000 ? roster.GetLogos() : roster.GetFaces()) + "pending.png";
+            File.Copy(path, pending, true);
+            Controller.OnImagePickerResult?.Invoke(pending);
         }
 
         /// <summary>
@@ -153,8 +158,18 @@ namespace BLM21.Host
 
         #region Cloud database
 
+        /// <summary>
+        /// The order of the fields of a pending upload that the app sends as a tuple (as it does
+        /// on Android; iOS sends them named).
+        /// </summary>
+        static readonly string[] pendingRosterFields = { "author", "email", "description", "name", "type", "date", "id" };
+
         public void FirestoreUpload(object doc, string collection)
         {
+            if (collection == "pendingroster" && doc is System.Runtime.CompilerServices.ITuple tuple && tuple.Length == pendingRosterFields.Length)
+            {
+                doc = System.Linq.Enumerable.Range(0, tuple.Length).ToDictionary(i => pendingRosterFields[i], i => tuple[i]);
+            }
             CloudDatabase.Add(collection, doc);
         }
 

@@ -1,6 +1,7 @@
 // Stand-in for the Plugin.InAppBilling package (not served here): a store that connects and in
 // which this account owns nothing, so a purchase is refused. Only a test may mark a product as
-// owned, through CrossInAppBilling.Owned; nothing in the app adds to it.
+// owned, through CrossInAppBilling.Owned, or make the store unreachable, through
+// CrossInAppBilling.Reachable; nothing in the app changes either.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -16,6 +17,11 @@ namespace Plugin.InAppBilling
         /// The product ids this store account owns. Starts empty; for tests only.
         /// </summary>
         public static List<string> Owned { get; } = new List<string>();
+
+        /// <summary>
+        /// Whether the store answers a connection. Starts true; for tests only.
+        /// </summary>
+        public static bool Reachable { get; set; } = true;
     }
 
     public sealed class InAppBillingImplementation
@@ -26,7 +32,7 @@ namespace Plugin.InAppBilling
 
         public Task<bool> ConnectAsync()
         {
-            return Task.FromResult(true);
+            return Task.FromResult(CrossInAppBilling.Reachable);
         }
 
         public Task DisconnectAsync()

@@ -68,7 +68,7 @@ namespace BLM21Tests
                 Assert.True(game.ScoreAway > game.ScoreHome);
                 Assert.Equal((0, 1), (((TeamStats)home.Stats).Win, ((TeamStats)home.Stats).Loss));
                 Assert.Equal((1, 0), (((TeamStats)away.Stats).Win, ((TeamStats)away.Stats).Loss));
-                Assert.All(home.Players.Concat(away.Players), x => Assert.Null(x.GetThisYearStats(StatType.Regular, LeagueId.Major)));
+                Assert.All(home.Players.Concat(away.Players), x => Assert.Equal(0, x.GetThisYearStats(StatType.Regular, LeagueId.Major)?.GamePlayed ?? 0));
             }
         }
     }

@@ -19,9 +19,10 @@ namespace BasketballLegacyManager.Trophies
         public override void Award()
         {
             // The rookie with the most major-league points this year wins. If there is no rookie,
-            // roty is null and the next line throws.
+            // nobody wins.
             var roty = SportLeague.Instance.PlayerList.Where(x => x.IsRookie && x.ThisYearStats(LeagueId) != null).OrderByDescending(x => x.ThisYearStats(LeagueId).Points).FirstOrDefault();
-            SetTrophy(roty, roty.TeamId);
+            if (roty != null)
+                SetTrophy(roty, roty.TeamId);
         }
 
         protected override string GetTrophyPoint()

@@ -166,6 +166,8 @@ namespace BLM21.Control
 
                 try
                 {
+                    // A career never saved gets its save first, so that there is a file to send.
+                    if (SportLeague.Instance.SaveFile == null) Save();
                     LegacySaveFile savefile = SportLeague.Instance.SaveFile.Duplicate();
                     LegacySaveUtil lsu = new LegacySaveUtil();
                     savefile.Save(lsu, false);
@@ -1863,9 +1865,8 @@ namespace BLM21.Control
                 if (ipex.PurchaseError == PurchaseError.AlreadyOwned)
                 {
                     
-                    WriteKey();
-                    App.Pro = true;
-                    App.Ads = false;
+                    WriteToken();
+                    SetPro(true);
                     await PopupNavigation.PushAsync(new Notification("You already bought " + SportLeague.Instance.APP_NAME + " pro", NotificationType.Success));
                 
                     return;

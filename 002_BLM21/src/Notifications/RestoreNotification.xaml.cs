@@ -193,7 +193,7 @@ namespace BLM21.Notifications
             Controller.Notification(SportLeague.Instance.APP_NAME + " restored", NotificationType.Success);
             btnClose.Text = "CLOSE";    
             Controller.App.Pro = true;
-            Controller.App.Ads = false;
+            Controller.App.SetProValues();
             OnPurchase?.Invoke();
         }
 

@@ -240,6 +240,10 @@ namespace BLM21.Renderer
         /// </summary>
         public void Build()
         {
+            // A width list longer than the rows (a page giving one width too many) is cut to
+            // the rows' columns: the extra width has no column to size.
+            if (Data.Count > 0 && Data.Min(x => x.Text.Length) < Width.Length)
+                Width = Width.Take(Data.Min(x => x.Text.Length)).ToArray();
             int count = Width.Length;
             var template = new ResponsiveDataTemplate(count)
             {
@@ -254,7 +258,7 @@ namespace BLM21.Renderer
             };
             for (int a = 0; a < count; a++)
             {
-                if (TextAlignment != null)
+                if (TextAlignment != null && a < TextAlignment.Length)
                     template.TextAlignments[a] = TextAlignment[a];
                 template.IsImage[a] = Images != null && Images.Any(x => !string.IsNullOrEmpty(x[a]));
                 template.IsText[a] = Data.Any(x => !string.IsNullOrWhiteSpace(x.Text[a]));
@@ -304,7 +308,7 @@ namespace BLM21.Renderer
                     Text = a < Titles.Length ? Titles[a] : "",
                     WidthRequest = Width[a],
                     IsVisible = Width[a] > 0,
-                    HorizontalTextAlignment = TextAlignment?[a] ?? Xamarin.Forms.TextAlignment.Center,
+                    HorizontalTextAlignment = TextAlignment != null && a < TextAlignment.Length ? TextAlignment[a] : Xamarin.Forms.TextAlignment.Center,
                     VerticalTextAlignment = Xamarin.Forms.TextAlignment.Center,
                     TextColor = HeaderTextColor,
                     FontAttributes = Xamarin.Forms.FontAttributes.Bold,

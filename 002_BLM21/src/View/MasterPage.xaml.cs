@@ -299,7 +299,7 @@ namespace BLM21.View
             {
                 PopupNavigation.Instance.PopAsync(true);
             };
-            PopupNavigation.Instance.PushAsync(new Alert(null, "", "", buttons));
+            PopupNavigation.Instance.PushAsync(new Alert(null, "", "", buttons, true, true));
         }
 
         void Btn_Retirement()

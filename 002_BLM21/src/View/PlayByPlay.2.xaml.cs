@@ -47,16 +47,19 @@ namespace BLM21.View
                     // The lookup expects every event player to be one of the players added above.
                     var p = team.FirstOrDefault(x => x.Id == item.Players[0]);
                     p.FieldGoals += 1;
+                    p.Points += 2;
                 }
                 else if (item.Action == (int)GameAction.ThreePointFieldGoalMade)
                 {
                     var p = team.FirstOrDefault(x => x.Id == item.Players[0]);
                     p.ThreeFieldGoals += 1;
+                    p.Points += 3;
                 }
                 else if (item.Action == (int)GameAction.FreeThrowMade)
                 {
                     var p = team.FirstOrDefault(x => x.Id == item.Players[0]);
                     p.FreeThrows += 1;
+                    p.Points += 1;
                 }
                 // This check is separate from the shot branches above. A single event can
                 // therefore add to both a shot count and an assist count.

@@ -72,6 +72,8 @@ namespace BLM21.View
             // so the pictures can show a different team from the one the names came from.
             var home = this.Game.Home; if (home.IsMinor) home = this.Game.Home.GetAffiliate();
             var away = this.Game.Away; if (away.IsMinor) away = this.Game.Away.GetAffiliate();
+            // A player who has not played yet this season gets his empty record, so he ranks at 0.
+            foreach (var p in home.Players.Concat(away.Players)) p.AddStat(this.Game.LeagueId, p.TeamId, this.Game.StatType, SportLeague.Instance.Year);
 
             // Each category sorts the whole roster on its own, so one player can lead several
             // rows. First() throws on an empty roster, and the cast throws if the returned stats

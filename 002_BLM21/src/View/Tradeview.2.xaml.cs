@@ -287,7 +287,8 @@ namespace BLM21.View {
 
                 Controller.Push(TradeList, true);
 
-                PopupNavigation.Instance.PopAsync(true);
+                // On the phone this closes the waiting popup still animating; it may be gone.
+                if (PopupNavigation.Instance.PopupStack.Count > 0) PopupNavigation.Instance.PopAsync(true);
             }
             else {
                 List<CustomButton> buttons = LayoutFactory.GetButtons(new List<string>() { "REPLACE", "REMOVE", "CANCEL" }, new List<bool>() { false, false, true });

@@ -456,7 +456,7 @@ namespace LegacyCore.Model
         protected abstract bool CanReceiveContractOffer();
         protected abstract bool SetRookieStatus();
         protected abstract int GetOverall();
-        protected abstract void ProgressionAugmentation();
+        protected internal abstract void ProgressionAugmentation();
         public virtual Athlete Copy()
         {
             return (Athlete)MemberwiseClone();

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using LegacyCore.Utils;
 
 namespace LegacyCore.Model
@@ -14,9 +15,43 @@ namespace LegacyCore.Model
         private readonly int years;
         private readonly int teamId;
 
+        /// <summary>
+        /// Run once the season's awards are given: the challenge succeeds when its team (the
+        /// user's when none is set) won the championship, and expires when the last season it
+        /// allows ended without. Either result queues its notification for tomorrow (50 success,
+        /// 51 failure).
+        /// </summary>
         public void CheckChallenge()
         {
-            throw new NotImplementedException();
+            if (Success || Expired)
+            {
+                return;
+            }
+            LegacySportLeague league = SportLeague.Instance;
+            LegacyTeam champion = league.MajorPlayoffs.PlayoffList.LastOrDefault()?.Winner;
+            int notification;
+            if (champion != null && champion.Id == (Team ?? league.UserTeam).Id)
+            {
+                Success = true;
+                notification = 50;
+            }
+            else if (league.Today.Date.Year >= EndingYear)
+            {
+                Expired = true;
+                notification = 51;
+            }
+            else
+            {
+                return;
+            }
+            league.DayManager.DayList.FirstOrDefault(x => x.Id == league.Today.Id + 1)?.Notifications.Add(new LegacyNotification(notification, ToString(), NotifType.OK));
+            // A completed challenge opens the next one; the progression is kept at once.
+            LegacyChallenge next = league.Challenges.FirstOrDefault(x => x.Id == Id + 1);
+            if (Success && next != null)
+            {
+                next.Locked = false;
+            }
+            LegacySaveUtil.SaveChallengeProgression();
         }
 
         /// <summary>

@@ -102,12 +102,56 @@ namespace LegacyCore.Model
         public bool Trade { get; set; }
 
         /// <summary>
-        /// Runs the day's events once its games are played: the AI's pre-season and main
-        /// free-agency passes, a trade offer to the user's team in the trade period, the answers to
-        /// contract offers and the mid-season coach firing. Each hook checks the date itself.
+        /// Runs the day's events once its games are played: first the steps of the season's
+        /// calendar (playoffs, retirement, lottery, draft, contracts, progression), then the AI's
+        /// pre-season and main free-agency passes, a trade offer to the user's team in the trade
+        /// period, the answers to contract offers and the mid-season coach firing. Each hook
+        /// checks the date itself.
         /// </summary>
         internal void RunEvents()
         {
+            LegacySportLeague league = SportLeague.Instance;
+            if (PlayoffMatchup)
+            {
+                league.SetPlayoffs();
+            }
+            league.UpdatePlayoffs(this);
+            if (RetirementDay)
+            {
+                league.RetirePlayers();
+            }
+            if (Lottery && !league.LotteryDone)
+            {
+                league.Lottery(league.GetStanding(league.TeamList, Utils.StandingType.Lottery));
+            }
+            if (IsCoachContractExpiration())
+            {
+                league.ExpireCoachContracts();
+            }
+            if (Draft && !league.DraftDone)
+            {
+                league.SimDraft();
+            }
+            if (IsPreContractExtensionPeriod())
+            {
+                league.EndContracts();
+            }
+            if (ContractExtensionPeriod)
+            {
+                league.ContractAI.ContractExtension();
+            }
+            if (IsSetFreeAgents())
+            {
+                league.SetFreeAgents();
+            }
+            if (IsProgression())
+            {
+                league.Progression();
+            }
+            if (IsScoutContractExpiration())
+            {
+                league.ExpireScoutContracts();
+            }
             OnPreSeasonTrade();
             OnPreSeasonFreeAgency();
             OnMainFreeAgencyPeriod();

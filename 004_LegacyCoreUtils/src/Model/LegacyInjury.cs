@@ -11,7 +11,20 @@ namespace LegacyCore.Model
     {
         public int Recovery { get; set; }
         public DateTime Date { get; set; }
-        public string Description { get; set; }
+        /// <summary>
+        /// What happened, as the injury report puts it after the player's name ("suffered a broken
+        /// hand"); made from the injury type unless one was set.
+        /// </summary>
+        public string Description
+        {
+            get
+            {
+                string type = Conv.ToSpaceCapital(InjuryType.ToString(), false).ToLower();
+                return description ?? "suffered " + ("aeiou".IndexOf(type[0]) >= 0 ? "an " : "a ") + type;
+            }
+            set { description = value; }
+        }
+        private string description;
 
         /// <summary>
         /// The recovery time in days ("5d"), weeks ("3w") or months ("2m").

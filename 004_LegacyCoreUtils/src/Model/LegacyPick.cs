@@ -71,5 +71,14 @@ namespace LegacyCore.Model
         public int Round { get; set; }
         public int Total { get; set; }
         public int Year { get; set; }
+        /// <summary>
+        /// The pick as trade messages and alerts show it, e.g. "2025 1st round pick (BOS)" with
+        /// the original team's short city.
+        /// </summary>
+        public override string ToString()
+        {
+            string suffix = Round % 100 / 10 == 1 ? "th" : Round % 10 == 1 ? "st" : Round % 10 == 2 ? "nd" : Round % 10 == 3 ? "rd" : "th";
+            return Year + " " + Round + suffix + " round pick (" + SportLeague.Instance.GetTeam(Original)?.ShortCity + ")";
+        }
     }
 }

@@ -66,9 +66,15 @@ namespace LegacyCore.Model
             PlayingCountry = countries.Contains(Nationality) ? Nationality : countries.Last();
         }
 
+        /// <summary>
+        /// For a career that starts after the season's scouting: the prospect is known to a random
+        /// depth, from nothing to an excellent report, with the scouting interest it would have
+        /// drawn.
+        /// </summary>
         public void RandomiseScoutingInformation()
         {
-            throw new NotImplementedException();
+            Tier = SportLeague.Instance.Generator.Next(0, LegacyScoutLevel.EXCELLENT + 1);
+            PointScout = Tier * 25 + SportLeague.Instance.Generator.Next(0, 25);
         }
 
         public override bool IsProspect()

@@ -8,13 +8,31 @@ using LegacyCore.Utils;
 
 namespace LegacyCore.Model
 {
+    /// <summary>
+    /// A file shared with the community (a roster, a name pack): what the community list shows of
+    /// it and where it is downloaded from (URL) or uploaded from (FilePath).
+    /// </summary>
+    [Serializable]
     public class LegacyRosterItem
     {
+        /// <summary>
+        /// Days during which a shared file is shown as new.
+        /// </summary>
+        public const int NEW_DAYS = 7;
+
+        /// <summary>
+        /// type is the kind of file, as the community database names its collection ("roster").
+        /// </summary>
         public LegacyRosterItem(string type)
         {
-            throw new NotImplementedException();
+            Type = type;
+            Date = DateTime.Now.Date;
         }
-        public bool IsNew { get; set; }
+        public string Type { get; set; }
+        public bool IsNew
+        {
+            get { return (DateTime.Now.Date - Date).TotalDays < NEW_DAYS; }
+        }
         public bool IsVerified { get; set; }
         public string Author { get; set; }
         public DateTime Date { get; set; }

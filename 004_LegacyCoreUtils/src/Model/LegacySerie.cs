@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using LegacyCore.Utils;
 
 namespace LegacyCore.Model
@@ -23,10 +24,30 @@ namespace LegacyCore.Model
         /// Index in Games of the game being played.
         /// </summary>
         public int Game { get; set; }
+        /// <summary>
+        /// Counts the wins of the games played so far. The first team to win a majority of the
+        /// seven games wins the series: the loser gets its result for this round and the games
+        /// left unplayed are dropped from the calendar.
+        /// </summary>
         public void CompileWinner()
         {
-            throw new NotImplementedException();
+            List<LegacyGame> played = Games.Where(x => x.Simmed).ToList();
+            Game = played.Count;
+            Win[0] = played.Count(x => x.Winner?.Id == Higher.Id);
+            Win[1] = played.Count(x => x.Winner?.Id == Lower.Id);
+            if (Winner == null && Math.Max(Win[0], Win[1]) > GAMES / 2)
+            {
+                Winner = Win[0] > Win[1] ? Higher : Lower;
+                Looser = Winner == Higher ? Lower : Higher;
+                SetTeamResult(Looser, Round);
+                Games.RemoveAll(x => !x.Simmed);
+            }
         }
+
+        /// <summary>
+        /// The most games a series can take.
+        /// </summary>
+        private const int GAMES = 7;
 
         /// <summary>
         /// The team with the better overall rating; the Higher seed on a tie.

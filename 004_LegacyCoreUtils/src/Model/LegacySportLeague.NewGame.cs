@@ -115,6 +115,8 @@ namespace LegacyCore.Model
                 SetJuneAsStartingDate(true);
                 startOn(DayManager.DayList[0]);
             }
+            // Trade values, needs and blocks are known from the first day.
+            TradeAI.SetTradeBlocks();
         }
 
         /// <summary>

@@ -27,11 +27,13 @@ namespace LegacyCore.Model
                     break;
                 }
                 SetToday(DayManager.DayList[Today.Id - DayManager.DayList[0].Id + 1]);
+                AutoSave();
             }
 
             if (dayId > last.Id)
             {
                 NewYear();
+                AutoSave();
             }
         }
 
@@ -134,14 +136,6 @@ namespace LegacyCore.Model
             Today = day;
             DayManager.Today = day;
             DayManager.DayId = day.Id;
-        }
-
-        /// <summary>
-        /// The off-season rollover into the next league year.
-        /// </summary>
-        private void NewYear()
-        {
-            throw new NotImplementedException();
         }
     }
 }

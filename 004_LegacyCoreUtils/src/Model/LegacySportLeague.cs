@@ -120,9 +120,12 @@ namespace LegacyCore.Model
         {
             return CustomPlayer.FirstOrDefault(x => x.Id == id);
         }
+        /// <summary>
+        /// The roster's players as the user edited them, then the players the user created.
+        /// </summary>
         public List<Athlete> GetCustomPlayerList()
         {
-            return CustomPlayer.ToList();
+            return PlayerList.Select(x => EditedPlayer.FirstOrDefault(y => y.Id == x.Id) ?? x).Concat(CustomPlayer.Where(x => x.Custom)).ToList();
         }
         public Athlete GetEditedPlayer(int id)
         {
@@ -214,6 +217,7 @@ namespace LegacyCore.Model
             EditedPlayer = CustomPlayer.Where(x => x.Edited && !x.Custom).ToList();
             CustomRookie = ActiveRoster.GetLines(LegacyRoster.CUSTOM_ROOKIES).Select(x => Factory.LegacyRookie(x)).ToList();
             EditedPick = ActiveRoster.GetLines(LegacyRoster.EDITED_PICKS).Select(x => Factory.LegacyPick(x)).ToList();
+            CustomsCoaches = ActiveRoster.GetLines(LegacyRoster.COACHES).Select(x => Factory.LegacyCoach(x)).ToList();
             LoadTrophies();
         }
         public void LoadTeams()
@@ -224,11 +228,13 @@ namespace LegacyCore.Model
             MinorTeamList = new List<LegacyTeam>();
             PlayerList = ActiveRoster.GetLines(LegacyRoster.PLAYERS).Select(x => Factory.Athlete(x)).ToList();
             List<LegacyJersey> jerseys = ActiveRoster.GetLines(LegacyRoster.JERSEYS).Select(x => new LegacyJersey(x)).ToList();
+            List<LegacyRetiredNumber> retired = ActiveRoster.GetLines(LegacyRoster.RETIRED).Select(x => new LegacyRetiredNumber(x)).ToList();
             foreach (LegacyTeam team in ActiveRoster.GetLines(LegacyRoster.TEAMS).Select(x => Factory.LegacyTeam(x)))
             {
                 (team.LeagueId == LeagueId.Minor ? MinorTeamList : TeamList).Add(team);
                 team.Players = PlayerList.Where(x => x.TeamId == team.Id).ToList();
                 team.Jersey = jerseys.FirstOrDefault(x => x.TeamId == team.Id);
+                team.RetiredNumbers = retired.Where(x => x.TeamId == team.Id).ToList();
                 // The expansion slot holds no players and gets no lineup.
                 if (team.Players.Count > 0)
                 {
@@ -248,9 +254,31 @@ namespace LegacyCore.Model
                 TrophyManager.Trophies.Where(x => x.OriginalName == record[0]).ToList().ForEach(x => x.Name = record[1]);
             }
         }
+        /// <summary>
+        /// Draws GameConfig.LotteryCount teams from the lottery standing (worst first), each seed
+        /// with the weight GetLotteryOdds gives it; PickFromPlayoffsPosition places the others.
+        /// Every pick of next year's draft then takes its overall number (Total) from its original
+        /// team's place, round after round.
+        /// </summary>
         public void Lottery(List<LegacyTeam> lotteryStanding)
         {
-            throw new NotImplementedException();
+            List<int> odds = GetLotteryOdds();
+            List<LegacyTeam> left = lotteryStanding.Take(odds.Count).ToList();
+            int weight(LegacyTeam team) => odds[lotteryStanding.IndexOf(team)];
+            List<LegacyTeam> order = new List<LegacyTeam>();
+            while (order.Count < GameConfig.LotteryCount && left.Count > 0)
+            {
+                int draw = Generator.Next(left.Sum(weight));
+                LegacyTeam drawn = left.First(x => (draw -= weight(x)) < 0);
+                order.Add(drawn);
+                left.Remove(drawn);
+            }
+            order = PickFromPlayoffsPosition(order);
+            foreach (LegacyPick pick in PickList.Where(x => x.Year == Year + 1))
+            {
+                pick.Total = (pick.Round - 1) * order.Count + order.FindIndex(x => x.Id == pick.Original) + 1;
+            }
+            LotteryDone = true;
         }
         public bool LotteryDone { get; set; }
         public int MAX_COACH_SALARY { get; set; }
@@ -270,18 +298,22 @@ namespace LegacyCore.Model
         public List<LegacyCoach> RetiredCoaches { get; set; }
         public List<LegacyRetired> RetiredList { get; set; }
         public List<LegacyRosterItem> Rosters { get; set; }
-        public bool Save()
-        {
-            throw new NotImplementedException();
-        }
-        public bool SaveChallenge(LegacyChallenge challenge, LegacySaveFile saveFile, bool auto)
-        {
-            throw new NotImplementedException();
-        }
         public LegacySaveFile SaveFile { get; set; }
+        /// <summary>
+        /// Each scout of the user's team without an assignment goes, until the draft lottery, to
+        /// the region he knows best among those no other scout of the team covers (the best
+        /// known one when all are covered).
+        /// </summary>
         public void ScoutAutoAssign()
         {
-            throw new NotImplementedException();
+            LegacyDay lottery = DayManager.DayList.FirstOrDefault(x => x.Lottery && x.Id >= Today.Id);
+            int weeks = Math.Max(1, ((lottery ?? Today).Id - Today.Id) / 7);
+            foreach (LegacyScout scout in UserTeam.ScoutList.Where(x => x.AssignementLenght == 0))
+            {
+                List<Country> regions = scout.GetOrderedRegionFamiliarity();
+                Country region = regions.FirstOrDefault(x => UserTeam.ScoutList.All(y => y.AssignementLenght == 0 || y.AssignementRegion != x));
+                scout.SetAssignement(UserTeam.ScoutList.Any(y => y.AssignementLenght > 0 && y.AssignementRegion == region) ? regions[0] : region, weeks, true);
+            }
         }
         public void SetActiveRoster(LegacyRoster roster, bool b = false)
         {
@@ -294,9 +326,30 @@ namespace LegacyCore.Model
                 Load();
             }
         }
+        /// <summary>
+        /// The expansion draft's choices join the user's expansion team with their contracts.
+        /// Chosen players go to the expansion team only when every club has given one.
+        /// </summary>
         public void SetExpansionTeam(Athlete[] selected)
         {
-            throw new NotImplementedException();
+            List<LegacyTeam> clubs = TeamList.Where(x => x.Id != UserTeam.Id).ToList();
+            if (clubs.Any(x => selected.Count(y => y?.TeamId == x.Id) != 1))
+            {
+                return;
+            }
+            foreach (Athlete player in selected)
+            {
+                LegacyTeam old = player.GetTeam();
+                LeaveTeam(player, old);
+                UpdateLineup(old, false);
+                if (player.Contract != null)
+                {
+                    player.Contract.TeamId = UserTeam.Id;
+                }
+                UserTeam.Add(player, false, false, false);
+                player.AddHistory(HistoryTransaction.Team, Today.Date, "Selected by " + UserTeam.CityName + " in the expansion draft");
+            }
+            UpdateLineup(UserTeam, true);
         }
         public List<LegacyTournament> Tournaments { get; set; }
         public List<LegacyTradeHistory> TradeHistory { get; set; }

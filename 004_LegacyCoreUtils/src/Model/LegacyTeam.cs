@@ -35,8 +35,12 @@ namespace LegacyCore.Model
 
         #region Constructors
 
+        /// <summary>
+        /// A team the user makes in the roster editor: of the Custom league.
+        /// </summary>
         public LegacyTeam()
         {
+            LeagueId = LeagueId.Custom;
             Players = new List<Athlete>();
             Init();
         }
@@ -651,7 +655,7 @@ namespace LegacyCore.Model
         public abstract float GetOverall();
         public abstract float GetOverall(int type, bool withBoost = true);
         public abstract int GetMagicNumber();
-        public abstract string GetOverview(params int[] addition);
+        public abstract string GetOverview(int[] addition = null);
         public abstract void AddOfferSheet(Athlete p, LegacyContract c);
         public abstract void CompileDailySalaryCap();
         public abstract void Protect();

@@ -53,8 +53,15 @@ namespace LegacyCore.Model
             AddHistory(teamId, athlete.FullName);
         }
 
+        /// <summary>
+        /// A null coach means no coach qualified: nobody wins the award this season.
+        /// </summary>
         public void SetTrophy(LegacyCoach coach)
         {
+            if (coach == null)
+            {
+                return;
+            }
             WinnerList.Add(coach.Id);
             coach.AddTrophy(this);
             AddHistory(coach.TeamId, coach.FullName);

@@ -42,12 +42,13 @@ namespace LegacyCore.Model
 
         /// <summary>
         /// Height is stored as feet and inches written one after the other (64 is 6'4'', 610 is
-        /// 6'10''); metric gives centimetres.
+        /// 6'10''); metric gives centimetres of the feet and inches (6'4'' is 193 cm).
         /// </summary>
         public string GetHeight(bool imperial)
         {
             string h = Height.ToString();
-            return imperial ? h[0] + "'" + h.Substring(1) + "''" : Conv.InchToCm(Height).ToString("0") + " cm";
+            int inches = (h[0] - '0') * 12 + (h.Length > 1 ? int.Parse(h.Substring(1)) : 0);
+            return imperial ? h[0] + "'" + h.Substring(1) + "''" : Conv.InchToCm(inches).ToString("0") + " cm";
         }
 
         /// <summary>

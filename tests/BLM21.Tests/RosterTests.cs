@@ -1,0 +1,280 @@
+using System;
+using System.IO;
+using System.Linq;
+using BLM21;
+using BLM21.Control;
+using BLM21.Host;
+using BLM21.Lists;
+using BLM21.Notifications;
+using BLM21.Renderer;
+using BLM21.View;
+using LegacyCore.Model;
+using Plugin.InAppBilling;
+using Rg.Plugins.Popup.Services;
+using Xamarin.Forms;
+using Xunit;
+
+namespace BLM21Tests
+{
+    [Collection("App")]
+    public class RosterTests
+    {
+        /// <summary>
+        /// Starts the app on a new data folder owning Pro, restored at start as the app does.
+        /// </summary>
+        private static App StartPro()
+        {
+            AppFixture.NewDataFolder();
+            CrossInAppBilling.Owned.Add("blm21.pro");
+            try
+            {
+                App app = AppFixture.Start();
+                Assert.True(app.Pro);
+                return app;
+            }
+            finally
+            {
+                CrossInAppBilling.Owned.Remove("blm21.pro");
+            }
+        }
+
+        private static Page Current(App app) => HostApp.CurrentPage(app);
+
+        private static void Press(Page page, string text)
+        {
+            Xamarin.Forms.View view = AppFixture.Descendants(page).OfType<Xamarin.Forms.View>().First(x => PressedEffect.GetCommand(x) != null
+                && AppFixture.Descendants(x).OfType<Label>().Any(y => y.Text == text));
+            PressedEffect.GetCommand(view).Execute(PressedEffect.GetCommandParameter(view));
+        }
+
+        private static void Click(Element page, string text)
+        {
+            ((IButtonController)AppFixture.Descendants(page).OfType<Button>().First(x => x.Text == text && x.IsVisible)).SendClicked();
+        }
+
+        private static void ClickPopup(string text) => Click(PopupNavigation.Instance.PopupStack.Last(), text);
+
+        private static void PressRow(Page page, string text)
+        {
+            DataListView list = AppFixture.Descendants(page).OfType<DataListView>().First();
+            RowItem row = list.RowItems.First(x => x.Text.Any(t => t.Trim() == text));
+            list.Press(new RowItemClick(row.Text[0]));
+        }
+
+        /// <summary>
+        /// The hub, from the main menu's Roster tile.
+        /// </summary>
+        private static RosterMenu OpenRosterMenu(App app)
+        {
+            AppFixture.Tap(Current(app), "Roster");
+            return Assert.IsType<RosterMenu>(Current(app));
+        }
+
+        /// <summary>
+        /// A classic career with the first team by city, with created players used or not.
+        /// </summary>
+        private static void StartCareer(App app, bool createdPlayers)
+        {
+            Controller.App.SetMainMenu();
+            AppFixture.Tap(Current(app), "New Career");
+            Press(Current(app), "CLASSIC MODE");
+            LegacyTeam chosen = SportLeague.Instance.TeamList.Where(x => x.Players.Count > 0).OrderBy(x => x.CityName).First();
+            AppFixture.Tap(Current(app), chosen.CityName.ToUpper());
+            ClickPopup("START CAREER");
+            Settings settings = Assert.IsType<Settings>(Current(app));
+            AppFixture.Tap(settings, "Roster");
+            AppFixture.Descendants(Current(app)).OfType<SettingItem>().Where(x => AppFixture.Descendants(x).OfType<Label>().Any(y => y.Text == "Created Players"))
+                .SelectMany(x => AppFixture.Descendants(x).OfType<Switch>()).Single().IsToggled = createdPlayers;
+            Controller.Pop();
+            Click(settings, "START CAREER");
+            Assert.NotNull(SportLeague.Instance.UserTeam);
+        }
+
+        [Fact]
+        public void A_created_player_is_saved_in_the_active_roster_and_plays_in_a_new_career_with_created_players_on()
+        {
+            App app = StartPro();
+            Press(OpenRosterMenu(app), "PLAYERS");
+            Press(Assert.IsType<PlayerEditor>(Current(app)), "CREATE");
+            Click(Assert.IsType<CreatePlayerList>(Current(app)), "CREATE A PLAYER");
+            CreatePlayer form = Assert.IsType<CreatePlayer>(Current(app));
+            form.FindByName<TextField>("tfFirstname").Text = "Zed";
+            form.FindByName<TextField>("tfLastname").Text = "Quillfeather";
+            // Eligible to play, an undrafted free agent; every other choice its first entry.
+            form.FindByName<DropDown>("ddStatus").SelectedIndex = 1;
+            form.FindByName<Switch>("swUndrafted").IsToggled = true;
+            form.FindByName<Switch>("swFreeAgent").IsToggled = true;
+            foreach (DropDown dd in AppFixture.Descendants(form).OfType<DropDown>().Where(x => x.SelectedIndex == 0 && x.ItemsSource?.Count > 1))
+            {
+                dd.SelectedIndex = 1;
+            }
+            Click(form, "CREATE");
+
+            Assert.IsType<CreatePlayerList>(Current(app));
+            string saved = Assert.Single(SportLeague.Instance.ActiveRoster.GetLines(LegacyRoster.CUSTOM_PLAYERS));
+            Assert.Contains("Quillfeather", saved);
+            StartCareer(app, true);
+            Assert.Contains(SportLeague.Instance.PlayerList, x => x.LastName == "Quillfeather" && x.Custom);
+
+            StartCareer(app, false);
+            Assert.DoesNotContain(SportLeague.Instance.PlayerList, x => x.LastName == "Quillfeather");
+        }
+
+        /// <summary>
+        /// Runs an action of the roster selector's menu on the roster shown with the name.
+        /// </summary>
+        private static void RosterAction(App app, string roster, string action)
+        {
+            PressRow(Assert.IsType<RosterSelector>(Current(app)), roster);
+            ClickPopup(action);
+        }
+
+        private static LegacyRoster Roster(string name) => Controller.Rosters.Single(x => x.Name == name);
+
+        /// <summary>
+        /// A copy of Default through DUPLICATE, renamed through RENAME.
+        /// </summary>
+        private static LegacyRoster DuplicateDefault(App app, string name)
+        {
+            RosterAction(app, "Default", "DUPLICATE");
+            RosterAction(app, "Default - Copy", "RENAME");
+            AppFixture.Descendants(PopupNavigation.Instance.PopupStack.Last()).OfType<TextField>().Single().Text = name;
+            ClickPopup("CONFIRM");
+            return Roster(name);
+        }
+
+        /// <summary>
+        /// The roster's data files, each with its records.
+        /// </summary>
+        private static string[] Data(LegacyRoster roster) => Directory.GetFiles(roster.RootPath, "*.txt").Select(Path.GetFileName).Where(x => x != LegacyRoster.INFO)
+            .OrderBy(x => x).Select(x => x + ":" + string.Join("|", roster.GetLines(x))).ToArray();
+
+        [Fact]
+        public void An_edited_team_name_is_used_by_a_new_career()
+        {
+            App app = StartPro();
+            Press(OpenRosterMenu(app), "TEAMS");
+            LegacyTeam team = SportLeague.Instance.TeamList.Where(x => x.Players.Count > 0).OrderBy(x => x.CityName).First();
+            PressRow(Assert.IsType<CreateTeam>(Current(app)), team.ShortCity);
+            TeamEditor editor = Assert.IsType<TeamEditor>(Current(app));
+            editor.FindByName<TextField>("tfName").Text = "Lanterns";
+            Click(editor, "UPDATE");
+
+            Assert.IsType<CreateTeam>(Current(app));
+            StartCareer(app, false);
+            Assert.Equal("Lanterns", SportLeague.Instance.UserTeam.Name);
+            Assert.Equal(team.Id, SportLeague.Instance.UserTeam.Id);
+            AppFixture.Start();
+            Assert.Equal("Lanterns", SportLeague.Instance.GetTeam(team.Id).Name);
+        }
+
+        [Fact]
+        public void A_duplicated_roster_can_be_renamed_activated_and_deleted()
+        {
+            App app = StartPro();
+            Press(OpenRosterMenu(app), "ROSTERS");
+            LegacyRoster copy = DuplicateDefault(app, "Mine");
+            Assert.True(copy.Editable);
+            Assert.Equal(Data(Roster("Default")), Data(copy));
+
+            RosterAction(app, "Mine", "SET ACTIVE");
+            Assert.Same(copy, SportLeague.Instance.ActiveRoster);
+            Assert.Equal(new[] { "Mine" }, Controller.Rosters.Where(x => new LegacyRoster(x.RootPath).Active).Select(x => x.Name));
+
+            RosterAction(app, "Mine", "DELETE");
+            ClickPopup("YES");
+            Assert.False(Directory.Exists(copy.RootPath));
+            Assert.Equal("Default", Assert.Single(Controller.Rosters).Name);
+            Assert.True(new LegacyRoster(SportLeague.Instance.ActiveRoster.RootPath).Active);
+        }
+
+        [Fact]
+        public void Merging_teams_from_another_roster_changes_the_target()
+        {
+            App app = StartPro();
+            Press(OpenRosterMenu(app), "ROSTERS");
+            LegacyRoster source = DuplicateDefault(app, "Source");
+            LegacyRoster target = DuplicateDefault(app, "Target");
+            LegacyTeam team = SportLeague.Instance.TeamList.First().Copy();
+            team.Name = "Comets";
+            source.SaveTeam(team.GetLoadString());
+            RosterAction(app, "Target", "SET ACTIVE");
+            Assert.NotEqual("Comets", SportLeague.Instance.GetTeam(team.Id).Name);
+
+            RosterAction(app, "Target", "MERGE");
+            RosterMerge merge = Assert.IsType<RosterMerge>(PopupNavigation.Instance.PopupStack.Last());
+            merge.FindByName<DropDown>("ddRosterFrom").SelectedItem = "Source";
+            merge.FindByName<DropDown>("ddMergeSelector").SelectedItem = "Teams";
+            Click(merge, "MERGE");
+
+            Assert.Equal(source.GetLines(LegacyRoster.TEAMS), target.GetLines(LegacyRoster.TEAMS));
+            Assert.Equal("Comets", SportLeague.Instance.GetTeam(team.Id).Name);
+        }
+
+        [Fact]
+        public void An_exported_roster_imports_back_as_an_equal_roster()
+        {
+            App app = StartPro();
+            Press(OpenRosterMenu(app), "ROSTERS");
+            LegacyRoster roster = DuplicateDefault(app, "Shared");
+            RosterAction(app, "Shared", "EXPORT");
+            ClickPopup("DEVICE");
+            string file = Assert.Single(Directory.GetFiles(DependencyService.Get<IHLM>().GetDownloadFolderPath(), "*.blr"));
+
+            Environment.SetEnvironmentVariable("BLM21_PICK_FILE", file);
+            try
+            {
+                Click(Current(app), "IMPORT");
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("BLM21_PICK_FILE", null);
+            }
+            LegacyRoster imported = Controller.Rosters.Last();
+            Assert.NotSame(roster, imported);
+            Assert.Equal("Shared", imported.Name);
+            Assert.True(imported.Editable && !imported.Active);
+            Assert.Equal(Data(roster), Data(imported));
+        }
+
+        [Fact]
+        public void An_uploaded_roster_is_listed_and_downloads_as_a_new_roster()
+        {
+            App app = StartPro();
+            Press(OpenRosterMenu(app), "ROSTERS");
+            LegacyRoster roster = DuplicateDefault(app, "Community");
+            // A user with an account, signed in as the Login page signs in.
+            Controller.UserConfig.Login("fan@example.com", "fan", "secret1");
+            RosterAction(app, "Community", "EXPORT");
+            ClickPopup("COMMUNITY");
+            AppFixture.Descendants(PopupNavigation.Instance.PopupStack.Last()).OfType<TextField>().Last().Text = "Every team, renamed";
+            ClickPopup("SEND");
+            // The upload runs on: the form closes once the file is stored.
+            Assert.True(System.Threading.SpinWait.SpinUntil(() => !PopupNavigation.Instance.PopupStack.OfType<WaitingNotification>().Any(), 10000));
+
+            // The moderator publishes the pending upload from the storage.
+            HostHLM server = HostApp.HLM;
+            var pending = Assert.Single(server.GetRosters(true).Result);
+            string stored = Directory.GetFiles(Path.Combine(Environment.GetEnvironmentVariable("BLM21_DATA"), "cloud", "rostershare", pending["storageId"])).Single();
+            server.UploadPendingRoster(new LegacyRosterItem("roster") { Author = pending["author"], Name = pending["name"], Description = pending["description"], Size = 0.1f, FilePath = stored }).Wait();
+
+            Controller.Pop();
+            Press(Assert.IsType<RosterMenu>(Current(app)), "COMMUNITY");
+            CommunityRoster list = Assert.IsType<CommunityRoster>(Current(app));
+            CommunityRosterHolder shown = Assert.Single(AppFixture.Descendants(list).OfType<CustomListView>().Single().ItemsSource.Cast<CommunityRosterHolder>());
+            Assert.Equal("Community", shown.Name);
+            // The row's cell, as the list builds it from its template, tapped.
+            Frame cell = list.GetViewCell(shown).Children.OfType<Frame>().Single();
+            cell.GestureRecognizers.OfType<TapGestureRecognizer>().Single().SendTapped(cell);
+            int count = Controller.Rosters.Count;
+            ClickPopup("DOWNLOAD");
+            Assert.True(System.Threading.SpinWait.SpinUntil(() => Controller.Rosters.Count > count, 10000));
+
+            LegacyRoster downloaded = Controller.Rosters.Last();
+            Assert.NotEqual(roster.RootPath, downloaded.RootPath);
+            Assert.Equal("Community", downloaded.Name);
+            Assert.True(downloaded.IsValid());
+            Assert.Equal(Data(roster), Data(downloaded));
+        }
+    }
+}

@@ -1,0 +1,152 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using BasketballLegacyManager.Model;
+using BLM21;
+using BLM21.Host;
+using BLM21.Notifications;
+using BLM21.Renderer;
+using BLM21.View;
+using LegacyCore.Model;
+using Rg.Plugins.Popup.Services;
+using Xamarin.Forms;
+using Xunit;
+
+namespace BLM21Tests
+{
+    [Collection("App")]
+    public class SaveLoadTests
+    {
+        private static void Click(string text)
+        {
+            ((IButtonController)AppFixture.Descendants(PopupNavigation.Instance.PopupStack.Last()).OfType<Button>().First(x => x.Text == text)).SendClicked();
+        }
+
+        private static void Drawer(App app, string item)
+        {
+            AppFixture.Descendants(app.MainPage).OfType<DrawerItem>().Single(x => x.Text == item).Tapped();
+        }
+
+        private static void SimDays(int days)
+        {
+            LegacySportLeague league = SportLeague.Instance;
+            for (int i = 0; i < days; i++)
+            {
+                league.Sim(league.Today.Id + 1);
+            }
+        }
+
+        /// <summary>
+        /// The day, then per team in standing order its record, roster and lineup, then every
+        /// game's result: what a loaded career must have as it was saved.
+        /// </summary>
+        private static string State()
+        {
+            LegacySportLeague league = SportLeague.Instance;
+            IEnumerable<string> teams = league.GetStanding(league.TeamList).Select(x => x.Id + ":" + ((TeamStats)x.Stats).Win + "-" + ((TeamStats)x.Stats).Loss
+                + ":" + string.Join(",", x.Players.Select(y => y.Id + "/" + y.Contract?.Salary + "/" + y.ThisYearStats(x.LeagueId)?.Points))
+                + ":" + string.Join(",", ((BasketballLegacyManager.Model.Lineup)x.LineUp).GetStartingFive().Select(y => y?.Id)));
+            IEnumerable<string> games = league.GameList.Select(x => x.Home.Id + "-" + x.Away.Id + "@" + x.Date.Ticks + "=" + x.ScoreHome + "-" + x.ScoreAway + x.Simmed);
+            return league.Today.Id + "|" + league.UserTeam.Id + "|" + string.Join("|", teams) + "|" + string.Join(";", games);
+        }
+
+        /// <summary>
+        /// Starts the app again on the same data, as when the phone reopens it.
+        /// </summary>
+        private static App Restart()
+        {
+            return AppFixture.Start();
+        }
+
+        private static void OpenSave(App app, string name, string action)
+        {
+            AppFixture.Tap(HostApp.CurrentPage(app), "Load Career");
+            AppFixture.Tap(Assert.IsType<LoadCareer>(HostApp.CurrentPage(app)), name);
+            Click(action);
+        }
+
+        [Fact]
+        public void A_saved_career_loads_in_a_new_start_on_the_same_day_with_the_same_league_and_simulates_on()
+        {
+            App app = CareerTests.StartCareer();
+            LegacySportLeague league = SportLeague.Instance;
+            SimDays(league.DayManager.DayList.First(x => x.Date == new DateTime(league.Year, 10, 16)).Id - league.Today.Id + 10);
+            string saved = State();
+            string name = league.UserTeam.CityName;
+
+            Drawer(app, "Exit");
+            Click("SAVE AND QUIT");
+            Assert.IsType<MainMenu>(HostApp.CurrentPage(app));
+            app = Restart();
+            OpenSave(app, name, "LOAD");
+
+            league = SportLeague.Instance;
+            Assert.IsType<MasterPage>(app.MainPage);
+            Assert.Equal(saved, State());
+            int today = league.Today.Id;
+            List<LegacyGame> next = league.GameList.Where(x => x.Date == league.Today.Date).ToList();
+            SimDays(3);
+            Assert.Equal(today + 3, league.Today.Id);
+            Assert.All(next, x => Assert.True(x.Simmed));
+        }
+
+        [Fact]
+        public void A_save_is_listed_duplicated_renamed_and_deleted_in_load_career()
+        {
+            App app = CareerTests.StartCareer();
+            string name = SportLeague.Instance.UserTeam.CityName;
+            Drawer(app, "Save");
+            Drawer(app, "Exit");
+            Click("QUIT WITHOUT SAVING");
+            string folder = SportLeague.Instance.FileLoad.Path() + LegacySaveFile.CAREER_FOLDER;
+            List<string> saves() => Directory.GetDirectories(folder).Select(Path.GetFileName).OrderBy(x => x).ToList();
+
+            OpenSave(app, name, "OPTIONS");
+            Click("DUPLICATE");
+            Assert.Equal(new[] { name, name + " - Copy" }, saves());
+
+            AppFixture.Tap(HostApp.CurrentPage(app), name + " - Copy");
+            Click("OPTIONS");
+            Click("RENAME");
+            AppFixture.Descendants(PopupNavigation.Instance.PopupStack.Last()).OfType<TextField>().Single().Text = "Second career";
+            Click("RENAME");
+            Assert.Equal(new[] { name, "Second career" }, saves());
+            Assert.True(new LegacySaveFile(folder + "Second career").HasSave());
+
+            AppFixture.Tap(HostApp.CurrentPage(app), name);
+            Click("OPTIONS");
+            Click("DELETE");
+            Click("DELETE");
+            Assert.Equal(new[] { "Second career" }, saves());
+        }
+
+        [Fact]
+        public void A_challenge_is_saved_with_its_progression_and_loaded_back_after_a_new_start()
+        {
+            AppFixture.NewDataFolder();
+            App app = AppFixture.Start();
+            AppFixture.Tap(HostApp.CurrentPage(app), "Challenges");
+            LegacyChallenge challenge = SportLeague.Instance.Challenges[0];
+            AppFixture.Tap(Assert.IsType<ChallengeMenu>(HostApp.CurrentPage(app)), challenge.GetTitle());
+            ((IButtonController)AppFixture.Descendants(Assert.IsType<Settings>(HostApp.CurrentPage(app))).OfType<Button>().First(x => x.Text == "START CAREER")).SendClicked();
+            Assert.Same(challenge, SportLeague.Instance.Challenge);
+            SimDays(20);
+            string saved = State();
+            List<string> progression = SportLeague.Instance.Challenges.Select(x => x.GetLoadString()).ToList();
+
+            Drawer(app, "Exit");
+            Click("SAVE AND QUIT");
+            app = Restart();
+            Assert.Equal(progression, SportLeague.Instance.Challenges.Select(x => x.GetLoadString()));
+            AppFixture.Tap(HostApp.CurrentPage(app), "Challenges");
+            AppFixture.Tap(HostApp.CurrentPage(app), challenge.GetTitle());
+            Click("LOAD");
+
+            Assert.Equal(saved, State());
+            Assert.Equal(challenge.ToString(), SportLeague.Instance.Challenge.ToString());
+            Assert.Same(SportLeague.Instance.Challenges[0], SportLeague.Instance.Challenge);
+            Assert.True(AppFixture.Descendants(app.MainPage).OfType<DrawerItem>().Single(x => x.Text == "Challenge").IsVisible);
+        }
+    }
+}

@@ -1,0 +1,96 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using BasketballLegacyManager.Model;
+using LegacyCore.Model;
+using LegacyCore.Utils;
+using BLM21.Lists;
+using BLM21.View;
+using Xamarin.Forms;
+using Xunit;
+
+namespace BLM21Tests
+{
+    [Collection("App")]
+    public class SeasonCycleTests
+    {
+        private static LegacyDay Day(LegacySportLeague league, int month, int day)
+        {
+            return league.DayManager.DayList.First(x => x.Date.Month == month && x.Date.Day == day);
+        }
+
+        [Fact]
+        public void A_season_runs_its_playoffs_awards_and_off_season_into_the_next_year()
+        {
+            CareerTests.StartCareer();
+            LegacySportLeague league = SportLeague.Instance;
+            int year = league.Year;
+            league.Sim(Day(league, 4, 11).Id);
+            Dictionary<int, int> lengths = league.PlayerList.Where(x => x.HasValidContract() && x.TeamId < league.UFA_TEAM_ID).ToDictionary(x => x.Id, x => x.Contract.Length);
+            Assert.Equal(16, league.MajorPlayoffs.GetRound(1).Count * 2);
+            Assert.All(league.TeamList, x => Assert.Equal(league.MajorPlayoffs.HasParticipated(x), x.Playoffs));
+
+            league.Sim(Day(league, 6, 19).Id);
+
+            // The bracket: 8, 4, 2, 1 series, each won by the first to four wins over teams of the
+            // round before; the champion won the final.
+            LegacyPlayoffs playoffs = league.MajorPlayoffs;
+            Assert.True(playoffs.IsOver);
+            Assert.Equal(new[] { 8, 4, 2, 1 }, Enumerable.Range(1, 4).Select(x => playoffs.GetRound(x).Count));
+            Assert.All(playoffs.PlayoffList, x =>
+            {
+                Assert.Equal(4, x.Win.Max());
+                Assert.Equal(x.GameSum(), x.Games.Count);
+                Assert.All(x.Games, y => Assert.True(y.Simmed));
+                Assert.Equal(4, x.Games.Count(y => y.Winner == x.Winner));
+            });
+            for (int round = 2; round <= 4; round++)
+            {
+                List<LegacyTeam> winners = playoffs.GetRound(round - 1).Select(x => x.Winner).ToList();
+                Assert.All(playoffs.GetRound(round), x => Assert.Contains(x.Higher, winners));
+            }
+            LegacyTeam champion = playoffs.GetRound(4)[0].Winner;
+            Assert.Equal(TeamResult.Champion, ((TeamStats)champion.Stats).Result);
+            TrophyManager trophies = (TrophyManager)league.TrophyManager;
+            Assert.Equal(champion.Id, trophies.LegacyChampion.WinnerList.Single());
+            // The players' awards go to players who played this season.
+            foreach (LegacyTrophy trophy in new LegacyTrophy[] { trophies.MostValuablePlayer, trophies.DefensivePlayerOfTheYear, trophies.PlayoffsMVP, trophies.MostImprovedPlayer })
+            {
+                Athlete winner = league.GetPlayer(trophy.WinnerList.Single(), true);
+                Assert.True(winner.ThisYearStats(LeagueId.Major).GamePlayed > 0);
+            }
+            Assert.Equal(champion.Id, league.GetPlayer(trophies.PlayoffsMVP.WinnerList.Single(), true).TeamId);
+            Assert.All(league.Retired, x => Assert.DoesNotContain(x, league.PlayerList));
+            Assert.Equal(league.Retired.Select(x => x.Id), league.RetiredList.Select(x => x.Id));
+
+            // The lottery gives the first pick to a team out of the playoffs; the draft gives every
+            // pick one rookie, who joins the owner of the pick.
+            league.Sim(Day(league, 6, 25).Id);
+            List<LegacyPick> picks = league.PickList.Where(x => x.Year == year + 1).OrderBy(x => x.Total).ToList();
+            Assert.Equal(Enumerable.Range(1, picks.Count), picks.Select(x => x.Total));
+            Assert.False(league.GetTeam(picks[0].Original).Playoffs);
+            LegacyDraftItem draft = league.DraftItemList.Single(x => x.Year == year + 1);
+            Assert.Equal(picks.Select(x => x.Owner), draft.Info.Select(x => x[1]));
+            Assert.All(draft.Info, x => Assert.Contains(league.GetPlayer(x[0]), league.GetTeam(x[1]).Players));
+            // The pages of these steps open on what happened.
+            foreach (Func<ContentPage> page in new Func<ContentPage>[] { () => new BLM21.View.Playoffs(), () => new PlayoffsBracket(true, 0), () => new Awards(), () => new Records(),
+                () => new RecordList("Points", false, 0, -1), () => new DraftHistory(), () => new DraftHistoryList(year + 1), () => new Retirement(), () => new ProgressionList() })
+            {
+                Assert.NotNull(page());
+            }
+
+            // Into the next season: free agency and progression run, the new year has its
+            // schedule, contracts that went on are one year shorter.
+            league.Sim(league.DayManager.DayList.Last().Id + 1);
+            Assert.Equal(year + 1, league.Year);
+            Assert.Equal(new DateTime(year + 1, 9, 1), league.Today.Date);
+            Assert.All(league.TeamList, x => Assert.Equal(league.GamePerSeason, league.GameList.Count(y => y.Home == x || y.Away == x)));
+            Assert.False(league.MajorPlayoffs.IsActive());
+            Assert.Contains(league.PlayerList, x => x.OverallHistory.Count > 0 && x.GetDeltaOverall() != 0);
+            List<Athlete> kept = league.PlayerList.Where(x => lengths.ContainsKey(x.Id) && lengths[x.Id] > 1 && x.HasValidContract() && x.Contract.Extension == null).ToList();
+            Assert.NotEmpty(kept);
+            Assert.All(kept, x => Assert.Equal(lengths[x.Id] - 1, x.Contract.Length));
+            Assert.Contains(league.PlayerList, x => x.Drafted.Item1 == year + 1 && x.TeamId < league.UFA_TEAM_ID && x.HasValidContract());
+        }
+    }
+}

@@ -1,0 +1,144 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading;
+using BasketballLegacyManager.Model;
+using BLM21;
+using BLM21.Control;
+using BLM21.Host;
+using BLM21.Lists;
+using BLM21.Renderer;
+using BLM21.View;
+using LegacyCore.Model;
+using Rg.Plugins.Popup.Services;
+using Xamarin.Forms;
+using Xunit;
+using LineupPage = BLM21.View.Lineup;
+
+namespace BLM21Tests
+{
+    /// <summary>
+    /// What the season shows, through the pages of a career started on the host.
+    /// </summary>
+    [Collection("App")]
+    public class SeasonPagesTests
+    {
+        /// <summary>
+        /// A career on the Office with the popups of its start dismissed (as the free-version
+        /// alert's CONTINUE does).
+        /// </summary>
+        private static App StartCareer()
+        {
+            App app = CareerTests.StartCareer();
+            while (PopupNavigation.Instance.PopupStack.Count > 0)
+            {
+                PopupNavigation.Instance.PopAsync().Wait();
+            }
+            return app;
+        }
+
+        private static T WaitFor<T>(Func<T> find) where T : class
+        {
+            DateTime end = DateTime.Now.AddSeconds(30);
+            T found;
+            while ((found = find()) == null && DateTime.Now < end)
+            {
+                Thread.Sleep(20);
+            }
+            return Assert.IsAssignableFrom<T>(found);
+        }
+
+        /// <summary>
+        /// Taps the drawer item and waits for the new page it shows.
+        /// </summary>
+        private static Page Open(App app, string item)
+        {
+            Page before = HostApp.CurrentPage(app);
+            AppFixture.Descendants(app.MainPage).OfType<DrawerItem>().Single(x => x.Text == item).Tapped();
+            return WaitFor(() => HostApp.CurrentPage(app) is Page p && p != before && !(p is Loading) ? p : null);
+        }
+
+        private static void Press(Element card, string text)
+        {
+            Xamarin.Forms.View view = AppFixture.Descendants(card).OfType<Xamarin.Forms.View>().First(x => PressedEffect.GetCommand(x) != null
+                && AppFixture.Descendants(x).OfType<Label>().Any(y => y.Text == text));
+            PressedEffect.GetCommand(view).Execute(PressedEffect.GetCommandParameter(view));
+        }
+
+        [Fact]
+        public void A_player_moved_to_the_bench_on_the_lineup_page_no_longer_starts_the_next_game()
+        {
+            App app = StartCareer();
+            LegacySportLeague league = SportLeague.Instance;
+            LegacyGame game = league.GameList.First(x => x.Home == league.UserTeam || x.Away == league.UserTeam);
+            league.Sim(league.DayManager.DayList.First(x => x.Date == game.Date).Id);
+
+            BasketballLegacyManager.Model.Lineup lineup = (BasketballLegacyManager.Model.Lineup)league.UserTeam.LineUp;
+            Athlete benched = lineup.GetStartingFive().Where(x => x != null && !x.Injured).OrderByDescending(x => x.Overall)
+                .First(x => lineup.GetBench().Any(y => !y.Injured && y.GetPosition() == x.GetPosition()));
+            Athlete promoted = lineup.GetBench().First(x => !x.Injured && x.GetPosition() == benched.GetPosition());
+
+            // A tap on the starter's card, then on the bench player's, swaps them.
+            LineupPage page = Assert.IsType<LineupPage>(Open(app, "Lineup"));
+            Press(page, benched.ShortName);
+            Press(page, promoted.ShortName);
+
+            Assert.Contains(promoted, lineup.GetStartingFive());
+            Assert.Contains(benched, lineup.GetBench());
+            Assert.True(lineup.IsValid());
+
+            league.Sim(league.Today.Id + 1);
+
+            Game played = Assert.IsType<Game>(game);
+            Assert.True(played.Simmed);
+            List<(Athlete, int, int)> shifts = played.Home == league.UserTeam ? played.ShiftHome : played.ShiftAway;
+            int seconds(Athlete a) => shifts.Where(x => x.Item1 == a).Sum(x => x.Item3 - x.Item2);
+            Assert.Contains(shifts, x => x.Item1 == promoted && x.Item2 == 0);
+            Assert.DoesNotContain(shifts, x => x.Item1 == benched && x.Item2 == 0);
+            Assert.True(seconds(benched) < seconds(promoted));
+        }
+
+        [Fact]
+        public void The_search_page_lists_the_players_who_meet_its_criteria()
+        {
+            App app = StartCareer();
+            Search page = Assert.IsType<Search>(Open(app, "Search"));
+            page.FindByName<DropDown>("ddPosition").SelectedIndex = 3;
+            page.FindByName<DropDown>("ddOvrMin").SelectedItem = "78";
+            ((IButtonController)page.FindByName<CustomButton>("btnSearch")).SendClicked();
+
+            SearchList list = WaitFor(() => HostApp.CurrentPage(app) as SearchList);
+            List<string> shown = AppFixture.Descendants(list).OfType<DataListView>().Single().Data.Select(x => x.Text[1].Trim()).OrderBy(x => x).ToList();
+            List<string> expected = SportLeague.Instance.PlayerList.Where(x => !x.AutoGenerated && x.GetPosition() == (int)BasketballLegacyManager.Utils.Position.C && x.Overall >= 78)
+                .Select(x => x.ShortName).OrderBy(x => x).ToList();
+            Assert.NotEmpty(expected);
+            Assert.Equal(expected, shown);
+        }
+
+        [Fact]
+        public void The_season_pages_open_after_simulated_days()
+        {
+            App app = StartCareer();
+            LegacySportLeague league = SportLeague.Instance;
+            league.Sim(league.DayManager.DayList.First(x => x.Date == new DateTime(league.Year, 11, 10)).Id);
+            Assert.Contains(league.GameList, x => x.Simmed);
+
+            foreach ((string item, Type page) in new[] { ("Office", typeof(Office)), ("News", typeof(BLM21.View.News)), ("Calendar", typeof(Calendar)),
+                ("Lineup", typeof(LineupPage)), ("Depth Chart", typeof(DepthChart)), ("Team Standing", typeof(TeamStanding)), ("Player Stats", typeof(BLM21.View.PlayerStats)),
+                ("Rankings", typeof(Ranking)), ("Search", typeof(Search)), ("Watchlist", typeof(Watchlist)), ("Injury Reserve", typeof(InjuryReserve)) })
+            {
+                Assert.IsType(page, Open(app, item));
+            }
+            Team team = (Team)league.UserTeam;
+            LegacyGame past = league.GameList.Last(x => x.Simmed && (x.Home == team || x.Away == team));
+            LegacyGame next = league.GameList.First(x => !x.Simmed && (x.Home == team || x.Away == team));
+            Assert.Contains(AppFixture.Descendants(new PlayByPlay(past, FromPage.Office)).OfType<Label>(), x => x.Text == "Team Leaders");
+            Assert.Contains(AppFixture.Descendants(new PreGame(next, FromPage.Office)).OfType<Label>(), x => x.Text == "Team Leaders");
+            new PlayerCard(team.Players.OrderByDescending(x => x.Overall).First());
+            new RookieCard(league.RookieList.First());
+            new TeamCard(team);
+            new CoachCard(team.HeadCoach);
+            new ScoutCard(league.ScoutList.First());
+        }
+    }
+}
