@@ -148,5 +148,26 @@ namespace BLM21Tests
             Assert.Same(SportLeague.Instance.Challenges[0], SportLeague.Instance.Challenge);
             Assert.True(AppFixture.Descendants(app.MainPage).OfType<DrawerItem>().Single(x => x.Text == "Challenge").IsVisible);
         }
+    
+        [Fact]
+        public void An_autosave_is_written_at_its_interval_and_loads_from_autosave()
+        {
+            App app = CareerTests.StartCareer();
+            LegacySportLeague league = SportLeague.Instance;
+            league.GameConfig.AutoSave = true;
+            league.GameConfig.AutoSaveFrequency = 4;
+            SimDays(29);
+            // September 30: no autosave yet; the first is on January 1 (every fourth month).
+            Assert.False(league.SaveFile?.HasAutoSave() ?? false);
+            LegacyDay january = league.DayManager.DayList.First(x => x.Date == new DateTime(league.Year + 1, 1, 1));
+            league.Sim(january.Id);
+            Assert.True(league.SaveFile.HasAutoSave());
+            string saved = State();
+
+            app = Restart();
+            OpenSave(app, league.UserTeam.CityName, "AUTOSAVE");
+
+            Assert.Equal(saved, State());
+        }
     }
 }

@@ -51,6 +51,15 @@ namespace BLM21Tests
             }
             LegacyTeam champion = playoffs.GetRound(4)[0].Winner;
             Assert.Equal(TeamResult.Champion, ((TeamStats)champion.Stats).Result);
+            // The champion's challenge is completed and opens the next one; another team's,
+            // with seasons left, is neither completed nor failed.
+            LegacyChallenge won = league.Challenges.First(x => x.Team.Id == champion.Id);
+            LegacyChallenge other = league.Challenges.First(x => x.Team.Id != champion.Id);
+            won.CheckChallenge();
+            other.CheckChallenge();
+            Assert.True(won.Success);
+            Assert.False(league.Challenges.FirstOrDefault(x => x.Id == won.Id + 1)?.Locked ?? false);
+            Assert.False(other.Success || other.Expired);
             TrophyManager trophies = (TrophyManager)league.TrophyManager;
             Assert.Equal(champion.Id, trophies.LegacyChampion.WinnerList.Single());
             // The players' awards go to players who played this season.

@@ -229,6 +229,9 @@ namespace LegacyCore.Model
             PlayerList = ActiveRoster.GetLines(LegacyRoster.PLAYERS).Select(x => Factory.Athlete(x)).ToList();
             List<LegacyJersey> jerseys = ActiveRoster.GetLines(LegacyRoster.JERSEYS).Select(x => new LegacyJersey(x)).ToList();
             List<LegacyRetiredNumber> retired = ActiveRoster.GetLines(LegacyRoster.RETIRED).Select(x => new LegacyRetiredNumber(x)).ToList();
+            // The roster's picks as the user edited them, for the roster's trade editor.
+            List<LegacyPick> picks = ActiveRoster.GetLines(LegacyRoster.PICKS).Select(x => Factory.LegacyPick(x)).ToList();
+            PickList = picks.Select(x => EditedPick.FirstOrDefault(y => y.Id == x.Id) ?? x).Concat(EditedPick.Where(x => picks.All(y => y.Id != x.Id))).ToList();
             foreach (LegacyTeam team in ActiveRoster.GetLines(LegacyRoster.TEAMS).Select(x => Factory.LegacyTeam(x)))
             {
                 (team.LeagueId == LeagueId.Minor ? MinorTeamList : TeamList).Add(team);
