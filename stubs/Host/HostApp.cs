@@ -1,6 +1,7 @@
 // Stand-in for the phone's start of the app (Android's MainActivity): the platform services,
 // the registrations the app looks up, Controller.SetUp, then the app itself, started.
 using System;
+using System.Collections.Generic;
 using BLM21.Control;
 using BLM21.Enumerable;
 using Xamarin.Forms;
@@ -13,6 +14,10 @@ namespace BLM21.Host
     {
         static readonly object gate = new object();
         static bool platformReady;
+        // The app now shown and the pages that came on screen during the UI action now running:
+        // as on the phone, they are told they appear when control returns to the UI loop.
+        static Application shown;
+        static readonly List<Page> appearing = new List<Page>();
 
         /// <summary>
         /// The platform services of the game registered for the app.
@@ -39,6 +44,11 @@ namespace BLM21.Host
             System.IO.Directory.CreateDirectory(System.IO.Path.Combine(data, "home", "Documents"));
             Controller.SetUp(Platform.Android);
             var app = new App();
+            lock (appearing)
+            {
+                appearing.Clear();
+                shown = app;
+            }
             app.SendStart();
             Show(app.MainPage);
             // A scroll the app asks for ends at once: the phone has no frames to animate here.
@@ -56,7 +66,48 @@ namespace BLM21.Host
                 if (e.PropertyName == nameof(Application.MainPage))
                     Show(app.MainPage);
             };
+            RunUiLoop();
             return app;
+        }
+
+        /// <summary>
+        /// The turn of the phone's UI loop after an action (a tap, a click, the start): the pages
+        /// that came on screen during it and are still shown are told they appear, in order.
+        /// What they do on appearing may show more pages; those appear in the same turn.
+        /// </summary>
+        public static void RunUiLoop()
+        {
+            while (true)
+            {
+                Page page;
+                lock (appearing)
+                {
+                    if (appearing.Count == 0)
+                        return;
+                    page = appearing[0];
+                    appearing.RemoveAt(0);
+                }
+                if (OnScreen(page))
+                    ((IPageController)page).SendAppearing();
+            }
+        }
+
+        /// <summary>
+        /// Whether the page is the shown app's main page or lies on its chain of shown pages.
+        /// </summary>
+        static bool OnScreen(Page page)
+        {
+            Page on = shown?.MainPage;
+            while (on != null && on != page)
+            {
+                if (on is NavigationPage navigation)
+                    on = navigation.CurrentPage;
+                else if (on is FlyoutPage flyout)
+                    on = flyout.Detail;
+                else
+                    return false;
+            }
+            return on != null;
         }
 
         /// <summary>
@@ -78,15 +129,17 @@ namespace BLM21.Host
         }
 
         /// <summary>
-        /// What the phone does when a page comes on screen: it tells the page it appears, and
-        /// the page shown inside it (a navigation page's top page, a flyout page's detail), and
-        /// follows the pushes, pops and detail changes that replace it.
+        /// What the phone does when a page comes on screen: it follows the pushes, pops and
+        /// detail changes that replace it and, after the running UI action, tells the page it
+        /// appears, and the page shown inside it (a navigation page's top page, a flyout page's
+        /// detail).
         /// </summary>
         static void Show(Page page)
         {
             if (page == null)
                 return;
-            ((IPageController)page).SendAppearing();
+            lock (appearing)
+                appearing.Add(page);
             if (page is NavigationPage navigation)
             {
                 navigation.Pushed -= OnPushed;
@@ -107,7 +160,12 @@ namespace BLM21.Host
 
         static void OnPopped(object sender, NavigationEventArgs e)
         {
-            ((IPageController)e.Page).SendDisappearing();
+            // A page popped before it was told it appears is not told it disappears either.
+            bool pending;
+            lock (appearing)
+                pending = appearing.Remove(e.Page);
+            if (!pending)
+                ((IPageController)e.Page).SendDisappearing();
             Show(((NavigationPage)sender).CurrentPage);
         }
 

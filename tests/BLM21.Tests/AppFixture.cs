@@ -61,13 +61,15 @@ namespace BLM21Tests
         }
 
         /// <summary>
-        /// Taps the first view holding a tap gesture whose label shows the text.
+        /// Taps the first view holding a tap gesture whose label shows the text, then lets the UI
+        /// loop run (the pages it showed appear).
         /// </summary>
         public static void Tap(Page page, string text)
         {
             View view = Descendants(page).OfType<View>().First(x => x.GestureRecognizers.OfType<TapGestureRecognizer>().Any()
                 && Descendants(x).OfType<Label>().Any(y => y.Text == text));
             view.GestureRecognizers.OfType<TapGestureRecognizer>().First().SendTapped(view);
+            HostApp.RunUiLoop();
         }
     }
 }

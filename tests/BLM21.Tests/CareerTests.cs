@@ -21,6 +21,7 @@ namespace BLM21Tests
         private static void Click(Element page, string text)
         {
             ((IButtonController)AppFixture.Descendants(page).OfType<Button>().First(x => x.Text == text && x.IsVisible)).SendClicked();
+            HostApp.RunUiLoop();
         }
 
         /// <summary>
@@ -32,6 +33,7 @@ namespace BLM21Tests
             Xamarin.Forms.View view = AppFixture.Descendants(page).OfType<Xamarin.Forms.View>().First(x => PressedEffect.GetCommand(x) != null
                 && AppFixture.Descendants(x).OfType<Label>().Any(y => y.Text == text));
             PressedEffect.GetCommand(view).Execute(PressedEffect.GetCommandParameter(view));
+            HostApp.RunUiLoop();
         }
 
         /// <summary>

@@ -130,6 +130,7 @@ namespace BLM21Tests
             LegacyChallenge challenge = SportLeague.Instance.Challenges[0];
             AppFixture.Tap(Assert.IsType<ChallengeMenu>(HostApp.CurrentPage(app)), challenge.GetTitle());
             ((IButtonController)AppFixture.Descendants(Assert.IsType<Settings>(HostApp.CurrentPage(app))).OfType<Button>().First(x => x.Text == "START CAREER")).SendClicked();
+            HostApp.RunUiLoop();
             Assert.Same(challenge, SportLeague.Instance.Challenge);
             SimDays(20);
             string saved = State();

@@ -44,6 +44,7 @@ namespace BLM21Tests
             while ((found = find()) == null && DateTime.Now < end)
             {
                 Thread.Sleep(20);
+                HostApp.RunUiLoop();
             }
             return Assert.IsAssignableFrom<T>(found);
         }
@@ -63,6 +64,28 @@ namespace BLM21Tests
             Xamarin.Forms.View view = AppFixture.Descendants(card).OfType<Xamarin.Forms.View>().First(x => PressedEffect.GetCommand(x) != null
                 && AppFixture.Descendants(x).OfType<Label>().Any(y => y.Text == text));
             PressedEffect.GetCommand(view).Execute(PressedEffect.GetCommandParameter(view));
+        }
+
+        [Fact]
+        public void Sim_to_a_day_of_the_office_calendar_moves_today_to_that_day()
+        {
+            App app = CareerTests.StartCareer();
+            // The free-version alert the Office shows is answered as the user does; no popup is
+            // left behind.
+            AppFixture.Descendants(PopupNavigation.Instance.PopupStack.Last()).OfType<CustomButton>().First(x => x.Text == "CONTINUE WITH FREE VERSION").OnClick();
+            Assert.Empty(PopupNavigation.Instance.PopupStack);
+            LegacySportLeague league = SportLeague.Instance;
+            // Three days on: before the scouts' assignment (September 7), whose alert pauses a sim.
+            CalendarItem cell = AppFixture.Descendants(Assert.IsType<Office>(HostApp.CurrentPage(app))).OfType<CalendarItem>().Single(x => x.Day.Id == league.Today.Id + 3);
+            LegacyDay target = cell.Day;
+
+            cell.Tapped();
+            CustomButton sim = AppFixture.Descendants(PopupNavigation.Instance.PopupStack.Last()).OfType<CustomButton>().Single(x => x.Text == "SIM TO " + target.Date.ToString("d MMMM yyyy").ToUpper());
+            ((IButtonController)sim).SendClicked();
+
+            // The sim runs in the background and closes the sheet when it reaches the day.
+            WaitFor(() => league.Today.Id == target.Id && PopupNavigation.Instance.PopupStack.Count == 0 ? league.Today : null);
+            Assert.Same(target, league.Today);
         }
 
         [Fact]

@@ -33,6 +33,7 @@ namespace BLM21Tests
             for (int i = 0; i < 200 && !(HostApp.CurrentPage(app) is T); i++)
             {
                 Thread.Sleep(20);
+                HostApp.RunUiLoop();
             }
             return Assert.IsType<T>(HostApp.CurrentPage(app));
         }
@@ -44,6 +45,7 @@ namespace BLM21Tests
         {
             Xamarin.Forms.View pressed = new[] { view }.Concat(AppFixture.Descendants(view).OfType<Xamarin.Forms.View>()).First(x => PressedEffect.GetCommand(x) != null);
             PressedEffect.GetCommand(pressed).Execute(PressedEffect.GetCommandParameter(pressed));
+            HostApp.RunUiLoop();
         }
 
         /// <summary>
@@ -54,11 +56,16 @@ namespace BLM21Tests
             DataListView list = AppFixture.Descendants(page).OfType<DataListView>().First();
             RowItem row = list.RowItems.First(x => x.Text.Any(y => y.Trim() == text));
             list.Press(new RowItemClick(row.Text[0]));
+            HostApp.RunUiLoop();
         }
 
+        /// <summary>
+        /// Clicks the visible button, then lets the UI loop run (the pages it showed appear).
+        /// </summary>
         private static void Click(Element page, string text)
         {
             ((IButtonController)AppFixture.Descendants(page).OfType<Button>().First(x => x.Text == text && x.IsVisible)).SendClicked();
+            HostApp.RunUiLoop();
         }
 
         /// <summary>
@@ -69,6 +76,7 @@ namespace BLM21Tests
         private static void Choose(string text)
         {
             AppFixture.Descendants(PopupNavigation.Instance.PopupStack.Last()).OfType<CustomButton>().First(x => x.Text == text).OnClick();
+            HostApp.RunUiLoop();
         }
 
         private static string LastPopupText()
@@ -116,6 +124,7 @@ namespace BLM21Tests
 
             // History, the page's third tab.
             AppFixture.Descendants(page).OfType<CustomLabel>().First(x => x.Text == "History").OnClick();
+            HostApp.RunUiLoop();
             TradeHistory history = Assert.IsType<TradeHistory>(HostApp.CurrentPage(app));
             TradeHistoryHolder trade = Assert.Single(history.Items);
             Assert.Equal(user, trade.One);
@@ -190,6 +199,7 @@ namespace BLM21Tests
             Assert.DoesNotContain(fired, user.Coaches);
 
             AppFixture.Descendants(page).OfType<CustomLabel>().First(x => x.Text == "VIEW MORE").OnClick();
+            HostApp.RunUiLoop();
             CoachList list = Assert.IsType<CoachList>(HostApp.CurrentPage(app));
             LegacyCoach coach = league.CoachList.Where(x => !x.Employed && x.GetAskingSalary() <= user.GetCoachSalaryCap() - user.GetCoachSalaryCapHit()).OrderByDescending(x => x.Overall).First();
             PressRow(list, coach.ShortName);
@@ -201,6 +211,195 @@ namespace BLM21Tests
             Assert.True(coach.Employed);
             Assert.Equal(user.Id, coach.TeamId);
             Assert.Same(list, HostApp.CurrentPage(app));
+        }
+
+        [Fact]
+        public void Find_trade_shows_the_offers_of_the_trade_ai_which_the_user_declines_or_accepts()
+        {
+            App app = CareerTests.StartCareer();
+            LegacySportLeague league = SportLeague.Instance;
+            LegacyTeam user = league.UserTeam;
+            Trade page = Open<Trade>(app, "Trade");
+            // FIND TRADE on the Block tab lists the user's players; the best one is offered around.
+            AppFixture.Descendants(page).OfType<CustomLabel>().First(x => x.Text == "Block").OnClick();
+            Athlete mine = user.Players.OrderByDescending(x => x.Value).First();
+            Click(page, "FIND TRADE");
+            PressRow(Assert.IsType<TradeList>(HostApp.CurrentPage(app)), mine.ShortName);
+            Choose("FIND TRADE");
+            TradeNotification offers = Assert.IsType<TradeNotification>(PopupNavigation.Instance.PopupStack.Last());
+            Assert.Contains(mine, offers.TradeOffer.PlayerOne);
+            Assert.Equal(Response.POSSIBLE, league.Verification.CheckTrade(offers.TradeOffer).Item1);
+
+            offers.GetDecline().OnClick();
+            Assert.DoesNotContain(offers, PopupNavigation.Instance.PopupStack);
+            Assert.Equal(user.Id, mine.TeamId);
+
+            // The finder list stays open: the player is asked about again.
+            PressRow(Assert.IsType<TradeList>(HostApp.CurrentPage(app)), mine.ShortName);
+            Choose("FIND TRADE");
+            offers = Assert.IsType<TradeNotification>(PopupNavigation.Instance.PopupStack.Last());
+            LegacyTradeOffer offer = offers.TradeOffer;
+            offers.GetAccept().OnClick();
+            Choose("TRADE");
+            Assert.Equal(offer.Two.Id, mine.TeamId);
+            Assert.All(offer.PlayerTwo, x => Assert.Equal(user.Id, x.TeamId));
+            Assert.Single(league.TradeHistory);
+        }
+
+        [Fact]
+        public void The_contract_list_extends_a_contract_and_buys_one_out_into_dead_cap()
+        {
+            App app = CareerTests.StartCareer();
+            LegacySportLeague league = SportLeague.Instance;
+            LegacyTeam user = league.UserTeam;
+            BLM21.View.Contract page = Open<BLM21.View.Contract>(app, "Contracts");
+            Click(page, "MORE");
+            ContractList list = Assert.IsType<ContractList>(HostApp.CurrentPage(app));
+
+            // A signed player's row offers an extension when he is eligible.
+            Athlete extended = user.Players.First(x => !x.AutoGenerated && x.MidYearExtensionEligible() && x.Offers.Count == 0);
+            Assert.Equal(Response.RequestDenied, league.Verification.CheckContractOffer(extended, user));
+            PressRow(list, extended.ShortName);
+            Click(PopupNavigation.Instance.PopupStack.Last(), "EXTENSION");
+            Click(Assert.IsType<ContractCard>(HostApp.CurrentPage(app)), "SEND OFFER");
+            Assert.Equal(user.Id, Assert.Single(extended.Offers).TeamId);
+            Controller.Pop();
+            HostApp.RunUiLoop();
+
+            // The buyout leaves its length and salary as dead cap and the player a free agent.
+            Athlete bought = user.Players.Where(x => !x.AutoGenerated && x != extended && x.IsBuyoutEligible()).OrderBy(x => x.Overall).First();
+            int length = bought.Contract.GetBuyoutLength();
+            int salary = bought.Contract.GetBuyoutSalary(bought.Age);
+            PressRow(list, bought.ShortName);
+            Click(PopupNavigation.Instance.PopupStack.Last(), "BUYOUT");
+            Assert.Contains(length + "x", LastPopupText());
+            Click(PopupNavigation.Instance.PopupStack.Last(), "BUYOUT");
+            LegacyContract dead = user.DeadCapSpace.Last();
+            Assert.Equal(new object[] { bought.FullName, length, salary }, new object[] { dead.PlayerName, dead.Length, dead.Salary });
+            Assert.DoesNotContain(bought, user.Players);
+            Assert.Equal(league.UFA_TEAM_ID, bought.TeamId);
+            Assert.Contains(bought, league.GetFreeAgents());
+        }
+
+        [Fact]
+        public void A_scout_hired_from_the_scout_list_joins_the_team()
+        {
+            App app = CareerTests.StartCareer();
+            LegacySportLeague league = SportLeague.Instance;
+            LegacyTeam user = league.UserTeam;
+            Staff page = Open<Staff>(app, "Staff");
+            AppFixture.Descendants(page).OfType<CustomLabel>().First(x => x.Text == "Scouts").OnClick();
+            HostApp.RunUiLoop();
+            Click(page, "HIRE SCOUTS");
+            ScoutList list = Assert.IsType<ScoutList>(HostApp.CurrentPage(app));
+            LegacyScout scout = league.GetScoutFreeAgents().Where(x => league.Verification.CheckScout(x, user) == Response.POSSIBLE).OrderByDescending(x => x.GetAskingSalary()).First();
+            PressRow(list, scout.ShortName);
+            Click(Assert.IsType<ScoutCard>(HostApp.CurrentPage(app)), "SEND OFFER");
+
+            Assert.Contains("Offer accepted", LastPopupText());
+            Assert.Contains(scout, user.ScoutList);
+            Assert.True(scout.Employed);
+            Assert.Equal(user.Id, scout.TeamId);
+            Assert.DoesNotContain(scout, league.GetScoutFreeAgents());
+        }
+
+        [Fact]
+        public void An_ai_offer_arriving_during_the_simulation_is_accepted_from_its_notification()
+        {
+            App app = CareerTests.StartCareer();
+            LegacySportLeague league = SportLeague.Instance;
+            LegacyTeam user = league.UserTeam;
+            // The AI teams send their offers on the 9th of September (the month's number), for the
+            // next day; the office, shown again, has the 10th in its week: it is simulated from
+            // its sheet.
+            league.Sim(league.DayManager.DayList.First(x => x.Date == new DateTime(league.Year, 9, 9)).Id);
+            Open<Calendar>(app, "Calendar");
+            Office office = Open<Office>(app, "Office");
+            AppFixture.Descendants(office).OfType<CalendarItem>().First(x => x.Day.Id == league.Today.Id + 1).Tapped();
+            HostApp.RunUiLoop();
+            Click(PopupNavigation.Instance.PopupStack.Last(), "SIM TO 10 SEPTEMBER " + league.Year);
+            for (int i = 0; i < 200 && !(PopupNavigation.Instance.PopupStack.Last() is TradeNotification); i++)
+            {
+                Thread.Sleep(20);
+                HostApp.RunUiLoop();
+            }
+            TradeNotification notification = Assert.IsType<TradeNotification>(PopupNavigation.Instance.PopupStack.Last());
+            LegacyTradeOffer offer = notification.TradeOffer;
+            Assert.Equal(user, offer.One);
+            Assert.Equal(Response.POSSIBLE, league.Verification.CheckTrade(offer).Item1);
+
+            notification.GetAccept().OnClick();
+            Click(PopupNavigation.Instance.PopupStack.Last(), "TRADE");
+
+            Assert.All(offer.PlayerOne, x => Assert.Equal(offer.Two.Id, x.TeamId));
+            Assert.All(offer.PlayerTwo, x => Assert.Equal(user.Id, x.TeamId));
+            Assert.All(offer.PickTwo, x => Assert.Equal(user.Id, x.Owner));
+            Assert.Single(league.TradeHistory);
+            Assert.DoesNotContain(league.Notifications, x => x.IsTrade && x.DayID == league.Today.Id);
+        }
+
+        [Fact]
+        public void A_scout_assigned_on_the_scout_assignment_page_follows_the_chosen_prospects()
+        {
+            App app = CareerTests.StartCareer();
+            LegacySportLeague league = SportLeague.Instance;
+            // Scouting opens on the 7th of September.
+            league.Sim(league.DayManager.DayList.First(x => x.Date == new DateTime(league.Year, 9, 7)).Id);
+            Staff page = Open<Staff>(app, "Staff");
+            AppFixture.Descendants(page).OfType<CustomLabel>().First(x => x.Text == "Scouts").OnClick();
+            HostApp.RunUiLoop();
+            ScoutItem item = AppFixture.Descendants(page).OfType<ScoutItem>().First(x => x.Scout.Employed);
+            item.OnClick();
+            Choose("ASSIGN PROSPECTS");
+            ScoutAssignment assignment = Assert.IsType<ScoutAssignment>(HostApp.CurrentPage(app));
+
+            // The region's two best prospects no other scout follows are chosen.
+            DataListView list = AppFixture.Descendants(assignment).OfType<DataListView>().First();
+            List<int> chosen = new List<int>();
+            foreach (RowItem row in list.RowItems.Take(2))
+            {
+                list.Press(new RowItemClick(row.Text[0]));
+                chosen.Add(list.GetId(Convert.ToInt32(row.Text[0]) - 1));
+            }
+            Click(assignment, "SET ASSIGNMENT");
+
+            Assert.Contains("Prospects updated", LastPopupText());
+            Assert.Equal(chosen, item.Scout.Prospect);
+            Assert.All(chosen, x => Assert.Equal(item.Scout.AssignementRegion, league.RookieList.Single(y => y.Id == x).PlayingCountry));
+            Assert.Same(page, HostApp.CurrentPage(app));
+        }
+
+        [Fact]
+        public void The_trade_block_and_untradeable_lists_edited_on_the_block_tab_are_kept_by_the_trade_ai()
+        {
+            App app = CareerTests.StartCareer();
+            LegacySportLeague league = SportLeague.Instance;
+            LegacyTeam user = league.UserTeam;
+            Trade page = Open<Trade>(app, "Trade");
+            AppFixture.Descendants(page).OfType<CustomLabel>().First(x => x.Text == "Block").OnClick();
+            HostApp.RunUiLoop();
+            List<Badge> edits = AppFixture.Descendants(page).OfType<Badge>().Where(x => x.Text == "EDIT").ToList();
+            Athlete offered = user.Players.Where(x => !x.AutoGenerated).OrderBy(x => x.Value).First();
+            Athlete kept = user.Players.OrderByDescending(x => x.Value).First();
+
+            edits[0].Tapped();
+            HostApp.RunUiLoop();
+            PressRow(Assert.IsType<GenericView>(HostApp.CurrentPage(app)), offered.ShortName);
+            Controller.Pop();
+            HostApp.RunUiLoop();
+            edits[1].Tapped();
+            HostApp.RunUiLoop();
+            PressRow(Assert.IsType<GenericView>(HostApp.CurrentPage(app)), kept.ShortName);
+            Controller.Pop();
+            HostApp.RunUiLoop();
+
+            league.TradeAI.SetTradeBlocks();
+            Assert.True(user.TradeBlock.IsOnTheBlock(offered));
+            Assert.True(user.TradeBlock.IsUntradeable(kept));
+            // No team is offered the untradeable player.
+            LegacyTeam other = league.TeamList.First(x => x.Id != user.Id);
+            Assert.Empty(league.TradeAI.Buy(kept, other, TradeType.Full));
+            Assert.DoesNotContain(league.TradeAI.Sell(offered, user, TradeType.Full), x => x.PlayerOne.Contains(kept));
         }
     }
 }

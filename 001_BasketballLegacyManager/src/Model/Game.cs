@@ -459,6 +459,18 @@ namespace BasketballLegacyManager.Model
                 (line as CoachStats).Win += win ? 1 : 0;
                 (line as CoachStats).Loss += win ? 0 : 1;
             }
+            // The user's own record as the manager of the team.
+            if (team.Id == SportLeague.Instance.USERTEAM && SportLeague.Instance.Manager is Manager manager && manager.TeamStats.Count > 0)
+            {
+                if (win)
+                {
+                    manager.AddWin();
+                }
+                else
+                {
+                    manager.AddLoss();
+                }
+            }
         }
 
         private static double Weight(Athlete athlete, int rating)

@@ -272,8 +272,9 @@ namespace BLM21.Renderer
                 item.Width = Width;
                 Color[] textColor = TextColor?[row] ?? System.Linq.Enumerable.Repeat(Controller.Theme.MainTextColor, count).ToArray();
                 item.FontAttributes = FontAttributes?[row] ?? new FontAttributes[count];
-                item.Images = Images?[row];
-                if (Badges != null)
+                // A page may give images or badges for none of its rows (an empty list).
+                item.Images = row < Images?.Count ? Images[row] : null;
+                if (row < Badges?.Count)
                     item.SetBadgeColor(Badges[row], BadgesText?[row] ?? Badges[row].Select((c, a) => c == Color.Transparent ? textColor[a] : Color.White).ToArray());
                 if (Potentials != null)
                     item.SetPotential(Potentials[row], template.IsPotential);

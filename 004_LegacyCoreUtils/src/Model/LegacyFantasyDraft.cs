@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using LegacyCore.Utils;
 
 namespace LegacyCore.Model
 {
@@ -26,7 +27,8 @@ namespace LegacyCore.Model
         }
 
         /// <summary>
-        /// Every team's players go back to the pool: the teams start the draft empty.
+        /// Every team's players go back to the pool: the teams start the draft empty, and the
+        /// season's stats lines the new career gave them with their old teams are dropped.
         /// </summary>
         public LegacyFantasyDraft(List<LegacyTeam> teams) : this()
         {
@@ -39,6 +41,7 @@ namespace LegacyCore.Model
                 foreach (Athlete player in team.Players.ToList())
                 {
                     SportLeague.Instance.LeaveTeam(player, team);
+                    player.CareerStats.RemoveAll(x => x.Team == team.Id && x.Season == SportLeague.Instance.Year && x.GamePlayed == 0);
                 }
             }
         }
@@ -47,7 +50,8 @@ namespace LegacyCore.Model
         public int Round { get; set; }
 
         /// <summary>
-        /// The team takes the player, with his contract, and the turn passes.
+        /// The team takes the player, with his contract and the season's stats line with it, and
+        /// the turn passes.
         /// </summary>
         public void Select(LegacyTeam team, Athlete player)
         {
@@ -60,6 +64,7 @@ namespace LegacyCore.Model
                 player.Contract.TeamId = team.Id;
             }
             team.Add(player, false, false, false);
+            player.AddStat(team.LeagueId, team.Id, StatType.Regular, SportLeague.Instance.Year);
             Selected.Add(player);
             NextTurn();
         }

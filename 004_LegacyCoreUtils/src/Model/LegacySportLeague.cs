@@ -87,6 +87,11 @@ namespace LegacyCore.Model
         public int CUSTOM_TEAM_MIN_IDS { get; set; }
         public void ChangeTeam(LegacyTeam team)
         {
+            // The manager's record with the new team starts on a line of its own.
+            if (Manager != null && UserTeam != null && team.Id != UserTeam.Id)
+            {
+                Manager.TeamStats.Add(Factory.ManagerStats(StatType.Regular, team.Id));
+            }
             UserTeam = team;
             USERTEAM = team.Id;
             ActiveTeam = team;
