@@ -281,9 +281,17 @@ namespace LegacyCore.Model
             }
         }
 
+        /// <summary>
+        /// Gives the athlete a face of the fake face pack (FakeFacePack: its file names), drawn at
+        /// random; without a pack the athlete keeps none.
+        /// </summary>
         public void GenerateFace()
         {
-            throw new NotImplementedException();
+            if (SportLeague.Instance.FakeFacePack is List<string> faces && faces.Count > 0)
+            {
+                FaceId = faces.Random();
+            }
+            NeedGeneratedFace = false;
         }
 
         /// <summary>
