@@ -1,8 +1,6 @@
 using BLM21.Control;
 using BLM21.Renderer;
 using LegacyCore.Model;
-using System;
-using System.ComponentModel;
 using Xamarin.Forms;
 
 namespace BLM21.View {
@@ -10,33 +8,8 @@ namespace BLM21.View {
     /// One community roster in the CommunityRoster list. The property names are the binding paths
     /// of the list's cell template.
     /// </summary>
-    public class CommunityRosterHolder : INotifyPropertyChanged, IGameController {
-        public event PropertyChangedEventHandler PropertyChanged;
-        public void OnPropertyChanged([System.Runtime.CompilerServices.CallerMemberName] string propertyName = null) {
-            PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
-        }
-
+    public class CommunityRosterHolder : RowHolder {
         public CustomListView ListView { get; set; }
-        public Action OnClick { get; set; }
-
-        public bool _GCSelected { get; set; }
-        public bool GCSelected {
-            get {
-                return _GCSelected;
-            }
-            set {
-                // Re-applies the selection even when the value is unchanged.
-                _GCSelected = value;
-                if (value)
-                    GCOnSelect();
-                else
-                    GCOnUnselect();
-            }
-        }
-        /// <summary>
-        /// Always selectable; assignments are ignored.
-        /// </summary>
-        public bool GCIsSelectable { get { return true; } set { } }
 
         /// <summary>
         /// The roster's FirestoreId, which the cell's tap handler looks up.
@@ -62,18 +35,14 @@ namespace BLM21.View {
             Verified = item.IsVerified;
         }
 
-        public void GCButtonA() {
-            OnClick?.Invoke();
-        }
-
-        public void GCOnSelect() {
+        public override void GCOnSelect() {
             // ListView must be set before the row is selected, or ScrollTo fails.
             Device.BeginInvokeOnMainThread(() => {
                 ListView.ScrollTo(this, ScrollToPosition.Center, false);
             });
         }
 
-        public void GCOnUnselect() {
+        public override void GCOnUnselect() {
         }
     }
 }

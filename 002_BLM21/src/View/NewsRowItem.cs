@@ -1,7 +1,6 @@
 using BLM21.Control;
 using BLM21.Renderer;
 using System;
-using System.ComponentModel;
 using Xamarin.Forms;
 
 namespace BLM21.View {
@@ -9,34 +8,9 @@ namespace BLM21.View {
     /// One news item in the News list. The property names are the binding paths of the list's
     /// cell template.
     /// </summary>
-    public class NewsRowItem : INotifyPropertyChanged, IGameController {
-        public event PropertyChangedEventHandler PropertyChanged;
-        public void OnPropertyChanged([System.Runtime.CompilerServices.CallerMemberName] string propertyName = null) {
-            PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
-        }
-
+    public class NewsRowItem : RowHolder {
         public CustomListView ListView { get; set; }
-        public Action OnClick { get; set; }
         public Action OnLongClick { get; set; }
-
-        public bool _GCSelected { get; set; }
-        public bool GCSelected {
-            get {
-                return _GCSelected;
-            }
-            set {
-                // Re-applies the border even when the value is unchanged.
-                _GCSelected = value;
-                if (value)
-                    GCOnSelect();
-                else
-                    GCOnUnselect();
-            }
-        }
-        /// <summary>
-        /// Always selectable; assignments are ignored.
-        /// </summary>
-        public bool GCIsSelectable { get { return true; } set { } }
 
         public string Logo { get; set; }
         public string TeamColor { get; set; }
@@ -74,11 +48,7 @@ namespace BLM21.View {
             BorderColor = Controller.GetHexString(Controller.Theme.SeparatorColor);
         }
 
-        public void GCButtonA() {
-            OnClick?.Invoke();
-        }
-
-        public void GCOnSelect() {
+        public override void GCOnSelect() {
             // Runs on the main thread. ListView must be set before the row is selected, or
             // ScrollTo fails.
             Device.BeginInvokeOnMainThread(() => {
@@ -87,7 +57,7 @@ namespace BLM21.View {
             });
         }
 
-        public void GCOnUnselect() {
+        public override void GCOnUnselect() {
             Device.BeginInvokeOnMainThread(() => {
                 BorderColor = Controller.GetHexString(Controller.Theme.SeparatorColor);
             });

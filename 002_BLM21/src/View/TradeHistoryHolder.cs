@@ -1,7 +1,5 @@
 using BLM21.Control;
 using LegacyCore.Model;
-using System;
-using System.ComponentModel;
 using Xamarin.Forms;
 
 namespace BLM21.View {
@@ -10,33 +8,7 @@ namespace BLM21.View {
     /// team Two (the Home rows), up to five assets each. The property names are the binding paths
     /// of that card.
     /// </summary>
-    public class TradeHistoryHolder : INotifyPropertyChanged, IGameController {
-        public event PropertyChangedEventHandler PropertyChanged;
-        public void OnPropertyChanged([System.Runtime.CompilerServices.CallerMemberName] string propertyName = null) {
-            PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
-        }
-
-        public Action OnClick { get; set; }
-
-        public bool _GCSelected { get; set; }
-        public bool GCSelected {
-            get {
-                return _GCSelected;
-            }
-            set {
-                // Re-applies the border even when the value is unchanged.
-                _GCSelected = value;
-                if (value)
-                    GCOnSelect();
-                else
-                    GCOnUnselect();
-            }
-        }
-        /// <summary>
-        /// Always selectable; assignments are ignored.
-        /// </summary>
-        public bool GCIsSelectable { get { return true; } set { } }
-
+    public class TradeHistoryHolder : RowHolder {
         /// <summary>
         /// Ten ';'-separated ids: slots 0-4 for the Home rows, 5-9 for the Away rows. A player id,
         /// a pick id stored negated (below -1), or -1 for an empty row.
@@ -81,17 +53,13 @@ namespace BLM21.View {
             }
         }
 
-        public void GCButtonA() {
-            OnClick?.Invoke();
-        }
-
-        public void GCOnSelect() {
+        public override void GCOnSelect() {
             Device.BeginInvokeOnMainThread(() => {
                 BorderColor = Controller.GetHexString(Controller.Theme.MainTextColor);
             });
         }
 
-        public void GCOnUnselect() {
+        public override void GCOnUnselect() {
             Device.BeginInvokeOnMainThread(() => {
                 BorderColor = Controller.GetHexString(Controller.Theme.SeparatorColor);
             });
