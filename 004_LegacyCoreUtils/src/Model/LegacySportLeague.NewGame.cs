@@ -254,10 +254,7 @@ namespace LegacyCore.Model
         /// </summary>
         private void SetPicks()
         {
-            List<LegacyPick> picks = ActiveRoster.GetLines(LegacyRoster.PICKS).Select(x => Factory.LegacyPick(x)).ToList();
-            picks = picks.Select(x => EditedPick.FirstOrDefault(y => y.Id == x.Id) ?? x)
-                .Concat(EditedPick.Where(x => picks.All(y => y.Id != x.Id))).ToList();
-            PickList = picks.Where(x => GetTeam(x.Original) != null && x.Year > Year).ToList();
+            PickList = GetRosterPicks().Where(x => GetTeam(x.Original) != null && x.Year > Year).ToList();
             foreach (LegacyPick pick in PickList.Where(x => GetTeam(x.Owner) == null))
             {
                 pick.Owner = pick.Original;

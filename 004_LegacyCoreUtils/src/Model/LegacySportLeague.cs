@@ -126,6 +126,15 @@ namespace LegacyCore.Model
             return CustomPlayer.FirstOrDefault(x => x.Id == id);
         }
         /// <summary>
+        /// The active roster's picks as the user edited them, with the picks he added.
+        /// </summary>
+        private List<LegacyPick> GetRosterPicks()
+        {
+            List<LegacyPick> picks = ActiveRoster.GetLines(LegacyRoster.PICKS).Select(x => Factory.LegacyPick(x)).ToList();
+            return picks.Select(x => EditedPick.FirstOrDefault(y => y.Id == x.Id) ?? x).Concat(EditedPick.Where(x => picks.All(y => y.Id != x.Id))).ToList();
+        }
+
+        /// <summary>
         /// The roster's players as the user edited them, then the players the user created.
         /// </summary>
         public List<Athlete> GetCustomPlayerList()
@@ -234,9 +243,8 @@ namespace LegacyCore.Model
             PlayerList = ActiveRoster.GetLines(LegacyRoster.PLAYERS).Select(x => Factory.Athlete(x)).ToList();
             List<LegacyJersey> jerseys = ActiveRoster.GetLines(LegacyRoster.JERSEYS).Select(x => new LegacyJersey(x)).ToList();
             List<LegacyRetiredNumber> retired = ActiveRoster.GetLines(LegacyRoster.RETIRED).Select(x => new LegacyRetiredNumber(x)).ToList();
-            // The roster's picks as the user edited them, for the roster's trade editor.
-            List<LegacyPick> picks = ActiveRoster.GetLines(LegacyRoster.PICKS).Select(x => Factory.LegacyPick(x)).ToList();
-            PickList = picks.Select(x => EditedPick.FirstOrDefault(y => y.Id == x.Id) ?? x).Concat(EditedPick.Where(x => picks.All(y => y.Id != x.Id))).ToList();
+            // The roster's picks, for the roster's trade editor.
+            PickList = GetRosterPicks();
             foreach (LegacyTeam team in ActiveRoster.GetLines(LegacyRoster.TEAMS).Select(x => Factory.LegacyTeam(x)))
             {
                 (team.LeagueId == LeagueId.Minor ? MinorTeamList : TeamList).Add(team);
