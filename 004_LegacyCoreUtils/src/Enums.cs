@@ -543,8 +543,9 @@ namespace LegacyCore.Utils
         WJBL = FIBA2,
         ROTW = FIBA2,
         ThreeOffThreeDefense = FIBA2,
-        InternationalSeason,
-        InternationalPlayoffs,
+        // The World Juniors and World Cup categories of PlayerStats.
+        InternationalSeason = WJBL,
+        InternationalPlayoffs = International,
         EL,
         euTotals = EL,
         Player,
@@ -581,8 +582,8 @@ namespace LegacyCore.Utils
         WORLD_JUNIORS = WorldJuniors,
         WorldJuniorChampionship = WorldJuniors,
         WBLA = WorldJuniors,
-        Regular,
-        Playoffs
+        Regular = WorldJuniors,
+        Playoffs = WorldCup
     }
 
     public enum Country

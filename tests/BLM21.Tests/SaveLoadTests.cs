@@ -92,6 +92,32 @@ namespace BLM21Tests
         }
 
         [Fact]
+        public void A_career_saved_during_a_tournament_loads_it_back_and_plays_it_to_its_medals()
+        {
+            App app = CareerTests.StartCareer();
+            LegacySportLeague league = SportLeague.Instance;
+            LegacyTournament juniors = league.Tournaments.Single(x => x.Name == "World Juniors");
+            league.Sim(league.DayManager.DayList.Single(x => x.Date == juniors.StartDate).Id + 2);
+            string tournament(LegacyTournament t) => t.Status + "|" + string.Join(",", t.Teams.Select(x => x.Id + ":" + ((TeamStats)x.Stats).Win + ":" + string.Join("/", x.Players.Select(y => y.Id))))
+                + "|" + string.Join(",", t.Games.Select(x => x.Home.Id + "-" + x.Away.Id + "=" + x.ScoreHome + "-" + x.ScoreAway));
+            string saved = tournament(juniors);
+            string name = league.UserTeam.CityName;
+
+            Drawer(app, "Exit");
+            Click("SAVE AND QUIT");
+            app = Restart();
+            OpenSave(app, name, "LOAD");
+
+            league = SportLeague.Instance;
+            juniors = league.Tournaments.Single(x => x.Name == "World Juniors");
+            Assert.Equal(saved, tournament(juniors));
+            Assert.All(juniors.Games, x => Assert.Contains(x.Home, juniors.Teams));
+            SimDays(12);
+            Assert.True(juniors.IsEnded);
+            Assert.Contains(juniors.Winner.Single().Id, juniors.Teams.Select(x => x.Id));
+        }
+
+        [Fact]
         public void A_save_is_listed_duplicated_renamed_and_deleted_in_load_career()
         {
             App app = CareerTests.StartCareer();

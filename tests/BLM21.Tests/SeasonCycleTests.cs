@@ -100,6 +100,12 @@ namespace BLM21Tests
             Assert.NotEmpty(kept);
             Assert.All(kept, x => Assert.Equal(lengths[x.Id] - 1, x.Contract.Length));
             Assert.Contains(league.PlayerList, x => x.Drafted.Item1 == year + 1 && x.TeamId < league.UFA_TEAM_ID && x.HasValidContract());
+            // The World Cup of August was played by squads of every age, club players among them.
+            LegacyTournament worldCup = league.Tournaments.Single(x => x.Name == "World Cup");
+            Assert.True(worldCup.IsEnded);
+            Assert.Single(worldCup.Winner);
+            Assert.Contains(worldCup.GetPlayers(), x => league.TeamList.Any(y => y.Id == x.TeamId) && x.Age > 21);
+            Assert.All(worldCup.GetPlayers(), x => Assert.False(x.OnATournament));
         }
     }
 }

@@ -7,9 +7,11 @@ using BLM21;
 using BLM21.Control;
 using BLM21.Host;
 using BLM21.Lists;
+using BLM21.Notifications;
 using BLM21.Renderer;
 using BLM21.View;
 using LegacyCore.Model;
+using LegacyCore.Utils;
 using Rg.Plugins.Popup.Services;
 using Xamarin.Forms;
 using Xunit;
@@ -162,6 +164,67 @@ namespace BLM21Tests
             new TeamCard(team);
             new CoachCard(team.HeadCoach);
             new ScoutCard(league.ScoutList.First());
+        }
+
+        [Fact]
+        public void The_world_juniors_run_from_their_eve_through_the_tournament_card_to_their_medals()
+        {
+            App app = StartCareer();
+            LegacySportLeague league = SportLeague.Instance;
+            LegacyTournament juniors = league.Tournaments.Single(x => x.Name == "World Juniors");
+            LegacyDay first = league.DayManager.DayList.Single(x => x.Date == juniors.StartDate);
+            league.Sim(first.Id);
+
+            // Ten nations in two groups of five; each meets the four others of its group, one
+            // game a day; the squads are juniors off the club rosters.
+            Assert.Equal(TournamentStatus.PreliminaryRounds, juniors.Status);
+            Assert.Equal(10, juniors.Teams.Count);
+            Assert.All(juniors.Teams, team =>
+            {
+                List<LegacyGame> games = juniors.Games.Where(x => x.Home == team || x.Away == team).ToList();
+                Assert.Equal(4, games.Count);
+                Assert.Equal(4, games.Select(x => x.Date).Distinct().Count());
+                Assert.All(games, x => Assert.Equal(x.Home.Conference, x.Away.Conference));
+                Assert.All(team.Players, x => Assert.True(x.OnATournament && x.Birthday.Year >= juniors.StartDate.Year - 19));
+            });
+            Assert.Single(first.Notifications, x => x.Id == -1);
+
+            Tournaments list = Assert.IsType<Tournaments>(Open(app, "Tournaments"));
+            AppFixture.Descendants(list).OfType<SimpleCardItem>().Single(x => x.Title == "World Juniors").OnClick();
+            TournamentCard card = WaitFor(() => HostApp.CurrentPage(app) as TournamentCard);
+            Assert.Equal(20, AppFixture.Descendants(card).OfType<GameCard>().Count());
+            // ADVANCE DAY first shows the day's alert, which leads to the tournament again; from
+            // there the day is played.
+            ((IButtonController)card.FindByName<CustomButton>("simDay")).SendClicked();
+            Alert alert = WaitFor(() => PopupNavigation.Instance.PopupStack.LastOrDefault() as Alert);
+            Assert.Contains(AppFixture.Descendants(alert).OfType<Label>(), x => x.Text.StartsWith("World Juniors starts today!"));
+            AppFixture.Descendants(alert).OfType<CustomButton>().Single(x => x.Text == "GO TO TOURNAMENTS").OnClick();
+            card = WaitFor(() => HostApp.CurrentPage(app) is TournamentCard c && c != card ? c : null);
+            ((IButtonController)card.FindByName<CustomButton>("simDay")).SendClicked();
+            WaitFor(() => league.Today.Id == first.Id + 1 && PopupNavigation.Instance.PopupStack.Count == 0 ? league.Today : null);
+            Assert.Equal(4, juniors.Games.Count(x => x.Simmed));
+
+            league.Sim(first.Id + 12);
+            // The first four of each group reach the quarterfinals; the medals go to the final's
+            // teams and the bronze game's winner; the champion is announced the day after.
+            List<LegacyGame> quarters = juniors.Games.Where(x => x.GameDescription == "Quarterfinals").ToList();
+            Assert.All(juniors.Teams.GroupBy(x => x.Conference), group => Assert.Equal(
+                league.GetStanding(group.ToList()).Take(4).OrderBy(x => x.Id), quarters.SelectMany(x => new[] { x.Home, x.Away }).Where(x => x.Conference == group.Key).OrderBy(x => x.Id)));
+            LegacyGame final = juniors.Games.Single(x => x.GameDescription == "Gold Medal Game");
+            Assert.Equal(TournamentStatus.Completed, juniors.Status);
+            Assert.Equal(new[] { final.Winner }, juniors.Winner);
+            Assert.Equal(final.GetOtherTeam(final.Winner), juniors.Looser.Single());
+            Assert.Same(juniors.Games.Single(x => x.GameDescription == "Bronze Medal Game").Winner, juniors.Bronze.Single());
+            Assert.Contains(juniors.MVP, juniors.GetPlayers());
+            Assert.All(juniors.GetPlayers(), x => Assert.False(x.OnATournament));
+            TrophyManager trophies = (TrophyManager)league.TrophyManager;
+            Assert.Equal(final.Winner.Id, trophies.WorldJuniorsChampion.WinnerList.Single());
+            Assert.Equal(juniors.MVP.Id, trophies.WorldJuniorsMVP.WinnerList.Single());
+            LegacyDay after = league.DayManager.DayList.Single(x => x.Date == final.Date.AddDays(1));
+            Assert.Equal(final.Winner.Id.ToString(), Assert.Single(after.Notifications, x => x.Id == -2).Message);
+
+            card = new TournamentCard(juniors);
+            Assert.Contains(AppFixture.Descendants(card).OfType<Label>(), x => x.Text == "Gold Medal");
         }
     }
 }

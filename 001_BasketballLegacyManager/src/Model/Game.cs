@@ -133,7 +133,8 @@ namespace BasketballLegacyManager.Model
 
         /// <summary>
         /// The box score goes into each player's stats line of the game's league, team, type and
-        /// season; a regular season game also counts in both teams' records and their coaches'.
+        /// season; a game outside the playoffs (regular season, preliminary rounds of a tournament)
+        /// also counts in both teams' records and their coaches'.
         /// </summary>
         public override void CompileStats()
         {
@@ -155,7 +156,7 @@ namespace BasketballLegacyManager.Model
                 athlete.CareerStats[index] = athlete.CareerStats[index].Add(game);
             }
 
-            if (StatType == StatType.Regular)
+            if (!Playoff)
             {
                 AddResult(Home, ScoreHome, ScoreAway);
                 AddResult(Away, ScoreAway, ScoreHome);

@@ -82,6 +82,12 @@ namespace LegacyCore.Model
             }
             SetPicks();
             GenerateInternationalTeams();
+            List<string> groups = new List<string> { "Group A", "Group B" };
+            Tournaments = new List<LegacyTournament>
+            {
+                Factory.LegacyTournament("World Juniors", new DateTime(Year, 12, 26), TournamentType.WORLD_JUNIORS, groups, true, false, false),
+                Factory.LegacyTournament("World Cup", new DateTime(Year + 1, 8, 1), TournamentType.WORLD_CUP, groups, true, false, false)
+            };
 
             DayManager = new LegacyDayManager { DayList = GetDayList() };
             void startOn(LegacyDay day)

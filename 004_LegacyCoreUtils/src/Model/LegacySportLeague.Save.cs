@@ -248,6 +248,19 @@ namespace LegacyCore.Model
                 }
             }
 
+            // A tournament's teams are the league's national teams with the squads it picked.
+            foreach (LegacyTournament tournament in Tournaments)
+            {
+                add("TN", ids(tournament.Winner.Select(x => x.Id)), ids(tournament.Looser.Select(x => x.Id)), ids(tournament.Bronze.Select(x => x.Id)),
+                    tournament.MVP?.Id.ToString() ?? "", state(tournament));
+                foreach (LegacyTeam team in tournament.Teams)
+                {
+                    add("TT", team.Id, ids(team.Players.Select(x => x.Id)), state(team.LineUp));
+                    stats("TS", team.Id, new[] { team.Stats });
+                }
+                games("T", tournament.Games);
+            }
+
             if (Manager != null)
             {
                 add("MG", state(Manager));
@@ -413,6 +426,7 @@ namespace LegacyCore.Model
                             case "T": GetTeam(id(2)).Stats = stats; break;
                             case "TL": GetTeam(id(2)).StatsList.Add(stats); break;
                             case "M": Manager.TeamStats.Add(stats); break;
+                            case "TS": Tournaments.Last().Teams.Last().Stats = stats; break;
                         }
                         break;
                     case "IJ":
@@ -475,7 +489,28 @@ namespace LegacyCore.Model
                         break;
                     case "GM":
                         game = load(Factory.Game(content(2)), after(2));
-                        (f[1] == "L" ? GameList : serie.Games).Add(game);
+                        if (f[1] == "T")
+                        {
+                            List<LegacyTeam> nations = Tournaments.Last().Teams;
+                            LegacyTeam nation(LegacyTeam t) => t == null ? null : nations.First(x => x.Id == t.Id);
+                            (game.Home, game.Away, game.Winner) = (nation(game.Home), nation(game.Away), nation(game.Winner));
+                        }
+                        (f[1] == "L" ? GameList : f[1] == "T" ? Tournaments.Last().Games : serie.Games).Add(game);
+                        break;
+                    case "TN":
+                        LegacyTournament tournament = load(Factory.LegacyTournament("", DateTime.MinValue, default(TournamentType), null, false, false, false), rest(5));
+                        tournament.Winner = ids(1).Select(GetTeam).ToList();
+                        tournament.Looser = ids(2).Select(GetTeam).ToList();
+                        tournament.Bronze = ids(3).Select(GetTeam).ToList();
+                        tournament.MVP = f[4] != "" && athletes.TryGetValue(id(4), out Athlete mvp) ? mvp : null;
+                        Tournaments.Add(tournament);
+                        break;
+                    case "TT":
+                        team = GetTeam(id(1)).Copy();
+                        team.LeagueId = Tournaments.Last().LeagueId;
+                        team.Players = found(2);
+                        Tournaments.Last().Teams.Add(team);
+                        lineups.Add((team, rest(3)));
                         break;
                     case "GA":
                         game.AthleteHomeList = found(1);

@@ -46,7 +46,7 @@ namespace LegacyCore.Model
         }
 
         /// <summary>
-        /// The games of the league's calendar and of its playoffs on the day.
+        /// The games of the league's calendar, of its playoffs and of the tournaments on the day.
         /// </summary>
         private IEnumerable<LegacyGame> GetGames(LegacyDay day)
         {
@@ -54,7 +54,7 @@ namespace LegacyCore.Model
                 .SelectMany(x => x.PlayoffList).SelectMany(x => x.Games);
             // Playoff series are dated with the season's starting year, so days match on the
             // month and the day.
-            return GameList.Where(x => x.Date.Date == day.Date.Date)
+            return GameList.Concat(Tournaments.SelectMany(x => x.Games)).Where(x => x.Date.Date == day.Date.Date)
                 .Concat(playoffs.Where(x => x.Date.Month == day.Date.Month && x.Date.Day == day.Date.Day));
         }
 
@@ -64,13 +64,21 @@ namespace LegacyCore.Model
             {
                 game.CompileStats();
                 Injure(game, day);
+                Tournaments.FirstOrDefault(x => x.Games.Contains(game))?.UpdateTournamentProgress(game);
+            }
+            // A tournament not under way is set up on the eve of its date or of its anniversary.
+            DateTime tomorrow = day.Date.Date.AddDays(1);
+            foreach (LegacyTournament tournament in Tournaments.Where(x => (x.Status == TournamentStatus.Planned || x.IsEnded)
+                && tomorrow >= x.StartDate.Date && tomorrow.Month == x.StartDate.Month && tomorrow.Day == x.StartDate.Day))
+            {
+                tournament.Start(tomorrow);
             }
 
             // Values, needs and trade blocks are set again before the AI deals.
             TradeAI.SetTradeBlocks();
             day.RunEvents();
 
-            foreach (Athlete athlete in PlayerList.Where(x => x.Injured))
+            foreach (Athlete athlete in PlayerList.Concat(RookieList).Where(x => x.Injured))
             {
                 athlete.Injuries.RemoveAll(x => x.GetTimeLeft(day.Date.AddDays(1)) == 0);
                 if (!athlete.Injured && IsUserAthlete(athlete))

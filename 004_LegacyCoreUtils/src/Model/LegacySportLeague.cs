@@ -462,7 +462,8 @@ namespace LegacyCore.Model
         }
         public Athlete GetPlayer(int id)
         {
-            return PlayerList.FirstOrDefault(x => x.Id == id);
+            // Prospects play in the World Juniors.
+            return PlayerList.FirstOrDefault(x => x.Id == id) ?? RookieList.FirstOrDefault(x => x.Id == id);
         }
         /// <summary>
         /// The unrestricted free agents and the restricted ones still held by their team.

@@ -310,8 +310,9 @@ namespace LegacyCore.Model
         public int AlternateTwo { get; set; }
 
         /// <summary>
-        /// Adds the player to the team (once) and gives him its id. With bestLines the lineup is
-        /// rebuilt: a is passed as updateTeamList and b as generatePlayer.
+        /// Adds the player to the team (once) and gives him its id. With bestLines the lineup of a
+        /// league team is rebuilt: a is passed as updateTeamList and b as generatePlayer. A
+        /// national team's lineup is made when a tournament has picked its whole squad.
         /// </summary>
         public void Add(Athlete player, bool a, bool bestLines, bool b)
         {
@@ -320,7 +321,7 @@ namespace LegacyCore.Model
                 Players.Add(player);
             }
             player.TeamId = Id;
-            if (bestLines)
+            if (bestLines && !SportLeague.Instance.InternationalTeams.Contains(this))
             {
                 LineUp.BestLines(a, true, b);
             }
