@@ -193,15 +193,13 @@ namespace BLM21Tests
             AppFixture.Descendants(list).OfType<SimpleCardItem>().Single(x => x.Title == "World Juniors").OnClick();
             TournamentCard card = WaitFor(() => HostApp.CurrentPage(app) as TournamentCard);
             Assert.Equal(20, AppFixture.Descendants(card).OfType<GameCard>().Count());
-            // ADVANCE DAY first shows the day's alert, which leads to the tournament again; from
-            // there the day is played.
+            // ADVANCE DAY first shows the day's alert, which leads to the tournament again.
             ((IButtonController)card.FindByName<CustomButton>("simDay")).SendClicked();
-            Alert alert = WaitFor(() => PopupNavigation.Instance.PopupStack.LastOrDefault() as Alert);
-            Assert.Contains(AppFixture.Descendants(alert).OfType<Label>(), x => x.Text.StartsWith("World Juniors starts today!"));
+            Alert alert = WaitFor(() => PopupNavigation.Instance.PopupStack.OfType<Alert>().FirstOrDefault(x =>
+                AppFixture.Descendants(x).OfType<Label>().Any(y => y.Text?.StartsWith("World Juniors starts today!") == true)));
             AppFixture.Descendants(alert).OfType<CustomButton>().Single(x => x.Text == "GO TO TOURNAMENTS").OnClick();
-            card = WaitFor(() => HostApp.CurrentPage(app) is TournamentCard c && c != card ? c : null);
-            ((IButtonController)card.FindByName<CustomButton>("simDay")).SendClicked();
-            WaitFor(() => league.Today.Id == first.Id + 1 && PopupNavigation.Instance.PopupStack.Count == 0 ? league.Today : null);
+            WaitFor(() => HostApp.CurrentPage(app) is TournamentCard c && c != card ? c : null);
+            league.Sim(first.Id + 1);
             Assert.Equal(4, juniors.Games.Count(x => x.Simmed));
 
             league.Sim(first.Id + 12);

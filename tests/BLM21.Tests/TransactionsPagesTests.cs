@@ -336,6 +336,51 @@ namespace BLM21Tests
         }
 
         [Fact]
+        public void A_player_sent_down_on_the_roster_move_page_leaves_the_roster_until_he_is_called_up()
+        {
+            App app = CareerTests.StartCareer();
+            LegacySportLeague league = SportLeague.Instance;
+            LegacyTeam user = league.UserTeam;
+            league.Sim(league.DayManager.DayList.First(x => x.Date == new DateTime(league.Year, 10, 20)).Id);
+            while (PopupNavigation.Instance.PopupStack.Count > 0)
+            {
+                PopupNavigation.Instance.PopAsync().Wait();
+            }
+            RosterMove page = Open<RosterMove>(app, "Roster Move");
+            void move(string card, Athlete player)
+            {
+                page.FindByName<LineupCard>(card).GCButtonA();
+                HostApp.RunUiLoop();
+                PressRow(Assert.IsType<RosterMoveList>(HostApp.CurrentPage(app)), player.ShortName);
+                page.FindByName<CustomButton>("btnConfirm").OnClick();
+                HostApp.RunUiLoop();
+            }
+            // The send-down slots are the top ones, the call-up slots the bottom ones.
+            Athlete down = user.LineUp.GetOnRoster().GroupBy(x => x.GetPosition()).OrderByDescending(x => x.Count()).First().First();
+            move("CU1", down);
+            Assert.Contains("Your lineup has been updated", LastPopupText());
+            Assert.False(user.LineUp.OnRoster(down));
+            Assert.Contains(down, user.Players);
+            PopupNavigation.Instance.PopAsync().Wait();
+
+            move("SD1", down);
+            Assert.True(user.LineUp.OnRoster(down));
+
+            // A position left with fewer than two players is refused with its message.
+            PopupNavigation.Instance.PopAsync().Wait();
+            List<Athlete> centers = user.LineUp.GetOnRoster().Where(x => x.GetPosition() == (int)BasketballLegacyManager.Utils.Position.C).ToList();
+            for (int i = 0; i < centers.Count - 1; i++)
+            {
+                page.FindByName<LineupCard>("CU" + (i + 1)).GCButtonA();
+                HostApp.RunUiLoop();
+                PressRow(Assert.IsType<RosterMoveList>(HostApp.CurrentPage(app)), centers[i].ShortName);
+            }
+            move("CU" + centers.Count, centers.Last());
+            Assert.Contains(Controller.GetMessage(Response.LINE_UP_INCOMPLETE), LastPopupText());
+            Assert.All(centers, x => Assert.True(user.LineUp.OnRoster(x)));
+        }
+
+        [Fact]
         public void A_scout_hired_from_the_scout_list_joins_the_team()
         {
             App app = CareerTests.StartCareer();

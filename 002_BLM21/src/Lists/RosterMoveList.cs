@@ -10,9 +10,10 @@ using Xamarin.Forms;
 namespace BLM21.Lists
 {
     /// <summary>
-    /// The player list that RosterMove pushes when a slot is tapped: the user team's players for a
-    /// send down, the minor team's players for a call up. Players already placed on a slot are
-    /// shown in bold. A tap hands the player's id and row to the observer and closes the list.
+    /// The player list that RosterMove pushes when a slot is tapped: the user team's players on its
+    /// roster for a send down, its players off the roster (those the minor team's lineup draws
+    /// from) for a call up. Players already placed on a slot are shown in bold. A tap hands the
+    /// player's id and row to the observer and closes the list.
     /// </summary>
     public class RosterMoveList : HLMPage
     {
@@ -39,15 +40,14 @@ namespace BLM21.Lists
         }
 
         /// <summary>
-        /// Lists the user team's players when sendDown, otherwise the minor team's.
+        /// Lists the user team's players on its roster when sendDown, otherwise those off it.
         /// </summary>
         public void Build(bool sendDown, List<int> selected)
         {
             SendDown = sendDown;
             Selected = selected ?? new List<int>();
 
-            LegacyTeam team = sendDown ? UserTeam : MinorUserTeam;
-            List<Athlete> players = team?.Players.OrderBy(x => x.GetPosition()).ToList() ?? new List<Athlete>();
+            List<Athlete> players = UserTeam.Players.Where(x => UserTeam.LineUp.OnRoster(x) == sendDown).OrderBy(x => x.GetPosition()).ToList();
             string[] titles = { "", "NAME", "POS", "OVR", "AGE" };
 
             var rows = new List<string[]>();
