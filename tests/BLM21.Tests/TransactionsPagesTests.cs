@@ -79,6 +79,28 @@ namespace BLM21Tests
             HostApp.RunUiLoop();
         }
 
+        /// <summary>
+        /// Simulates the next day from its cell in the office's calendar, as the user does (the
+        /// office is shown again so that its week holds that day), and waits for the popup the
+        /// simulation stops on.
+        /// </summary>
+        private static T SimNextDay<T>(App app, Func<T, bool> shown) where T : class
+        {
+            LegacySportLeague league = SportLeague.Instance;
+            Open<Calendar>(app, "Calendar");
+            Office office = Open<Office>(app, "Office");
+            LegacyDay next = league.DayManager.DayList[league.Today.Id + 1];
+            AppFixture.Descendants(office).OfType<CalendarItem>().First(x => x.Day.Id == next.Id).Tapped();
+            HostApp.RunUiLoop();
+            Click(PopupNavigation.Instance.PopupStack.Last(), "SIM TO " + next.Date.ToString("d MMMM yyyy").ToUpper());
+            for (int i = 0; i < 200 && !(PopupNavigation.Instance.PopupStack.Last() is T popup && shown(popup)); i++)
+            {
+                Thread.Sleep(20);
+                HostApp.RunUiLoop();
+            }
+            return Assert.IsType<T>(PopupNavigation.Instance.PopupStack.Last());
+        }
+
         private static string LastPopupText()
         {
             return string.Join(" ", AppFixture.Descendants(PopupNavigation.Instance.PopupStack.Last()).OfType<Label>().Select(x => x.Text).Where(x => !string.IsNullOrEmpty(x)));
@@ -175,13 +197,18 @@ namespace BLM21Tests
             Assert.Contains("Offer sent", LastPopupText());
             Assert.Equal(league.UserTeam.Id, Assert.Single(agent.Offers).TeamId);
 
-            league.Sim(league.Today.Id + 1);
+            // The answer comes with the next day, in the notification the simulation stops on.
+            PopupNavigation.Instance.PopAsync().Wait();
+            ContractNotification answers = SimNextDay<ContractNotification>(app, x => true);
 
             Assert.Equal(league.UserTeam.Id, agent.TeamId);
             Assert.Contains(agent, league.UserTeam.Players);
             Assert.Equal(league.UserTeam.Id, agent.Contract.TeamId);
             string[] answer = Assert.Single(league.ContractAnswer);
             Assert.Equal(new[] { agent.FullName, "Accepted" }, new[] { answer[0], answer[2] });
+            Assert.Equal(answer[0], ((string[])Assert.Single(answers.FindByName<ListView>("listview").ItemsSource.Cast<object>()))[0]);
+            answers.GetDismiss().OnClick();
+            Assert.Empty(league.ContractAnswer);
         }
 
         [Fact]
@@ -315,17 +342,7 @@ namespace BLM21Tests
             {
                 PopupNavigation.Instance.PopAsync().Wait();
             }
-            Open<Calendar>(app, "Calendar");
-            Office office = Open<Office>(app, "Office");
-            LegacyDay next = league.DayManager.DayList[league.Today.Id + 1];
-            AppFixture.Descendants(office).OfType<CalendarItem>().First(x => x.Day.Id == next.Id).Tapped();
-            HostApp.RunUiLoop();
-            Click(PopupNavigation.Instance.PopupStack.Last(), "SIM TO " + next.Date.ToString("d MMMM yyyy").ToUpper());
-            for (int i = 0; i < 200 && !LastPopupText().Contains("offer sheet"); i++)
-            {
-                Thread.Sleep(20);
-                HostApp.RunUiLoop();
-            }
+            SimNextDay<Alert>(app, x => LastPopupText().Contains("offer sheet"));
             Assert.Contains(rfa.FirstName + " " + rfa.LastName + " has received an offer sheet from " + other.City, LastPopupText());
             Choose("MATCH");
 
@@ -412,17 +429,7 @@ namespace BLM21Tests
             // next day; the office, shown again, has the 10th in its week: it is simulated from
             // its sheet.
             league.Sim(league.DayManager.DayList.First(x => x.Date == new DateTime(league.Year, 9, 9)).Id);
-            Open<Calendar>(app, "Calendar");
-            Office office = Open<Office>(app, "Office");
-            AppFixture.Descendants(office).OfType<CalendarItem>().First(x => x.Day.Id == league.Today.Id + 1).Tapped();
-            HostApp.RunUiLoop();
-            Click(PopupNavigation.Instance.PopupStack.Last(), "SIM TO 10 SEPTEMBER " + league.Year);
-            for (int i = 0; i < 200 && !(PopupNavigation.Instance.PopupStack.Last() is TradeNotification); i++)
-            {
-                Thread.Sleep(20);
-                HostApp.RunUiLoop();
-            }
-            TradeNotification notification = Assert.IsType<TradeNotification>(PopupNavigation.Instance.PopupStack.Last());
+            TradeNotification notification = SimNextDay<TradeNotification>(app, x => true);
             LegacyTradeOffer offer = notification.TradeOffer;
             Assert.Equal(user, offer.One);
             Assert.Equal(Response.POSSIBLE, league.Verification.CheckTrade(offer).Item1);
@@ -438,7 +445,25 @@ namespace BLM21Tests
         }
 
         [Fact]
-        public void A_scout_assigned_on_the_scout_assignment_page_follows_the_chosen_prospects()
+        public void Editing_an_ai_offer_opens_the_trade_page_with_its_players()
+        {
+            App app = CareerTests.StartCareer();
+            LegacySportLeague league = SportLeague.Instance;
+            league.Sim(league.DayManager.DayList.First(x => x.Date == new DateTime(league.Year, 9, 9)).Id);
+            TradeNotification notification = SimNextDay<TradeNotification>(app, x => true);
+            LegacyTradeOffer offer = notification.TradeOffer;
+
+            notification.GetEdit().OnClick();
+            HostApp.RunUiLoop();
+
+            Trade page = Assert.IsType<Trade>(HostApp.CurrentPage(app));
+            List<Athlete> shown = AppFixture.Descendants(page).OfType<TradeCard>().Where(x => x.Player != null).Select(x => x.Player).ToList();
+            Assert.Equal(offer.PlayerOne.Concat(offer.PlayerTwo).OrderBy(x => x.Id), shown.OrderBy(x => x.Id));
+            Assert.DoesNotContain(league.Notifications, x => x.IsTrade && x.DayID == league.Today.Id);
+        }
+
+        [Fact]
+        public void A_scout_assigned_on_the_scout_assignment_page_reports_on_the_chosen_prospects()
         {
             App app = CareerTests.StartCareer();
             LegacySportLeague league = SportLeague.Instance;
@@ -466,6 +491,16 @@ namespace BLM21Tests
             Assert.Equal(chosen, item.Scout.Prospect);
             Assert.All(chosen, x => Assert.Equal(item.Scout.AssignementRegion, league.RookieList.Single(y => y.Id == x).PlayingCountry));
             Assert.Same(page, HostApp.CurrentPage(app));
+
+            // Ten weeks on, the chosen prospects are known better; the region's others are not.
+            Dictionary<int, int> tiers = league.RookieList.ToDictionary(x => x.Id, x => x.Tier);
+            league.Sim(league.Today.Id + 70);
+            Assert.Equal(24 - 10, item.Scout.AssignementLenght);
+            Assert.All(league.RookieList, x => Assert.Equal(chosen.Contains(x.Id) && tiers[x.Id] <= LegacyScoutLevel.EXCELLENT, x.Tier > tiers[x.Id]));
+            // The prospects page shows what is known: the type from the first tier on.
+            Prospect prospects = Open<Prospect>(app, "Prospects");
+            List<RowItem> rows = AppFixture.Descendants(prospects).OfType<DataListView>().Single().RowItems.ToList();
+            Assert.All(chosen.Select(x => (Rookie)league.GetRookie(x)), x => Assert.Equal(x.Tier >= 1 ? x.PlayerType.ToString() : "", rows.Single(y => y.Text[1].Trim() == x.ShortName).Text[5]));
         }
 
         [Fact]

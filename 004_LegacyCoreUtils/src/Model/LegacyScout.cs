@@ -119,6 +119,28 @@ namespace LegacyCore.Model
             }
         }
 
+        /// <summary>
+        /// A week of the assignment: every (5 - familiarity with its region) weeks, each prospect
+        /// followed gains a scouting tier (up to EXCELLENT + 1) and 25 points of interest.
+        /// </summary>
+        internal void ScoutWeek()
+        {
+            if (AssignementLenght == 0)
+            {
+                return;
+            }
+            AssignementLenght--;
+            if (AssignementLenght % (Grades.Length - Region[GetRegionIndex(AssignementRegion)]) != 0)
+            {
+                return;
+            }
+            foreach (LegacyRookie rookie in Prospect.Select(SportLeague.Instance.GetRookie).Where(x => x != null && x.Tier <= LegacyScoutLevel.EXCELLENT))
+            {
+                rookie.Tier++;
+                rookie.PointScout += 25;
+            }
+        }
+
         public void SetProspectList(List<int> prospects)
         {
             Prospect = prospects.ToList();

@@ -77,6 +77,11 @@ namespace LegacyCore.Model
             // Values, needs and trade blocks are set again before the AI deals.
             TradeAI.SetTradeBlocks();
             day.RunEvents();
+            // The user's scouts report once a week.
+            if (day.ScoutingAllowed && day.Date.DayOfWeek == DayOfWeek.Sunday)
+            {
+                UserTeam.ScoutList.ForEach(x => x.ScoutWeek());
+            }
 
             foreach (Athlete athlete in PlayerList.Concat(RookieList).Where(x => x.Injured))
             {

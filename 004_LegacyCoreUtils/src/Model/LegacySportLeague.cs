@@ -329,6 +329,10 @@ namespace LegacyCore.Model
                 List<Country> regions = scout.GetOrderedRegionFamiliarity();
                 Country region = regions.FirstOrDefault(x => UserTeam.ScoutList.All(y => y.AssignementLenght == 0 || y.AssignementRegion != x));
                 scout.SetAssignement(UserTeam.ScoutList.Any(y => y.AssignementLenght > 0 && y.AssignementRegion == region) ? regions[0] : region, weeks, true);
+                // He follows the region's most interesting prospects of this year's draft that no
+                // other scout follows.
+                scout.SetProspectList(RookieList.Where(x => x.DraftEligibility == Year && x.PlayingCountry == scout.AssignementRegion
+                    && !UserTeam.ScoutList.Any(y => y.Prospect.Contains(x.Id))).OrderByDescending(x => x.PointScout).Take(MAX_SCOUT_PROSPECT).Select(x => x.Id).ToList());
             }
         }
         public void SetActiveRoster(LegacyRoster roster, bool b = false)
