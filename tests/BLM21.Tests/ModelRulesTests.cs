@@ -50,6 +50,26 @@ namespace BLM21Tests
         }
 
         [Fact]
+        public void A_number_is_retired_once_and_only_up_to_the_league_limit()
+        {
+            lock (LeagueFixture.Lock)
+            {
+                League league = LeagueFixture.NewLeague();
+                Team team = LeagueFixture.NewTeam(league, 1);
+                Athlete player = team.Players[0];
+                Assert.True(team.RetireNumber(player, 7));
+                Assert.False(team.RetireNumber(team.Players[1], 7));
+                for (int number = 10; team.RetiredNumbers.Count < league.MAX_RETIRED_NUMBERS; number++)
+                {
+                    Assert.True(team.RetireNumber(player, number));
+                }
+                Assert.False(team.RetireNumber(player, 99));
+                team.UnRetireNumber(7);
+                Assert.True(team.RetireNumber(player, 99));
+            }
+        }
+
+        [Fact]
         public void Roster_move_checks_roster_size_and_positions()
         {
             lock (LeagueFixture.Lock)

@@ -90,7 +90,11 @@ namespace BLM21Tests
 
             // Into the next season: free agency and progression run, the new year has its
             // schedule, contracts that went on are one year shorter.
+            // The free version's career began MAX_YEAR - 1 seasons ago: this rollover ends it.
+            Assert.False(league.GameOver);
+            league.YEAR = league.Year - (league.MAX_YEAR - 1);
             league.Sim(league.DayManager.DayList.Last().Id + 1);
+            Assert.True(league.GameOver);
             Assert.Equal(year + 1, league.Year);
             Assert.Equal(new DateTime(year + 1, 9, 1), league.Today.Date);
             Assert.All(league.TeamList, x => Assert.Equal(league.GamePerSeason, league.GameList.Count(y => y.Home == x || y.Away == x)));

@@ -76,6 +76,36 @@ namespace BLM21Tests
         }
 
         [Fact]
+        public void A_free_agent_signs_the_best_offer_its_team_can_make_and_a_team_over_the_cap_is_refused()
+        {
+            lock (LeagueFixture.Lock)
+            {
+                League league = LeagueFixture.NewLeague();
+                Team low = LeagueFixture.NewTeam(league, 1);
+                Team high = LeagueFixture.NewTeam(league, 2);
+                // Thirteen contracts of 20,000,000 are over the hard cap.
+                Team over = LeagueFixture.NewTeam(league, 3, 20000000);
+                Player agent = LeagueFixture.NewPlayer(league.UFA_TEAM_ID, Position.SF, 0);
+                agent.Contract = null;
+                league.PlayerList.Add(agent);
+                int ask = agent.GetAskContract().Salary;
+                Contract best = new Contract(high.Id, ask * 3 / 2, 2);
+                Contract refused = new Contract(over.Id, ask * 2, 2);
+
+                Assert.NotEqual(Response.POSSIBLE, league.Verification.CheckContractOfferIsTeamValid(agent, over, refused));
+                Assert.Equal(Response.POSSIBLE, league.Verification.CheckContractOfferIsTeamValid(agent, high, best));
+                agent.ContractOffer(new Contract(low.Id, ask, 1), low);
+                agent.ContractOffer(best, high);
+                agent.ContractOffer(refused, over);
+                league.AnswerContractOffers();
+
+                Assert.Same(best, agent.Contract);
+                Assert.Contains(agent, high.Players);
+                Assert.Empty(agent.Offers);
+            }
+        }
+
+        [Fact]
         public void The_AI_offers_for_a_player_are_trades_CheckTrade_accepts()
         {
             lock (LeagueFixture.Lock)
