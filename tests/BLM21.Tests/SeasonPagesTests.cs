@@ -167,6 +167,41 @@ namespace BLM21Tests
         }
 
         [Fact]
+        public void The_user_drafts_a_rookie_on_the_draft_page_and_the_day_drafts_the_picks_left()
+        {
+            App app = StartCareer();
+            LegacySportLeague league = SportLeague.Instance;
+            league.Sim(league.DayManager.DayList.First(x => x.Draft).Id);
+            while (PopupNavigation.Instance.PopupStack.Count > 0)
+            {
+                PopupNavigation.Instance.PopAsync().Wait();
+            }
+            BLM21.View.Draft page = Assert.IsType<BLM21.View.Draft>(Open(app, "Draft"));
+            List<LegacyPick> picks = league.PickList.Where(x => x.Year == league.Year + 1).OrderBy(x => x.Total).ToList();
+            LegacyPick mine = picks.First(x => x.Owner == league.UserTeam.Id);
+
+            // SIM TO USER PICK, then the first prospect of the list, selected.
+            page.FindByName<CustomButton>("btnUser").OnClick();
+            WaitFor(() => PopupNavigation.Instance.PopupStack.Count == 0 ? page : null);
+            DataListView list = AppFixture.Descendants(page).OfType<DataListView>().First();
+            LegacyRookie chosen = league.GetRookie(list.GetId(0));
+            list.Press(new RowItemClick("1"));
+            HostApp.RunUiLoop();
+            AppFixture.Descendants(PopupNavigation.Instance.PopupStack.Last()).OfType<CustomButton>().First(x => x.Text == "SELECT").OnClick();
+            HostApp.RunUiLoop();
+
+            Athlete drafted = league.UserTeam.Players.Single(x => x.Id == chosen.Id);
+            Assert.Equal((league.Year + 1, mine.Total), (drafted.Drafted.Item1, drafted.Drafted.Item5));
+            // Left unfinished, the draft goes on with the day from the next pick: one rookie a pick.
+            league.Sim(league.Today.Id + 1);
+            Assert.True(league.DraftDone);
+            LegacyDraftItem draft = league.DraftItemList.Single(x => x.Year == league.Year + 1);
+            Assert.Equal(picks.Select(x => x.Owner), draft.Info.Select(x => x[1]));
+            Assert.Equal(picks.Count, draft.Info.Select(x => x[0]).Distinct().Count());
+            Assert.Equal(new[] { chosen.Id, league.UserTeam.Id }, draft.Info[mine.Total - 1]);
+        }
+
+        [Fact]
         public void The_world_juniors_run_from_their_eve_through_the_tournament_card_to_their_medals()
         {
             App app = StartCareer();

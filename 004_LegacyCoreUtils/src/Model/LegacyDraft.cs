@@ -45,10 +45,8 @@ namespace LegacyCore.Model
         {
             this.picks = picks.OrderBy(x => x.Total).ToList();
             RookieList = new List<LegacyRookie>();
-            Round = 1;
-            Pick = 1;
-            Selection = 1;
-            // A draft already started this year continues its record.
+            // A draft already started this year continues its record, from the pick after the
+            // last one made.
             int year = SportLeague.Instance.Year + 1;
             record = SportLeague.Instance.DraftItemList.FirstOrDefault(x => x.Year == year);
             if (record == null)
@@ -56,6 +54,8 @@ namespace LegacyCore.Model
                 record = new LegacyDraftItem { Year = year };
                 SportLeague.Instance.DraftItemList.Add(record);
             }
+            Selection = record.Info.Count;
+            Next();
         }
         public int Round { get; set; }
         public abstract void OnAthleteSelected(Athlete athlete);
