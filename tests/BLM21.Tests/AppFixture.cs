@@ -38,11 +38,19 @@ namespace BLM21Tests
 
         public static App Start()
         {
+            CloseAllPopups();
+            return HostApp.Start();
+        }
+
+        /// <summary>
+        /// Closes every popup, as the user answering them does.
+        /// </summary>
+        public static void CloseAllPopups()
+        {
             while (PopupNavigation.Instance.PopupStack.Count > 0)
             {
                 PopupNavigation.Instance.PopAsync().Wait();
             }
-            return HostApp.Start();
         }
 
         /// <summary>

@@ -32,10 +32,7 @@ namespace BLM21Tests
         private static App StartCareer()
         {
             App app = CareerTests.StartCareer();
-            while (PopupNavigation.Instance.PopupStack.Count > 0)
-            {
-                PopupNavigation.Instance.PopAsync().Wait();
-            }
+            AppFixture.CloseAllPopups();
             return app;
         }
 
@@ -172,10 +169,7 @@ namespace BLM21Tests
             App app = StartCareer();
             LegacySportLeague league = SportLeague.Instance;
             league.Sim(league.DayManager.DayList.First(x => x.Draft).Id);
-            while (PopupNavigation.Instance.PopupStack.Count > 0)
-            {
-                PopupNavigation.Instance.PopAsync().Wait();
-            }
+            AppFixture.CloseAllPopups();
             BLM21.View.Draft page = Assert.IsType<BLM21.View.Draft>(Open(app, "Draft"));
             List<LegacyPick> picks = league.PickList.Where(x => x.Year == league.Year + 1).OrderBy(x => x.Total).ToList();
             LegacyPick mine = picks.First(x => x.Owner == league.UserTeam.Id);

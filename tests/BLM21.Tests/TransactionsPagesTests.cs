@@ -338,10 +338,7 @@ namespace BLM21Tests
             Assert.Equal(Response.Success, rfa.ContractOffer(sheet, other));
             league.Sim(league.Today.Id + 1);
             Assert.Contains(user.OfferSheetList, x => x.id == rfa.Id);
-            while (PopupNavigation.Instance.PopupStack.Count > 0)
-            {
-                PopupNavigation.Instance.PopAsync().Wait();
-            }
+            AppFixture.CloseAllPopups();
             SimNextDay<Alert>(app, x => LastPopupText().Contains("offer sheet"));
             Assert.Contains(rfa.FirstName + " " + rfa.LastName + " has received an offer sheet from " + other.City, LastPopupText());
             Choose("MATCH");
@@ -359,10 +356,7 @@ namespace BLM21Tests
             LegacySportLeague league = SportLeague.Instance;
             LegacyTeam user = league.UserTeam;
             league.Sim(league.DayManager.DayList.First(x => x.Date == new DateTime(league.Year, 10, 20)).Id);
-            while (PopupNavigation.Instance.PopupStack.Count > 0)
-            {
-                PopupNavigation.Instance.PopAsync().Wait();
-            }
+            AppFixture.CloseAllPopups();
             RosterMove page = Open<RosterMove>(app, "Roster Move");
             void move(string card, Athlete player)
             {
