@@ -506,10 +506,8 @@ namespace LegacyCore.Model
                         Tournaments.Add(tournament);
                         break;
                     case "TT":
-                        team = GetTeam(id(1)).Copy();
-                        team.LeagueId = Tournaments.Last().LeagueId;
+                        team = Tournaments.Last().AddTeam(GetTeam(id(1)));
                         team.Players = found(2);
-                        Tournaments.Last().Teams.Add(team);
                         lineups.Add((team, rest(3)));
                         break;
                     case "GA":

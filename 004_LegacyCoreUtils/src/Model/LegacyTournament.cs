@@ -78,9 +78,7 @@ namespace LegacyCore.Model
             Games = new List<LegacyGame>();
             foreach (LegacyTeam national in league.InternationalTeams)
             {
-                LegacyTeam team = national.Copy();
-                team.LeagueId = LeagueId;
-                team.Stats = league.Factory.TeamStats(LeagueId, team.Id, StatType, league.Year);
+                LegacyTeam team = AddTeam(national);
                 team.Players = league.TeamFactory.GenerateTeam(team, junior ? new DateTime(start.Year - 19, 1, 1) : (DateTime?)null, junior ? 50 : 65, junior ? 18 : 27, junior);
                 // The club lineups keep their own roster flags.
                 var flags = team.Players.Select(x => (x, x.OnRoster, x.OnLineUp)).ToList();
@@ -91,7 +89,6 @@ namespace LegacyCore.Model
                     player.OnATournament = true;
                     player.AddStat(LeagueId, team.Id, StatType, league.Year);
                 }
-                Teams.Add(team);
             }
             for (int conference = 0; conference < ConferenceCount; conference++)
             {
@@ -107,6 +104,19 @@ namespace LegacyCore.Model
             }
             string invited = string.Join(",", GetPlayers().Where(x => x.TeamId == league.UserTeam.Id).Select(x => x.FullName));
             league.DayManager.DayList.FirstOrDefault(x => x.Date.Date == start.Date)?.Notifications.Add(new LegacyNotification(junior ? -1 : -3, invited, NotifType.OK));
+        }
+
+        /// <summary>
+        /// A national team of the league joins the tournament as a copy of its own, under the
+        /// tournament's league with a new stats line.
+        /// </summary>
+        internal LegacyTeam AddTeam(LegacyTeam national)
+        {
+            LegacyTeam team = national.Copy();
+            team.LeagueId = LeagueId;
+            team.Stats = SportLeague.Instance.Factory.TeamStats(LeagueId, team.Id, StatType, SportLeague.Instance.Year);
+            Teams.Add(team);
+            return team;
         }
 
         private void AddGame(LegacyTeam home, LegacyTeam away, DateTime date, string description)
