@@ -186,7 +186,7 @@ namespace BLM21Tests
             App app = CareerTests.StartCareer();
             LegacySportLeague league = SportLeague.Instance;
             // Another team buys out its weakest player, who becomes a free agent.
-            Athlete agent = league.TeamList.First(x => x.Id != league.UserTeam.Id).Players.OrderBy(x => x.Overall).First();
+            Athlete agent = league.TeamList.First(x => x.Id != league.UserTeam.Id).Players.Where(x => league.GetFreeAgents().All(y => y.ShortName != x.ShortName)).OrderBy(x => x.Overall).First();
             agent.Buyout();
             FreeAgency page = Open<FreeAgency>(app, "Free Agency");
 
@@ -228,7 +228,7 @@ namespace BLM21Tests
             AppFixture.Descendants(page).OfType<CustomLabel>().First(x => x.Text == "VIEW MORE").OnClick();
             HostApp.RunUiLoop();
             CoachList list = Assert.IsType<CoachList>(HostApp.CurrentPage(app));
-            LegacyCoach coach = league.CoachList.Where(x => !x.Employed && x.GetAskingSalary() <= user.GetCoachSalaryCap() - user.GetCoachSalaryCapHit()).OrderByDescending(x => x.Overall).First();
+            LegacyCoach coach = league.CoachList.Where(x => !x.Employed && league.CoachList.Count(y => y.ShortName == x.ShortName) == 1 && x.GetAskingSalary() <= user.GetCoachSalaryCap() - user.GetCoachSalaryCapHit()).OrderByDescending(x => x.Overall).First();
             PressRow(list, coach.ShortName);
             CoachCard card = Assert.IsType<CoachCard>(HostApp.CurrentPage(app));
             Click(card, "SEND OFFER");
@@ -402,7 +402,7 @@ namespace BLM21Tests
             HostApp.RunUiLoop();
             Click(page, "HIRE SCOUTS");
             ScoutList list = Assert.IsType<ScoutList>(HostApp.CurrentPage(app));
-            LegacyScout scout = league.GetScoutFreeAgents().Where(x => league.Verification.CheckScout(x, user) == Response.POSSIBLE).OrderByDescending(x => x.GetAskingSalary()).First();
+            LegacyScout scout = league.GetScoutFreeAgents().Where(x => league.GetScoutFreeAgents().Count(y => y.ShortName == x.ShortName) == 1 && league.Verification.CheckScout(x, user) == Response.POSSIBLE).OrderByDescending(x => x.GetAskingSalary()).First();
             PressRow(list, scout.ShortName);
             Click(Assert.IsType<ScoutCard>(HostApp.CurrentPage(app)), "SEND OFFER");
 
@@ -493,8 +493,8 @@ namespace BLM21Tests
             Assert.All(league.RookieList, x => Assert.Equal(chosen.Contains(x.Id) && tiers[x.Id] <= LegacyScoutLevel.EXCELLENT, x.Tier > tiers[x.Id]));
             // The prospects page shows what is known: the type from the first tier on.
             Prospect prospects = Open<Prospect>(app, "Prospects");
-            List<RowItem> rows = AppFixture.Descendants(prospects).OfType<DataListView>().Single().RowItems.ToList();
-            Assert.All(chosen.Select(x => (Rookie)league.GetRookie(x)), x => Assert.Equal(x.Tier >= 1 ? x.PlayerType.ToString() : "", rows.Single(y => y.Text[1].Trim() == x.ShortName).Text[5]));
+            DataListView rows = AppFixture.Descendants(prospects).OfType<DataListView>().Single();
+            Assert.All(chosen.Select(x => (Rookie)league.GetRookie(x)), x => Assert.Equal(x.Tier >= 1 ? x.PlayerType.ToString() : "", rows.RowItems.Single(y => rows.GetId(Convert.ToInt32(y.Text[0]) - 1) == x.Id).Text[5]));
         }
 
         [Fact]
