@@ -156,11 +156,14 @@ namespace BLM21Tests
             LegacyGame next = league.GameList.First(x => !x.Simmed && (x.Home == team || x.Away == team));
             Assert.Contains(AppFixture.Descendants(new PlayByPlay(past, FromPage.Office)).OfType<Label>(), x => x.Text == "Team Leaders");
             Assert.Contains(AppFixture.Descendants(new PreGame(next, FromPage.Office)).OfType<Label>(), x => x.Text == "Team Leaders");
-            new PlayerCard(team.Players.OrderByDescending(x => x.Overall).First());
-            new RookieCard(league.RookieList.First());
-            new TeamCard(team);
-            new CoachCard(team.HeadCoach);
-            new ScoutCard(league.ScoutList.First());
+            Athlete best = team.Players.OrderByDescending(x => x.Overall).First();
+            LegacyRookie rookie = league.RookieList.First();
+            foreach ((Element card, string name) in new (Element, string)[] { (new PlayerCard(best), best.FirstName + " " + best.LastName),
+                (new RookieCard(rookie), rookie.FirstName + " " + rookie.LastName), (new TeamCard(team), team.CityName),
+                (new CoachCard(team.HeadCoach), team.HeadCoach.FullName), (new ScoutCard(league.ScoutList.First()), league.ScoutList.First().FullName) })
+            {
+                Assert.Contains(AppFixture.Descendants(card).OfType<Label>(), x => x.Text == name);
+            }
         }
 
         [Fact]
