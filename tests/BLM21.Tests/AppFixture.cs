@@ -69,6 +69,18 @@ namespace BLM21Tests
         }
 
         /// <summary>
+        /// Chooses the item of a picker as the phone's picker dialog does: the picker takes the
+        /// focus, the item is selected, the focus leaves it.
+        /// </summary>
+        public static void Choose(Picker picker, string item)
+        {
+            picker.SetValueFromRenderer(VisualElement.IsFocusedPropertyKey, true);
+            picker.SelectedItem = item;
+            picker.SetValueFromRenderer(VisualElement.IsFocusedPropertyKey, false);
+            HostApp.RunUiLoop();
+        }
+
+        /// <summary>
         /// Taps the first view holding a tap gesture whose label shows the text, then lets the UI
         /// loop run (the pages it showed appear).
         /// </summary>

@@ -4,7 +4,10 @@ using System.Linq;
 using BasketballLegacyManager.Model;
 using LegacyCore.Model;
 using LegacyCore.Utils;
+using BLM21;
+using BLM21.Host;
 using BLM21.Lists;
+using BLM21.Renderer;
 using BLM21.View;
 using Xamarin.Forms;
 using Xunit;
@@ -22,7 +25,7 @@ namespace BLM21Tests
         [Fact]
         public void A_season_runs_its_playoffs_awards_and_off_season_into_the_next_year()
         {
-            CareerTests.StartCareer();
+            App app = CareerTests.StartCareer();
             LegacySportLeague league = SportLeague.Instance;
             int year = league.Year;
             league.Sim(Day(league, 4, 11).Id);
@@ -72,12 +75,37 @@ namespace BLM21Tests
             Assert.All(league.Retired, x => Assert.DoesNotContain(x, league.PlayerList));
             Assert.Equal(league.Retired.Select(x => x.Id), league.RetiredList.Select(x => x.Id));
 
-            // The lottery gives the first pick to a team out of the playoffs; the draft gives every
-            // pick one rookie, who joins the owner of the pick.
+            // The lottery, drawn and revealed on its page, gives the first picks to the teams out
+            // of the playoffs and the others to the playoff teams, each worst first; the worst
+            // record here is a playoff team's, as a weak conference can send.
+            league.Sim(Day(league, 6, 21).Id);
+            AppFixture.CloseAllPopups();
+            List<LegacyTeam> standing = league.GetStanding(league.TeamList);
+            (standing.Last(x => !x.Playoffs).Playoffs, standing.Last(x => x.Playoffs).Playoffs) = (true, false);
+            Lottery lottery = Assert.IsType<Lottery>(SeasonPagesTests.Open(app, "Lottery"));
+            foreach (string button in new[] { "btnOne", "btnThree", "btnOne" })
+            {
+                ((IButtonController)lottery.FindByName<CustomButton>(button)).SendClicked();
+            }
+            SeasonPagesTests.WaitFor(() => HostApp.CurrentPage(app) as Office);
+            List<LegacyTeam> firstRound = league.PickList.Where(x => x.Year == year + 1 && x.Round == 1).OrderBy(x => x.Total).Select(x => league.GetTeam(x.Original)).ToList();
+            int lotteryTeams = standing.Count(x => !x.Playoffs);
+            Assert.All(firstRound.Take(lotteryTeams), x => Assert.False(x.Playoffs));
+            Assert.Equal(standing.Where(x => x.Playoffs).Reverse(), firstRound.Skip(lotteryTeams));
+            // The draft, simulated round by round on its page, gives every pick one rookie, who
+            // joins the owner of the pick.
+            league.Sim(Day(league, 6, 24).Id);
+            BLM21.View.Draft draftPage = Assert.IsType<BLM21.View.Draft>(SeasonPagesTests.Open(app, "Draft"));
+            for (int round = 1; round <= league.GameConfig.DraftRound; round++)
+            {
+                ((IButtonController)draftPage.FindByName<CustomButton>("btnAction")).SendClicked();
+                AppFixture.Choose(draftPage.FindByName<Picker>("picker"), "Sim Round");
+            }
+            Assert.True(league.DraftDone);
+            Assert.Equal("The draft is over.", draftPage.FindByName<Label>("lblCurrentPick").Text);
             league.Sim(Day(league, 6, 25).Id);
             List<LegacyPick> picks = league.PickList.Where(x => x.Year == year + 1).OrderBy(x => x.Total).ToList();
             Assert.Equal(Enumerable.Range(1, picks.Count), picks.Select(x => x.Total));
-            Assert.False(league.GetTeam(picks[0].Original).Playoffs);
             LegacyDraftItem draft = league.DraftItemList.Single(x => x.Year == year + 1);
             Assert.Equal(picks.Select(x => x.Owner), draft.Info.Select(x => x[1]));
             Assert.All(draft.Info, x => Assert.Contains(league.GetPlayer(x[0]), league.GetTeam(x[1]).Players));

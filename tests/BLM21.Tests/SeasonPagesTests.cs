@@ -36,7 +36,7 @@ namespace BLM21Tests
             return app;
         }
 
-        private static T WaitFor<T>(Func<T> find) where T : class
+        internal static T WaitFor<T>(Func<T> find) where T : class
         {
             DateTime end = DateTime.Now.AddSeconds(30);
             T found;
@@ -51,7 +51,7 @@ namespace BLM21Tests
         /// <summary>
         /// Taps the drawer item and waits for the new page it shows.
         /// </summary>
-        private static Page Open(App app, string item)
+        internal static Page Open(App app, string item)
         {
             Page before = HostApp.CurrentPage(app);
             AppFixture.Descendants(app.MainPage).OfType<DrawerItem>().Single(x => x.Text == item).Tapped();
@@ -164,7 +164,7 @@ namespace BLM21Tests
         }
 
         [Fact]
-        public void The_user_drafts_a_rookie_on_the_draft_page_and_the_day_drafts_the_picks_left()
+        public void The_user_drafts_the_tapped_rookie_on_the_draft_page_and_the_day_drafts_the_picks_left()
         {
             App app = StartCareer();
             LegacySportLeague league = SportLeague.Instance;
@@ -172,14 +172,17 @@ namespace BLM21Tests
             AppFixture.CloseAllPopups();
             BLM21.View.Draft page = Assert.IsType<BLM21.View.Draft>(Open(app, "Draft"));
             List<LegacyPick> picks = league.PickList.Where(x => x.Year == league.Year + 1).OrderBy(x => x.Total).ToList();
-            LegacyPick mine = picks.First(x => x.Owner == league.UserTeam.Id);
 
-            // SIM TO USER PICK, then the first prospect of the list, selected.
+            // SIM TO USER PICK, then a prospect whose row moved up as the rows of drafted ones
+            // above it left the list, tapped and selected.
             page.FindByName<CustomButton>("btnUser").OnClick();
             WaitFor(() => PopupNavigation.Instance.PopupStack.Count == 0 ? page : null);
+            LegacyDraftItem draft = league.DraftItemList.Single(x => x.Year == league.Year + 1);
+            LegacyPick mine = picks[draft.Info.Count];
             DataListView list = AppFixture.Descendants(page).OfType<DataListView>().First();
-            LegacyRookie chosen = league.GetRookie(list.GetId(0));
-            list.Press(new RowItemClick("1"));
+            RowItem row = list.RowItems.First(x => x.Text[0] != (list.RowItems.IndexOf(x) + 1).ToString());
+            LegacyRookie chosen = league.GetRookie(list.GetId(list.RowItems.IndexOf(row)));
+            list.Press(new RowItemClick(row.Text[0]));
             HostApp.RunUiLoop();
             AppFixture.Descendants(PopupNavigation.Instance.PopupStack.Last()).OfType<CustomButton>().First(x => x.Text == "SELECT").OnClick();
             HostApp.RunUiLoop();
@@ -189,7 +192,6 @@ namespace BLM21Tests
             // Left unfinished, the draft goes on with the day from the next pick: one rookie a pick.
             league.Sim(league.Today.Id + 1);
             Assert.True(league.DraftDone);
-            LegacyDraftItem draft = league.DraftItemList.Single(x => x.Year == league.Year + 1);
             Assert.Equal(picks.Select(x => x.Owner), draft.Info.Select(x => x[1]));
             Assert.Equal(picks.Count, draft.Info.Select(x => x[0]).Distinct().Count());
             Assert.Equal(new[] { chosen.Id, league.UserTeam.Id }, draft.Info[mine.Total - 1]);
@@ -227,9 +229,17 @@ namespace BLM21Tests
             Alert alert = WaitFor(() => PopupNavigation.Instance.PopupStack.OfType<Alert>().FirstOrDefault(x =>
                 AppFixture.Descendants(x).OfType<Label>().Any(y => y.Text?.StartsWith("World Juniors starts today!") == true)));
             AppFixture.Descendants(alert).OfType<CustomButton>().Single(x => x.Text == "GO TO TOURNAMENTS").OnClick();
-            WaitFor(() => HostApp.CurrentPage(app) is TournamentCard c && c != card ? c : null);
-            league.Sim(first.Id + 1);
+            card = WaitFor(() => HostApp.CurrentPage(app) is TournamentCard c && c != card ? c : null);
+            ((IButtonController)card.FindByName<CustomButton>("simDay")).SendClicked();
+            WaitFor(() => league.Today.Id == first.Id + 1 && PopupNavigation.Instance.PopupStack.Count == 0 ? league.Today : null);
             Assert.Equal(4, juniors.Games.Count(x => x.Simmed));
+            // Each team card shows its own nation's record, and the world rank counts from the
+            // nation with the most points.
+            Dictionary<LegacyTeam, string> shown = AppFixture.Descendants(card.FindByName<StackLayout>("teamsLayout")).OfType<SimpleCardItem>().ToDictionary(
+                x => juniors.Teams.Single(y => y.City == x.Title), x => AppFixture.Descendants(x).OfType<Label>().Single(y => y.Text?.Contains("World Rank") == true).Text);
+            Assert.Equal(10, shown.Count);
+            Assert.All(shown, x => Assert.StartsWith(x.Key.Stats.GetString() + " | World Rank: ", x.Value));
+            Assert.Equal(juniors.Teams.Max(x => x.GetSeasonPoints()), shown.Single(x => x.Value.EndsWith("World Rank: 1st")).Key.GetSeasonPoints());
 
             league.Sim(first.Id + 12);
             // The first four of each group reach the quarterfinals; the medals go to the final's

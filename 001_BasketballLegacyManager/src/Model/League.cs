@@ -800,10 +800,10 @@ namespace BasketballLegacyManager.Model
         {
             List<LegacyTeam> standing = this.GetStanding(this.TeamList);
             // Teams the lottery already placed are removed. The rest are appended worst-first
-            // after reversing the default standing.
+            // after reversing the default standing, non-playoff teams before playoff teams.
             standing.RemoveAll(x => order.Count(y => y.Id == x.Id) > 0);
             standing.Reverse(); //Reverse lottery
-            order.AddRange(standing);
+            order.AddRange(standing.OrderBy(x => x.Playoffs));
             return order;
         }
 

@@ -592,8 +592,8 @@ namespace BLM21.View
                     // of the short position string.
                     string pos = r.VisibleHandeness == -1 ? r.Position.ToString() : r.GetShortPositionString();
 
-                    // Rank numbers start at 1. LongPress and ListView_ItemTapped subtract 1 to get
-                    // the row index.
+                    // Rank numbers start at 1. LongPress subtracts 1 to get the row index;
+                    // ListView_ItemTapped finds the row by its number.
                     rows.Add(new String[] { (++i).ToString(),
                     r.ShortName, "", pos, r.DraftClass.ToString(), pct, off, def, r.VisibleMotivation == -1 ? " " : "???", proj});
                     ids.Add(r.Id);
@@ -807,10 +807,9 @@ namespace BLM21.View
 
         private async void ListView_ItemTapped(object o)
         {
-            int i = Convert.ToInt32(((IOnClick)o).Text);
-            // Rookie-draft rows are numbered from 1, while expansion and fantasy rows are numbered
-            // from 0. The offset turns the shown number back into the row index.
-            i = i - (ExpansionDraft || IsFantasyDraft ? 0 : 1);
+            // Drafted prospects' rows are removed from the list, so the row is found by the
+            // number it shows.
+            int i = ListView.RowItems.FindIndex(x => x.Text[0] == ((IOnClick)o).Text);
             var id = ListView.GetId(i);
             if (!ExpansionDraft && !IsFantasyDraft)
             {
@@ -1251,11 +1250,11 @@ namespace BLM21.View
 
         /// <summary>
         /// A single Sim call can leave the round unchanged, so the method recurses until the round
-        /// number moves. From round 7 it simulates the rest of the draft in one call.
+        /// number moves. In the league's last round it simulates the rest of the draft in one call.
         /// </summary>
         private void SimRound()
         {
-            if (TheDraft.Round == 7)
+            if (TheDraft.Round == LegacyCore.Model.SportLeague.Instance.GameConfig.DraftRound)
             {
                 TheDraft.SimAll();
             }

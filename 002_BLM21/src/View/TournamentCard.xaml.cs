@@ -552,9 +552,9 @@ namespace BLM21.View
         {
             teamsLayout.Children.Clear();
             int index = 1;
-            // Teams are ordered ascending by season points and the position in that order is shown
+            // Teams are ordered descending by season points and the position in that order is shown
             // as the world rank, starting at 1.
-            foreach (var team in Tournament.Teams.OrderBy(x => x.GetSeasonPoints()))
+            foreach (var team in Tournament.Teams.OrderByDescending(x => x.GetSeasonPoints()))
             {
                 SimpleCardItem sci = new SimpleCardItem();
                     
@@ -664,12 +664,13 @@ namespace BLM21.View
             // thread, and the views below must be touched on the main thread.
             Device.BeginInvokeOnMainThread(() =>
             {
+                List<LegacyTeam> ranked = Tournament.Teams.OrderByDescending(x => x.GetSeasonPoints()).ToList();
                 for (int i = 0; i < TeamCards.Count; i++)
                 {
-                    // The description is matched to the card by index after re-sorting, so card i
-                    // shows whichever team is now i-th by season points. Only the text changes;
-                    // the card's header image and buttons stay with the team it was built for.
-                    TeamCards[i].SetDescription(Tournament.Teams.OrderBy(x => x.GetSeasonPoints()).ToList()[i].Stats.GetString() + " | World Rank: " + (i + 1) + Controller.GetFullIntSuffix(i + 1));
+                    // Each card keeps the team it was built for (its title is the team's city) and
+                    // shows that team's record and its new rank by season points.
+                    LegacyTeam team = ranked.First(x => x.City == TeamCards[i].Title);
+                    TeamCards[i].SetDescription(team.Stats.GetString() + " | World Rank: " + (ranked.IndexOf(team) + 1) + Controller.GetFullIntSuffix(ranked.IndexOf(team) + 1));
                 }
                
                 for (int j = 0; j < GameCards.Count; j++)
