@@ -1,6 +1,8 @@
 using System;
 using System.IO;
 using System.Linq;
+using BasketballLegacyManager.Model;
+using BasketballLegacyManager.Utils;
 using BLM21;
 using BLM21.Control;
 using BLM21.Host;
@@ -20,11 +22,15 @@ namespace BLM21Tests
     public class RosterTests
     {
         /// <summary>
-        /// Starts the app on a new data folder owning Pro, restored at start as the app does.
+        /// Starts the app on a new data folder (or again on the same one) owning Pro, restored at
+        /// start as the app does.
         /// </summary>
-        private static App StartPro()
+        private static App StartPro(bool newData = true)
         {
-            AppFixture.NewDataFolder();
+            if (newData)
+            {
+                AppFixture.NewDataFolder();
+            }
             CrossInAppBilling.Owned.Add("blm21.pro");
             try
             {
@@ -91,7 +97,7 @@ namespace BLM21Tests
         }
 
         [Fact]
-        public void A_created_player_is_saved_in_the_active_roster_and_plays_in_a_new_career_with_created_players_on()
+        public void A_created_point_guard_is_saved_in_the_active_roster_edited_as_one_and_plays_in_a_new_career_with_created_players_on()
         {
             App app = StartPro();
             Press(OpenRosterMenu(app), "PLAYERS");
@@ -100,7 +106,9 @@ namespace BLM21Tests
             CreatePlayer form = Assert.IsType<CreatePlayer>(Current(app));
             form.FindByName<TextField>("tfFirstname").Text = "Zed";
             form.FindByName<TextField>("tfLastname").Text = "Quillfeather";
-            // Eligible to play, an undrafted free agent; every other choice its first entry.
+            // A point guard eligible to play, an undrafted free agent; every other choice its
+            // first entry.
+            form.FindByName<DropDown>("ddPosition").SelectedItem = "Point Guard";
             form.FindByName<DropDown>("ddStatus").SelectedIndex = 1;
             form.FindByName<Switch>("swUndrafted").IsToggled = true;
             form.FindByName<Switch>("swFreeAgent").IsToggled = true;
@@ -113,11 +121,60 @@ namespace BLM21Tests
             Assert.IsType<CreatePlayerList>(Current(app));
             string saved = Assert.Single(SportLeague.Instance.ActiveRoster.GetLines(LegacyRoster.CUSTOM_PLAYERS));
             Assert.Contains("Quillfeather", saved);
+            // At the next start, edited from the free agents of EDIT, he opens as a point guard
+            // and stays one.
+            app = StartPro(false);
+            Press(OpenRosterMenu(app), "PLAYERS");
+            Press(Assert.IsType<PlayerEditor>(Current(app)), "EDIT");
+            EditPlayerList edit = Assert.IsType<EditPlayerList>(Current(app));
+            Click(edit, edit.FindByName<CustomButton>("btnTeam").Text);
+            AppFixture.Choose(edit.FindByName<Picker>("picker"), "Free Agent");
+            PressRow(edit, "Z. Quillfeather");
+            form = Assert.IsType<CreatePlayer>(Current(app));
+            Assert.Equal("Point Guard", form.FindByName<DropDown>("ddPosition").SelectedItem);
+            form.FindByName<TextField>("tfFirstname").Text = "Zack";
+            Click(form, "UPDATE");
+            Assert.Equal(Position.PG, ((Player)Assert.Single(SportLeague.Instance.CustomPlayer)).Position);
             StartCareer(app, true);
-            Assert.Contains(SportLeague.Instance.PlayerList, x => x.LastName == "Quillfeather" && x.Custom);
+            Assert.Contains(SportLeague.Instance.PlayerList, x => x.ShortName == "Z. Quillfeather" && x.Custom && x.GetPosition() == (int)Position.PG);
 
             StartCareer(app, false);
             Assert.DoesNotContain(SportLeague.Instance.PlayerList, x => x.LastName == "Quillfeather");
+        }
+
+        [Fact]
+        public void A_created_coach_with_a_team_is_updated_on_the_coach_editor()
+        {
+            App app = StartPro();
+            RosterMenu menu = OpenRosterMenu(app);
+            Press(menu, "COACHES");
+            ClickPopup("CREATE");
+            CoachEditor form = Assert.IsType<CoachEditor>(Current(app));
+            form.FindByName<TextField>("tfFirstname").Text = "Ada";
+            form.FindByName<TextField>("tfLastname").Text = "Brightwater";
+            form.FindByName<TextField>("tfSalary").Text = SportLeague.Instance.MIN_COACH_SALARY.ToString();
+            LegacyTeam team = SportLeague.Instance.TeamList.Where(x => x.Id != 55).OrderBy(x => x.CityName).Skip(4).First();
+            DropDown teams = form.FindByName<DropDown>("ddTeam");
+            teams.SelectedItem = teams.ItemsSource.Cast<string>().Single(x => x.EndsWith("(" + team.ShortCity + ")"));
+            foreach (DropDown dd in AppFixture.Descendants(form).OfType<DropDown>().Where(x => x.SelectedIndex == 0 && x.ItemsSource?.Count > 1))
+            {
+                dd.SelectedIndex = 1;
+            }
+            Click(form, "CREATE");
+            Assert.Equal(team.Id, Assert.Single(SportLeague.Instance.CustomsCoaches).TeamId);
+
+            // Opened again, the coach shows his team, and UPDATE saves the change.
+            AppFixture.CloseAllPopups();
+            Press(menu, "COACHES");
+            ClickPopup("Ada Brightwater");
+            form = Assert.IsType<CoachEditor>(Current(app));
+            form.FindByName<TextField>("tfLastname").Text = "Stillwater";
+            Click(form, "UPDATE");
+
+            LegacyCoach coach = Assert.Single(SportLeague.Instance.CustomsCoaches);
+            Assert.Equal(("Stillwater", team.Id), (coach.LastName, coach.TeamId));
+            Assert.Single(SportLeague.Instance.ActiveRoster.GetLines(LegacyRoster.COACHES), x => x.Contains("Ada") && x.Contains("Stillwater"));
+            Assert.DoesNotContain(SportLeague.Instance.ActiveRoster.GetLines(LegacyRoster.COACHES), x => x.Contains("Brightwater"));
         }
 
         /// <summary>

@@ -84,9 +84,8 @@ namespace BLM21.View {
                 if(t.IsMinor) {
                     t = SportLeague.Instance.GetTeam(t.Affiliate);
                 }
-                // Assigns t.City while dropdown items are built as "CityName (ShortCity)", so the
-                // selection only takes if a matching item exists.
-                this.ddTeam.SelectedItem = t.City;
+                // The dropdown items are built as "CityName (ShortCity)".
+                this.ddTeam.SelectedItem = t.CityName + " (" + t.ShortCity + ")";
                 if(this.Coach.Contract != null) {
                     this.tfSalary.Text = this.Coach.Contract.Salary.ToString();
                     this.ddLenght.SelectedItem = this.Coach.Contract.Length.ToString();

@@ -912,7 +912,7 @@ namespace BLM21.View
             }
             if (i == 2)
             {
-                return Position.C;
+                return Position.PG;
             }
             if (i == 3)
             {
