@@ -758,8 +758,7 @@ namespace BLM21.View
 
         private void LongPress(object o)
         {
-            int i = Convert.ToInt32(((IOnClick)o).Text);
-            i -= 1;
+            int i = ListView.RowItems.FindIndex(x => x.Text[0] == ((IOnClick)o).Text);
             int id = ListView.GetId(i);
             Controller.Push(new RookieCard((LegacyCore.Model.SportLeague.Instance.GetRookie(id) as BasketballLegacyManager.Model.Rookie)));
         }
