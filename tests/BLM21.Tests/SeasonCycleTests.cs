@@ -1,11 +1,17 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading;
 using BasketballLegacyManager.Model;
 using LegacyCore.Model;
 using LegacyCore.Utils;
+using BLM21;
+using BLM21.Host;
 using BLM21.Lists;
+using BLM21.Notifications;
+using BLM21.Renderer;
 using BLM21.View;
+using Rg.Plugins.Popup.Services;
 using Xamarin.Forms;
 using Xunit;
 
@@ -17,6 +23,74 @@ namespace BLM21Tests
         private static LegacyDay Day(LegacySportLeague league, int month, int day)
         {
             return league.DayManager.DayList.First(x => x.Date.Month == month && x.Date.Day == day);
+        }
+
+        private static void Click(Element page, string text)
+        {
+            ((IButtonController)AppFixture.Descendants(page).OfType<Button>().First(x => x.Text == text && x.IsVisible)).SendClicked();
+            HostApp.RunUiLoop();
+        }
+
+        /// <summary>
+        /// Lets the UI loop run until the condition holds: the sim and the pages the drawer opens
+        /// come in the background.
+        /// </summary>
+        private static void WaitUntil(Func<bool> done)
+        {
+            for (int i = 0; i < 500 && !done(); i++)
+            {
+                Thread.Sleep(20);
+                HostApp.RunUiLoop();
+            }
+            Assert.True(done());
+        }
+
+        /// <summary>
+        /// Waits for the popup the running sim shows.
+        /// </summary>
+        private static T WaitFor<T>(Func<T, bool> shown) where T : class
+        {
+            WaitUntil(() => PopupNavigation.Instance.PopupStack.OfType<T>().Any(shown));
+            return PopupNavigation.Instance.PopupStack.OfType<T>().First(shown);
+        }
+
+        /// <summary>
+        /// Waits for the alert with which the game over stops the sim, then for the sim's pass to
+        /// end: after the alert it still runs the day's checks and notifications, on the league
+        /// that the next test's start replaces.
+        /// </summary>
+        private static void WaitForGameOver(string title)
+        {
+            WaitFor<Alert>(x => x.TitleText == title);
+            Thread.Sleep(1000);
+        }
+
+        /// <summary>
+        /// Taps the drawer item and waits for the new page it opens.
+        /// </summary>
+        private static T Open<T>(App app, string item) where T : Page
+        {
+            Page before = HostApp.CurrentPage(app);
+            DrawerItem drawer = AppFixture.Descendants(app.MainPage).OfType<DrawerItem>().First(x => x.Text == item);
+            drawer.GestureRecognizers.OfType<TapGestureRecognizer>().First().SendTapped(drawer);
+            WaitUntil(() => HostApp.CurrentPage(app) is T && HostApp.CurrentPage(app) != before);
+            return (T)HostApp.CurrentPage(app);
+        }
+
+        /// <summary>
+        /// Sims the next day from its cell in the office's calendar, as the user does (the office is
+        /// opened again through the drawer, so that its week holds today).
+        /// </summary>
+        private static void SimNextDay(App app)
+        {
+            LegacySportLeague league = SportLeague.Instance;
+            Open<Calendar>(app, "Calendar");
+            Office office = Open<Office>(app, "Office");
+            LegacyDay next = league.DayManager.DayList.First(x => x.Id == league.Today.Id + 1);
+            CalendarItem cell = AppFixture.Descendants(office).OfType<CalendarItem>().First(x => x.Day.Id == next.Id);
+            cell.GestureRecognizers.OfType<TapGestureRecognizer>().First().SendTapped(cell);
+            HostApp.RunUiLoop();
+            Click(PopupNavigation.Instance.PopupStack.Last(), "SIM TO " + next.Date.ToString("d MMMM yyyy").ToUpper());
         }
 
         [Fact]
@@ -110,6 +184,59 @@ namespace BLM21Tests
             Assert.Single(worldCup.Winner);
             Assert.Contains(worldCup.GetPlayers(), x => league.TeamList.Any(y => y.Id == x.TeamId) && x.Age > 21);
             Assert.All(worldCup.GetPlayers(), x => Assert.False(x.OnATournament));
+        }
+
+        [Fact]
+        public void A_free_career_ends_with_trial_ended_once_its_seventh_season_is_over()
+        {
+            App app = CareerTests.StartCareer();
+            AppFixture.CloseAllPopups();
+            LegacySportLeague league = SportLeague.Instance;
+            // The career is taken as begun five seasons ago: the sixth season ends it not, the
+            // seventh does.
+            league.YEAR = league.Year - 5;
+            league.Sim(league.DayManager.DayList.Last().Id + 1);
+            Assert.False(league.GameOver);
+            league.Sim(league.DayManager.DayList.Last().Id + 1);
+            Assert.True(league.GameOver);
+
+            SimNextDay(app);
+            WaitForGameOver("Trial ended!");
+        }
+
+        [Fact]
+        public void A_failed_challenge_of_a_free_user_shows_the_challenge_ended()
+        {
+            AppFixture.NewDataFolder();
+            App app = AppFixture.Start();
+            AppFixture.Tap(HostApp.CurrentPage(app), "Challenges");
+            LegacyChallenge challenge = SportLeague.Instance.Challenges[0];
+            AppFixture.Tap(Assert.IsType<ChallengeMenu>(HostApp.CurrentPage(app)), challenge.GetTitle());
+            Click(Assert.IsType<Settings>(HostApp.CurrentPage(app)), "START CAREER");
+            AppFixture.CloseAllPopups();
+            Assert.False(app.Pro);
+            LegacySportLeague league = SportLeague.Instance;
+            // The challenge is taken as in its last season: the final of this one, which its team
+            // (among the league's weakest) does not win, ends it.
+            challenge.EndingYear = league.Year + 1;
+            while (!challenge.Expired && !challenge.Success)
+            {
+                league.Sim(league.Today.Id + 1);
+            }
+            Assert.True(challenge.Expired);
+
+            // The day after the final tells the champion, then the challenge's failure.
+            SimNextDay(app);
+            ((IButtonController)WaitFor<ChampionNotification>(x => true).GetDismissButton()).SendClicked();
+            Alert failed = WaitFor<Alert>(x => x.TitleText == "Challenge Failed!");
+            Page office = HostApp.CurrentPage(app);
+            Click(failed, "DISMISS");
+            Assert.True(league.GameOver);
+            // The office is opened anew.
+            WaitUntil(() => HostApp.CurrentPage(app) is Office && HostApp.CurrentPage(app) != office);
+
+            SimNextDay(app);
+            WaitForGameOver("Challenge ended!");
         }
     }
 }

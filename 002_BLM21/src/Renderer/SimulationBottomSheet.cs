@@ -487,23 +487,7 @@ namespace BLM21.Renderer
 
         private void GameOver()
         {
-            // Trial users are stopped with a prompt to upgrade once the game is over.
-            if (SportLeague.Instance.GameOver && !Controller.App.Pro)
-            {
-                StopSimulation();
-                List<CustomButton> buttons = LayoutFactory.GetButtons(new List<string>() { "GET " + SportLeague.Instance.APP_NAME + " PRO", "DISMISS" }, new List<bool>() { false, true });
-                buttons[0].OnClick = () =>
-                {
-                    PopupNavigation.Instance.PopAsync(true);
-                    PopupNavigation.Instance.PushAsync(new ProNotification(null));
-                };
-                buttons[1].OnClick = () =>
-                {
-                    PopupNavigation.Instance.PopAsync(true);
-                };
-                PopupNavigation.Instance.PushAsync(new BLM21.Notifications.Alert(SportLeague.Instance.ActiveTeam, "Trial ended!", "You reached the maximum amount of seasons allowed in the trial version. If you liked the game, you can get the Pro version to continue.", buttons, true, false));
-            }
-            else if(SportLeague.Instance.GameOver && SportLeague.Instance.Challenge != null)
+            if(SportLeague.Instance.GameOver && SportLeague.Instance.Challenge != null)
             {
                 StopSimulation();
                 List<CustomButton> buttons = LayoutFactory.GetButtons(new List<string>() { "SAVE AND QUIT" , "DISMISS" }, new List<bool>() { false, true });
@@ -519,6 +503,22 @@ namespace BLM21.Renderer
                     PopupNavigation.Instance.PopAsync(true);
                 };
                 PopupNavigation.Instance.PushAsync(new BLM21.Notifications.Alert(SportLeague.Instance.ActiveTeam, "Challenge ended!", "This challenge is over. You can start again or try the next one!", buttons, true,false));
+            }
+            // Trial users are stopped with a prompt to upgrade once the game is over.
+            else if (SportLeague.Instance.GameOver && !Controller.App.Pro)
+            {
+                StopSimulation();
+                List<CustomButton> buttons = LayoutFactory.GetButtons(new List<string>() { "GET " + SportLeague.Instance.APP_NAME + " PRO", "DISMISS" }, new List<bool>() { false, true });
+                buttons[0].OnClick = () =>
+                {
+                    PopupNavigation.Instance.PopAsync(true);
+                    PopupNavigation.Instance.PushAsync(new ProNotification(null));
+                };
+                buttons[1].OnClick = () =>
+                {
+                    PopupNavigation.Instance.PopAsync(true);
+                };
+                PopupNavigation.Instance.PushAsync(new BLM21.Notifications.Alert(SportLeague.Instance.ActiveTeam, "Trial ended!", "You reached the maximum amount of seasons allowed in the trial version. If you liked the game, you can get the Pro version to continue.", buttons, true, false));
             }
         }
 

@@ -29,7 +29,7 @@ namespace LegacyCore.Model
             MAX_SCOUT_REGION = 4;
             MAX_RETIRED_NUMBERS = 10;
             MAX_DEMO_CHALLENGES = 5;
-            MAX_YEAR_DEFAULT = 3;
+            MAX_YEAR_DEFAULT = 7;
             MAX_YEAR = MAX_YEAR_DEFAULT;
             CUSTOM_PLAYER_MIN_IDS = 100000;
             CUSTOM_TEAM_MIN_IDS = 1000;
