@@ -1865,7 +1865,6 @@ namespace BLM21.Control
                 if (ipex.PurchaseError == PurchaseError.AlreadyOwned)
                 {
                     
-                    WriteToken();
                     SetPro(true);
                     await PopupNavigation.PushAsync(new Notification("You already bought " + SportLeague.Instance.APP_NAME + " pro", NotificationType.Success));
                 
