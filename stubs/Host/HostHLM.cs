@@ -174,13 +174,19 @@ namespace BLM21.Host
         }
 
         /// <summary>
+        /// The usernames the service's user directory holds besides the accounts made here: the
+        /// developer's.
+        /// </summary>
+        static readonly string[] serviceUsernames = { "BBLM21" };
+
+        /// <summary>
         /// True if a user has the lowercased email, or else the exact username.
         /// </summary>
         public Task<bool> CheckIfUserExists(string email, string username)
         {
             var users = CloudDatabase.Documents("users").Select(d => d.Value).ToList();
             bool exists = users.Any(u => Field(u, "email") == email.ToLower())
-                || users.Any(u => Field(u, "username") == username);
+                || users.Any(u => Field(u, "username") == username) || serviceUsernames.Contains(username);
             return Task.FromResult(exists);
         }
 

@@ -1,5 +1,5 @@
-// Shared by the stand-ins PCLStorage, Xamarin.Essentials and Firebase.Storage (linked into each):
-// the folder of this machine that plays the phone's app storage.
+// Shared by the stand-ins PCLStorage, Xamarin.Essentials, Firebase.Storage and Firebase.Auth
+// (linked into each): the folder of this machine that plays the phone's app storage.
 using System;
 using System.IO;
 

@@ -276,5 +276,77 @@ namespace BLM21Tests
             Assert.True(downloaded.IsValid());
             Assert.Equal(Data(roster), Data(downloaded));
         }
+
+        /// <summary>
+        /// The Login page, which a community export opens for a user not signed in: the sign-in
+        /// with what the app holds (here nothing) is refused.
+        /// </summary>
+        private static Login OpenLogin(App app)
+        {
+            Press(OpenRosterMenu(app), "ROSTERS");
+            DuplicateDefault(app, "Community");
+            RosterAction(app, "Community", "EXPORT");
+            ClickPopup("COMMUNITY");
+            return Assert.IsType<Login>(Current(app));
+        }
+
+        /// <summary>
+        /// Fills the Login page's fields and clicks its button (LOGIN or REGISTER).
+        /// </summary>
+        private static void Submit(Login page, string email, string password, string username = null)
+        {
+            page.FindByName<TextField>("tfEmail").Text = email;
+            page.FindByName<TextField>("tfPassword").Text = password;
+            if (username != null)
+            {
+                Click(page, "NO ACCOUNT? REGISTER");
+                page.FindByName<TextField>("tfUsername").Text = username;
+            }
+            ((IButtonController)page.FindByName<CustomButton>("btnLogin")).SendClicked();
+        }
+
+        private static string LastNotification() => Assert.IsType<Notification>(PopupNavigation.Instance.PopupStack.Last()).Message;
+
+        [Fact]
+        public void An_account_made_on_one_phone_refuses_a_wrong_password_on_another()
+        {
+            string cloud = Directory.CreateTempSubdirectory("blm21-cloud-").FullName;
+            Environment.SetEnvironmentVariable("BLM21_CLOUD", cloud);
+            try
+            {
+                App app = StartPro();
+                Submit(OpenLogin(app), "fan@example.com", "secret1", "fan");
+                Assert.Equal("Account created", LastNotification());
+                Assert.IsType<RosterSelector>(Current(app));
+
+                // Another phone on the same service, whose user is not signed in.
+                app = StartPro();
+                Login login = OpenLogin(app);
+                Submit(login, "fan@example.com", "secret2");
+                Assert.Equal("Invalid Credentials", LastNotification());
+                Assert.Same(login, Current(app));
+                Assert.False(Controller.UserConfig.LoggedIn);
+                Submit(login, "fan@example.com", "secret1");
+                Assert.Equal("Logged in", LastNotification());
+                Assert.IsType<RosterSelector>(Current(app));
+                Assert.Equal("fan", Controller.UserConfig.Username);
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("BLM21_CLOUD", null);
+            }
+        }
+
+        [Fact]
+        public void The_developers_username_cannot_be_registered()
+        {
+            App app = StartPro();
+            Login login = OpenLogin(app);
+            Submit(login, "dev@example.com", "secret1", "BBLM21");
+
+            Assert.Equal("Account already exists", LastNotification());
+            Assert.Same(login, Current(app));
+            Assert.False(Controller.UserConfig.LoggedIn);
+        }
     }
 }
