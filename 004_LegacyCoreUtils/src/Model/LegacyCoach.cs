@@ -68,7 +68,12 @@ namespace LegacyCore.Model
         public int[] Attributes { get; set; }
         public float[] Boosts { get; set; }
         public LegacyContract Contract { get; set; }
-        public bool Employed { get; set; }
+        /// <summary>
+        /// Whether the coach holds a job: set by Hire and Fire, and lost when the coach leaves his
+        /// team (LeaveTeam clears TeamId).
+        /// </summary>
+        public bool Employed { get => employed && TeamId != NO_TEAM; set => employed = value; }
+        private bool employed;
         public CoachingGoodness Goodness { get; set; }
         public int LastHireYear { get; set; }
         public int Overall { get; set; }
