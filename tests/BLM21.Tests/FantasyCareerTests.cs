@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using BLM21;
@@ -56,6 +57,16 @@ namespace BLM21Tests
                 LegacyTeam chosen = SportLeague.Instance.TeamList.Where(x => x.Id != 55).OrderBy(x => x.CityName).First();
                 AppFixture.Tap(Assert.IsType<TeamSelection>(HostApp.CurrentPage(app)), chosen.CityName.ToUpper());
                 Click(Assert.IsType<Alert>(PopupNavigation.Instance.PopupStack.Last()), "START CAREER");
+                // Each RANDOMISE draws a new draft order.
+                GenericView order = Assert.IsType<GenericView>(HostApp.CurrentPage(app));
+                List<int> shown() => AppFixture.Descendants(order).OfType<DataListView>().Single().Ids.ToList();
+                List<int> first = shown();
+                Click(order, "RANDOMISE");
+                List<int> second = shown();
+                Click(order, "RANDOMISE");
+                Assert.Equal(first.OrderBy(x => x), second.OrderBy(x => x));
+                Assert.NotEqual(first, second);
+                Assert.NotEqual(second, shown());
                 Click(HostApp.CurrentPage(app), "CONTINUE");
                 Click(Assert.IsType<Settings>(HostApp.CurrentPage(app)), "START CAREER");
 

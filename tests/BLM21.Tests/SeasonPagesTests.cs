@@ -88,6 +88,32 @@ namespace BLM21Tests
         }
 
         [Fact]
+        public void A_played_day_shows_its_score_on_the_calendar_and_the_office_whose_sheet_opens_its_play_by_play()
+        {
+            App app = StartCareer();
+            LegacySportLeague league = SportLeague.Instance;
+            LegacyTeam team = league.UserTeam;
+            LegacyGame game = league.GameList.First(x => x.Home == team || x.Away == team);
+            LegacyDay day = league.DayManager.DayList.First(x => x.Date == game.Date);
+            league.Sim(day.Id + 1);
+            string score = game.GetSmallText(team.Id);
+            Assert.Matches("^[WL] [0-9]+-[0-9]+", score);
+
+            Calendar calendar = Assert.IsType<Calendar>(Open(app, "Calendar"));
+            CalendarHolder week = AppFixture.Descendants(calendar).OfType<ListView>().Single().ItemsSource.Cast<CalendarHolder>().Single(x => x.Day.Contains(day));
+            Assert.Equal(score, week.Description[Array.IndexOf(week.Day, day)]);
+            Office office = Assert.IsType<Office>(Open(app, "Office"));
+            CalendarItem cell = AppFixture.Descendants(office).OfType<CalendarItem>().Single(x => x.Day == day);
+            Assert.Equal(score, cell.GameText);
+
+            cell.Tapped();
+            HostApp.RunUiLoop();
+            ((IButtonController)AppFixture.Descendants(PopupNavigation.Instance.PopupStack.Last()).OfType<CustomButton>().Single(x => x.Text == "PLAY BY PLAY")).SendClicked();
+            WaitFor(() => HostApp.CurrentPage(app) as PlayByPlay);
+            Assert.Empty(PopupNavigation.Instance.PopupStack);
+        }
+
+        [Fact]
         public void A_player_moved_to_the_bench_on_the_lineup_page_no_longer_starts_the_next_game()
         {
             App app = StartCareer();
@@ -186,6 +212,12 @@ namespace BLM21Tests
 
             Athlete drafted = league.UserTeam.Players.Single(x => x.Id == chosen.Id);
             Assert.Equal((league.Year + 1, mine.Total), (drafted.Drafted.Item1, drafted.Drafted.Item5));
+            // The draft board lists every pick, the ones made with their rookie.
+            AppFixture.Descendants(page).OfType<CustomLabel>().First(x => x.Text == "Draft Board").OnClick();
+            DraftResultList board = WaitFor(() => HostApp.CurrentPage(app) as DraftResultList);
+            List<RowItem> rows = AppFixture.Descendants(board).OfType<DataListView>().Single().Data;
+            Assert.Equal(picks.Count, rows.Count);
+            Assert.Equal(new[] { mine.Total.ToString(), chosen.ShortName }, new[] { rows[mine.Total - 1].Text[0], rows[mine.Total - 1].Text[2] });
             // Left unfinished, the draft goes on with the day from the next pick: one rookie a pick.
             league.Sim(league.Today.Id + 1);
             Assert.True(league.DraftDone);

@@ -20,7 +20,7 @@ namespace BLM21.Lists
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class TradeList : HLMPage
     {
-        private bool IsPlayers { get; set; }
+        public bool IsPlayers { get; private set; }
         private DataListView ListView { get; set; }
         private Action<int, int> Observer { get; set; }
 

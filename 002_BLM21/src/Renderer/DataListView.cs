@@ -241,9 +241,15 @@ namespace BLM21.Renderer
         public void Build()
         {
             // A width list longer than the rows (a page giving one width too many) is cut to
-            // the rows' columns: the extra width has no column to size.
-            if (Data.Count > 0 && Data.Min(x => x.Text.Length) < Width.Length)
-                Width = Width.Take(Data.Min(x => x.Text.Length)).ToArray();
+            // the columns the rows fill with texts, images or potentials: the extra width has no
+            // column to size. A row with fewer texts (a draft board's drafted rows) shows the
+            // columns it lacks empty.
+            int columns = Data.Select(x => x.Text.Length).Concat(Images?.Select(x => x.Length) ?? new int[0])
+                .Concat(Potentials?.Select(x => x.Length) ?? new int[0]).DefaultIfEmpty(Width.Length).Max();
+            if (columns < Width.Length)
+                Width = Width.Take(columns).ToArray();
+            foreach (RowItem item in Data.Where(x => x.Text.Length < Width.Length))
+                item.Text = item.Text.Concat(System.Linq.Enumerable.Repeat("", Width.Length - item.Text.Length)).ToArray();
             int count = Width.Length;
             var template = new ResponsiveDataTemplate(count)
             {

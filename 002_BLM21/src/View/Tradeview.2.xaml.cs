@@ -106,8 +106,8 @@ namespace BLM21.View {
 
         /// <summary>
         /// Applies a choice made in the trade list to the slot last touched. Identifiers 1–5 are
-        /// top slots and 6–10 are bottom slots, so identifier 7 becomes bottom slot 1. `id` is
-        /// looked up as a player first, and it is treated as a pick id only when no player matches.
+        /// top slots and 6–10 are bottom slots, so identifier 7 becomes bottom slot 1. `id` is a
+        /// player's, or a pick's when the trade list shows picks (their ids can be players' too).
         /// </summary>
         public void Listener(int id, int row) {
             bool isTop = LastTouched.Identifier <= 5;
@@ -117,15 +117,15 @@ namespace BLM21.View {
             Athlete player = null;
 
             // In roster mode, edited and custom versions are looked up, so the trade reflects
-            // roster edits rather than the base league data.
-            if (IsFromRoster) {
+            // roster edits rather than the base league data. A pick chosen leaves player null.
+            if (IsFromRoster && TradeList.IsPlayers) {
                 player = SportLeague.Instance.GetEditedPlayer(id);
 
                 if (player == null) {
                     player = SportLeague.Instance.CustomPlayer.FirstOrDefault(x => x.Id == id);
                 }
             }
-            else {
+            else if (TradeList.IsPlayers) {
                 player = SportLeague.Instance.GetPlayer(id);
             }
 

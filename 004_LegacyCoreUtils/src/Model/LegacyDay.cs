@@ -103,7 +103,7 @@ namespace LegacyCore.Model
 
         /// <summary>
         /// Runs the day's events once its games are played: first the steps of the season's
-        /// calendar (playoffs, retirement, lottery, draft, contracts, progression), then the AI's
+        /// calendar (playoffs, lottery, draft, contracts, progression), then the AI's
         /// pre-season and main free-agency passes, a trade offer to the user's team in the trade
         /// period, the answers to contract offers and the mid-season coach firing. Each hook
         /// checks the date itself.
@@ -116,10 +116,6 @@ namespace LegacyCore.Model
                 league.SetPlayoffs();
             }
             league.UpdatePlayoffs(this);
-            if (RetirementDay)
-            {
-                league.RetirePlayers();
-            }
             if (Lottery && !league.LotteryDone)
             {
                 league.Lottery(league.GetStanding(league.TeamList, Utils.StandingType.Lottery));

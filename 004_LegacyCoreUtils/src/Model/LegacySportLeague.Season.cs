@@ -7,8 +7,8 @@ namespace LegacyCore.Model
 {
     /// <summary>
     /// The steps of the season's calendar after the regular season, which LegacyDay.RunEvents runs
-    /// on their days: playoffs, retirement, draft, contracts and progression, then the rollover
-    /// into the next league year.
+    /// on their days (Sim retires the players as the league arrives on their day): playoffs,
+    /// retirement, draft, contracts and progression, then the rollover into the next league year.
     /// </summary>
     public abstract partial class LegacySportLeague
     {

@@ -10,8 +10,9 @@ namespace LegacyCore.Model
         /// <summary>
         /// Simulates the days from Today up to the day before dayId, then makes dayId Today. Each
         /// simulated day plays its games, runs its events, heals the injured, sets the AI
-        /// lineups and charges each team's daily salary. A dayId past the last day of the
-        /// calendar moves the league into the new year.
+        /// lineups and charges each team's daily salary; arriving on the retirement day retires
+        /// the players. A dayId past the last day of the calendar moves the league into the new
+        /// year.
         /// </summary>
         public void Sim(int dayId)
         {
@@ -27,6 +28,12 @@ namespace LegacyCore.Model
                     break;
                 }
                 SetToday(DayManager.DayList[Today.Id - DayManager.DayList[0].Id + 1]);
+                // The players retire as the league arrives on the retirement day, so that the day's
+                // alert and page show them.
+                if (Today.RetirementDay)
+                {
+                    RetirePlayers();
+                }
                 AutoSave();
             }
 
@@ -38,11 +45,12 @@ namespace LegacyCore.Model
         }
 
         /// <summary>
-        /// The game the team plays on the day, or null. With b, only a game not yet played.
+        /// The game the team plays on the day, or null. With b, a game already played too (the
+        /// office and calendar show its score); without, only a game not yet played.
         /// </summary>
         public LegacyGame IsGame(int teamId, LegacyDay day, bool b = true)
         {
-            return GetGames(day).FirstOrDefault(x => (x.Home.Id == teamId || x.Away.Id == teamId) && !(b && x.Simmed));
+            return GetGames(day).FirstOrDefault(x => (x.Home.Id == teamId || x.Away.Id == teamId) && (b || !x.Simmed));
         }
 
         /// <summary>

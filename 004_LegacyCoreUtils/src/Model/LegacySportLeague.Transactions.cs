@@ -149,11 +149,12 @@ namespace LegacyCore.Model
         /// (Athlete.IsOfferEnough) that the team can still make, and turns the others down. An
         /// offer from another team to a restricted player becomes an offer sheet of his team:
         /// the user's team answers it through its alerts, another team matches it at once when it
-        /// can (IsMatchOfferSheet). Each answer to the user's team is added to ContractAnswer.
+        /// can (IsMatchOfferSheet). A player under contract answers his team's extension offer
+        /// the same way. Each answer to the user's team is added to ContractAnswer.
         /// </summary>
         public void AnswerContractOffers()
         {
-            foreach (Athlete player in PlayerList.Where(x => x.Offers.Count > 0 && !x.HasValidContract()).ToList())
+            foreach (Athlete player in PlayerList.Where(x => x.Offers.Count > 0 && (!x.HasValidContract() || x.Offers.Any(y => y.IsExtension))).ToList())
             {
                 LegacyTeam own = player.GetTeam();
                 LegacyContract sheet = player.Offers.FirstOrDefault(x => x.TeamId != player.TeamId);

@@ -88,7 +88,6 @@ namespace LegacyCore.Model
             RetiredNumbers = new List<LegacyRetiredNumber>();
             StatsList = new List<LegacyStats>();
             StaffCoachSplit = 0.5f;
-            Random = SportLeague.Instance.Generator.Next();
             Stats = SportLeague.Instance.Factory.TeamStats(LeagueId, Id, StatType.Regular, SportLeague.Instance.Year);
             LineUp = SportLeague.Instance.Factory.Lineup(this, false, ContractRequired, SalaryCapRequired, DiscardInjured);
             TradeBlock = SportLeague.Instance.Factory.LegacyTradeBlock(this);
@@ -162,9 +161,10 @@ namespace LegacyCore.Model
         public Status Status { get; set; }
         public PlayStyle PlayStyle { get; set; }
         /// <summary>
-        /// A sort key that shuffles teams in the AI's loops.
+        /// A sort key that shuffles teams (the AI's loops, the fantasy draft order): each read
+        /// draws a new number, so each sort gives a new order.
         /// </summary>
-        public int Random { get; set; }
+        public int Random => SportLeague.Instance.Generator.Next();
 
         /// <summary>
         /// The affiliated team among the league's teams; null if none.
