@@ -2,8 +2,12 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using BLM21;
+using BLM21.Control;
 using BLM21.Host;
+using BLM21.Renderer;
+using BLM21.View;
 using Rg.Plugins.Popup.Services;
 using Xamarin.Forms;
 using View = Xamarin.Forms.View;
@@ -66,6 +70,36 @@ namespace BLM21Tests
                     yield return below;
                 }
             }
+        }
+
+        /// <summary>
+        /// Taps the drawer item and waits for the new page it shows (the drawer opens pages after
+        /// a short delay).
+        /// </summary>
+        public static T Open<T>(App app, string item) where T : Page
+        {
+            Page before = HostApp.CurrentPage(app);
+            Descendants(app.MainPage).OfType<DrawerItem>().First(x => x.Text == item).Tapped();
+            for (int i = 0; i < 200 && (!(HostApp.CurrentPage(app) is T) || HostApp.CurrentPage(app) == before); i++)
+            {
+                Thread.Sleep(20);
+                HostApp.RunUiLoop();
+            }
+            return Assert.IsType<T>(HostApp.CurrentPage(app));
+        }
+
+        /// <summary>
+        /// Opens the News page, taps the filter's badge and gives the page's list with the rows
+        /// it shows.
+        /// </summary>
+        public static (ListView list, List<NewsRowItem> rows) ShowNews(App app, string filter)
+        {
+            BLM21.View.News page = Open<BLM21.View.News>(app, "News");
+            Badge badge = Descendants(page).OfType<Badge>().First(x => x.Text == filter);
+            badge.GestureRecognizers.OfType<TapGestureRecognizer>().First().SendTapped(badge);
+            HostApp.RunUiLoop();
+            ListView list = Descendants(page).OfType<ListView>().Single();
+            return (list, list.ItemsSource.Cast<NewsRowItem>().ToList());
         }
 
         /// <summary>

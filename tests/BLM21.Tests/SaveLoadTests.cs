@@ -39,7 +39,7 @@ namespace BLM21Tests
 
         /// <summary>
         /// The day, then per team in standing order its record, roster and lineup, then every
-        /// game's result: what a loaded career must have as it was saved.
+        /// game's result and the news: what a loaded career must have as it was saved.
         /// </summary>
         private static string State()
         {
@@ -48,7 +48,8 @@ namespace BLM21Tests
                 + ":" + string.Join(",", x.Players.Select(y => y.Id + "/" + y.Contract?.Salary + "/" + y.ThisYearStats(x.LeagueId)?.Points))
                 + ":" + string.Join(",", ((BasketballLegacyManager.Model.Lineup)x.LineUp).GetStartingFive().Select(y => y?.Id)));
             IEnumerable<string> games = league.GameList.Select(x => x.Home.Id + "-" + x.Away.Id + "@" + x.Date.Ticks + "=" + x.ScoreHome + "-" + x.ScoreAway + x.Simmed);
-            return league.Today.Id + "|" + league.UserTeam.Id + "|" + string.Join("|", teams) + "|" + string.Join(";", games);
+            IEnumerable<string> news = LegacyCore.Model.News.GetNews().Select(x => x.Type + ":" + x.Id + ":" + x.Date.Ticks + ":" + x.Team?.Id + ":" + x.Popular + ":" + x.Content);
+            return league.Today.Id + "|" + league.UserTeam.Id + "|" + string.Join("|", teams) + "|" + string.Join(";", games) + "|" + string.Join(";", news);
         }
 
         /// <summary>
@@ -72,6 +73,7 @@ namespace BLM21Tests
             App app = CareerTests.StartCareer();
             LegacySportLeague league = SportLeague.Instance;
             SimDays(league.DayManager.DayList.First(x => x.Date == new DateTime(league.Year, 10, 16)).Id - league.Today.Id + 10);
+            Assert.NotEmpty(league.NewsList);
             string saved = State();
             string name = league.UserTeam.CityName;
 
@@ -89,6 +91,17 @@ namespace BLM21Tests
             SimDays(3);
             Assert.Equal(today + 3, league.Today.Id);
             Assert.All(next, x => Assert.True(x.Simmed));
+
+            // A career saved before the news were recorded loads too: the injuries under way are
+            // told from the players.
+            File.WriteAllLines(league.SaveFile.GetFile(true), File.ReadAllLines(league.SaveFile.GetFile(false)).Where(x => !x.StartsWith("NW" + league.SEPARATOR)));
+            app = Restart();
+            OpenSave(app, name, "AUTOSAVE");
+            league = SportLeague.Instance;
+            Assert.Equal(today, league.Today.Id);
+            Assert.Empty(league.NewsList);
+            Assert.Equal(league.PlayerList.Where(x => x.Injured && x.GetTeam() != null).Select(x => x.Id).OrderBy(x => x),
+                LegacyCore.Model.News.GetNews().Where(x => x.Type == LegacyCore.Utils.NewsType.INJURY).Select(x => x.Id).OrderBy(x => x));
         }
 
         [Fact]

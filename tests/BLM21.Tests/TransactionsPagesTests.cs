@@ -157,6 +157,48 @@ namespace BLM21Tests
         }
 
         [Fact]
+        public void Picks_chosen_on_the_trade_page_go_on_their_cards_and_are_traded()
+        {
+            App app = CareerTests.StartCareer();
+            LegacySportLeague league = SportLeague.Instance;
+            LegacyTeam user = league.UserTeam;
+            Trade page = Open<Trade>(app, "Trade");
+            LegacyTeam other = league.TeamList.Where(x => x.Id != user.Id).OrderBy(x => x.City).First();
+            // The user's first-round pick whose id is a player's too, for the other team's
+            // second-round pick of that year.
+            LegacyPick mine = user.GetPicks().First(x => x.Round == 1 && league.GetPlayer(x.Id) != null);
+            LegacyPick theirs = other.GetPicks().First(x => x.Round == 2 && x.Year == mine.Year);
+            List<TradeCard> cards = AppFixture.Descendants(page).OfType<TradeCard>().ToList();
+            void choose(TradeCard card, LegacyPick pick)
+            {
+                Press(card);
+                TradeList list = Assert.IsType<TradeList>(HostApp.CurrentPage(app));
+                // The list's filter shows the picks; it stays on them for the next card.
+                if (list.IsPlayers)
+                {
+                    ((IMenuItemController)list.Toolbar.First(x => x.Text == "Filter")).Activate();
+                    HostApp.RunUiLoop();
+                    Badge badge = AppFixture.Descendants(PopupNavigation.Instance.PopupStack.Last()).OfType<Badge>().First(x => x.Text == "PICKS");
+                    badge.GestureRecognizers.OfType<TapGestureRecognizer>().First().SendTapped(badge);
+                    Click(PopupNavigation.Instance.PopupStack.Last(), "APPLY");
+                }
+                DataListView rows = AppFixture.Descendants(list).OfType<DataListView>().First();
+                rows.Press(new RowItemClick(rows.GetRow(pick.Id).ToString()));
+                HostApp.RunUiLoop();
+            }
+
+            choose(cards.First(x => x.Player == null), mine);
+            choose(cards.Skip(5).First(x => x.Player == null), theirs);
+            Assert.Equal(new[] { mine, theirs }, cards.Select(x => x.Pick).Where(x => x != null));
+            Assert.DoesNotContain(cards, x => x.Player != null);
+            Click(page, "TRADE");
+            Click(Assert.IsType<Alert>(PopupNavigation.Instance.PopupStack.Last()), "TRADE");
+
+            Assert.Contains("Trade successful", LastPopupText());
+            Assert.Equal((other.Id, user.Id), (mine.Owner, theirs.Owner));
+        }
+
+        [Fact]
         public void An_illegal_trade_shows_the_message_of_its_response()
         {
             App app = CareerTests.StartCareer();
@@ -238,6 +280,14 @@ namespace BLM21Tests
             Assert.True(coach.Employed);
             Assert.Equal(user.Id, coach.TeamId);
             Assert.Same(list, HostApp.CurrentPage(app));
+
+            // The staff news tell both, newest first, and open the coach's card.
+            AppFixture.CloseAllPopups();
+            (ListView news, List<NewsRowItem> rows) = AppFixture.ShowNews(app, "STAFF");
+            Assert.Equal(new[] { coach.FullName + " is hired by " + user.CityName + ".", fired.FullName + " is fired by " + user.CityName + "." }, rows.Take(2).Select(x => x.Content));
+            news.NotifyRowTapped(0);
+            HostApp.RunUiLoop();
+            Assert.Equal(coach.FullName, Assert.IsType<CoachCard>(HostApp.CurrentPage(app)).Title);
         }
 
         [Fact]
@@ -306,6 +356,18 @@ namespace BLM21Tests
             Assert.DoesNotContain(bought, user.Players);
             Assert.Equal(league.UFA_TEAM_ID, bought.TeamId);
             Assert.Contains(bought, league.GetFreeAgents());
+
+            // The extension is answered with the next day; the news tell it and open his card.
+            AppFixture.CloseAllPopups();
+            ContractNotification answers = SimNextDay<ContractNotification>(app, x => true);
+            Assert.Equal(new[] { extended.FullName, "Accepted" }, new[] { Assert.Single(league.ContractAnswer)[0], league.ContractAnswer[0][2] });
+            Assert.Equal(user.Id, extended.Contract.Extension.TeamId);
+            Assert.Empty(extended.Offers);
+            answers.GetDismiss().OnClick();
+            (ListView news, List<NewsRowItem> rows) = AppFixture.ShowNews(app, "CONTRACT");
+            news.NotifyRowTapped(rows.FindIndex(x => x.Content.StartsWith(extended.FullName + " signs an extension with " + user.CityName)));
+            HostApp.RunUiLoop();
+            Assert.Equal(extended.ShortName, Assert.IsType<PlayerCard>(HostApp.CurrentPage(app)).Title);
         }
 
         [Fact]

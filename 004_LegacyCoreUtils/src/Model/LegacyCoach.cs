@@ -99,10 +99,12 @@ namespace LegacyCore.Model
         public List<LegacyStats> Stats { get; set; }
 
         /// <summary>
-        /// Leaves the team and becomes a free coach.
+        /// Leaves the team and becomes a free coach; in the news.
         /// </summary>
         public void Fire()
         {
+            LegacyTeam team = SportLeague.Instance.GetTeam(TeamId);
+            News.Add(NewsType.STAFF, Id, team, FullName + " is fired by " + team?.CityName + ".", false);
             LeaveTeam();
             Employed = false;
         }
@@ -119,6 +121,7 @@ namespace LegacyCore.Model
 
         /// <summary>
         /// Signs the coach for the role; the contract goes to the team JoinTeam actually joined.
+        /// The hiring is in the news.
         /// </summary>
         public void Hire(int salary, int length, int role, LegacyTeam team)
         {
@@ -127,6 +130,7 @@ namespace LegacyCore.Model
             Contract = SportLeague.Instance.Factory.Contract(joined.Id, length, salary);
             Employed = true;
             LastHireYear = SportLeague.Instance.Year;
+            News.Add(NewsType.STAFF, Id, joined, FullName + " is hired by " + joined.CityName + ".", false);
         }
 
         /// <summary>

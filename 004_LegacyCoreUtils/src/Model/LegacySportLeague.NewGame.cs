@@ -121,6 +121,8 @@ namespace LegacyCore.Model
                 SetJuneAsStartingDate(true);
                 startOn(DayManager.DayList[0]);
             }
+            // The staff hired while the league is built is not news.
+            NewsList = new List<NewsItem>();
             // Trade values, needs and blocks are known from the first day.
             TradeAI.SetTradeBlocks();
         }

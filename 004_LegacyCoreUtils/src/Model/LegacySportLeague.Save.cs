@@ -282,6 +282,7 @@ namespace LegacyCore.Model
             DraftItemList.ForEach(x => add("DI", state(x)));
             RetiredList.ForEach(x => add("RT", typeName(x), state(x)));
             ContractAnswer.ForEach(x => add("CA", string.Join(SEPARATOR, x.Select(LegacySaveUtil.Escape))));
+            NewsList.ForEach(x => add("NW", x.Team?.Id.ToString() ?? "", state(x)));
             return lines;
         }
 
@@ -569,6 +570,9 @@ namespace LegacyCore.Model
                         break;
                     case "CA":
                         ContractAnswer.Add(rest(1).Select(LegacySaveUtil.Unescape).ToArray());
+                        break;
+                    case "NW":
+                        NewsList.Add(load(new NewsItem { Team = f[1] == "" ? null : GetTeam(id(1)) }, rest(2)));
                         break;
                 }
             }

@@ -121,8 +121,8 @@ namespace LegacyCore.Model
 
         /// <summary>
         /// Each player of the game may get hurt: at the normal frequency (GameConfig.InjuryFrequency
-        /// 2) a one in 450 chance for the soundest health (0), rising with Health. The user's team
-        /// is told the next day.
+        /// 2) a one in 450 chance for the soundest health (0), rising with Health. The injury is in
+        /// the news; the user's team is told the next day.
         /// </summary>
         private void Injure(LegacyGame game, LegacyDay day)
         {
@@ -138,7 +138,9 @@ namespace LegacyCore.Model
                     int type = Generator.Next(types.Count);
                     // The worse the injury type, the longer the recovery: up to a week for the
                     // first, up to three months for the last.
-                    athlete.Injuries.Add(new LegacyInjury { Date = day.Date, InjuryType = types[type], Recovery = Generator.Next(1, 8 + type * 14) });
+                    LegacyInjury injury = new LegacyInjury { Date = day.Date, InjuryType = types[type], Recovery = Generator.Next(1, 8 + type * 14) };
+                    athlete.Injuries.Add(injury);
+                    News.Add(NewsType.INJURY, athlete.Id, athlete.GetTeam(), News.Tell(athlete, injury), athlete.Overall >= 80);
                     if (IsUserAthlete(athlete))
                     {
                         Notifications.Add(new LegacyAlert(day.Id + 1, athlete, athlete.GetTeam(), false));

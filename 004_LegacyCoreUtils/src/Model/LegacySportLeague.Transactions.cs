@@ -76,7 +76,8 @@ namespace LegacyCore.Model
         /// <summary>
         /// Signs the athlete to the contract's team: he leaves any other team, joins this one and
         /// the league's players, and his offers and offer sheets are cleared. A contract marked
-        /// IsExtension on a player still under contract becomes that contract's Extension.
+        /// IsExtension on a player still under contract becomes that contract's Extension. The
+        /// signing is in the news.
         /// </summary>
         public void SignPlayer(Athlete player, LegacyContract contract)
         {
@@ -88,6 +89,7 @@ namespace LegacyCore.Model
             {
                 player.Contract.Extension = contract;
                 player.AddHistory(HistoryTransaction.Contract, date, "Signed an extension with " + team?.CityName + ": " + contract.Short());
+                News.Add(NewsType.CONTRACT, player.Id, team, player.FullName + " signs an extension with " + team?.CityName + ": " + contract.Short() + ".", player.Overall >= 80);
                 return;
             }
 
@@ -113,6 +115,7 @@ namespace LegacyCore.Model
             player.SetContractStatus();
             player.OnContractSigned();
             player.AddHistory(resigning ? HistoryTransaction.Resigning : HistoryTransaction.Signing, date, "Signed with " + team?.CityName + ": " + contract.Short());
+            News.Add(NewsType.CONTRACT, player.Id, team, player.FullName + (resigning ? " re-signs with " : " signs with ") + team?.CityName + ": " + contract.Short() + ".", player.Overall >= 80);
             if (team != null)
             {
                 UpdateLineup(team, false);

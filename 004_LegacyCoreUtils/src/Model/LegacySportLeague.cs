@@ -73,6 +73,7 @@ namespace LegacyCore.Model
             TradeHistory = new List<LegacyTradeHistory>();
             DraftItemList = new List<LegacyDraftItem>();
             ContractAnswer = new List<string[]>();
+            NewsList = new List<NewsItem>();
         }
 
         /// <summary>
@@ -373,6 +374,11 @@ namespace LegacyCore.Model
         }
         public List<LegacyTournament> Tournaments { get; set; }
         public List<LegacyTradeHistory> TradeHistory { get; set; }
+        /// <summary>
+        /// The news recorded when they happen (News.GetNews tells the trades from TradeHistory),
+        /// oldest first.
+        /// </summary>
+        public List<NewsItem> NewsList { get; set; }
         public List<Athlete> WatchList { get; set; }
         public LegacyChallenge Challenge { get; set; }
         public int SeasonDayId { get; set; }
