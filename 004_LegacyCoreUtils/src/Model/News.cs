@@ -7,8 +7,8 @@ namespace LegacyCore.Model
 {
     /// <summary>
     /// The league news feed, oldest first: the trades told from the league's TradeHistory, and
-    /// the news recorded when they happen (League.NewsList, saved with the career): signings and
-    /// extensions, coaches hired and fired, retirements and injuries.
+    /// the news recorded when they happen (LegacySportLeague.NewsList, saved with the career):
+    /// signings and extensions, coaches hired and fired, retirements and injuries.
     /// </summary>
     public static class News
     {

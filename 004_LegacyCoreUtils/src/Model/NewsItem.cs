@@ -5,7 +5,8 @@ namespace LegacyCore.Model
 {
     /// <summary>
     /// One league news entry. Id depends on Type: a trade id for TRADE, a player id for CONTRACT
-    /// and INJURY, a coach id for STAFF.
+    /// and INJURY, a coach id for STAFF, a team id for RETIREMENT (-1 for none). Saved with its
+    /// Team's id.
     /// </summary>
     [Serializable]
     public class NewsItem
