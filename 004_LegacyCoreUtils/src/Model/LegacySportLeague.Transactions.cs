@@ -76,7 +76,8 @@ namespace LegacyCore.Model
         /// <summary>
         /// Signs the athlete to the contract's team: he leaves any other team, joins this one and
         /// the league's players, and his offers and offer sheets are cleared. A contract marked
-        /// IsExtension on a player still under contract becomes that contract's Extension.
+        /// IsExtension on a player still under contract becomes that contract's Extension. The
+        /// signing is in the news.
         /// </summary>
         public void SignPlayer(Athlete player, LegacyContract contract)
         {
@@ -88,6 +89,7 @@ namespace LegacyCore.Model
             {
                 player.Contract.Extension = contract;
                 player.AddHistory(HistoryTransaction.Contract, date, "Signed an extension with " + team?.CityName + ": " + contract.Short());
+                News.Add(NewsType.CONTRACT, player.Id, team, player.FullName + " signs an extension with " + team?.CityName + ": " + contract.Short() + ".", player.Overall >= 80);
                 return;
             }
 
@@ -113,6 +115,7 @@ namespace LegacyCore.Model
             player.SetContractStatus();
             player.OnContractSigned();
             player.AddHistory(resigning ? HistoryTransaction.Resigning : HistoryTransaction.Signing, date, "Signed with " + team?.CityName + ": " + contract.Short());
+            News.Add(NewsType.CONTRACT, player.Id, team, player.FullName + (resigning ? " re-signs with " : " signs with ") + team?.CityName + ": " + contract.Short() + ".", player.Overall >= 80);
             if (team != null)
             {
                 UpdateLineup(team, false);
@@ -149,11 +152,12 @@ namespace LegacyCore.Model
         /// (Athlete.IsOfferEnough) that the team can still make, and turns the others down. An
         /// offer from another team to a restricted player becomes an offer sheet of his team:
         /// the user's team answers it through its alerts, another team matches it at once when it
-        /// can (IsMatchOfferSheet). Each answer to the user's team is added to ContractAnswer.
+        /// can (IsMatchOfferSheet). A player under contract answers his team's extension offer
+        /// the same way. Each answer to the user's team is added to ContractAnswer.
         /// </summary>
         public void AnswerContractOffers()
         {
-            foreach (Athlete player in PlayerList.Where(x => x.Offers.Count > 0 && !x.HasValidContract()).ToList())
+            foreach (Athlete player in PlayerList.Where(x => x.Offers.Count > 0 && (!x.HasValidContract() || x.Offers.Any(y => y.IsExtension))).ToList())
             {
                 LegacyTeam own = player.GetTeam();
                 LegacyContract sheet = player.Offers.FirstOrDefault(x => x.TeamId != player.TeamId);
