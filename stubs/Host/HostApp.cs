@@ -2,6 +2,7 @@
 // the registrations the app looks up, Controller.SetUp, then the app itself, started.
 using System;
 using System.Collections.Generic;
+using System.Threading;
 using BLM21.Control;
 using BLM21.Enumerable;
 using Xamarin.Forms;
@@ -18,6 +19,10 @@ namespace BLM21.Host
         // as on the phone, they are told they appear when control returns to the UI loop.
         static Application shown;
         static readonly List<Page> appearing = new List<Page>();
+        // The main thread (the one that started the app) and the actions posted to it, run in
+        // order in the UI loop's turn.
+        static Thread mainThread;
+        static readonly Queue<Action> posted = new Queue<Action>();
 
         /// <summary>
         /// The platform services of the game registered for the app.
@@ -43,6 +48,12 @@ namespace BLM21.Host
             Environment.SetEnvironmentVariable("HOME", System.IO.Path.Combine(data, "home"));
             System.IO.Directory.CreateDirectory(System.IO.Path.Combine(data, "home", "Documents"));
             Controller.SetUp(Platform.Android);
+            // The calling thread is the phone's main thread: what the app awaits there goes on
+            // in the UI loop, as on the phone.
+            mainThread = Thread.CurrentThread;
+            SynchronizationContext.SetSynchronizationContext(new HostSynchronizationContext());
+            lock (appearing)
+                posted.Clear();
             var app = new App();
             lock (appearing)
             {
@@ -71,25 +82,53 @@ namespace BLM21.Host
         }
 
         /// <summary>
-        /// The turn of the phone's UI loop after an action (a tap, a click, the start): the pages
-        /// that came on screen during it and are still shown are told they appear, in order.
-        /// What they do on appearing may show more pages; those appear in the same turn.
+        /// The turn of the phone's UI loop after an action (a tap, a click, the start): the actions
+        /// posted to the main thread run in order, then the pages that came on screen during it
+        /// and are still shown are told they appear, in order. What these do may post more
+        /// actions or show more pages; those run in the same turn. An exception an action throws
+        /// (also one an async handler posts) ends the turn and comes out of here, as it ends the
+        /// app on the phone.
         /// </summary>
         public static void RunUiLoop()
         {
             while (true)
             {
-                Page page;
+                Action action = null;
+                Page page = null;
                 lock (appearing)
                 {
-                    if (appearing.Count == 0)
-                        return;
-                    page = appearing[0];
-                    appearing.RemoveAt(0);
+                    if (posted.Count > 0)
+                    {
+                        action = posted.Dequeue();
+                    }
+                    else
+                    {
+                        if (appearing.Count == 0)
+                            return;
+                        page = appearing[0];
+                        appearing.RemoveAt(0);
+                    }
                 }
-                if (OnScreen(page))
+                if (action != null)
+                    action();
+                else if (OnScreen(page))
                     ((IPageController)page).SendAppearing();
             }
+        }
+
+        /// <summary>
+        /// Whether the calling thread is the main thread.
+        /// </summary>
+        internal static bool OnMainThread => Thread.CurrentThread == mainThread;
+
+        /// <summary>
+        /// Posts the action to the main thread: it runs in the UI loop's next turn, after the
+        /// actions posted before it.
+        /// </summary>
+        internal static void Post(Action action)
+        {
+            lock (appearing)
+                posted.Enqueue(action);
         }
 
         /// <summary>

@@ -47,10 +47,46 @@ namespace BLM21Tests
         /// </summary>
         public static void CloseAllPopups()
         {
+            HostApp.RunUiLoop();
             while (PopupNavigation.Instance.PopupStack.Count > 0)
             {
-                PopupNavigation.Instance.PopAsync().Wait();
+                ClosePopup();
             }
+        }
+
+        /// <summary>
+        /// Closes the top popup, then lets the UI loop run (the popup leaves the stack).
+        /// </summary>
+        public static void ClosePopup()
+        {
+            PopupNavigation.Instance.PopAsync();
+            HostApp.RunUiLoop();
+        }
+
+        /// <summary>
+        /// Clicks the button as the user does, then lets the UI loop run (what the click posted
+        /// runs, the popups it closed leave, the pages it showed appear).
+        /// </summary>
+        public static void Click(Button button)
+        {
+            ((IButtonController)button).SendClicked();
+            HostApp.RunUiLoop();
+        }
+
+        /// <summary>
+        /// Lets the UI loop run until the condition holds (what the app awaits goes on there), for
+        /// at most ten seconds; whether it holds.
+        /// </summary>
+        public static bool RunUiLoopUntil(Func<bool> done)
+        {
+            DateTime end = DateTime.Now.AddSeconds(10);
+            HostApp.RunUiLoop();
+            while (!done() && DateTime.Now < end)
+            {
+                System.Threading.Thread.Sleep(20);
+                HostApp.RunUiLoop();
+            }
+            return done();
         }
 
         /// <summary>

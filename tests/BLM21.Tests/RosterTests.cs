@@ -50,6 +50,7 @@ namespace BLM21Tests
         private static void Click(Element page, string text)
         {
             ((IButtonController)AppFixture.Descendants(page).OfType<Button>().First(x => x.Text == text && x.IsVisible)).SendClicked();
+            HostApp.RunUiLoop();
         }
 
         private static void ClickPopup(string text) => Click(PopupNavigation.Instance.PopupStack.Last(), text);
@@ -250,7 +251,7 @@ namespace BLM21Tests
             AppFixture.Descendants(PopupNavigation.Instance.PopupStack.Last()).OfType<TextField>().Last().Text = "Every team, renamed";
             ClickPopup("SEND");
             // The upload runs on: the form closes once the file is stored.
-            Assert.True(System.Threading.SpinWait.SpinUntil(() => !PopupNavigation.Instance.PopupStack.OfType<WaitingNotification>().Any(), 10000));
+            Assert.True(AppFixture.RunUiLoopUntil(() => !PopupNavigation.Instance.PopupStack.OfType<WaitingNotification>().Any()));
 
             // The moderator publishes the pending upload from the storage.
             HostHLM server = HostApp.HLM;
@@ -260,6 +261,7 @@ namespace BLM21Tests
 
             Controller.Pop();
             Press(Assert.IsType<RosterMenu>(Current(app)), "COMMUNITY");
+            AppFixture.RunUiLoopUntil(() => Current(app) is CommunityRoster);
             CommunityRoster list = Assert.IsType<CommunityRoster>(Current(app));
             CommunityRosterHolder shown = Assert.Single(AppFixture.Descendants(list).OfType<CustomListView>().Single().ItemsSource.Cast<CommunityRosterHolder>());
             Assert.Equal("Community", shown.Name);
@@ -268,7 +270,7 @@ namespace BLM21Tests
             cell.GestureRecognizers.OfType<TapGestureRecognizer>().Single().SendTapped(cell);
             int count = Controller.Rosters.Count;
             ClickPopup("DOWNLOAD");
-            Assert.True(System.Threading.SpinWait.SpinUntil(() => Controller.Rosters.Count > count, 10000));
+            Assert.True(AppFixture.RunUiLoopUntil(() => Controller.Rosters.Count > count));
 
             LegacyRoster downloaded = Controller.Rosters.Last();
             Assert.NotEqual(roster.RootPath, downloaded.RootPath);

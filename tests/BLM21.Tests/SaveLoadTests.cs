@@ -21,6 +21,7 @@ namespace BLM21Tests
         private static void Click(string text)
         {
             ((IButtonController)AppFixture.Descendants(PopupNavigation.Instance.PopupStack.Last()).OfType<Button>().First(x => x.Text == text)).SendClicked();
+            HostApp.RunUiLoop();
         }
 
         private static void Drawer(App app, string item)

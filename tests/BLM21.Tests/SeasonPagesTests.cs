@@ -71,7 +71,7 @@ namespace BLM21Tests
             App app = CareerTests.StartCareer();
             // The free-version alert the Office shows is answered as the user does; no popup is
             // left behind.
-            AppFixture.Descendants(PopupNavigation.Instance.PopupStack.Last()).OfType<CustomButton>().First(x => x.Text == "CONTINUE WITH FREE VERSION").OnClick();
+            AppFixture.Click(AppFixture.Descendants(PopupNavigation.Instance.PopupStack.Last()).OfType<CustomButton>().First(x => x.Text == "CONTINUE WITH FREE VERSION"));
             Assert.Empty(PopupNavigation.Instance.PopupStack);
             LegacySportLeague league = SportLeague.Instance;
             // Three days on: before the scouts' assignment (September 7), whose alert pauses a sim.
@@ -175,14 +175,13 @@ namespace BLM21Tests
             LegacyPick mine = picks.First(x => x.Owner == league.UserTeam.Id);
 
             // SIM TO USER PICK, then the first prospect of the list, selected.
-            page.FindByName<CustomButton>("btnUser").OnClick();
+            AppFixture.Click(page.FindByName<CustomButton>("btnUser"));
             WaitFor(() => PopupNavigation.Instance.PopupStack.Count == 0 ? page : null);
             DataListView list = AppFixture.Descendants(page).OfType<DataListView>().First();
             LegacyRookie chosen = league.GetRookie(list.GetId(0));
             list.Press(new RowItemClick("1"));
             HostApp.RunUiLoop();
-            AppFixture.Descendants(PopupNavigation.Instance.PopupStack.Last()).OfType<CustomButton>().First(x => x.Text == "SELECT").OnClick();
-            HostApp.RunUiLoop();
+            AppFixture.Click(AppFixture.Descendants(PopupNavigation.Instance.PopupStack.Last()).OfType<CustomButton>().First(x => x.Text == "SELECT"));
 
             Athlete drafted = league.UserTeam.Players.Single(x => x.Id == chosen.Id);
             Assert.Equal((league.Year + 1, mine.Total), (drafted.Drafted.Item1, drafted.Drafted.Item5));
@@ -226,7 +225,7 @@ namespace BLM21Tests
             ((IButtonController)card.FindByName<CustomButton>("simDay")).SendClicked();
             Alert alert = WaitFor(() => PopupNavigation.Instance.PopupStack.OfType<Alert>().FirstOrDefault(x =>
                 AppFixture.Descendants(x).OfType<Label>().Any(y => y.Text?.StartsWith("World Juniors starts today!") == true)));
-            AppFixture.Descendants(alert).OfType<CustomButton>().Single(x => x.Text == "GO TO TOURNAMENTS").OnClick();
+            AppFixture.Click(AppFixture.Descendants(alert).OfType<CustomButton>().Single(x => x.Text == "GO TO TOURNAMENTS"));
             WaitFor(() => HostApp.CurrentPage(app) is TournamentCard c && c != card ? c : null);
             league.Sim(first.Id + 1);
             Assert.Equal(4, juniors.Games.Count(x => x.Simmed));

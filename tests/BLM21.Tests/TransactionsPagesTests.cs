@@ -69,14 +69,11 @@ namespace BLM21Tests
         }
 
         /// <summary>
-        /// Runs the action of the top popup's button. The alert's own closing on the click is left
-        /// out: on the phone it comes while the action's pop is still animating and changes
-        /// nothing, where the stand-in's pops complete at once.
+        /// Clicks the top popup's button.
         /// </summary>
         private static void Choose(string text)
         {
-            AppFixture.Descendants(PopupNavigation.Instance.PopupStack.Last()).OfType<CustomButton>().First(x => x.Text == text).OnClick();
-            HostApp.RunUiLoop();
+            Click(PopupNavigation.Instance.PopupStack.Last(), text);
         }
 
         /// <summary>
@@ -198,7 +195,7 @@ namespace BLM21Tests
             Assert.Equal(league.UserTeam.Id, Assert.Single(agent.Offers).TeamId);
 
             // The answer comes with the next day, in the notification the simulation stops on.
-            PopupNavigation.Instance.PopAsync().Wait();
+            AppFixture.ClosePopup();
             ContractNotification answers = SimNextDay<ContractNotification>(app, x => true);
 
             Assert.Equal(league.UserTeam.Id, agent.TeamId);
@@ -207,7 +204,7 @@ namespace BLM21Tests
             string[] answer = Assert.Single(league.ContractAnswer);
             Assert.Equal(new[] { agent.FullName, "Accepted" }, new[] { answer[0], answer[2] });
             Assert.Equal(answer[0], ((string[])Assert.Single(answers.FindByName<ListView>("listview").ItemsSource.Cast<object>()))[0]);
-            answers.GetDismiss().OnClick();
+            AppFixture.Click(answers.GetDismiss());
             Assert.Empty(league.ContractAnswer);
         }
 
@@ -257,7 +254,7 @@ namespace BLM21Tests
             Assert.Contains(mine, offers.TradeOffer.PlayerOne);
             Assert.Equal(Response.POSSIBLE, league.Verification.CheckTrade(offers.TradeOffer).Item1);
 
-            offers.GetDecline().OnClick();
+            AppFixture.Click(offers.GetDecline());
             Assert.DoesNotContain(offers, PopupNavigation.Instance.PopupStack);
             Assert.Equal(user.Id, mine.TeamId);
 
@@ -266,7 +263,7 @@ namespace BLM21Tests
             Choose("FIND TRADE");
             offers = Assert.IsType<TradeNotification>(PopupNavigation.Instance.PopupStack.Last());
             LegacyTradeOffer offer = offers.TradeOffer;
-            offers.GetAccept().OnClick();
+            AppFixture.Click(offers.GetAccept());
             Choose("TRADE");
             Assert.Equal(offer.Two.Id, mine.TeamId);
             Assert.All(offer.PlayerTwo, x => Assert.Equal(user.Id, x.TeamId));
@@ -363,8 +360,7 @@ namespace BLM21Tests
                 page.FindByName<LineupCard>(card).GCButtonA();
                 HostApp.RunUiLoop();
                 PressRow(Assert.IsType<RosterMoveList>(HostApp.CurrentPage(app)), player.ShortName);
-                page.FindByName<CustomButton>("btnConfirm").OnClick();
-                HostApp.RunUiLoop();
+                AppFixture.Click(page.FindByName<CustomButton>("btnConfirm"));
             }
             // The send-down slots are the top ones, the call-up slots the bottom ones.
             Athlete down = user.LineUp.GetOnRoster().GroupBy(x => x.GetPosition()).OrderByDescending(x => x.Count()).First().First();
@@ -372,13 +368,13 @@ namespace BLM21Tests
             Assert.Contains("Your lineup has been updated", LastPopupText());
             Assert.False(user.LineUp.OnRoster(down));
             Assert.Contains(down, user.Players);
-            PopupNavigation.Instance.PopAsync().Wait();
+            AppFixture.ClosePopup();
 
             move("SD1", down);
             Assert.True(user.LineUp.OnRoster(down));
 
             // A position left with fewer than two players is refused with its message.
-            PopupNavigation.Instance.PopAsync().Wait();
+            AppFixture.ClosePopup();
             List<Athlete> centers = user.LineUp.GetOnRoster().Where(x => x.GetPosition() == (int)BasketballLegacyManager.Utils.Position.C).ToList();
             for (int i = 0; i < centers.Count - 1; i++)
             {
@@ -428,7 +424,7 @@ namespace BLM21Tests
             Assert.Equal(user, offer.One);
             Assert.Equal(Response.POSSIBLE, league.Verification.CheckTrade(offer).Item1);
 
-            notification.GetAccept().OnClick();
+            AppFixture.Click(notification.GetAccept());
             Click(PopupNavigation.Instance.PopupStack.Last(), "TRADE");
 
             Assert.All(offer.PlayerOne, x => Assert.Equal(offer.Two.Id, x.TeamId));
@@ -447,8 +443,7 @@ namespace BLM21Tests
             TradeNotification notification = SimNextDay<TradeNotification>(app, x => true);
             LegacyTradeOffer offer = notification.TradeOffer;
 
-            notification.GetEdit().OnClick();
-            HostApp.RunUiLoop();
+            AppFixture.Click(notification.GetEdit());
 
             Trade page = Assert.IsType<Trade>(HostApp.CurrentPage(app));
             List<Athlete> shown = AppFixture.Descendants(page).OfType<TradeCard>().Where(x => x.Player != null).Select(x => x.Player).ToList();
