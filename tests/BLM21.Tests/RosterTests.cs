@@ -278,5 +278,39 @@ namespace BLM21Tests
             Assert.True(downloaded.IsValid());
             Assert.Equal(Data(roster), Data(downloaded));
         }
-    }
+    
+        [Fact]
+        public void A_team_created_in_the_team_editor_is_deleted_from_its_menu_after_a_confirmation()
+        {
+            App app = StartPro();
+            Press(OpenRosterMenu(app), "TEAMS");
+            Click(Assert.IsType<CreateTeam>(Current(app)), "CREATE");
+            TeamEditor editor = Assert.IsType<TeamEditor>(Current(app));
+            editor.FindByName<TextField>("tfCity").Text = "Lakeside";
+            editor.FindByName<TextField>("tfAbreviation").Text = "LKS";
+            editor.FindByName<TextField>("tfName").Text = "Herons";
+            // The logo, picked from the phone's files.
+            string logo = Path.Combine(Environment.GetEnvironmentVariable("BLM21_DATA"), "herons.png");
+            File.WriteAllBytes(logo, new byte[] { 137, 80, 78, 71 });
+            Environment.SetEnvironmentVariable("BLM21_PICK_FILE", logo);
+            try
+            {
+                Xamarin.Forms.View selector = editor.FindByName<Xamarin.Forms.View>("stkImageSelector");
+                selector.GestureRecognizers.OfType<TapGestureRecognizer>().Single().SendTapped(selector);
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("BLM21_PICK_FILE", null);
+            }
+            Click(editor, "CREATE");
+            Assert.Equal("Lakeside", Assert.Single(SportLeague.Instance.CustomTeamList).City);
+
+            PressRow(Assert.IsType<CreateTeam>(Current(app)), "LKS");
+            ClickPopup("DELETE");
+            Assert.Equal("Are you sure?", Assert.IsType<Alert>(Assert.Single(PopupNavigation.Instance.PopupStack)).DescText);
+            ClickPopup("YES");
+            Assert.Empty(SportLeague.Instance.CustomTeamList);
+            Assert.DoesNotContain(AppFixture.Descendants(Current(app)).OfType<DataListView>().Single().RowItems, x => x.Text.Any(t => t.Trim() == "LKS"));
+        }
+}
 }

@@ -197,5 +197,27 @@ namespace BLM21Tests
 
             Assert.Equal(saved, State());
         }
-    }
+    
+        [Fact]
+        public void Exit_cancel_closes_the_dialog_and_a_failed_save_keeps_it_open_with_its_message()
+        {
+            App app = CareerTests.StartCareer();
+            AppFixture.CloseAllPopups();
+            Drawer(app, "Exit");
+            Click("CANCEL");
+            Assert.Empty(PopupNavigation.Instance.PopupStack);
+            Assert.IsType<Office>(HostApp.CurrentPage(app));
+
+            // A file stands where the saves folder goes: the save fails.
+            string folder = SportLeague.Instance.FileLoad.Path() + LegacySaveFile.CAREER_FOLDER;
+            if (Directory.Exists(folder))
+                Directory.Delete(folder, true);
+            File.WriteAllText(folder.TrimEnd('/'), "");
+            Drawer(app, "Exit");
+            Click("SAVE AND QUIT");
+            Assert.Equal("Exit", Assert.IsType<Alert>(PopupNavigation.Instance.PopupStack[0]).TitleText);
+            Assert.Equal("Save failed", Assert.IsType<Notification>(PopupNavigation.Instance.PopupStack[1]).Message);
+            Assert.IsType<MasterPage>(app.MainPage);
+        }
+}
 }

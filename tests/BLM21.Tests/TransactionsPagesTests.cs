@@ -238,6 +238,17 @@ namespace BLM21Tests
         }
 
         [Fact]
+        public void Profile_in_a_coach_row_menu_opens_the_coach_card()
+        {
+            App app = CareerTests.StartCareer();
+            AppFixture.CloseAllPopups();
+            LegacyCoach coach = SportLeague.Instance.UserTeam.Coaches.Last();
+            PressRow(Open<Staff>(app, "Staff"), coach.ShortName);
+            Choose("PROFILE");
+            Assert.Equal(coach.FullName, Assert.IsType<CoachCard>(HostApp.CurrentPage(app)).FindByName<Label>("lblName").Text);
+        }
+
+        [Fact]
         public void Find_trade_shows_the_offers_of_the_trade_ai_which_the_user_declines_or_accepts()
         {
             App app = CareerTests.StartCareer();

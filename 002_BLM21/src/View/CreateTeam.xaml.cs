@@ -167,7 +167,7 @@ namespace BLM21.View {
                     buttons[2].OnClick += delegate {
                         PopupNavigation.Instance.PopAsync();
                     };
-                    Controller.PushNotification(new Notifications.Alert(teamSearch, teamSearch.CityName, "What would you like to do?", buttons));
+                    Controller.PushNotification(new Notifications.Alert(teamSearch, teamSearch.CityName, "What would you like to do?", buttons, preventDefault: true));
                 } else {
                     Controller.Push(new TeamEditor(teamSearch, new Action(SetList), IsFromGame));
                 }

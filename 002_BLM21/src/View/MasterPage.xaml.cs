@@ -556,7 +556,7 @@ namespace BLM21.View
             else
             {
                 List<CustomButton> buttons = LayoutFactory.GetButtons(new List<string> { "SAVE AND QUIT", "QUIT WITHOUT SAVING", "CANCEL" }, new List<bool> { false, false, true });
-                PopupNavigation.Instance.PushAsync(new Alert(SportLeague.Instance.UserTeam, "Exit", "", buttons));
+                PopupNavigation.Instance.PushAsync(new Alert(SportLeague.Instance.UserTeam, "Exit", "", buttons, preventDefault: true));
 
                 // The app returns to the main menu only after a successful save. On failure the
                 // dialog stays open and a notification is shown.
@@ -1117,7 +1117,7 @@ namespace BLM21.View
                     {
                         PopupNavigation.Instance.PopAllAsync(true);
                     };
-                    PopupNavigation.Instance.PushAsync(new Alert(null, "FREE VERSION", "The free version is limited to 7 seasons per career. Get " + SportLeague.Instance.APP_NAME + " Pro to unlock the full game", buttons));
+                    PopupNavigation.Instance.PushAsync(new Alert(null, "FREE VERSION", "The free version is limited to 7 seasons per career. Get " + SportLeague.Instance.APP_NAME + " Pro to unlock the full game", buttons, preventDefault: true));
                 }
             });
             // Detail is replaced before the bar colours are set, so the colours are applied to the

@@ -382,7 +382,7 @@ namespace BLM21.View {
                             Rg.Plugins.Popup.Services.PopupNavigation.Instance.PopAsync();
                         };
                         Rg.Plugins.Popup.Services.PopupNavigation.Instance.PushAsync(new BLM21.Notifications.Alert(UserTeam, i.Name + " #" + i.Number.ToString(),
-                            "What would you like to do?", buttons));
+                            "What would you like to do?", buttons, preventDefault: true));
                     }
                 };
             }
