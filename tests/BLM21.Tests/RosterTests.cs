@@ -278,7 +278,7 @@ namespace BLM21Tests
             Assert.True(downloaded.IsValid());
             Assert.Equal(Data(roster), Data(downloaded));
         }
-    
+
         [Fact]
         public void A_team_created_in_the_team_editor_is_deleted_from_its_menu_after_a_confirmation()
         {
@@ -312,5 +312,5 @@ namespace BLM21Tests
             Assert.Empty(SportLeague.Instance.CustomTeamList);
             Assert.DoesNotContain(AppFixture.Descendants(Current(app)).OfType<DataListView>().Single().RowItems, x => x.Text.Any(t => t.Trim() == "LKS"));
         }
-}
+    }
 }

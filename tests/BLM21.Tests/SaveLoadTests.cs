@@ -197,7 +197,7 @@ namespace BLM21Tests
 
             Assert.Equal(saved, State());
         }
-    
+
         [Fact]
         public void Exit_cancel_closes_the_dialog_and_a_failed_save_keeps_it_open_with_its_message()
         {
@@ -219,5 +219,5 @@ namespace BLM21Tests
             Assert.Equal("Save failed", Assert.IsType<Notification>(PopupNavigation.Instance.PopupStack[1]).Message);
             Assert.IsType<MasterPage>(app.MainPage);
         }
-}
+    }
 }

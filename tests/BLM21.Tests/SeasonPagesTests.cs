@@ -252,7 +252,7 @@ namespace BLM21Tests
             card = new TournamentCard(juniors);
             Assert.Contains(AppFixture.Descendants(card).OfType<Label>(), x => x.Text == "Gold Medal");
         }
-    
+
         [Fact]
         public void Each_league_filter_of_the_depth_chart_narrows_the_list_and_the_last_one_on_stays_on()
         {
@@ -304,5 +304,5 @@ namespace BLM21Tests
             Assert.Empty(PopupNavigation.Instance.PopupStack);
             Assert.DoesNotContain(user.RetiredNumbers, x => x.Number == 98);
         }
-}
+    }
 }
