@@ -56,6 +56,7 @@ namespace BLM21Tests
         private static void Click(Element page, string text)
         {
             ((IButtonController)AppFixture.Descendants(page).OfType<Button>().First(x => x.Text == text && x.IsVisible)).SendClicked();
+            HostApp.RunUiLoop();
         }
 
         private static void ClickPopup(string text) => Click(PopupNavigation.Instance.PopupStack.Last(), text);
@@ -307,7 +308,7 @@ namespace BLM21Tests
             AppFixture.Descendants(PopupNavigation.Instance.PopupStack.Last()).OfType<TextField>().Last().Text = "Every team, renamed";
             ClickPopup("SEND");
             // The upload runs on: the form closes once the file is stored.
-            Assert.True(System.Threading.SpinWait.SpinUntil(() => !PopupNavigation.Instance.PopupStack.OfType<WaitingNotification>().Any(), 10000));
+            Assert.True(AppFixture.RunUiLoopUntil(() => !PopupNavigation.Instance.PopupStack.OfType<WaitingNotification>().Any()));
 
             // The moderator publishes the pending upload from the storage.
             HostHLM server = HostApp.HLM;
@@ -317,6 +318,7 @@ namespace BLM21Tests
 
             Controller.Pop();
             Press(Assert.IsType<RosterMenu>(Current(app)), "COMMUNITY");
+            AppFixture.RunUiLoopUntil(() => Current(app) is CommunityRoster);
             CommunityRoster list = Assert.IsType<CommunityRoster>(Current(app));
             CommunityRosterHolder shown = Assert.Single(AppFixture.Descendants(list).OfType<CustomListView>().Single().ItemsSource.Cast<CommunityRosterHolder>());
             Assert.Equal("Community", shown.Name);
@@ -325,7 +327,7 @@ namespace BLM21Tests
             cell.GestureRecognizers.OfType<TapGestureRecognizer>().Single().SendTapped(cell);
             int count = Controller.Rosters.Count;
             ClickPopup("DOWNLOAD");
-            Assert.True(System.Threading.SpinWait.SpinUntil(() => Controller.Rosters.Count > count, 10000));
+            Assert.True(AppFixture.RunUiLoopUntil(() => Controller.Rosters.Count > count));
 
             LegacyRoster downloaded = Controller.Rosters.Last();
             Assert.NotEqual(roster.RootPath, downloaded.RootPath);
@@ -404,6 +406,40 @@ namespace BLM21Tests
             Assert.Equal("Account already exists", LastNotification());
             Assert.Same(login, Current(app));
             Assert.False(Controller.UserConfig.LoggedIn);
+        }
+
+        [Fact]
+        public void A_team_created_in_the_team_editor_is_deleted_from_its_menu_after_a_confirmation()
+        {
+            App app = StartPro();
+            Press(OpenRosterMenu(app), "TEAMS");
+            Click(Assert.IsType<CreateTeam>(Current(app)), "CREATE");
+            TeamEditor editor = Assert.IsType<TeamEditor>(Current(app));
+            editor.FindByName<TextField>("tfCity").Text = "Lakeside";
+            editor.FindByName<TextField>("tfAbreviation").Text = "LKS";
+            editor.FindByName<TextField>("tfName").Text = "Herons";
+            // The logo, picked from the phone's files.
+            string logo = Path.Combine(Environment.GetEnvironmentVariable("BLM21_DATA"), "herons.png");
+            File.WriteAllBytes(logo, new byte[] { 137, 80, 78, 71 });
+            Environment.SetEnvironmentVariable("BLM21_PICK_FILE", logo);
+            try
+            {
+                Xamarin.Forms.View selector = editor.FindByName<Xamarin.Forms.View>("stkImageSelector");
+                selector.GestureRecognizers.OfType<TapGestureRecognizer>().Single().SendTapped(selector);
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("BLM21_PICK_FILE", null);
+            }
+            Click(editor, "CREATE");
+            Assert.Equal("Lakeside", Assert.Single(SportLeague.Instance.CustomTeamList).City);
+
+            PressRow(Assert.IsType<CreateTeam>(Current(app)), "LKS");
+            ClickPopup("DELETE");
+            Assert.Equal("Are you sure?", Assert.IsType<Alert>(Assert.Single(PopupNavigation.Instance.PopupStack)).DescText);
+            ClickPopup("YES");
+            Assert.Empty(SportLeague.Instance.CustomTeamList);
+            Assert.DoesNotContain(AppFixture.Descendants(Current(app)).OfType<DataListView>().Single().RowItems, x => x.Text.Any(t => t.Trim() == "LKS"));
         }
     }
 }
