@@ -232,5 +232,19 @@ namespace BLM21Tests
             Assert.Equal("Save failed", Assert.IsType<Notification>(PopupNavigation.Instance.PopupStack[1]).Message);
             Assert.IsType<MasterPage>(app.MainPage);
         }
+
+        [Fact]
+        public void Send_to_developer_after_an_error_uploads_the_career_and_opens_the_main_menu()
+        {
+            App app = CareerTests.StartCareer();
+            AppFixture.CloseAllPopups();
+            // The error the play-by-play reports, answered as the user does.
+            BLM21.Control.Controller.SendExceptionFile(new InvalidOperationException("broken"), "playbyplay");
+            Click("SEND TO DEVELOPER");
+
+            Assert.True(AppFixture.RunUiLoopUntil(() => HostApp.CurrentPage(app) is MainMenu && PopupNavigation.Instance.PopupStack.Count == 0));
+            string cloud = Path.Combine(Environment.GetEnvironmentVariable("BLM21_DATA"), "cloud", "playbyplay");
+            Assert.Single(Directory.GetFiles(cloud, "*.zip", SearchOption.AllDirectories));
+        }
     }
 }

@@ -108,9 +108,9 @@ namespace BLM21Tests
 
             cell.Tapped();
             HostApp.RunUiLoop();
-            ((IButtonController)AppFixture.Descendants(PopupNavigation.Instance.PopupStack.Last()).OfType<CustomButton>().Single(x => x.Text == "PLAY BY PLAY")).SendClicked();
+            AppFixture.Click(AppFixture.Descendants(PopupNavigation.Instance.PopupStack.Last()).OfType<CustomButton>().Single(x => x.Text == "PLAY BY PLAY"));
             WaitFor(() => HostApp.CurrentPage(app) as PlayByPlay);
-            Assert.Empty(PopupNavigation.Instance.PopupStack);
+            Assert.True(AppFixture.RunUiLoopUntil(() => PopupNavigation.Instance.PopupStack.Count == 0));
         }
 
         [Fact]

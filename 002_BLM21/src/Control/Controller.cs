@@ -185,7 +185,6 @@ namespace BLM21.Control
 
                 await PopupNavigation.Instance.PopAllAsync(true);
                 App.SetMainMenu();
-                await PopupNavigation.Instance.PopAsync(true);
             };
             cbs[1].OnClick = () =>
             {
