@@ -88,6 +88,27 @@ namespace BLM21Tests
         }
 
         [Fact]
+        public void The_second_season_shows_the_progression_of_the_user_team_on_september_2()
+        {
+            App app = StartCareer();
+            LegacySportLeague league = SportLeague.Instance;
+            // The first season, its off-season and progression day, into September 1.
+            league.Sim(league.DayManager.DayList.Last().Id + 1);
+            AppFixture.CloseAllPopups();
+
+            // A sim of one day from the Office's calendar stops on the progression popup.
+            Office office = Assert.IsType<Office>(Open(app, "Office"));
+            AppFixture.Descendants(office).OfType<CalendarItem>().Single(x => x.Day.Id == league.Today.Id + 1).Tapped();
+            ((IButtonController)AppFixture.Descendants(PopupNavigation.Instance.PopupStack.Last()).OfType<CustomButton>().Single(x => x.Text.StartsWith("SIM TO "))).SendClicked();
+
+            ProgressionNotification progression = WaitFor(() => PopupNavigation.Instance.PopupStack.OfType<ProgressionNotification>().FirstOrDefault());
+            Assert.Equal(new DateTime(league.Year, 9, 2), league.Today.Date);
+            int changed = league.PlayerList.Count(x => x.TeamId == league.UserTeam.Id && x.GetDeltaOverall() != 0);
+            Assert.True(changed > 0);
+            Assert.Equal(changed, progression.FindByName<ListView>("listview").ItemsSource.Cast<object>().Count());
+        }
+
+        [Fact]
         public void A_player_moved_to_the_bench_on_the_lineup_page_no_longer_starts_the_next_game()
         {
             App app = StartCareer();

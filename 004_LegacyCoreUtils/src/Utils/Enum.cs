@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.Linq;
 using System.Reflection;
 
@@ -7,7 +8,8 @@ namespace LegacyCore.Utils
 {
     /// <summary>
     /// The values of an enum in declared order, one per value: an alias (a second name for a value
-    /// already declared) is not counted again.
+    /// already declared) is not counted again, and a value declared [Browsable(false)] is left
+    /// out.
     /// </summary>
     public static class Enum<T>
     {
@@ -17,11 +19,12 @@ namespace LegacyCore.Utils
         }
 
         /// <summary>
-        /// The name of each value; with capital true, spaced as by Conv.ToSpaceCapital.
+        /// The name of each value, the one its ToString() gives, so that a value's ToString() is
+        /// found in the list; with capital true, spaced as by Conv.ToSpaceCapital.
         /// </summary>
         public static List<string> ToStrings(bool capital)
         {
-            return Fields().Select(x => capital ? x.Name.ToSpaceCapital() : x.Name).ToList();
+            return ToList().Select(x => capital ? x.ToString().ToSpaceCapital() : x.ToString()).ToList();
         }
 
         /// <summary>
@@ -42,7 +45,8 @@ namespace LegacyCore.Utils
         {
             return typeof(T).GetFields(BindingFlags.Public | BindingFlags.Static)
                 .GroupBy(x => Convert.ToInt64(x.GetValue(null)))
-                .Select(x => x.First()).ToList();
+                .Select(x => x.First())
+                .Where(x => x.GetCustomAttribute<BrowsableAttribute>()?.Browsable ?? true).ToList();
         }
     }
 }
