@@ -1,4 +1,5 @@
 using System;
+using System.ComponentModel;
 
 namespace LegacyCore.Utils
 {
@@ -341,20 +342,62 @@ namespace LegacyCore.Utils
     }
 
     /// <summary>
-    /// Excellent to VeryLow (0 to 4) is the graded scale, best first. The same numbers serve as a
-    /// one-based injury resistance scale (Health 0 is High, 1 is Medium, 2 is Low).
+    /// One type for several scales, each value with a name of its own, so that ToString() gives
+    /// that name. Champions to Unacceptable (0 to 4) are the grades, best first, that
+    /// Controller.GetColor colours: the health (Athlete.GetHealth gives Health + 1) and the
+    /// discipline of a player, and a scout's tier. NotWellMotivated to LeftTheTeam are the player
+    /// motivations CreatePlayer offers, in its order; Excellent to VeryLow are the model's words
+    /// for a motivation; DIVA to TEAMPLAYER are the personalities Search offers. The other
+    /// spellings are aliases of the value whose colour they ask for; GetGrade gives the grade of
+    /// each value. Enum&lt;Motivation&gt; lists the player motivations only: every other value is
+    /// [Browsable(false)].
     /// </summary>
     public enum Motivation
     {
+        [Browsable(false)]
+        Champions,
+        [Browsable(false)]
+        ExceedsExpectations,
+        [Browsable(false)]
+        MeetsExpectations,
+        [Browsable(false)]
+        DoesNotMeetExpectations,
+        [Browsable(false)]
+        Unacceptable,
+        NotWellMotivated,
+        LowMotivation,
+        MediocreMotivation,
+        WellMotivated,
+        HighMotivation,
+        LeftTheTeam,
+        [Browsable(false)]
+        Null,
+        Grey = Null,
+        Unknown = Null,
+        SkipOut = Null,
+        [Browsable(false)]
+        Retirement,
+        [Browsable(false)]
+        Sphynx,
+        [Browsable(false)]
+        DIVA,
+        [Browsable(false)]
+        EGOIST,
+        [Browsable(false)]
+        ENIGMATIC,
+        [Browsable(false)]
+        MERCENARY,
+        [Browsable(false)]
+        PROFESSIONAL,
+        [Browsable(false)]
+        TEAMPLAYER,
+        [Browsable(false)]
         Excellent,
-        Champions = Excellent,
         God = Excellent,
         Very_Motivated = Excellent,
         Elite = Excellent,
-        EGOIST = Excellent,
-        NotWellMotivated = Excellent,
+        [Browsable(false)]
         High,
-        ExceedsExpectations = High,
         Great = High,
         HighStar = High,
         Motivated = High,
@@ -363,29 +406,23 @@ namespace LegacyCore.Utils
         Confident = High,
         PerfectMatch = High,
         Increasing = High,
-        ENIGMATIC = High,
-        LowMotivation = High,
+        [Browsable(false)]
         Medium,
-        MeetsExpectations = Medium,
         Normal = Medium,
         Good = Medium,
         Star = Medium,
         Average = Medium,
         Veteran = Medium,
         MediumConcered = Medium,
-        MERCENARY = Medium,
-        MediocreMotivation = Medium,
+        [Browsable(false)]
         Low,
-        DoesNotMeetExpectations = Low,
         Neutral = Low,
         Starter = Low,
         Unmotivated = Low,
         Concerned = Low,
         DISAPPOINTED = Low,
-        PROFESSIONAL = Low,
-        WellMotivated = Low,
+        [Browsable(false)]
         VeryLow,
-        Unacceptable = VeryLow,
         Useless = VeryLow,
         Bad = VeryLow,
         RolePlayer = VeryLow,
@@ -397,17 +434,7 @@ namespace LegacyCore.Utils
         VeryUnmotivated = VeryLow,
         VeryConcerned = VeryLow,
         Angry = VeryLow,
-        Decreasing = VeryLow,
-        TEAMPLAYER = VeryLow,
-        HighMotivation = VeryLow,
-        LeftTheTeam,
-        Null,
-        Grey = Null,
-        Unknown = Null,
-        SkipOut = Null,
-        Retirement,
-        Sphynx,
-        DIVA
+        Decreasing = VeryLow
     }
 
     public enum NewsType

@@ -9,6 +9,7 @@ using BLM21.Notifications;
 using BLM21.Renderer;
 using BLM21.View;
 using LegacyCore.Model;
+using LegacyCore.Utils;
 using Plugin.InAppBilling;
 using Rg.Plugins.Popup.Services;
 using Xamarin.Forms;
@@ -108,11 +109,20 @@ namespace BLM21Tests
             {
                 dd.SelectedIndex = 1;
             }
+            // Each motivation once, in the order the form maps them; the fourth is chosen.
+            DropDown motivation = form.FindByName<DropDown>("ddMotivation");
+            Assert.Equal(new[] { "Select", "NotWellMotivated", "LowMotivation", "MediocreMotivation", "WellMotivated", "HighMotivation", "LeftTheTeam" }, motivation.ItemsSource);
+            motivation.SelectedIndex = 4;
             Click(form, "CREATE");
 
             Assert.IsType<CreatePlayerList>(Current(app));
             string saved = Assert.Single(SportLeague.Instance.ActiveRoster.GetLines(LegacyRoster.CUSTOM_PLAYERS));
             Assert.Contains("Quillfeather", saved);
+            Assert.Equal(Motivation.WellMotivated, SportLeague.Instance.CustomPlayer.Single(x => x.LastName == "Quillfeather").Motivation);
+            // The player's edit form shows his motivation back.
+            PressRow(Current(app), "Z. Quillfeather");
+            ClickPopup("EDIT");
+            Assert.Equal("WellMotivated", Assert.IsType<CreatePlayer>(Current(app)).FindByName<DropDown>("ddMotivation").SelectedItem);
             StartCareer(app, true);
             Assert.Contains(SportLeague.Instance.PlayerList, x => x.LastName == "Quillfeather" && x.Custom);
 

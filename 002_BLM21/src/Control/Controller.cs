@@ -755,6 +755,7 @@ namespace BLM21.Control
 
         public static Color GetColor(this Motivation m) {
 
+            m = m.GetGrade();
             if (m == Motivation.Champions)
                 return Color.FromRgb(33, 150, 243);
             if (m == Motivation.ExceedsExpectations)

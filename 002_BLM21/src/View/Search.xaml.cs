@@ -667,18 +667,19 @@ namespace BLM21.View
         }
 
         /// <summary>
-        /// The result is passed as the search's last argument. Index 1 ("High") returns ENIGMATIC,
-        /// index 2 ("Medium") returns MERCENARY, and anything higher returns PROFESSIONAL.
+        /// The result is passed as the search's injury argument, the grade Athlete.GetHealth gives:
+        /// index 1 ("High") returns ExceedsExpectations, index 2 ("Medium") MeetsExpectations,
+        /// and anything higher DoesNotMeetExpectations.
         /// </summary>
         private Motivation? GetInjuryResistance()
         {
             if (ddInjuryResistance.SelectedIndex == 0)
                 return null;
             if (ddInjuryResistance.SelectedIndex == 1) 
-                return Motivation.ENIGMATIC;
+                return Motivation.ExceedsExpectations;
             if (ddInjuryResistance.SelectedIndex == 2) 
-                return Motivation.MERCENARY;
-            return Motivation.PROFESSIONAL;
+                return Motivation.MeetsExpectations;
+            return Motivation.DoesNotMeetExpectations;
         }
         
         private Country? GetCountry()

@@ -58,7 +58,8 @@ namespace LegacyCore.Model
         }
 
         /// <summary>
-        /// Health (0 to 2) on the 1-based Motivation scale used for injury resistance.
+        /// Health (0 to 2) as a grade, one above it: 0 (the most resistant, as CreatePlayer
+        /// sets a "High" injury resistance) is ExceedsExpectations, 2 DoesNotMeetExpectations.
         /// </summary>
         public Motivation GetHealth()
         {
@@ -178,10 +179,16 @@ namespace LegacyCore.Model
         public Potential OriginalPotential { get; set; }
         public Motivation Motivation { get; set; }
         public Motivation OriginalMotivation { get; set; }
-        public Motivation Discipline { get; set; }
 
         /// <summary>
-        /// Injury resistance from 0 to 2 (2 is the most resistant).
+        /// Kept as its grade (GetGrade), the word its badge shows: a discipline given in the
+        /// model's words (Bad) is Unacceptable.
+        /// </summary>
+        public Motivation Discipline { get { return discipline; } set { discipline = value.GetGrade(); } }
+        private Motivation discipline;
+
+        /// <summary>
+        /// Injury resistance from 0 to 2 (0 is the most resistant).
         /// </summary>
         public float Health { get; set; }
 

@@ -202,7 +202,10 @@ namespace LegacyCore.Model
                 // FiveStar (0) adds two points, ThreeStar (4) none, OneStar (8) takes two.
                 change += (4 - (int)player.Potential) / 2f;
             }
-            change += (2 - (int)player.Motivation) / 2f;
+            // The motivation's grade: Champions (0) adds a point, Unacceptable (4) takes one; a
+            // motivation with no grade adds nothing.
+            Motivation grade = player.Motivation.GetGrade();
+            change += grade <= Motivation.Unacceptable ? (2 - (int)grade) / 2f : 0;
             switch (player.ProgressionCurve)
             {
                 case ProgressionCurve.Early:

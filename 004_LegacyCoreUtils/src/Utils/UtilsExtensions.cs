@@ -63,5 +63,35 @@ namespace LegacyCore.Utils
         {
             return c.ToString().ToSpaceCapital();
         }
+
+        /// <summary>
+        /// The grade (Champions, the best, to Unacceptable) a motivation stands for: a grade is
+        /// its own, the model's words Excellent to VeryLow (and their aliases) give the grades in
+        /// order, and so do the player motivations from HighMotivation to NotWellMotivated. Any
+        /// other value has no grade and is returned as it is.
+        /// </summary>
+        public static Motivation GetGrade(this Motivation m)
+        {
+            switch (m)
+            {
+                case Motivation.Excellent:
+                case Motivation.HighMotivation:
+                    return Motivation.Champions;
+                case Motivation.High:
+                case Motivation.WellMotivated:
+                    return Motivation.ExceedsExpectations;
+                case Motivation.Medium:
+                case Motivation.MediocreMotivation:
+                    return Motivation.MeetsExpectations;
+                case Motivation.Low:
+                case Motivation.LowMotivation:
+                    return Motivation.DoesNotMeetExpectations;
+                case Motivation.VeryLow:
+                case Motivation.NotWellMotivated:
+                    return Motivation.Unacceptable;
+                default:
+                    return m;
+            }
+        }
     }
 }
