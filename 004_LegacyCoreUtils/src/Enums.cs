@@ -613,24 +613,35 @@ namespace LegacyCore.Utils
         Playoffs = WorldCup
     }
 
+    /// <summary>
+    /// A country's code is its first name of three capitals, the short name of its national team
+    /// that names its flag ("flcan"); its full name is its first name not all in capitals. A
+    /// country of several names has no sure ToString(): see UtilsExtensions.GetCode and
+    /// GetFullName.
+    /// </summary>
     public enum Country
     {
         USA,
         United_States = USA,
         Canada,
+        CAN = Canada,
         France,
         FRA = France,
         Australia,
+        AUS = Australia,
         Spain,
         ESP = Spain,
         Germany,
+        DEU = Germany,
         GER = Germany,
         Brazil,
         BRA = Brazil,
         Serbia,
         SRB = Serbia,
         Croatia,
+        HRV = Croatia,
         Lithuania,
+        LTU = Lithuania,
         Italy,
         ITA = Italy,
         Russia,

@@ -263,7 +263,7 @@ namespace BLM21Tests
             Alert alert = WaitFor(() => PopupNavigation.Instance.PopupStack.OfType<Alert>().FirstOrDefault(x =>
                 AppFixture.Descendants(x).OfType<Label>().Any(y => y.Text?.StartsWith("World Juniors starts today!") == true)));
             AppFixture.Descendants(alert).OfType<CustomButton>().Single(x => x.Text == "GO TO TOURNAMENTS").OnClick();
-            WaitFor(() => HostApp.CurrentPage(app) is TournamentCard c && c != card ? c : null);
+            card = WaitFor(() => HostApp.CurrentPage(app) is TournamentCard c && c != card ? c : null);
             league.Sim(first.Id + 1);
             Assert.Equal(4, juniors.Games.Count(x => x.Simmed));
 
@@ -285,6 +285,20 @@ namespace BLM21Tests
             Assert.Equal(juniors.MVP.Id, trophies.WorldJuniorsMVP.WinnerList.Single());
             LegacyDay after = league.DayManager.DayList.Single(x => x.Date == final.Date.AddDays(1));
             Assert.Equal(final.Winner.Id.ToString(), Assert.Single(after.Notifications, x => x.Id == -2).Message);
+
+            // Each nation's STATS list the players of its squad (those of the league's player list,
+            // which the page lists), the rows under its flag.
+            Page stats = null;
+            foreach (LegacyTeam nation in juniors.Teams)
+            {
+                CustomButton button = AppFixture.Descendants(AppFixture.Descendants(card).OfType<SimpleCardItem>().Single(x => x.Title == nation.City)).OfType<CustomButton>().Single(x => x.Text == "STATS");
+                ((IButtonController)button).SendClicked();
+                Page previous = stats;
+                stats = WaitFor(() => HostApp.CurrentPage(app) is BLM21.View.PlayerStats p && p != previous ? p : null);
+                Assert.Equal(nation.Players.Where(x => league.PlayerList.Contains(x) && x.CareerStats.Any(y => y.Season == league.Year && y.Type == StatType.InternationalSeason && y.GamePlayed > 0)).Select(x => x.ShortName).OrderBy(x => x),
+                    AppFixture.Descendants(stats).OfType<DataListView>().Single().RowItems.Select(x => x.Text[1]).OrderBy(x => x));
+                Controller.Pop();
+            }
 
             card = new TournamentCard(juniors);
             Assert.Contains(AppFixture.Descendants(card).OfType<Label>(), x => x.Text == "Gold Medal");

@@ -645,7 +645,7 @@ namespace BLM21.Control
             if (size == ImageSize.Large)
                 size_name = "3.png";
 
-            return GetFile("fl" + country.ToString().ToLower() + size_name);
+            return GetFile("fl" + country.GetCode().ToLower() + size_name);
         }
 
         public static String GetTeamLogo(this LegacyTeam team, ImageSize size = ImageSize.Medium, bool forceold = false)

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
+using System.Reflection;
 using LegacyCore.Model;
 
 namespace LegacyCore.Utils
@@ -57,11 +58,30 @@ namespace LegacyCore.Utils
         }
 
         /// <summary>
-        /// The country name with spaces: "United_States" gives "United States".
+        /// The country's first name that is not all capitals, with spaces: "United_States" gives
+        /// "United States"; a country of one code only (GRE) is named by it.
         /// </summary>
         public static string GetFullName(this Country c)
         {
-            return c.ToString().ToSpaceCapital();
+            return (GetNames(c).FirstOrDefault(x => !x.All(char.IsUpper)) ?? c.GetCode()).ToSpaceCapital();
+        }
+
+        /// <summary>
+        /// The country's code: its first name of three capitals, the short name of its national
+        /// team (Canada gives "CAN", Germany "DEU"); a country without one gives its first name.
+        /// </summary>
+        public static string GetCode(this Country c)
+        {
+            List<string> names = GetNames(c);
+            return names.FirstOrDefault(x => x.Length == 3 && x.All(char.IsUpper)) ?? names[0];
+        }
+
+        /// <summary>
+        /// The names of an enum value, in declared order.
+        /// </summary>
+        private static List<string> GetNames<T>(T value)
+        {
+            return typeof(T).GetFields(BindingFlags.Public | BindingFlags.Static).Where(x => x.GetValue(null).Equals(value)).Select(x => x.Name).ToList();
         }
 
         /// <summary>
