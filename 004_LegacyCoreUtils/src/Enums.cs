@@ -342,15 +342,16 @@ namespace LegacyCore.Utils
     }
 
     /// <summary>
-    /// One type for several scales, each value with a name of its own, so that ToString() gives
-    /// that name. Champions to Unacceptable (0 to 4) are the grades, best first, that
-    /// Controller.GetColor colours: the health (Athlete.GetHealth gives Health + 1) and the
-    /// discipline of a player, and a scout's tier. NotWellMotivated to LeftTheTeam are the player
-    /// motivations CreatePlayer offers, in its order; Excellent to VeryLow are the model's words
-    /// for a motivation; DIVA to TEAMPLAYER are the personalities Search offers. The other
-    /// spellings are aliases of the value whose colour they ask for; GetGrade gives the grade of
-    /// each value. Enum&lt;Motivation&gt; lists the player motivations only: every other value is
-    /// [Browsable(false)].
+    /// One type for several scales, each value shown by name with a name of its own, as
+    /// ToString() gives any name of a value that has several. Champions to Unacceptable (0 to 4)
+    /// are the grades, best first, that Controller.GetColor colours: a player's health
+    /// (Athlete.GetHealth gives Health + 1) and discipline, a scout's tier. NotWellMotivated to
+    /// LeftTheTeam are the player motivations CreatePlayer offers, in its order; DIVA to
+    /// TEAMPLAYER the personalities Search offers. Excellent to VeryLow are the model's words for
+    /// a motivation (a generated player's, the salary rule's), with the aliases that ask for
+    /// their colour, as Null's ask for none; these are never shown by name. GetGrade gives the
+    /// grade of each value. Enum&lt;Motivation&gt; lists the player motivations only: every other
+    /// value is [Browsable(false)].
     /// </summary>
     public enum Motivation
     {
