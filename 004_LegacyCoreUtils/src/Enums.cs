@@ -1,4 +1,5 @@
 using System;
+using System.ComponentModel;
 
 namespace LegacyCore.Utils
 {
@@ -341,20 +342,63 @@ namespace LegacyCore.Utils
     }
 
     /// <summary>
-    /// Excellent to VeryLow (0 to 4) is the graded scale, best first. The same numbers serve as a
-    /// one-based injury resistance scale (Health 0 is High, 1 is Medium, 2 is Low).
+    /// One type for several scales, each value shown by name with a name of its own, as
+    /// ToString() gives any name of a value that has several. Champions to Unacceptable (0 to 4)
+    /// are the grades, best first, that Controller.GetColor colours: a player's health
+    /// (Athlete.GetHealth gives Health + 1) and discipline, a scout's tier. NotWellMotivated to
+    /// LeftTheTeam are the player motivations CreatePlayer offers, in its order; DIVA to
+    /// TEAMPLAYER the personalities Search offers. Excellent to VeryLow are the model's words for
+    /// a motivation (a generated player's, the salary rule's), with the aliases that ask for
+    /// their colour, as Null's ask for none; these are never shown by name. GetGrade gives the
+    /// grade of each value. Enum&lt;Motivation&gt; lists the player motivations only: every other
+    /// value is [Browsable(false)].
     /// </summary>
     public enum Motivation
     {
+        [Browsable(false)]
+        Champions,
+        [Browsable(false)]
+        ExceedsExpectations,
+        [Browsable(false)]
+        MeetsExpectations,
+        [Browsable(false)]
+        DoesNotMeetExpectations,
+        [Browsable(false)]
+        Unacceptable,
+        NotWellMotivated,
+        LowMotivation,
+        MediocreMotivation,
+        WellMotivated,
+        HighMotivation,
+        LeftTheTeam,
+        [Browsable(false)]
+        Null,
+        Grey = Null,
+        Unknown = Null,
+        SkipOut = Null,
+        [Browsable(false)]
+        Retirement,
+        [Browsable(false)]
+        Sphynx,
+        [Browsable(false)]
+        DIVA,
+        [Browsable(false)]
+        EGOIST,
+        [Browsable(false)]
+        ENIGMATIC,
+        [Browsable(false)]
+        MERCENARY,
+        [Browsable(false)]
+        PROFESSIONAL,
+        [Browsable(false)]
+        TEAMPLAYER,
+        [Browsable(false)]
         Excellent,
-        Champions = Excellent,
         God = Excellent,
         Very_Motivated = Excellent,
         Elite = Excellent,
-        EGOIST = Excellent,
-        NotWellMotivated = Excellent,
+        [Browsable(false)]
         High,
-        ExceedsExpectations = High,
         Great = High,
         HighStar = High,
         Motivated = High,
@@ -363,29 +407,23 @@ namespace LegacyCore.Utils
         Confident = High,
         PerfectMatch = High,
         Increasing = High,
-        ENIGMATIC = High,
-        LowMotivation = High,
+        [Browsable(false)]
         Medium,
-        MeetsExpectations = Medium,
         Normal = Medium,
         Good = Medium,
         Star = Medium,
         Average = Medium,
         Veteran = Medium,
         MediumConcered = Medium,
-        MERCENARY = Medium,
-        MediocreMotivation = Medium,
+        [Browsable(false)]
         Low,
-        DoesNotMeetExpectations = Low,
         Neutral = Low,
         Starter = Low,
         Unmotivated = Low,
         Concerned = Low,
         DISAPPOINTED = Low,
-        PROFESSIONAL = Low,
-        WellMotivated = Low,
+        [Browsable(false)]
         VeryLow,
-        Unacceptable = VeryLow,
         Useless = VeryLow,
         Bad = VeryLow,
         RolePlayer = VeryLow,
@@ -397,17 +435,7 @@ namespace LegacyCore.Utils
         VeryUnmotivated = VeryLow,
         VeryConcerned = VeryLow,
         Angry = VeryLow,
-        Decreasing = VeryLow,
-        TEAMPLAYER = VeryLow,
-        HighMotivation = VeryLow,
-        LeftTheTeam,
-        Null,
-        Grey = Null,
-        Unknown = Null,
-        SkipOut = Null,
-        Retirement,
-        Sphynx,
-        DIVA
+        Decreasing = VeryLow
     }
 
     public enum NewsType
@@ -586,24 +614,35 @@ namespace LegacyCore.Utils
         Playoffs = WorldCup
     }
 
+    /// <summary>
+    /// A country's code is its first name of three capitals, the short name of its national team
+    /// that names its flag ("flcan"); its full name is its first name not all in capitals. A
+    /// country of several names has no sure ToString(): see UtilsExtensions.GetCode and
+    /// GetFullName.
+    /// </summary>
     public enum Country
     {
         USA,
         United_States = USA,
         Canada,
+        CAN = Canada,
         France,
         FRA = France,
         Australia,
+        AUS = Australia,
         Spain,
         ESP = Spain,
         Germany,
+        DEU = Germany,
         GER = Germany,
         Brazil,
         BRA = Brazil,
         Serbia,
         SRB = Serbia,
         Croatia,
+        HRV = Croatia,
         Lithuania,
+        LTU = Lithuania,
         Italy,
         ITA = Italy,
         Russia,

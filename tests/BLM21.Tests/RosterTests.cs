@@ -11,6 +11,7 @@ using BLM21.Notifications;
 using BLM21.Renderer;
 using BLM21.View;
 using LegacyCore.Model;
+using LegacyCore.Utils;
 using Plugin.InAppBilling;
 using Rg.Plugins.Popup.Services;
 using Xamarin.Forms;
@@ -117,11 +118,16 @@ namespace BLM21Tests
             {
                 dd.SelectedIndex = 1;
             }
+            // Each motivation once, in the order the form maps them; the fourth is chosen.
+            DropDown motivation = form.FindByName<DropDown>("ddMotivation");
+            Assert.Equal(new[] { "Select", "NotWellMotivated", "LowMotivation", "MediocreMotivation", "WellMotivated", "HighMotivation", "LeftTheTeam" }, motivation.ItemsSource);
+            motivation.SelectedIndex = 4;
             Click(form, "CREATE");
 
             Assert.IsType<CreatePlayerList>(Current(app));
             string saved = Assert.Single(SportLeague.Instance.ActiveRoster.GetLines(LegacyRoster.CUSTOM_PLAYERS));
             Assert.Contains("Quillfeather", saved);
+            Assert.Equal(Motivation.WellMotivated, SportLeague.Instance.CustomPlayer.Single(x => x.LastName == "Quillfeather").Motivation);
             // At the next start, edited from the free agents of EDIT, he opens as a point guard
             // and stays one.
             app = StartPro(false);
@@ -133,6 +139,7 @@ namespace BLM21Tests
             PressRow(edit, "Z. Quillfeather");
             form = Assert.IsType<CreatePlayer>(Current(app));
             Assert.Equal("Point Guard", form.FindByName<DropDown>("ddPosition").SelectedItem);
+            Assert.Equal("WellMotivated", form.FindByName<DropDown>("ddMotivation").SelectedItem);
             form.FindByName<TextField>("tfFirstname").Text = "Zack";
             Click(form, "UPDATE");
             Assert.Equal(Position.PG, ((Player)Assert.Single(SportLeague.Instance.CustomPlayer)).Position);

@@ -371,7 +371,7 @@ namespace BLM21Tests
             Assert.Equal(new[] { extended.FullName, "Accepted" }, new[] { Assert.Single(league.ContractAnswer)[0], league.ContractAnswer[0][2] });
             Assert.Equal(user.Id, extended.Contract.Extension.TeamId);
             Assert.Empty(extended.Offers);
-            answers.GetDismiss().OnClick();
+            AppFixture.Click(answers.GetDismiss());
             (ListView news, List<NewsRowItem> rows) = AppFixture.ShowNews(app, "CONTRACT");
             news.NotifyRowTapped(rows.FindIndex(x => x.Content.StartsWith(extended.FullName + " signs an extension with " + user.CityName)));
             HostApp.RunUiLoop();

@@ -644,7 +644,7 @@ namespace BLM21.Control
             if (size == ImageSize.Large)
                 size_name = "3.png";
 
-            return GetFile("fl" + country.ToString().ToLower() + size_name);
+            return GetFile("fl" + country.GetCode().ToLower() + size_name);
         }
 
         public static String GetTeamLogo(this LegacyTeam team, ImageSize size = ImageSize.Medium, bool forceold = false)
@@ -754,6 +754,7 @@ namespace BLM21.Control
 
         public static Color GetColor(this Motivation m) {
 
+            m = m.GetGrade();
             if (m == Motivation.Champions)
                 return Color.FromRgb(33, 150, 243);
             if (m == Motivation.ExceedsExpectations)
