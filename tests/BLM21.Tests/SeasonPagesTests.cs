@@ -301,7 +301,13 @@ namespace BLM21Tests
             AppFixture.Click(AppFixture.Descendants(alert).OfType<CustomButton>().Single(x => x.Text == "GO TO TOURNAMENTS"));
             card = WaitFor(() => HostApp.CurrentPage(app) is TournamentCard c && c != card ? c : null);
             AppFixture.Click(card.FindByName<CustomButton>("simDay"));
-            WaitFor(() => league.Today.Id == first.Id + 1 && PopupNavigation.Instance.PopupStack.Count == 0 ? league.Today : null);
+            // An injury of the days simulated before is reported first: CONTINUE goes on.
+            WaitFor(() =>
+            {
+                if (PopupNavigation.Instance.PopupStack.LastOrDefault() is Alert report && report.TitleText == "Injury Report")
+                    AppFixture.Click(AppFixture.Descendants(report).OfType<CustomButton>().Single(x => x.Text == "CONTINUE"));
+                return league.Today.Id == first.Id + 1 && PopupNavigation.Instance.PopupStack.Count == 0 ? league.Today : null;
+            });
             Assert.Equal(4, juniors.Games.Count(x => x.Simmed));
             // Each team card shows its own nation's record, and the world rank counts from the
             // nation with the most points.
