@@ -45,7 +45,19 @@ namespace BLM21Tests
                 Thread.Sleep(20);
                 HostApp.RunUiLoop();
             }
-            return Assert.IsAssignableFrom<T>(found);
+            Assert.True(found != null, "Not found; popups shown: " + string.Join(", ", PopupNavigation.Instance.PopupStack.Select(x => (x as Alert)?.TitleText ?? x.GetType().Name)));
+            return found;
+        }
+
+        /// <summary>
+        /// Answers an injury report that a simulation shows first (of the days simulated before)
+        /// with CONTINUE, as the user does: the simulation goes on. Always true.
+        /// </summary>
+        internal static bool ContinueAfterInjuryReport()
+        {
+            if (PopupNavigation.Instance.PopupStack.LastOrDefault() is Alert report && report.TitleText == "Injury Report")
+                AppFixture.Click(AppFixture.Descendants(report).OfType<CustomButton>().Single(x => x.Text == "CONTINUE"));
+            return true;
         }
 
         /// <summary>
@@ -127,7 +139,7 @@ namespace BLM21Tests
             AppFixture.Descendants(office).OfType<CalendarItem>().Single(x => x.Day.Id == league.Today.Id + 1).Tapped();
             AppFixture.Click(AppFixture.Descendants(PopupNavigation.Instance.PopupStack.Last()).OfType<CustomButton>().Single(x => x.Text.StartsWith("SIM TO ")));
 
-            ProgressionNotification progression = WaitFor(() => PopupNavigation.Instance.PopupStack.OfType<ProgressionNotification>().FirstOrDefault());
+            ProgressionNotification progression = WaitFor(() => ContinueAfterInjuryReport() ? PopupNavigation.Instance.PopupStack.OfType<ProgressionNotification>().FirstOrDefault() : null);
             Assert.Equal(new DateTime(league.Year, 9, 2), league.Today.Date);
             int changed = league.PlayerList.Count(x => x.TeamId == league.UserTeam.Id && x.GetDeltaOverall() != 0);
             Assert.True(changed > 0);
@@ -301,13 +313,7 @@ namespace BLM21Tests
             AppFixture.Click(AppFixture.Descendants(alert).OfType<CustomButton>().Single(x => x.Text == "GO TO TOURNAMENTS"));
             card = WaitFor(() => HostApp.CurrentPage(app) is TournamentCard c && c != card ? c : null);
             AppFixture.Click(card.FindByName<CustomButton>("simDay"));
-            // An injury of the days simulated before is reported first: CONTINUE goes on.
-            WaitFor(() =>
-            {
-                if (PopupNavigation.Instance.PopupStack.LastOrDefault() is Alert report && report.TitleText == "Injury Report")
-                    AppFixture.Click(AppFixture.Descendants(report).OfType<CustomButton>().Single(x => x.Text == "CONTINUE"));
-                return league.Today.Id == first.Id + 1 && PopupNavigation.Instance.PopupStack.Count == 0 ? league.Today : null;
-            });
+            WaitFor(() => ContinueAfterInjuryReport() && league.Today.Id == first.Id + 1 && PopupNavigation.Instance.PopupStack.Count == 0 ? league.Today : null);
             Assert.Equal(4, juniors.Games.Count(x => x.Simmed));
             // Each team card shows its own nation's record, and the world rank counts from the
             // nation with the most points.
