@@ -66,26 +66,14 @@ namespace BLM21Tests
         }
 
         /// <summary>
-        /// Taps the drawer item and waits for the new page it opens.
-        /// </summary>
-        private static T Open<T>(App app, string item) where T : Page
-        {
-            Page before = HostApp.CurrentPage(app);
-            DrawerItem drawer = AppFixture.Descendants(app.MainPage).OfType<DrawerItem>().First(x => x.Text == item);
-            drawer.GestureRecognizers.OfType<TapGestureRecognizer>().First().SendTapped(drawer);
-            WaitUntil(() => HostApp.CurrentPage(app) is T && HostApp.CurrentPage(app) != before);
-            return (T)HostApp.CurrentPage(app);
-        }
-
-        /// <summary>
         /// Sims the next day from its cell in the office's calendar, as the user does (the office is
         /// opened again through the drawer, so that its week holds today).
         /// </summary>
         private static void SimNextDay(App app)
         {
             LegacySportLeague league = SportLeague.Instance;
-            Open<Calendar>(app, "Calendar");
-            Office office = Open<Office>(app, "Office");
+            AppFixture.Open<Calendar>(app, "Calendar");
+            Office office = AppFixture.Open<Office>(app, "Office");
             LegacyDay next = league.DayManager.DayList.First(x => x.Id == league.Today.Id + 1);
             CalendarItem cell = AppFixture.Descendants(office).OfType<CalendarItem>().First(x => x.Day.Id == next.Id);
             cell.GestureRecognizers.OfType<TapGestureRecognizer>().First().SendTapped(cell);

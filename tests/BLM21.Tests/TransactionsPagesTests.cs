@@ -24,19 +24,6 @@ namespace BLM21Tests
     [Collection("App")]
     public class TransactionsPagesTests
     {
-        /// <summary>
-        /// Taps the drawer item and waits for its page (the drawer opens pages after a short delay).
-        /// </summary>
-        private static T Open<T>(App app, string item) where T : Page
-        {
-            AppFixture.Descendants(app.MainPage).OfType<DrawerItem>().First(x => x.Text == item).Tapped();
-            for (int i = 0; i < 200 && !(HostApp.CurrentPage(app) is T); i++)
-            {
-                Thread.Sleep(20);
-                HostApp.RunUiLoop();
-            }
-            return Assert.IsType<T>(HostApp.CurrentPage(app));
-        }
 
         /// <summary>
         /// Runs the press command of the view or of the first view inside it that has one.
@@ -84,8 +71,8 @@ namespace BLM21Tests
         private static T SimNextDay<T>(App app, Func<T, bool> shown) where T : class
         {
             LegacySportLeague league = SportLeague.Instance;
-            Open<Calendar>(app, "Calendar");
-            Office office = Open<Office>(app, "Office");
+            AppFixture.Open<Calendar>(app, "Calendar");
+            Office office = AppFixture.Open<Office>(app, "Office");
             LegacyDay next = league.DayManager.DayList[league.Today.Id + 1];
             AppFixture.Descendants(office).OfType<CalendarItem>().First(x => x.Day.Id == next.Id).Tapped();
             HostApp.RunUiLoop();
@@ -124,7 +111,7 @@ namespace BLM21Tests
             App app = CareerTests.StartCareer();
             LegacySportLeague league = SportLeague.Instance;
             LegacyTeam user = league.UserTeam;
-            Trade page = Open<Trade>(app, "Trade");
+            Trade page = AppFixture.Open<Trade>(app, "Trade");
             // The page opens against the first other team by city; two players of one position
             // and the closest salaries make a trade both caps allow.
             LegacyTeam other = league.TeamList.Where(x => x.Id != user.Id).OrderBy(x => x.City).First();
@@ -159,7 +146,7 @@ namespace BLM21Tests
             App app = CareerTests.StartCareer();
             LegacySportLeague league = SportLeague.Instance;
             LegacyTeam user = league.UserTeam;
-            Trade page = Open<Trade>(app, "Trade");
+            Trade page = AppFixture.Open<Trade>(app, "Trade");
             LegacyTeam other = league.TeamList.Where(x => x.Id != user.Id).OrderBy(x => x.City).First();
             // The user's first-round pick whose id is a player's too, for the other team's
             // second-round pick of that year.
@@ -201,7 +188,7 @@ namespace BLM21Tests
             App app = CareerTests.StartCareer();
             LegacySportLeague league = SportLeague.Instance;
             LegacyTeam user = league.UserTeam;
-            Trade page = Open<Trade>(app, "Trade");
+            Trade page = AppFixture.Open<Trade>(app, "Trade");
             LegacyTeam other = league.TeamList.Where(x => x.Id != user.Id).OrderBy(x => x.City).First();
             // The user's best-paid player for the other team's cheapest one.
             Athlete mine = user.Players.OrderByDescending(x => x.GetSalary()).First();
@@ -227,7 +214,7 @@ namespace BLM21Tests
             // Another team buys out its weakest player, who becomes a free agent.
             Athlete agent = league.TeamList.First(x => x.Id != league.UserTeam.Id).Players.Where(x => league.GetFreeAgents().All(y => y.ShortName != x.ShortName)).OrderBy(x => x.Overall).First();
             agent.Buyout();
-            FreeAgency page = Open<FreeAgency>(app, "Free Agency");
+            FreeAgency page = AppFixture.Open<FreeAgency>(app, "Free Agency");
 
             PressRow(page, agent.ShortName);
             ContractCard card = Assert.IsType<ContractCard>(HostApp.CurrentPage(app));
@@ -256,7 +243,7 @@ namespace BLM21Tests
             App app = CareerTests.StartCareer();
             LegacySportLeague league = SportLeague.Instance;
             Team user = (Team)league.UserTeam;
-            Staff page = Open<Staff>(app, "Staff");
+            Staff page = AppFixture.Open<Staff>(app, "Staff");
             // The staff is full: a coach is fired first, from his row's menu.
             LegacyCoach fired = user.Coaches.Last();
             PressRow(page, fired.ShortName);
@@ -293,7 +280,7 @@ namespace BLM21Tests
             App app = CareerTests.StartCareer();
             AppFixture.CloseAllPopups();
             LegacyCoach coach = SportLeague.Instance.UserTeam.Coaches.Last();
-            PressRow(Open<Staff>(app, "Staff"), coach.ShortName);
+            PressRow(AppFixture.Open<Staff>(app, "Staff"), coach.ShortName);
             Choose("PROFILE");
             Assert.Equal(coach.FullName, Assert.IsType<CoachCard>(HostApp.CurrentPage(app)).FindByName<Label>("lblName").Text);
         }
@@ -304,7 +291,7 @@ namespace BLM21Tests
             App app = CareerTests.StartCareer();
             LegacySportLeague league = SportLeague.Instance;
             LegacyTeam user = league.UserTeam;
-            Trade page = Open<Trade>(app, "Trade");
+            Trade page = AppFixture.Open<Trade>(app, "Trade");
             // FIND TRADE on the Block tab lists the user's players; the best one is offered around.
             AppFixture.Descendants(page).OfType<CustomLabel>().First(x => x.Text == "Block").OnClick();
             Athlete mine = user.Players.OrderByDescending(x => x.Value).First();
@@ -337,7 +324,7 @@ namespace BLM21Tests
             App app = CareerTests.StartCareer();
             LegacySportLeague league = SportLeague.Instance;
             LegacyTeam user = league.UserTeam;
-            BLM21.View.Contract page = Open<BLM21.View.Contract>(app, "Contracts");
+            BLM21.View.Contract page = AppFixture.Open<BLM21.View.Contract>(app, "Contracts");
             Click(page, "MORE");
             ContractList list = Assert.IsType<ContractList>(HostApp.CurrentPage(app));
 
@@ -393,7 +380,7 @@ namespace BLM21Tests
             league.Sim(day(6, 30).Id);
             Assert.Equal(ContractStatus.RFA, rfa.ContractStatus);
 
-            BLM21.View.Contract page = Open<BLM21.View.Contract>(app, "Contracts");
+            BLM21.View.Contract page = AppFixture.Open<BLM21.View.Contract>(app, "Contracts");
             Click(page, "MORE");
             PressRow(Assert.IsType<ContractList>(HostApp.CurrentPage(app)), rfa.ShortName);
             Click(PopupNavigation.Instance.PopupStack.Last(), "QUALIFY");
@@ -427,7 +414,7 @@ namespace BLM21Tests
             LegacyTeam user = league.UserTeam;
             league.Sim(league.DayManager.DayList.First(x => x.Date == new DateTime(league.Year, 10, 20)).Id);
             AppFixture.CloseAllPopups();
-            RosterMove page = Open<RosterMove>(app, "Roster Move");
+            RosterMove page = AppFixture.Open<RosterMove>(app, "Roster Move");
             void move(string card, Athlete player)
             {
                 page.FindByName<LineupCard>(card).GCButtonA();
@@ -466,7 +453,7 @@ namespace BLM21Tests
             App app = CareerTests.StartCareer();
             LegacySportLeague league = SportLeague.Instance;
             LegacyTeam user = league.UserTeam;
-            Staff page = Open<Staff>(app, "Staff");
+            Staff page = AppFixture.Open<Staff>(app, "Staff");
             AppFixture.Descendants(page).OfType<CustomLabel>().First(x => x.Text == "Scouts").OnClick();
             HostApp.RunUiLoop();
             Click(page, "HIRE SCOUTS");
@@ -531,7 +518,7 @@ namespace BLM21Tests
             LegacySportLeague league = SportLeague.Instance;
             // Scouting opens on the 7th of September.
             league.Sim(league.DayManager.DayList.First(x => x.Date == new DateTime(league.Year, 9, 7)).Id);
-            Staff page = Open<Staff>(app, "Staff");
+            Staff page = AppFixture.Open<Staff>(app, "Staff");
             AppFixture.Descendants(page).OfType<CustomLabel>().First(x => x.Text == "Scouts").OnClick();
             HostApp.RunUiLoop();
             ScoutItem item = AppFixture.Descendants(page).OfType<ScoutItem>().First(x => x.Scout.Employed);
@@ -560,7 +547,7 @@ namespace BLM21Tests
             Assert.Equal(24 - 10, item.Scout.AssignementLenght);
             Assert.All(league.RookieList, x => Assert.Equal(chosen.Contains(x.Id) && tiers[x.Id] <= LegacyScoutLevel.EXCELLENT, x.Tier > tiers[x.Id]));
             // The prospects page shows what is known: the type from the first tier on.
-            Prospect prospects = Open<Prospect>(app, "Prospects");
+            Prospect prospects = AppFixture.Open<Prospect>(app, "Prospects");
             DataListView rows = AppFixture.Descendants(prospects).OfType<DataListView>().Single();
             Assert.All(chosen.Select(x => (Rookie)league.GetRookie(x)), x => Assert.Equal(x.Tier >= 1 ? x.PlayerType.ToString() : "", rows.RowItems.Single(y => rows.GetId(Convert.ToInt32(y.Text[0]) - 1) == x.Id).Text[5]));
         }
@@ -571,7 +558,7 @@ namespace BLM21Tests
             App app = CareerTests.StartCareer();
             LegacySportLeague league = SportLeague.Instance;
             LegacyTeam user = league.UserTeam;
-            Trade page = Open<Trade>(app, "Trade");
+            Trade page = AppFixture.Open<Trade>(app, "Trade");
             AppFixture.Descendants(page).OfType<CustomLabel>().First(x => x.Text == "Block").OnClick();
             HostApp.RunUiLoop();
             List<Badge> edits = AppFixture.Descendants(page).OfType<Badge>().Where(x => x.Text == "EDIT").ToList();
