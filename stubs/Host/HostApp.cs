@@ -185,17 +185,37 @@ namespace BLM21.Host
                 navigation.Pushed += OnPushed;
                 navigation.Popped -= OnPopped;
                 navigation.Popped += OnPopped;
+                navigation.PoppedToRoot -= OnPoppedToRoot;
+                navigation.PoppedToRoot += OnPoppedToRoot;
                 Show(navigation.CurrentPage);
             }
             else if (page is FlyoutPage flyout)
             {
+                flyout.PropertyChanging -= OnFlyoutChanging;
+                flyout.PropertyChanging += OnFlyoutChanging;
                 flyout.PropertyChanged -= OnFlyoutChanged;
                 flyout.PropertyChanged += OnFlyoutChanged;
                 Show(flyout.Detail);
             }
         }
 
-        static void OnPushed(object sender, NavigationEventArgs e) => Show(e.Page);
+        /// <summary>
+        /// The page a push covers disappears, as on the phone, so it appears again on its return.
+        /// </summary>
+        static void OnPushed(object sender, NavigationEventArgs e)
+        {
+            IReadOnlyList<Page> stack = ((NavigationPage)sender).Navigation.NavigationStack;
+            if (stack.Count > 1)
+                ((IPageController)stack[stack.Count - 2]).SendDisappearing();
+            Show(e.Page);
+        }
+
+        static void OnPoppedToRoot(object sender, NavigationEventArgs e)
+        {
+            foreach (Page page in ((PoppedToRootEventArgs)e).PoppedPages)
+                ((IPageController)page).SendDisappearing();
+            Show(e.Page);
+        }
 
         static void OnPopped(object sender, NavigationEventArgs e)
         {
@@ -206,6 +226,13 @@ namespace BLM21.Host
             if (!pending)
                 ((IPageController)e.Page).SendDisappearing();
             Show(((NavigationPage)sender).CurrentPage);
+        }
+
+        // A detail page that a new detail replaces disappears.
+        static void OnFlyoutChanging(object sender, PropertyChangingEventArgs e)
+        {
+            if (e.PropertyName == nameof(FlyoutPage.Detail) && ((FlyoutPage)sender).Detail != null)
+                ((IPageController)((FlyoutPage)sender).Detail).SendDisappearing();
         }
 
         static void OnFlyoutChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)

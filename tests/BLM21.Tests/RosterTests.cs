@@ -128,10 +128,8 @@ namespace BLM21Tests
             string saved = Assert.Single(SportLeague.Instance.ActiveRoster.GetLines(LegacyRoster.CUSTOM_PLAYERS));
             Assert.Contains("Quillfeather", saved);
             Assert.Equal(Motivation.WellMotivated, SportLeague.Instance.CustomPlayer.Single(x => x.LastName == "Quillfeather").Motivation);
-            // At the next start, edited from the free agents of EDIT, he opens as a point guard
-            // and stays one.
-            app = StartPro(false);
-            Press(OpenRosterMenu(app), "PLAYERS");
+            // Edited at once from the free agents of EDIT, he opens as a point guard and stays one.
+            Controller.Pop();
             Press(Assert.IsType<PlayerEditor>(Current(app)), "EDIT");
             EditPlayerList edit = Assert.IsType<EditPlayerList>(Current(app));
             Click(edit, edit.FindByName<CustomButton>("btnTeam").Text);
@@ -148,6 +146,25 @@ namespace BLM21Tests
 
             StartCareer(app, false);
             Assert.DoesNotContain(SportLeague.Instance.PlayerList, x => x.LastName == "Quillfeather");
+        }
+
+        [Fact]
+        public void A_roster_player_never_edited_opens_from_edit_and_his_change_is_kept_as_his_edit()
+        {
+            App app = StartPro();
+            Press(OpenRosterMenu(app), "PLAYERS");
+            Press(Assert.IsType<PlayerEditor>(Current(app)), "EDIT");
+            EditPlayerList edit = Assert.IsType<EditPlayerList>(Current(app));
+            LegacyTeam shown = SportLeague.Instance.TeamList.First(x => x.CityName == edit.FindByName<CustomButton>("btnTeam").Text);
+            Athlete player = shown.Players.First();
+            PressRow(edit, player.ShortName);
+            CreatePlayer form = Assert.IsType<CreatePlayer>(Current(app));
+            Assert.Equal(player.LastName, form.FindByName<TextField>("tfLastname").Text);
+            form.FindByName<TextField>("tfFirstname").Text = "Zack";
+            Click(form, "UPDATE");
+
+            Assert.Equal("Zack", SportLeague.Instance.EditedPlayer.Single(x => x.Id == player.Id).FirstName);
+            Assert.Contains(SportLeague.Instance.ActiveRoster.GetLines(LegacyRoster.CUSTOM_PLAYERS), x => x.Contains(";Zack;" + player.LastName + ";"));
         }
 
         [Fact]

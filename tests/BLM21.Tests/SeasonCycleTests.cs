@@ -252,9 +252,10 @@ namespace BLM21Tests
             }
             Assert.True(challenge.Expired);
 
-            // The day after the final tells the champion, then the challenge's failure.
+            // The day after the final tells the challenge's failure, even with the notifications off.
+            league.GameConfig.Notifications = false;
+            league.GameConfig.ChampionNotifications = false;
             SimNextDay(app);
-            ((IButtonController)WaitFor<ChampionNotification>(x => true).GetDismissButton()).SendClicked();
             Alert failed = WaitFor<Alert>(x => x.TitleText == "Challenge Failed!");
             Page office = HostApp.CurrentPage(app);
             Click(failed, "DISMISS");

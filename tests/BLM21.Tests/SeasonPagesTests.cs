@@ -107,9 +107,15 @@ namespace BLM21Tests
             LegacyTeam team = league.UserTeam;
             LegacyGame game = league.GameList.First(x => x.Home == team || x.Away == team);
             LegacyDay day = league.DayManager.DayList.First(x => x.Date == game.Date);
+            // Drawn until it goes to overtime; the day's simulation keeps a game already played.
+            do
+            {
+                game.Play();
+            }
+            while (!game.OT);
             league.Sim(day.Id + 1);
             string score = game.GetSmallText(team.Id);
-            Assert.Matches("^[WL] [0-9]+-[0-9]+", score);
+            Assert.Matches("^[WL] [0-9]+-[0-9]+ OT$", score);
 
             Calendar calendar = Assert.IsType<Calendar>(Open(app, "Calendar"));
             CalendarHolder week = AppFixture.Descendants(calendar).OfType<ListView>().Single().ItemsSource.Cast<CalendarHolder>().Single(x => x.Day.Contains(day));
@@ -121,8 +127,11 @@ namespace BLM21Tests
             cell.Tapped();
             HostApp.RunUiLoop();
             AppFixture.Click(AppFixture.Descendants(PopupNavigation.Instance.PopupStack.Last()).OfType<CustomButton>().Single(x => x.Text == "PLAY BY PLAY"));
-            WaitFor(() => HostApp.CurrentPage(app) as PlayByPlay);
+            PlayByPlay replay = WaitFor(() => HostApp.CurrentPage(app) as PlayByPlay);
             Assert.True(AppFixture.RunUiLoopUntil(() => PopupNavigation.Instance.PopupStack.Count == 0));
+            // The replay plays the overtime and ends on the score of the calendar.
+            Assert.Equal(new[] { "OT", "ENDED", game.ScoreHome.ToString(), game.ScoreAway.ToString() },
+                new[] { "lblPeriod", "lblTimeLeft", "lblGoalHome", "lblGoalAway" }.Select(x => replay.FindByName<Label>(x).Text));
         }
 
         [Fact]

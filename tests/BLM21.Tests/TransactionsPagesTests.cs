@@ -575,6 +575,9 @@ namespace BLM21Tests
             PressRow(Assert.IsType<GenericView>(HostApp.CurrentPage(app)), kept.ShortName);
             Controller.Pop();
             HostApp.RunUiLoop();
+            // Back on the trade page, the block tab lists both.
+            List<DataListView> lists = AppFixture.Descendants(page).OfType<DataListView>().ToList();
+            Assert.All(new[] { offered, kept }, x => Assert.Contains(lists, y => y.RowItems.Any(z => z.Text.Any(w => w.Trim() == x.ShortName))));
 
             league.TradeAI.SetTradeBlocks();
             Assert.True(user.TradeBlock.IsOnTheBlock(offered));

@@ -1036,14 +1036,14 @@ namespace BLM21.View
                 // other than 1 is saved as a rookie.
                 if(ddStatus.SelectedIndex == 1)
                 {
-                    Player p = new Player(content);
+                    Player p = new Player(content) { Custom = true };
                     ManageFace(p);
                     SportLeague.Instance.ActiveRoster.SavePlayer(content);
                     SportLeague.Instance.CustomPlayer.Add(p);
                 }
                 else
                 {
-                    Rookie p = new Rookie(content);
+                    Rookie p = new Rookie(content) { Custom = true };
                     ManageFace(p);
                     SportLeague.Instance.ActiveRoster.SaveRookie(content);
                     SportLeague.Instance.CustomRookie.Add(p);

@@ -108,8 +108,8 @@ namespace BLM21.View
             ActiveTab = 1;
 
             Time = 0;
-            // 2880 seconds is four 12-minute quarters (4 * 12 * 60). The simulation loop stops
-            // once Time reaches it.
+            // 2880 seconds is four 12-minute quarters (4 * 12 * 60): the end of regulation. The
+            // simulation loop runs on to the last event of an overtime game.
             MaxTime = 2880;
             // A game that is already simmed opens on the fourth quarter, and its per-period totals
             // are filled in full below.
@@ -195,7 +195,7 @@ namespace BLM21.View
             {
                 Simming = true;
                 // For a game that is already simmed, the step is at least MaxTime. The loop then
-                // reaches the end in a single pass with no delay.
+                // reaches the end (after overtime, in a second pass) with no delay.
                 Simulate(Math.Abs(Math.Max(MaxTime, GameEvents.Last().Time)), false);
             }
             PlayByPlayActivePeriod = 1;
@@ -282,15 +282,16 @@ namespace BLM21.View
 
         private async void Simulate(int lower, bool animation)
         {
-            while (!GameExited && Simming && Time < MaxTime)
+            // The game ends at 2880, or at its last event in overtime.
+            int end = Math.Max(MaxTime, GameEvents.Select(x => x.Time).DefaultIfEmpty().Max());
+            while (!GameExited && Simming && Time < end)
             {
-                // The step is capped at MaxTime. Time therefore never passes MaxTime here, and the
-                // loop ends exactly at 2880.
-                int future = Math.Min(Time + lower, MaxTime);
-                int period = GetPeriodFromTime(future);
+                // The step is capped at the end. Time therefore never passes it here.
+                int future = Math.Min(Time + lower, end);
+                // From 2880 on (the final buzzer, then overtime) the period stays the 4th: only
+                // periods 1 to 4 have labels and a tab.
+                int period = Math.Min(GetPeriodFromTime(future), 4);
                 int prevPeriod = Period;
-                // Only periods 1 to 4 are applied. At 2880, GetPeriodFromTime returns 5, which has
-                // no labels or tab.
                 if (period != Period && period <= 4)
                     ChangePeriod(period);
                 SetScroreboard(future);
@@ -361,6 +362,7 @@ namespace BLM21.View
 
         private void OT()
         {
+            lblPeriod.Text = "OT";
             lblGoalBtPeriodOT.IsVisible = true;
             lblHomeGoalByPeriod4.IsVisible = true;
             lblAwayGoalByPeriod4.IsVisible = true;

@@ -19,7 +19,7 @@ namespace LegacyCore.Model
         /// Run once the season's awards are given: the challenge succeeds when its team (the
         /// user's when none is set) won the championship, and expires when the last season it
         /// allows ended without. Either result queues its notification for tomorrow (50 success,
-        /// 51 failure).
+        /// 51 failure), first of the day's: the simulation shows only a day's first.
         /// </summary>
         public void CheckChallenge()
         {
@@ -44,7 +44,7 @@ namespace LegacyCore.Model
             {
                 return;
             }
-            league.DayManager.DayList.FirstOrDefault(x => x.Id == league.Today.Id + 1)?.Notifications.Add(new LegacyNotification(notification, ToString(), NotifType.OK));
+            league.DayManager.DayList.FirstOrDefault(x => x.Id == league.Today.Id + 1)?.Notifications.Insert(0, new LegacyNotification(notification, ToString(), NotifType.OK));
             // A completed challenge opens the next one; the progression is kept at once.
             LegacyChallenge next = league.Challenges.FirstOrDefault(x => x.Id == Id + 1);
             if (Success && next != null)

@@ -142,9 +142,12 @@ namespace LegacyCore.Model
         {
             return PlayerList.Select(x => EditedPlayer.FirstOrDefault(y => y.Id == x.Id) ?? x).Concat(CustomPlayer.Where(x => x.Custom)).ToList();
         }
+        /// <summary>
+        /// The roster's player as the user edited him, else as the roster has him.
+        /// </summary>
         public Athlete GetEditedPlayer(int id)
         {
-            return EditedPlayer.FirstOrDefault(x => x.Id == id);
+            return EditedPlayer.FirstOrDefault(x => x.Id == id) ?? PlayerList.FirstOrDefault(x => x.Id == id);
         }
         public List<Athlete> GetInjuredPlayers(LegacyTeam team)
         {
