@@ -78,6 +78,14 @@ namespace BLM21Tests
         }
 
         /// <summary>
+        /// Clicks the element's visible button of that text, as Click(Button) does.
+        /// </summary>
+        public static void Click(Element page, string text)
+        {
+            Click(Descendants(page).OfType<Button>().First(x => x.Text == text && x.IsVisible));
+        }
+
+        /// <summary>
         /// Lets the UI loop run until the condition holds (what the app awaits goes on there), for
         /// at most ten seconds; whether it holds.
         /// </summary>

@@ -18,12 +18,6 @@ namespace BLM21Tests
     [Collection("App")]
     public class CareerTests
     {
-        private static void Click(Element page, string text)
-        {
-            ((IButtonController)AppFixture.Descendants(page).OfType<Button>().First(x => x.Text == text && x.IsVisible)).SendClicked();
-            HostApp.RunUiLoop();
-        }
-
         /// <summary>
         /// Runs the press command (what the Android press effect runs on touch) of the first view
         /// whose label shows the text.
@@ -49,8 +43,8 @@ namespace BLM21Tests
             LegacyTeam chosen = SportLeague.Instance.TeamList.Where(x => x.Id != 55).OrderBy(x => x.CityName).Skip(7).First();
 
             AppFixture.Tap(HostApp.CurrentPage(app), chosen.CityName.ToUpper());
-            Click(Assert.IsType<Alert>(PopupNavigation.Instance.PopupStack.Last()), "START CAREER");
-            Click(Assert.IsType<Settings>(HostApp.CurrentPage(app)), "START CAREER");
+            AppFixture.Click(Assert.IsType<Alert>(PopupNavigation.Instance.PopupStack.Last()), "START CAREER");
+            AppFixture.Click(Assert.IsType<Settings>(HostApp.CurrentPage(app)), "START CAREER");
             Assert.Equal(chosen.Id, SportLeague.Instance.UserTeam.Id);
             return app;
         }

@@ -54,13 +54,7 @@ namespace BLM21Tests
             PressedEffect.GetCommand(view).Execute(PressedEffect.GetCommandParameter(view));
         }
 
-        private static void Click(Element page, string text)
-        {
-            ((IButtonController)AppFixture.Descendants(page).OfType<Button>().First(x => x.Text == text && x.IsVisible)).SendClicked();
-            HostApp.RunUiLoop();
-        }
-
-        private static void ClickPopup(string text) => Click(PopupNavigation.Instance.PopupStack.Last(), text);
+        private static void ClickPopup(string text) => AppFixture.Click(PopupNavigation.Instance.PopupStack.Last(), text);
 
         private static void PressRow(Page page, string text)
         {
@@ -94,7 +88,7 @@ namespace BLM21Tests
             AppFixture.Descendants(Current(app)).OfType<SettingItem>().Where(x => AppFixture.Descendants(x).OfType<Label>().Any(y => y.Text == "Created Players"))
                 .SelectMany(x => AppFixture.Descendants(x).OfType<Switch>()).Single().IsToggled = createdPlayers;
             Controller.Pop();
-            Click(settings, "START CAREER");
+            AppFixture.Click(settings, "START CAREER");
             Assert.NotNull(SportLeague.Instance.UserTeam);
         }
 
@@ -104,7 +98,7 @@ namespace BLM21Tests
             App app = StartPro();
             Press(OpenRosterMenu(app), "PLAYERS");
             Press(Assert.IsType<PlayerEditor>(Current(app)), "CREATE");
-            Click(Assert.IsType<CreatePlayerList>(Current(app)), "CREATE A PLAYER");
+            AppFixture.Click(Assert.IsType<CreatePlayerList>(Current(app)), "CREATE A PLAYER");
             CreatePlayer form = Assert.IsType<CreatePlayer>(Current(app));
             form.FindByName<TextField>("tfFirstname").Text = "Zed";
             form.FindByName<TextField>("tfLastname").Text = "Quillfeather";
@@ -122,7 +116,7 @@ namespace BLM21Tests
             DropDown motivation = form.FindByName<DropDown>("ddMotivation");
             Assert.Equal(new[] { "Select", "NotWellMotivated", "LowMotivation", "MediocreMotivation", "WellMotivated", "HighMotivation", "LeftTheTeam" }, motivation.ItemsSource);
             motivation.SelectedIndex = 4;
-            Click(form, "CREATE");
+            AppFixture.Click(form, "CREATE");
 
             Assert.IsType<CreatePlayerList>(Current(app));
             string saved = Assert.Single(SportLeague.Instance.ActiveRoster.GetLines(LegacyRoster.CUSTOM_PLAYERS));
@@ -132,14 +126,14 @@ namespace BLM21Tests
             Controller.Pop();
             Press(Assert.IsType<PlayerEditor>(Current(app)), "EDIT");
             EditPlayerList edit = Assert.IsType<EditPlayerList>(Current(app));
-            Click(edit, edit.FindByName<CustomButton>("btnTeam").Text);
+            AppFixture.Click(edit, edit.FindByName<CustomButton>("btnTeam").Text);
             AppFixture.Choose(edit.FindByName<Picker>("picker"), "Free Agent");
             PressRow(edit, "Z. Quillfeather");
             form = Assert.IsType<CreatePlayer>(Current(app));
             Assert.Equal("Point Guard", form.FindByName<DropDown>("ddPosition").SelectedItem);
             Assert.Equal("WellMotivated", form.FindByName<DropDown>("ddMotivation").SelectedItem);
             form.FindByName<TextField>("tfFirstname").Text = "Zack";
-            Click(form, "UPDATE");
+            AppFixture.Click(form, "UPDATE");
             Assert.Equal(Position.PG, ((Player)Assert.Single(SportLeague.Instance.CustomPlayer)).Position);
             StartCareer(app, true);
             Assert.Contains(SportLeague.Instance.PlayerList, x => x.ShortName == "Z. Quillfeather" && x.Custom && x.GetPosition() == (int)Position.PG);
@@ -161,7 +155,7 @@ namespace BLM21Tests
             CreatePlayer form = Assert.IsType<CreatePlayer>(Current(app));
             Assert.Equal(player.LastName, form.FindByName<TextField>("tfLastname").Text);
             form.FindByName<TextField>("tfFirstname").Text = "Zack";
-            Click(form, "UPDATE");
+            AppFixture.Click(form, "UPDATE");
 
             Assert.Equal("Zack", SportLeague.Instance.EditedPlayer.Single(x => x.Id == player.Id).FirstName);
             Assert.Contains(SportLeague.Instance.ActiveRoster.GetLines(LegacyRoster.CUSTOM_PLAYERS), x => x.Contains(";Zack;" + player.LastName + ";"));
@@ -185,7 +179,7 @@ namespace BLM21Tests
             {
                 dd.SelectedIndex = 1;
             }
-            Click(form, "CREATE");
+            AppFixture.Click(form, "CREATE");
             Assert.Equal(team.Id, Assert.Single(SportLeague.Instance.CustomsCoaches).TeamId);
 
             // Opened again, the coach shows his team, and UPDATE saves the change.
@@ -194,7 +188,7 @@ namespace BLM21Tests
             ClickPopup("Ada Brightwater");
             form = Assert.IsType<CoachEditor>(Current(app));
             form.FindByName<TextField>("tfLastname").Text = "Stillwater";
-            Click(form, "UPDATE");
+            AppFixture.Click(form, "UPDATE");
 
             LegacyCoach coach = Assert.Single(SportLeague.Instance.CustomsCoaches);
             Assert.Equal(("Stillwater", team.Id), (coach.LastName, coach.TeamId));
@@ -240,7 +234,7 @@ namespace BLM21Tests
             PressRow(Assert.IsType<CreateTeam>(Current(app)), team.ShortCity);
             TeamEditor editor = Assert.IsType<TeamEditor>(Current(app));
             editor.FindByName<TextField>("tfName").Text = "Lanterns";
-            Click(editor, "UPDATE");
+            AppFixture.Click(editor, "UPDATE");
 
             Assert.IsType<CreateTeam>(Current(app));
             StartCareer(app, false);
@@ -287,7 +281,7 @@ namespace BLM21Tests
             RosterMerge merge = Assert.IsType<RosterMerge>(PopupNavigation.Instance.PopupStack.Last());
             merge.FindByName<DropDown>("ddRosterFrom").SelectedItem = "Source";
             merge.FindByName<DropDown>("ddMergeSelector").SelectedItem = "Teams";
-            Click(merge, "MERGE");
+            AppFixture.Click(merge, "MERGE");
 
             Assert.Equal(source.GetLines(LegacyRoster.TEAMS), target.GetLines(LegacyRoster.TEAMS));
             Assert.Equal("Comets", SportLeague.Instance.GetTeam(team.Id).Name);
@@ -306,7 +300,7 @@ namespace BLM21Tests
             Environment.SetEnvironmentVariable("BLM21_PICK_FILE", file);
             try
             {
-                Click(Current(app), "IMPORT");
+                AppFixture.Click(Current(app), "IMPORT");
             }
             finally
             {
@@ -382,7 +376,7 @@ namespace BLM21Tests
             page.FindByName<TextField>("tfPassword").Text = password;
             if (username != null)
             {
-                Click(page, "NO ACCOUNT? REGISTER");
+                AppFixture.Click(page, "NO ACCOUNT? REGISTER");
                 page.FindByName<TextField>("tfUsername").Text = username;
             }
             ((IButtonController)page.FindByName<CustomButton>("btnLogin")).SendClicked();
@@ -437,7 +431,7 @@ namespace BLM21Tests
         {
             App app = StartPro();
             Press(OpenRosterMenu(app), "TEAMS");
-            Click(Assert.IsType<CreateTeam>(Current(app)), "CREATE");
+            AppFixture.Click(Assert.IsType<CreateTeam>(Current(app)), "CREATE");
             TeamEditor editor = Assert.IsType<TeamEditor>(Current(app));
             editor.FindByName<TextField>("tfCity").Text = "Lakeside";
             editor.FindByName<TextField>("tfAbreviation").Text = "LKS";
@@ -455,7 +449,7 @@ namespace BLM21Tests
             {
                 Environment.SetEnvironmentVariable("BLM21_PICK_FILE", null);
             }
-            Click(editor, "CREATE");
+            AppFixture.Click(editor, "CREATE");
             Assert.Equal("Lakeside", Assert.Single(SportLeague.Instance.CustomTeamList).City);
 
             PressRow(Assert.IsType<CreateTeam>(Current(app)), "LKS");

@@ -25,24 +25,13 @@ namespace BLM21Tests
             return league.DayManager.DayList.First(x => x.Date.Month == month && x.Date.Day == day);
         }
 
-        private static void Click(Element page, string text)
-        {
-            ((IButtonController)AppFixture.Descendants(page).OfType<Button>().First(x => x.Text == text && x.IsVisible)).SendClicked();
-            HostApp.RunUiLoop();
-        }
-
         /// <summary>
         /// Lets the UI loop run until the condition holds: the sim and the pages the drawer opens
         /// come in the background.
         /// </summary>
         private static void WaitUntil(Func<bool> done)
         {
-            for (int i = 0; i < 500 && !done(); i++)
-            {
-                Thread.Sleep(20);
-                HostApp.RunUiLoop();
-            }
-            Assert.True(done());
+            Assert.True(AppFixture.RunUiLoopUntil(done));
         }
 
         /// <summary>
@@ -78,7 +67,7 @@ namespace BLM21Tests
             CalendarItem cell = AppFixture.Descendants(office).OfType<CalendarItem>().First(x => x.Day.Id == next.Id);
             cell.GestureRecognizers.OfType<TapGestureRecognizer>().First().SendTapped(cell);
             HostApp.RunUiLoop();
-            Click(PopupNavigation.Instance.PopupStack.Last(), "SIM TO " + next.Date.ToString("d MMMM yyyy").ToUpper());
+            AppFixture.Click(PopupNavigation.Instance.PopupStack.Last(), "SIM TO " + next.Date.ToString("d MMMM yyyy").ToUpper());
         }
 
         [Fact]
@@ -239,7 +228,7 @@ namespace BLM21Tests
             AppFixture.Tap(HostApp.CurrentPage(app), "Challenges");
             LegacyChallenge challenge = SportLeague.Instance.Challenges[0];
             AppFixture.Tap(Assert.IsType<ChallengeMenu>(HostApp.CurrentPage(app)), challenge.GetTitle());
-            Click(Assert.IsType<Settings>(HostApp.CurrentPage(app)), "START CAREER");
+            AppFixture.Click(Assert.IsType<Settings>(HostApp.CurrentPage(app)), "START CAREER");
             AppFixture.CloseAllPopups();
             Assert.False(app.Pro);
             LegacySportLeague league = SportLeague.Instance;
@@ -258,7 +247,7 @@ namespace BLM21Tests
             SimNextDay(app);
             Alert failed = WaitFor<Alert>(x => x.TitleText == "Challenge Failed!");
             Page office = HostApp.CurrentPage(app);
-            Click(failed, "DISMISS");
+            AppFixture.Click(failed, "DISMISS");
             Assert.True(league.GameOver);
             // The office is opened anew.
             WaitUntil(() => HostApp.CurrentPage(app) is Office && HostApp.CurrentPage(app) != office);

@@ -47,20 +47,11 @@ namespace BLM21Tests
         }
 
         /// <summary>
-        /// Clicks the visible button, then lets the UI loop run (the pages it showed appear).
-        /// </summary>
-        private static void Click(Element page, string text)
-        {
-            ((IButtonController)AppFixture.Descendants(page).OfType<Button>().First(x => x.Text == text && x.IsVisible)).SendClicked();
-            HostApp.RunUiLoop();
-        }
-
-        /// <summary>
         /// Clicks the top popup's button.
         /// </summary>
         private static void Choose(string text)
         {
-            Click(PopupNavigation.Instance.PopupStack.Last(), text);
+            AppFixture.Click(PopupNavigation.Instance.PopupStack.Last(), text);
         }
 
         /// <summary>
@@ -76,7 +67,7 @@ namespace BLM21Tests
             LegacyDay next = league.DayManager.DayList[league.Today.Id + 1];
             AppFixture.Descendants(office).OfType<CalendarItem>().First(x => x.Day.Id == next.Id).Tapped();
             HostApp.RunUiLoop();
-            Click(PopupNavigation.Instance.PopupStack.Last(), "SIM TO " + next.Date.ToString("d MMMM yyyy").ToUpper());
+            AppFixture.Click(PopupNavigation.Instance.PopupStack.Last(), "SIM TO " + next.Date.ToString("d MMMM yyyy").ToUpper());
             for (int i = 0; i < 200 && !(PopupNavigation.Instance.PopupStack.Last() is T popup && shown(popup)); i++)
             {
                 Thread.Sleep(20);
@@ -102,7 +93,7 @@ namespace BLM21Tests
             Press(cards.Skip(5).First(x => x.Player == null));
             PressRow(Assert.IsType<TradeList>(HostApp.CurrentPage(app)), theirs.ShortName);
             Assert.Same(page, HostApp.CurrentPage(app));
-            Click(page, "TRADE");
+            AppFixture.Click(page, "TRADE");
         }
 
         [Fact]
@@ -120,7 +111,7 @@ namespace BLM21Tests
             Assert.Equal(Response.POSSIBLE, league.Verification.CheckTrade(new LegacyTradeOffer(user, other, new List<Athlete> { pair.Mine }, new List<Athlete> { pair.Theirs }, new List<LegacyPick>(), new List<LegacyPick>())).Item1);
 
             ProposeTrade(app, page, pair.Mine, pair.Theirs);
-            Click(Assert.IsType<Alert>(PopupNavigation.Instance.PopupStack.Last()), "TRADE");
+            AppFixture.Click(Assert.IsType<Alert>(PopupNavigation.Instance.PopupStack.Last()), "TRADE");
 
             Assert.Equal(other.Id, pair.Mine.TeamId);
             Assert.Contains(pair.Mine, other.Players);
@@ -164,7 +155,7 @@ namespace BLM21Tests
                     HostApp.RunUiLoop();
                     Badge badge = AppFixture.Descendants(PopupNavigation.Instance.PopupStack.Last()).OfType<Badge>().First(x => x.Text == "PICKS");
                     badge.GestureRecognizers.OfType<TapGestureRecognizer>().First().SendTapped(badge);
-                    Click(PopupNavigation.Instance.PopupStack.Last(), "APPLY");
+                    AppFixture.Click(PopupNavigation.Instance.PopupStack.Last(), "APPLY");
                 }
                 DataListView rows = AppFixture.Descendants(list).OfType<DataListView>().First();
                 rows.Press(new RowItemClick(rows.GetRow(pick.Id).ToString()));
@@ -175,8 +166,8 @@ namespace BLM21Tests
             choose(cards.Skip(5).First(x => x.Player == null), theirs);
             Assert.Equal(new[] { mine, theirs }, cards.Select(x => x.Pick).Where(x => x != null));
             Assert.DoesNotContain(cards, x => x.Player != null);
-            Click(page, "TRADE");
-            Click(Assert.IsType<Alert>(PopupNavigation.Instance.PopupStack.Last()), "TRADE");
+            AppFixture.Click(page, "TRADE");
+            AppFixture.Click(Assert.IsType<Alert>(PopupNavigation.Instance.PopupStack.Last()), "TRADE");
 
             Assert.Contains("Trade successful", LastPopupText());
             Assert.Equal((other.Id, user.Id), (mine.Owner, theirs.Owner));
@@ -219,7 +210,7 @@ namespace BLM21Tests
             PressRow(page, agent.ShortName);
             ContractCard card = Assert.IsType<ContractCard>(HostApp.CurrentPage(app));
             // The card offers what the player asks.
-            Click(card, "SEND OFFER");
+            AppFixture.Click(card, "SEND OFFER");
             Assert.Contains("Offer sent", LastPopupText());
             Assert.Equal(league.UserTeam.Id, Assert.Single(agent.Offers).TeamId);
 
@@ -257,7 +248,7 @@ namespace BLM21Tests
             LegacyCoach coach = league.CoachList.Where(x => !x.Employed && league.CoachList.Count(y => y.ShortName == x.ShortName) == 1 && x.GetAskingSalary() <= user.GetCoachSalaryCap() - user.GetCoachSalaryCapHit()).OrderByDescending(x => x.Overall).First();
             PressRow(list, coach.ShortName);
             CoachCard card = Assert.IsType<CoachCard>(HostApp.CurrentPage(app));
-            Click(card, "SEND OFFER");
+            AppFixture.Click(card, "SEND OFFER");
 
             Assert.Contains("Offer accepted", LastPopupText());
             Assert.Contains(coach, user.Coaches);
@@ -295,7 +286,7 @@ namespace BLM21Tests
             // FIND TRADE on the Block tab lists the user's players; the best one is offered around.
             AppFixture.Descendants(page).OfType<CustomLabel>().First(x => x.Text == "Block").OnClick();
             Athlete mine = user.Players.OrderByDescending(x => x.Value).First();
-            Click(page, "FIND TRADE");
+            AppFixture.Click(page, "FIND TRADE");
             PressRow(Assert.IsType<TradeList>(HostApp.CurrentPage(app)), mine.ShortName);
             Choose("FIND TRADE");
             TradeNotification offers = Assert.IsType<TradeNotification>(PopupNavigation.Instance.PopupStack.Last());
@@ -325,15 +316,15 @@ namespace BLM21Tests
             LegacySportLeague league = SportLeague.Instance;
             LegacyTeam user = league.UserTeam;
             BLM21.View.Contract page = AppFixture.Open<BLM21.View.Contract>(app, "Contracts");
-            Click(page, "MORE");
+            AppFixture.Click(page, "MORE");
             ContractList list = Assert.IsType<ContractList>(HostApp.CurrentPage(app));
 
             // A signed player's row offers an extension when he is eligible.
             Athlete extended = user.Players.First(x => !x.AutoGenerated && x.MidYearExtensionEligible() && x.Offers.Count == 0);
             Assert.Equal(Response.RequestDenied, league.Verification.CheckContractOffer(extended, user));
             PressRow(list, extended.ShortName);
-            Click(PopupNavigation.Instance.PopupStack.Last(), "EXTENSION");
-            Click(Assert.IsType<ContractCard>(HostApp.CurrentPage(app)), "SEND OFFER");
+            AppFixture.Click(PopupNavigation.Instance.PopupStack.Last(), "EXTENSION");
+            AppFixture.Click(Assert.IsType<ContractCard>(HostApp.CurrentPage(app)), "SEND OFFER");
             Assert.Equal(user.Id, Assert.Single(extended.Offers).TeamId);
             Controller.Pop();
             HostApp.RunUiLoop();
@@ -343,9 +334,9 @@ namespace BLM21Tests
             int length = bought.Contract.GetBuyoutLength();
             int salary = bought.Contract.GetBuyoutSalary(bought.Age);
             PressRow(list, bought.ShortName);
-            Click(PopupNavigation.Instance.PopupStack.Last(), "BUYOUT");
+            AppFixture.Click(PopupNavigation.Instance.PopupStack.Last(), "BUYOUT");
             Assert.Contains(length + "x", LastPopupText());
-            Click(PopupNavigation.Instance.PopupStack.Last(), "BUYOUT");
+            AppFixture.Click(PopupNavigation.Instance.PopupStack.Last(), "BUYOUT");
             LegacyContract dead = user.DeadCapSpace.Last();
             Assert.Equal(new object[] { bought.FullName, length, salary }, new object[] { dead.PlayerName, dead.Length, dead.Salary });
             Assert.DoesNotContain(bought, user.Players);
@@ -381,9 +372,9 @@ namespace BLM21Tests
             Assert.Equal(ContractStatus.RFA, rfa.ContractStatus);
 
             BLM21.View.Contract page = AppFixture.Open<BLM21.View.Contract>(app, "Contracts");
-            Click(page, "MORE");
+            AppFixture.Click(page, "MORE");
             PressRow(Assert.IsType<ContractList>(HostApp.CurrentPage(app)), rfa.ShortName);
-            Click(PopupNavigation.Instance.PopupStack.Last(), "QUALIFY");
+            AppFixture.Click(PopupNavigation.Instance.PopupStack.Last(), "QUALIFY");
             Assert.Equal(ContractStatus.QualifiedRFA, rfa.ContractStatus);
             league.Sim(day(7, 2).Id);
             Assert.Contains(rfa, user.Players);
@@ -456,11 +447,11 @@ namespace BLM21Tests
             Staff page = AppFixture.Open<Staff>(app, "Staff");
             AppFixture.Descendants(page).OfType<CustomLabel>().First(x => x.Text == "Scouts").OnClick();
             HostApp.RunUiLoop();
-            Click(page, "HIRE SCOUTS");
+            AppFixture.Click(page, "HIRE SCOUTS");
             ScoutList list = Assert.IsType<ScoutList>(HostApp.CurrentPage(app));
             LegacyScout scout = league.GetScoutFreeAgents().Where(x => league.GetScoutFreeAgents().Count(y => y.ShortName == x.ShortName) == 1 && league.Verification.CheckScout(x, user) == Response.POSSIBLE).OrderByDescending(x => x.GetAskingSalary()).First();
             PressRow(list, scout.ShortName);
-            Click(Assert.IsType<ScoutCard>(HostApp.CurrentPage(app)), "SEND OFFER");
+            AppFixture.Click(Assert.IsType<ScoutCard>(HostApp.CurrentPage(app)), "SEND OFFER");
 
             Assert.Contains("Offer accepted", LastPopupText());
             Assert.Contains(scout, user.ScoutList);
@@ -485,7 +476,7 @@ namespace BLM21Tests
             Assert.Equal(Response.POSSIBLE, league.Verification.CheckTrade(offer).Item1);
 
             AppFixture.Click(notification.GetAccept());
-            Click(PopupNavigation.Instance.PopupStack.Last(), "TRADE");
+            AppFixture.Click(PopupNavigation.Instance.PopupStack.Last(), "TRADE");
 
             Assert.All(offer.PlayerOne, x => Assert.Equal(offer.Two.Id, x.TeamId));
             Assert.All(offer.PlayerTwo, x => Assert.Equal(user.Id, x.TeamId));
@@ -534,7 +525,7 @@ namespace BLM21Tests
                 list.Press(new RowItemClick(row.Text[0]));
                 chosen.Add(list.GetId(Convert.ToInt32(row.Text[0]) - 1));
             }
-            Click(assignment, "SET ASSIGNMENT");
+            AppFixture.Click(assignment, "SET ASSIGNMENT");
 
             Assert.Contains("Prospects updated", LastPopupText());
             Assert.Equal(chosen, item.Scout.Prospect);
