@@ -151,13 +151,16 @@ namespace BLM21Tests
             EditPlayerList edit = Assert.IsType<EditPlayerList>(Current(app));
             LegacyTeam shown = SportLeague.Instance.TeamList.First(x => x.CityName == edit.FindByName<CustomButton>("btnTeam").Text);
             Athlete player = shown.Players.First();
+            (float health, Motivation grade) = (player.Health, player.Motivation.GetGrade());
             PressRow(edit, player.ShortName);
             CreatePlayer form = Assert.IsType<CreatePlayer>(Current(app));
             Assert.Equal(player.LastName, form.FindByName<TextField>("tfLastname").Text);
             form.FindByName<TextField>("tfFirstname").Text = "Zack";
             AppFixture.Click(form, "UPDATE");
 
-            Assert.Equal("Zack", SportLeague.Instance.EditedPlayer.Single(x => x.Id == player.Id).FirstName);
+            // Injury resistance and motivation, untouched, keep their values.
+            Athlete edited = SportLeague.Instance.EditedPlayer.Single(x => x.Id == player.Id);
+            Assert.Equal(("Zack", health, grade), (edited.FirstName, edited.Health, edited.Motivation.GetGrade()));
             Assert.Contains(SportLeague.Instance.ActiveRoster.GetLines(LegacyRoster.CUSTOM_PLAYERS), x => x.Contains(";Zack;" + player.LastName + ";"));
         }
 

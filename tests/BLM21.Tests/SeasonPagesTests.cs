@@ -135,6 +135,40 @@ namespace BLM21Tests
         }
 
         [Fact]
+        public void A_live_overtime_game_stopped_in_overtime_and_started_again_ends_on_its_score_which_its_stats_add_up_to()
+        {
+            App app = StartCareer();
+            LegacySportLeague league = SportLeague.Instance;
+            LegacyGame game = league.GameList.First(x => x.Home == league.UserTeam || x.Away == league.UserTeam);
+            LegacyDay day = league.DayManager.DayList.First(x => x.Date == game.Date);
+            league.Sim(day.Id);
+            // A seed with which the game goes to overtime; the page plays it again from that seed.
+            int seed = Enumerable.Range(0, 1000).First(x => { league.Generator = new Random(x); game.Play(); return game.OT; });
+            Office office = Assert.IsType<Office>(Open(app, "Office"));
+            AppFixture.Descendants(office).OfType<CalendarItem>().Single(x => x.Day == day).Tapped();
+            HostApp.RunUiLoop();
+            league.Generator = new Random(seed);
+            AppFixture.Click(AppFixture.Descendants(PopupNavigation.Instance.PopupStack.Last()).OfType<CustomButton>().Single(x => x.Text == "PLAY BY PLAY"));
+            PlayByPlay live = WaitFor(() => HostApp.CurrentPage(app) as PlayByPlay);
+            Assert.True(game.OT);
+            CustomButton start = live.FindByName<CustomButton>("btnStart");
+            AppFixture.Click(live.FindByName<CustomButton>("btnSpeed"));
+            AppFixture.Click(start);
+            WaitFor(() => live.FindByName<Label>("lblPeriod").Text == "OT" ? start : null);
+            // STOP in overtime: the step under way ends and the game waits for START.
+            AppFixture.Click(start);
+            Thread.Sleep(1000);
+            HostApp.RunUiLoop();
+            Assert.Equal(("START", false), (start.Text, game.Simmed));
+
+            AppFixture.Click(start);
+            WaitFor(() => live.FindByName<Label>("lblTimeLeft").Text == "ENDED" ? start : null);
+            Assert.Equal(new[] { game.ScoreHome, game.ScoreAway }, new[] { "lblGoalHome", "lblGoalAway" }.Select(x => Convert.ToInt32(live.FindByName<Label>(x).Text)));
+            Assert.Equal(new[] { game.ScoreHome, game.ScoreAway }, new[] { "gridStatsHome", "gridStatsAway" }.Select(x => live.FindByName<Grid>(x).Children
+                .Where(y => Grid.GetColumn(y) == 1 && Grid.GetRow(y) > 0).Sum(y => Convert.ToInt32(((Label)y).Text))));
+        }
+
+        [Fact]
         public void The_second_season_shows_the_progression_of_the_user_team_on_september_2()
         {
             App app = StartCareer();

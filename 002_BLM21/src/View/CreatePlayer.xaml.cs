@@ -60,7 +60,9 @@ namespace BLM21.View
             tfLastname.Text = player.LastName;
             ddBirthdate.SetSelectedItem(player.Birthday);
             ddCountry.SelectedItem = player.Nationality.GetFullName();
-            ddInjuryResistance.SelectedItem = player.GetHealth().ToString();
+            // The health grades ExceedsExpectations to DoesNotMeetExpectations (1 to 3) are the
+            // indexes of High, Medium and Low.
+            ddInjuryResistance.SelectedIndex = (int)player.GetHealth();
             ddHandeness.SelectedItem = Controller.GetString(player.Handed);
             // Imperial heights are stored as feet and inches concatenated into one integer, e.g. 6
             // feet 2 inches is 62, shown as 6'2''. The first digit is taken as feet, so this
@@ -84,7 +86,9 @@ namespace BLM21.View
             ddPotential.SetItemSource(GetPotentialStringList());
             ddPotential.SelectedItem = player.GetPotentialString();
             ddMotivation.SetItemSource(GetMotivationStringList());
-            ddMotivation.SelectedItem = player.Motivation.ToString();
+            // A model's word (Excellent to VeryLow) opens as the player motivation of its grade.
+            var grade = player.Motivation.GetGrade();
+            ddMotivation.SelectedItem = (grade <= Motivation.Unacceptable ? Motivation.HighMotivation - (int)grade : player.Motivation).ToString();
             ddPlayerType.SetItemSource(GetPlayerTypeStringList());
             ddPlayerType.SelectedItem = player.GetPlayerTypeString();
             ddOffense.SelectedItem = player.GetRating(0).ToString();

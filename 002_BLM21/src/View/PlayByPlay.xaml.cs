@@ -109,7 +109,7 @@ namespace BLM21.View
 
             Time = 0;
             // 2880 seconds is four 12-minute quarters (4 * 12 * 60): the end of regulation. The
-            // simulation loop runs on to the last event of an overtime game.
+            // simulation loop runs on to the end of an overtime game's last overtime.
             MaxTime = 2880;
             // A game that is already simmed opens on the fourth quarter, and its per-period totals
             // are filled in full below.
@@ -282,8 +282,10 @@ namespace BLM21.View
 
         private async void Simulate(int lower, bool animation)
         {
-            // The game ends at 2880, or at its last event in overtime.
-            int end = Math.Max(MaxTime, GameEvents.Select(x => x.Time).DefaultIfEmpty().Max());
+            // The game ends at 2880, or at the end of its last 5-minute overtime (each period's
+            // last play comes before its buzzer).
+            int last = GameEvents.Select(x => x.Time).DefaultIfEmpty().Max();
+            int end = last < MaxTime ? MaxTime : MaxTime + (last - MaxTime) / 300 * 300 + 300;
             while (!GameExited && Simming && Time < end)
             {
                 // The step is capped at the end. Time therefore never passes it here.
@@ -335,23 +337,11 @@ namespace BLM21.View
 
             if(!GameExited && !GameOver)
             {
-                // Reaching MaxTime ends the game. Stopping earlier only resets the start button so
-                // play can resume.
-                if(Time == MaxTime)
+                // Reaching the game's end ends the game. Stopping earlier only resets the start
+                // button so play can resume.
+                if(Time == end)
                 {
                     GameEndedAsync();
-                }
-                else if (Time > MaxTime)
-                {
-                    // Scores are compared through the label texts that SetScroreboard last wrote.
-                    if (lblGoalHome.Text != lblGoalAway.Text)
-                    {
-                        GameEndedAsync();
-                    }
-                    else
-                    {
-                        btnStart.Text = "START";
-                    }
                 }
                 else
                 {

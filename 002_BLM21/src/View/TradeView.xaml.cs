@@ -455,12 +455,13 @@ namespace BLM21.View
 
         /// <summary>
         /// Page 0 is the trade builder and page 1 the trade block. Page 2 pushes the history page
-        /// on top and does not change which section is visible. Any other number only sets
-        /// ActivePage.
+        /// on top and changes neither the visible section nor ActivePage. Any other number only
+        /// sets ActivePage.
         /// </summary>
         void ShowPage(int page)
         {
-            ActivePage = page;
+            if (page != 2)
+                ActivePage = page;
             if (page == 0)
             {
                 sv.IsVisible = true;
