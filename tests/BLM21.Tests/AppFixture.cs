@@ -78,6 +78,18 @@ namespace BLM21Tests
         }
 
         /// <summary>
+        /// Starts the first challenge's career from the main menu, as the user does; that challenge.
+        /// </summary>
+        public static LegacyCore.Model.LegacyChallenge StartFirstChallenge(App app)
+        {
+            Tap(HostApp.CurrentPage(app), "Challenges");
+            LegacyCore.Model.LegacyChallenge challenge = LegacyCore.Model.SportLeague.Instance.Challenges[0];
+            Tap(Assert.IsType<ChallengeMenu>(HostApp.CurrentPage(app)), challenge.GetTitle());
+            Click(Assert.IsType<Settings>(HostApp.CurrentPage(app)), "START CAREER");
+            return challenge;
+        }
+
+        /// <summary>
         /// Clicks the element's visible button of that text, as Click(Button) does.
         /// </summary>
         public static void Click(Element page, string text)

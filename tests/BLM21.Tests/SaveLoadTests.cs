@@ -166,11 +166,7 @@ namespace BLM21Tests
         {
             AppFixture.NewDataFolder();
             App app = AppFixture.Start();
-            AppFixture.Tap(HostApp.CurrentPage(app), "Challenges");
-            LegacyChallenge challenge = SportLeague.Instance.Challenges[0];
-            AppFixture.Tap(Assert.IsType<ChallengeMenu>(HostApp.CurrentPage(app)), challenge.GetTitle());
-            ((IButtonController)AppFixture.Descendants(Assert.IsType<Settings>(HostApp.CurrentPage(app))).OfType<Button>().First(x => x.Text == "START CAREER")).SendClicked();
-            HostApp.RunUiLoop();
+            LegacyChallenge challenge = AppFixture.StartFirstChallenge(app);
             Assert.Same(challenge, SportLeague.Instance.Challenge);
             SimDays(20);
             string saved = State();

@@ -225,10 +225,7 @@ namespace BLM21Tests
         {
             AppFixture.NewDataFolder();
             App app = AppFixture.Start();
-            AppFixture.Tap(HostApp.CurrentPage(app), "Challenges");
-            LegacyChallenge challenge = SportLeague.Instance.Challenges[0];
-            AppFixture.Tap(Assert.IsType<ChallengeMenu>(HostApp.CurrentPage(app)), challenge.GetTitle());
-            AppFixture.Click(Assert.IsType<Settings>(HostApp.CurrentPage(app)), "START CAREER");
+            LegacyChallenge challenge = AppFixture.StartFirstChallenge(app);
             AppFixture.CloseAllPopups();
             Assert.False(app.Pro);
             LegacySportLeague league = SportLeague.Instance;
