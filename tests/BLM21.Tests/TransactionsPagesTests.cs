@@ -76,6 +76,20 @@ namespace BLM21Tests
             return Assert.IsType<T>(PopupNavigation.Instance.PopupStack.Last());
         }
 
+        /// <summary>
+        /// Simulates to the 7th of September, when scouting opens, and shows the Staff page's
+        /// Scouts tab.
+        /// </summary>
+        private static Staff OpenScoutsWhenScoutingOpens(App app)
+        {
+            LegacySportLeague league = SportLeague.Instance;
+            league.Sim(league.DayManager.DayList.First(x => x.Date == new DateTime(league.Year, 9, 7)).Id);
+            Staff page = AppFixture.Open<Staff>(app, "Staff");
+            AppFixture.Descendants(page).OfType<CustomLabel>().First(x => x.Text == "Scouts").OnClick();
+            HostApp.RunUiLoop();
+            return page;
+        }
+
         private static string LastPopupText()
         {
             return string.Join(" ", AppFixture.Descendants(PopupNavigation.Instance.PopupStack.Last()).OfType<Label>().Select(x => x.Text).Where(x => !string.IsNullOrEmpty(x)));
@@ -507,11 +521,7 @@ namespace BLM21Tests
         {
             App app = CareerTests.StartCareer();
             LegacySportLeague league = SportLeague.Instance;
-            // Scouting opens on the 7th of September.
-            league.Sim(league.DayManager.DayList.First(x => x.Date == new DateTime(league.Year, 9, 7)).Id);
-            Staff page = AppFixture.Open<Staff>(app, "Staff");
-            AppFixture.Descendants(page).OfType<CustomLabel>().First(x => x.Text == "Scouts").OnClick();
-            HostApp.RunUiLoop();
+            Staff page = OpenScoutsWhenScoutingOpens(app);
             ScoutItem item = AppFixture.Descendants(page).OfType<ScoutItem>().First(x => x.Scout.Employed);
             item.OnClick();
             Choose("ASSIGN PROSPECTS");
@@ -541,6 +551,27 @@ namespace BLM21Tests
             Prospect prospects = AppFixture.Open<Prospect>(app, "Prospects");
             DataListView rows = AppFixture.Descendants(prospects).OfType<DataListView>().Single();
             Assert.All(chosen.Select(x => (Rookie)league.GetRookie(x)), x => Assert.Equal(x.Tier >= 1 ? x.PlayerType.ToString() : "", rows.RowItems.Single(y => rows.GetId(Convert.ToInt32(y.Text[0]) - 1) == x.Id).Text[5]));
+        }
+
+        [Fact]
+        public void Auto_assign_sends_each_scout_to_a_region_the_assignment_page_offers_with_its_prospects()
+        {
+            App app = CareerTests.StartCareer();
+            LegacySportLeague league = SportLeague.Instance;
+            Staff page = OpenScoutsWhenScoutingOpens(app);
+            AppFixture.Descendants(page).OfType<CustomLabel>().First(x => x.Text == "AUTO ASSIGN").OnClick();
+            HostApp.RunUiLoop();
+
+            // The team's second scout comes from outside the USA.
+            ScoutItem item = AppFixture.Descendants(page).OfType<ScoutItem>().Single(x => x.Scout.Employed && x.Scout.Nationality != Country.USA);
+            LegacyScout scout = item.Scout;
+            Assert.NotEmpty(scout.Prospect);
+            Assert.All(scout.Prospect, x => Assert.Equal(scout.AssignementRegion, league.GetRookie(x).PlayingCountry));
+            item.OnClick();
+            Choose("ASSIGN PROSPECTS");
+            ScoutAssignment assignment = Assert.IsType<ScoutAssignment>(HostApp.CurrentPage(app));
+            Assert.Equal(league.GetMainScoutGenerationCountries().IndexOf(scout.AssignementRegion.Value), assignment.FindByName<Picker>("picker").SelectedIndex);
+            Assert.NotEmpty(AppFixture.Descendants(assignment).OfType<DataListView>().First().RowItems);
         }
 
         [Fact]

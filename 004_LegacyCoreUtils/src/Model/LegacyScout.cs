@@ -51,11 +51,11 @@ namespace LegacyCore.Model
         }
 
         /// <summary>
-        /// The regions from the most to the least familiar.
+        /// The league's scouting regions from the most to the least familiar.
         /// </summary>
         public List<Country> GetOrderedRegionFamiliarity()
         {
-            return Enumerable.Range(0, Region.Length).OrderByDescending(x => Region[x]).Select(GetCountryFromIndex).ToList();
+            return SportLeague.Instance.GetMainScoutGenerationCountries().OrderByDescending(x => Region[GetRegionIndex(x)]).ToList();
         }
 
         /// <summary>
