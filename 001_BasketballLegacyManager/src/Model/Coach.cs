@@ -158,7 +158,7 @@ namespace BasketballLegacyManager.Model
             { 
                 List<int> indexes = new List<int>() { 0, 1, 2 };
                 Attributes[DEFENSE] = baseValues[0];
-                indexes.Remove(DEFENSE);
+                indexes.Remove(0);
                 int baseValueIndex;
                 if (SportLeague.Instance.Generator.Next(0, 2) == 0)
                 {
