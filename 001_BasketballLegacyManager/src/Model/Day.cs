@@ -159,9 +159,9 @@ namespace BasketballLegacyManager.Model
 
         protected override bool IsPostRFADateLimit()
         {
-            // True in December, in January–June before the 24th (draft day), and false from July
-            // through November.
-            return Date.Month == 12 ? true : Date.Month <= 6 ? Date.Day < 24 : false;
+            // True in December and from January 1 to June 23, the day before the draft, and false
+            // from June 24 through November.
+            return Date.Month == 12 ? true : Date.Month < 6 ? true : Date.Month == 6 ? Date.Day < 24 : false;
         }
 
         protected override bool IsPlayoffMatchup()
