@@ -178,9 +178,9 @@ namespace BasketballLegacyManager.Model
                             // the cap is zero or negative.
                             while (team.GetCoachSalaryCapHit() >= team.GetCoachSalaryCap())
                             {
-                                // Unlike the loop in GenerateTeamCoaches, this does not filter out
-                                // null entries in team.Coaches.
-                                foreach (Coach c in team.Coaches)
+                                // As in the loop in GenerateTeamCoaches, null entries in
+                                // team.Coaches are skipped.
+                                foreach (Coach c in team.Coaches.Where(x => x != null))
                                 {
                                     c.Contract.Salary = Convert.ToInt32(c.Contract.Salary * 0.95f);
                                 }
@@ -290,7 +290,7 @@ namespace BasketballLegacyManager.Model
                         LegacyTeam affTeam = team.GetAffiliate();
                         while (affTeam.GetCoachSalaryCapHit() >= affTeam.GetCoachSalaryCap())
                         {
-                            foreach (Coach c in affTeam.Coaches)
+                            foreach (Coach c in affTeam.Coaches.Where(x => x != null))
                             {
                                 c.Contract.Salary = Convert.ToInt32(c.Contract.Salary * 0.95f);
                             }
@@ -610,15 +610,15 @@ namespace BasketballLegacyManager.Model
                     {
                         team.AssociateCoach.Promote((int)CoachingRole.MajorHeadCoach, team);
                         // This promotes an assistant who holds the head coach role, then backfills
-                        // the assistant slot. newCoach is used without a null check.
+                        // the assistant slot when an available coach fits.
                         LegacyCoach newCoach = FindBestCoachAvailable(team, (int)CoachingRole.MajorAssistantCoach, oldCoach);
-                        newCoach.Hire(newCoach.GetAskingSalary(), newCoach.GetAskingLenght(), (int)CoachingRole.MajorAssistantCoach, team);
+                        newCoach?.Hire(newCoach.GetAskingSalary(), newCoach.GetAskingLenght(), (int)CoachingRole.MajorAssistantCoach, team);
                     }
                     else if (team.AssistantCoach != null && team.AssistantCoach.Role == CoachingRole.MajorHeadCoach)
                     {
                         team.AssistantCoach.Promote((int)CoachingRole.MajorHeadCoach, team);
                         LegacyCoach newCoach = FindBestCoachAvailable(team, (int)CoachingRole.MajorAssistantCoach, oldCoach);
-                        newCoach.Hire(newCoach.GetAskingSalary(), newCoach.GetAskingLenght(), (int)CoachingRole.MajorAssistantCoach, team);
+                        newCoach?.Hire(newCoach.GetAskingSalary(), newCoach.GetAskingLenght(), (int)CoachingRole.MajorAssistantCoach, team);
                     }
                     else
                     {
@@ -629,13 +629,13 @@ namespace BasketballLegacyManager.Model
                             {
                                 team.AssociateCoach.Promote((int)CoachingRole.MajorHeadCoach, team);
                                 newHC = FindBestCoachAvailable(team, (int)CoachingRole.MajorAssistantCoach, oldCoach);
-                                newHC.Hire(newHC.GetAskingSalary(), newHC.GetAskingLenght(), (int)CoachingRole.MajorAssistantCoach, team);
+                                newHC?.Hire(newHC.GetAskingSalary(), newHC.GetAskingLenght(), (int)CoachingRole.MajorAssistantCoach, team);
                             }
                             else if (team.AssistantCoach != null)
                             {
                                 team.AssistantCoach.Promote((int)CoachingRole.MajorHeadCoach, team);
                                 newHC = FindBestCoachAvailable(team, (int)CoachingRole.MajorAssistantCoach, oldCoach);
-                                newHC.Hire(newHC.GetAskingSalary(), newHC.GetAskingLenght(), (int)CoachingRole.MajorAssistantCoach, team);
+                                newHC?.Hire(newHC.GetAskingSalary(), newHC.GetAskingLenght(), (int)CoachingRole.MajorAssistantCoach, team);
                             }
                             else
                                 break;
