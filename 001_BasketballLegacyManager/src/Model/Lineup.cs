@@ -87,8 +87,7 @@ namespace BasketballLegacyManager.Model
             var lineup = new List<LegacyCore.Model.Athlete>();
             var organisedPlayers = players.ToList();
             // Each position list is sorted by Overall. Starters take slots 0 to 4 in the order C,
-            // PF, PG, SF, SG. This order is not the same as the one in
-            // GetStartingFiveIndexFromPosition.
+            // PG, PF, SF, SG, the order of GetStartingFiveIndexFromPosition.
             var goodC = organisedPlayers.Where(x => x.GetPosition() == 4).OrderByDescending(x => x.Overall).ToList();
             var goodPF = organisedPlayers.Where(x => x.GetPosition() == 0).OrderByDescending(x => x.Overall).ToList();
             var goodPG = organisedPlayers.Where(x => x.GetPosition() == 3).OrderByDescending(x => x.Overall).ToList();
@@ -298,12 +297,12 @@ namespace BasketballLegacyManager.Model
                 int count = minutes.Count(x => x > 0);
                 int division = Math.Abs(remainingMinutes) / count;
                 bool removed = false;
-                for (int a = 0; a < count; a++)
+                for (int a = 0; a < minutes.Length; a++)
                 {
                     // A player whose share is below the cut per head is zeroed out rather than
                     // driven negative. The cut is then shared again among the players still above
                     // zero.
-                    if (minutes[a] < division)
+                    if (minutes[a] > 0 && minutes[a] < division)
                     {
                         minutes[a] = 0;
                         removed = true;
@@ -318,9 +317,11 @@ namespace BasketballLegacyManager.Model
                     remainingMinutes = Lineup.MINUTES_PER_GAME - minutes.Sum();
                     division = Math.Abs(remainingMinutes) / count;
                 }
-                for (int a = 0; a < count; a++)
+                int last = Array.FindLastIndex(minutes, x => x > 0);
+                for (int a = 0; a < minutes.Length; a++)
                 {
-                    if (a != 0 && a == count - 1)
+                    if (minutes[a] <= 0) { continue; }
+                    if (count > 1 && a == last)
                     {
                         // As in the surplus branch, the last player takes the remainder so the
                         // total comes back to 48.
