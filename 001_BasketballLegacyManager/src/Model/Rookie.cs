@@ -76,6 +76,8 @@ namespace BasketballLegacyManager.Model
             PlayerType = (data[offset++] as string).GetPlayerType();
             Offense = Convert.ToInt32(data[offset++]);
             Defense = Convert.ToInt32(data[offset++]);
+            OffenseRange = (Offense / 10) * 10;
+            DefenseRange = (Defense / 10) * 10;
             // Called after Position and the ratings are loaded.
             SetPlayingCountry();
             // Returns the advanced offset so further subclasses can continue reading after these
