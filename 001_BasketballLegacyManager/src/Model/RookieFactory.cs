@@ -28,12 +28,13 @@ namespace BasketballLegacyManager.Model
             // loses 200.
             int[] deltaPotential = new int[] { 100, 100, 100, 000, -100, -100, -100, -100, -100 };
             // The last slot is never adjusted, and a slot equal to its successor is skipped. The
-            // change is written back into PotentialOdds, so it builds up on every call for the
-            // same class.
-            for (int i = 0; i < PotentialOdds[draftIndex].Length - 1; i++)
+            // change is applied to a copy of PotentialOdds, so it does not build up across calls
+            // for the same class.
+            int[] potentialOdds = (int[])PotentialOdds[draftIndex].Clone();
+            for (int i = 0; i < potentialOdds.Length - 1; i++)
             {
-                if (PotentialOdds[draftIndex][i] != PotentialOdds[draftIndex][i + 1])
-                    PotentialOdds[draftIndex][i] = Math.Max(0, PotentialOdds[draftIndex][i] + deltaPotential[i] * (SportLeague.Instance.GameConfig.RookieGenerationFactor - 3));
+                if (potentialOdds[i] != potentialOdds[i + 1])
+                    potentialOdds[i] = Math.Max(0, potentialOdds[i] + deltaPotential[i] * (SportLeague.Instance.GameConfig.RookieGenerationFactor - 3));
             }
 
             // Each index is read from a per-class odds array, so draftClass must lie within the
@@ -41,7 +42,7 @@ namespace BasketballLegacyManager.Model
             int motivationIndex = GetIndexFromOddsArray(MotivationOdds[draftIndex]);
             int positionIndex = GetIndexFromOddsArray(PositionOdds[draftIndex]);
             int playerTypeIndex = GetIndexFromOddsArray(PlayerTypeOdds[draftIndex]);
-            int potentialIndex = GetIndexFromOddsArray(PotentialOdds[draftIndex]);
+            int potentialIndex = GetIndexFromOddsArray(potentialOdds);
             int countryIndex = GetIndexFromOddsArray(CountryOdds.ToArray());
             int handedIndex = GetIndexFromOddsArray(HandedOdds.ToArray());
 
@@ -66,8 +67,8 @@ namespace BasketballLegacyManager.Model
             float health = GetHealth();
             var discipline = GetDiscipline();
 
-            // The rating range spans 0 to 3 points around overall. Either the low end drops (range
-            // overall-delta..overall) or the high end drops (range overall..overall-delta).
+            // Offense (min) and defense (max) start at overall, and a coin flip lowers one of them
+            // by 0 to 3 points.
             int delta = SportLeague.Instance.Generator.Next(0, 4);
             bool add = (SportLeague.Instance.Generator.Next(0,2) == 0);
             int min = overall, max = overall;
