@@ -105,7 +105,7 @@ namespace BasketballLegacyManager.Utils
             {
                 answer = Response.TOO_MUCH_SHOOTING;
             }
-            else if (SportLeague.Instance.GameConfig.SalaryCap && (salaryCap > SportLeague.Instance.SoftSalaryCap || (athlete.Contract != null && athlete.Contract.Salary == SportLeague.Instance.MinSalary)))
+            else if (SportLeague.Instance.GameConfig.SalaryCap && (salaryCap > SportLeague.Instance.SoftSalaryCap && !(athlete.Contract != null && athlete.Contract.Salary == SportLeague.Instance.MinSalary)))
             {
                 answer = Response.SALARY_CAP_EXCEED;
             }
