@@ -191,11 +191,11 @@ namespace BLM21
             Directory.CreateDirectory(f.Path + "/Logo");
             if (!File.Exists(f.Path + "/Roster/customplayers.txt"))
             {
-                File.Create(f.Path + "/Roster/customplayers.txt");
+                File.Create(f.Path + "/Roster/customplayers.txt").Dispose();
             }
             if (!File.Exists(f.Path + "/Roster/custompicks.txt"))
             {
-                File.Create(f.Path + "/Roster/custompicks.txt");
+                File.Create(f.Path + "/Roster/custompicks.txt").Dispose();
             }
 
             CopyDefaultRoster();
