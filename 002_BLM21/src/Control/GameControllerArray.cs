@@ -273,9 +273,14 @@ namespace BLM21.Control
                     if (X != x)
                     {
                         // Target cannot be selected, so clear the old item and step again from the
-                        // new X; this recurses forever if every item in the row is unselectable.
+                        // new X; a row with nothing selectable keeps the current X.
                         if (!list[this.X].GCIsSelectable)
                         {
+                            if (!list.Any(i => i.GCIsSelectable))
+                            {
+                                this.X = x;
+                                return;
+                            }
                             list[x].GCSelected = false;
                             this.Right();
                             return;
@@ -321,9 +326,14 @@ namespace BLM21.Control
                     if (X != x)
                     {
                         // Target cannot be selected, so clear the old item and step again from the
-                        // new X; this recurses forever if every item in the row is unselectable.
+                        // new X; a row with nothing selectable keeps the current X.
                         if (!list[this.X].GCIsSelectable)
                         {
+                            if (!list.Any(i => i.GCIsSelectable))
+                            {
+                                this.X = x;
+                                return;
+                            }
                             list[x].GCSelected = false;
                             this.Left();
                             return;
@@ -344,13 +354,16 @@ namespace BLM21.Control
             {
                 int g = Y;
                 int k = X;
-                Y--;
-                if (Y < 0)
+                do
                 {
-                    Y = GameControllers.Count - 1;
-                }
+                    Y--;
+                    if (Y < 0)
+                    {
+                        Y = GameControllers.Count - 1;
+                    }
+                } while (GameControllers[Y].Count == 0 && Y != g);
                 // Rows can be shorter than the previous one, so X is clamped to the new row's last
-                // column; an empty row makes X -1 and the index below throws.
+                // column; empty rows were stepped over above.
                 if (X >= GameControllers[Y].Count)
                 {
                     X = GameControllers[Y].Count - 1;
@@ -371,10 +384,10 @@ namespace BLM21.Control
                             ScrollViewScroll();
                             return;
                         }
-                        else
+                        else if (GameControllers.Any(r => r.Any(i => i.GCIsSelectable)))
                         {
-                            // The row holds nothing selectable, so keep stepping up; this recurses
-                            // forever if no row in the grid has a selectable item.
+                            // The row holds nothing selectable, so keep stepping up while some
+                            // row in the grid has a selectable item.
                             this.Up();
                             return;
                         }
@@ -394,13 +407,16 @@ namespace BLM21.Control
             {
                 int g = Y;
                 int k = X;
-                Y++;
-                if (this.Y >= GameControllers.Count)
+                do
                 {
-                    this.Y = 0;
-                }
+                    Y++;
+                    if (this.Y >= GameControllers.Count)
+                    {
+                        this.Y = 0;
+                    }
+                } while (GameControllers[Y].Count == 0 && Y != g);
                 // Rows can be shorter than the previous one, so X is clamped to the new row's last
-                // column; an empty row makes X -1 and the index below throws.
+                // column; empty rows were stepped over above.
                 if (this.X >= GameControllers[Y].Count)
                 {
                     this.X = GameControllers[Y].Count - 1;
@@ -419,10 +435,10 @@ namespace BLM21.Control
                             ScrollViewScroll();
                             return;
                         }
-                        else
+                        else if (GameControllers.Any(r => r.Any(i => i.GCIsSelectable)))
                         {
-                            // The row holds nothing selectable, so keep stepping down; this
-                            // recurses forever if no row in the grid has a selectable item.
+                            // The row holds nothing selectable, so keep stepping down while
+                            // some row in the grid has a selectable item.
                             this.Down();
                             return;
                         }
@@ -589,6 +605,10 @@ namespace BLM21.Control
                         i++;
                     }
                     this.AddSecondaryRow(l);
+                    if (SecondaryX >= l.Count)
+                    {
+                        SecondaryX = 0;
+                    }
 
                     if (Controller.ControllerConnected)
                     {
