@@ -108,8 +108,8 @@ namespace BLM21.Control
 
                     try
                     {
-                        this.Save();
                         await PopupNavigation.Instance.PopAsync();
+                        this.Save();
                     }
                     catch (Exception e2)
                     {
@@ -123,6 +123,7 @@ namespace BLM21.Control
                 }
                 catch (Exception e)
                 {
+                    await PopupNavigation.Instance.PopAsync();
                     DependencyService.Get<IHLM>().LogException("COMMUNITY ROSTERS OUTSIDE: "
 + e.Message + " STK: " + e.StackTrace);
                     Controller.Notification("An error occured, try again later", NotificationType.Error);
