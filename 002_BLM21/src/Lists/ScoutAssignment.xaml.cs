@@ -293,7 +293,7 @@ namespace BLM21.Lists
         {
             var selectedIndex = picker.SelectedIndex;
             // A negative index means nothing was chosen, so the current region and picks are kept.
-            if (selectedIndex >= 0)
+            if (selectedIndex >= 0 && CountryArray[selectedIndex] != Region)
             {
                 Region = CountryArray[selectedIndex];
                 // Changing region always drops the current picks, since prospect ids from the old
