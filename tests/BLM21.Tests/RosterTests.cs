@@ -284,6 +284,10 @@ namespace BLM21Tests
             RosterMerge merge = Assert.IsType<RosterMerge>(PopupNavigation.Instance.PopupStack.Last());
             merge.FindByName<DropDown>("ddRosterFrom").SelectedItem = "Source";
             merge.FindByName<DropDown>("ddMergeSelector").SelectedItem = "Teams";
+            // Going back to "Select" locks MERGE until a roster is chosen again.
+            merge.FindByName<DropDown>("ddRosterFrom").SelectedItem = "Select";
+            Assert.False(merge.FindByName<CustomButton>("btnConfirm").IsEnabled);
+            merge.FindByName<DropDown>("ddRosterFrom").SelectedItem = "Source";
             AppFixture.Click(merge, "MERGE");
 
             Assert.Equal(source.GetLines(LegacyRoster.TEAMS), target.GetLines(LegacyRoster.TEAMS));

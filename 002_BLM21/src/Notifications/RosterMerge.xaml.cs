@@ -120,13 +120,14 @@ namespace BLM21.Notifications {
             object[] items = o as object[];
             int num = (int)items[0];
             _ = (string)items[1];
-            // Going back to "Select" locks the merge kind again, though the confirm button keeps
-            // its last state.
+            // Going back to "Select" locks the merge kind and the confirm button again.
             if (num > 0) {
                 this.ddMergeSelector.Enable();
+                if (this.ddMergeSelector.SelectedIndex > 0) this.btnConfirm.Enable();
             }
             else {
                 this.ddMergeSelector.Disable();
+                this.btnConfirm.Disable(false);
             }
         }
 
