@@ -81,7 +81,7 @@ namespace BLM21.Renderer
             {
                 // Colours are saved only when the button is not already showing the disabled look,
                 // so a second Disable cannot overwrite the real colours with the disabled ones.
-                if (BackgroundColor != Controller.Theme.DrawerSelectedColor && TextColor != Controller.Theme.LightTextColor)
+                if (BackgroundColor != Controller.Theme.DrawerSelectedColor || TextColor != Controller.Theme.LightTextColor)
                 {
                     OldBackground = BackgroundColor;
                     OldText = TextColor;
