@@ -81,9 +81,9 @@ namespace BLM21.Renderer
             lblStart.TextColor = Controller.UserConfig.Theme.TextColor;
             lblEnd.FontSize = Controller.Theme.SmallTextSize;
             lblStart.FontSize = Controller.Theme.SmallTextSize;
-            // Set directly after the binding, and it replaces the bound OutsideColor value, so
-            // this theme colour shows until OutsideColor changes again.
-            OutsideBar.BackgroundColor = Controller.Theme.PercentBarColor;
+            // Set through OutsideColor so the binding stays in place; this theme colour shows
+            // until OutsideColor changes again.
+            OutsideColor = Controller.Theme.PercentBarColor;
 
 
             }
