@@ -64,6 +64,8 @@ namespace BLM21.Renderer
         public RoundImage()
         {
             InitializeComponent();
+            imageVerticalOptions = image.VerticalOptions;
+            emblemVisible = frame2.IsVisible;
             frame.SetBinding(VisualElement.BackgroundColorProperty, new Binding("BackgroundColor", source: this));
             image.SetBinding(Image.SourceProperty, new Binding("Source", source: this));
             frame.SetBinding(Frame.BorderColorProperty, new Binding("BorderColor", source: this));
@@ -95,6 +97,15 @@ namespace BLM21.Renderer
             frame2.BorderColor = Controller.Theme.SeparatorColor;
         }
 
+        private LayoutOptions imageVerticalOptions;
+        private bool emblemVisible;
+
+        private void ResetEmblem()
+        {
+            image.VerticalOptions = imageVerticalOptions;
+            frame2.IsVisible = emblemVisible;
+        }
+
         public void ClearColor()
         {
             // This class uses Transparent as "no tint", so logos show their own colours.
@@ -106,6 +117,7 @@ namespace BLM21.Renderer
             frame.BackgroundColor = Controller.GetPrimaryColor(team);
             image.TintColor = Color.Transparent;
             image.Source = Controller.GetTeamLogo(team, ImageSize.Medium);
+            ResetEmblem();
             // The size is reset here because a face sets 45 and SetSmall reduces it.
             image.HeightRequest = 30;
             image.WidthRequest = 30;
@@ -116,6 +128,7 @@ namespace BLM21.Renderer
             frame.BackgroundColor = Color.Black;
             image.TintColor = Color.Transparent;
             image.Source = Controller.GetLeagueLogo(league, ImageSize.Medium);
+            ResetEmblem();
             image.HeightRequest = 30;
             image.WidthRequest = 30;
         }
@@ -191,6 +204,7 @@ namespace BLM21.Renderer
             }
             else
             {
+                ResetEmblem();
                 image.Source = img;
                 image.HeightRequest = 30;
                 image.WidthRequest = 30;
