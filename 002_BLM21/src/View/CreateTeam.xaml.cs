@@ -122,6 +122,7 @@ namespace BLM21.View {
                 Listview.ScrollTo(Listview.RowItems[Math.Min(ClickedRow, data.Count - 1)], ScrollToPosition.Start, false);
             }
             listContainer.Children.Add(Listview);
+            SetGameController();
         }
         /// <summary>
         /// Only custom teams get the edit, delete and cancel menu; every other team opens the
