@@ -324,7 +324,7 @@ namespace BLM21.View
                 s[7] = FontAttributes.Bold;
                 localFontAttributes.Add(s);
                 localTextColor.Add(p);
-                localPotential.Add(LayoutFactory.GeneratePotentialViewArray(headers.Length, player, 6));
+                localPotential.Add(LayoutFactory.GeneratePotentialViewArray(headers.Length, player, 7));
                 var r = i % 2 == 0 ? Control.Controller.Theme.RowColor : Control.Controller.Theme.AlternateRowColor;
                 rowColor.Add(r);
                 i++;
@@ -820,6 +820,7 @@ namespace BLM21.View
                 if (lp == null)
                 {
                     Control.Controller.SetInformation(TheDraft.Selection.ToString() + " " + DraftPickList.Count(x => x.Total >= TheDraft.Selection).ToString() + " " + LegacyCore.Model.SportLeague.Instance.Year.ToString() + " " + DraftPickList.Count(x => x.Total == TheDraft.Selection).ToString() + " " + LegacyCore.Model.SportLeague.Instance.Today.Date.ToShortDateString() + " " + LegacyCore.Model.SportLeague.Instance.PickList.Where(x => x.Year == LegacyCore.Model.SportLeague.Instance.Year + 1 && x.Total == TheDraft.Selection)?.ToString());
+                    return;
                 }
 
                 // The user may select only while one of their own picks is on the clock. Otherwise
