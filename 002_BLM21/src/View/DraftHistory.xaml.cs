@@ -184,7 +184,10 @@ namespace BLM21.View
             // SelectedIndex is -1 when nothing was chosen, so closing the picker without a choice
             // keeps the current decade.
             if (index >= 0)
+            {
+                SetGameController();
                 Build(Decades[index]);
+            }
         }
 
         public override void SetToolbar()
