@@ -84,7 +84,7 @@ namespace BLM21.View
                 {
                     itemList.Add(new string[]
                     {
-                        (j+1).ToString(),"",t.ShortCity,record, points,topThree[j],topOne[j]
+                        (j+1).ToString(),"",t.ShortCity,record, points,j < topThree.Count ? topThree[j] : "",j < topOne.Count ? topOne[j] : ""
                     });
                     storageImageList.Add(new string[]
                     {
@@ -95,7 +95,7 @@ namespace BLM21.View
                 {
                     itemList.Add(new string[]
                     {
-                          (j+1).ToString(),"",owner.ShortCity+ " ("+t.ShortCity+ ")",record, points,topThree[j],topOne[j]
+                          (j+1).ToString(),"",owner.ShortCity+ " ("+t.ShortCity+ ")",record, points,j < topThree.Count ? topThree[j] : "",j < topOne.Count ? topOne[j] : ""
                     });
                     storageImageList.Add(new string[]
                     {
