@@ -415,10 +415,11 @@ namespace BLM21.View
         {
             var players = ((Team.LineUp as BasketballLegacyManager.Model.Lineup).GetScratched()).OrderBy(x => x.GetShortPositionString()).ToList();
 
-            // When there are no scratched players, the old cards and the section are left as they
-            // were and the whole container is hidden.
+            // When there are no scratched players, the old cards are removed and the whole
+            // container is hidden.
             if (players.Count > 0)
             {
+                stkScratchedContainer.IsVisible = true;
                 stkScratched.Children.Clear();
                 var meta = 2;
                 LineupCards.RemoveAll(x => x.Meta == meta);
@@ -446,6 +447,8 @@ namespace BLM21.View
             }
             else
             {
+                stkScratched.Children.Clear();
+                LineupCards.RemoveAll(x => x.Meta == 2);
                 stkScratchedContainer.IsVisible = false;
             }
         }
@@ -456,6 +459,7 @@ namespace BLM21.View
 
             if (players.Count > 0)
             {
+                stkInjuryContainer.IsVisible = true;
                 stkInjury.Children.Clear();
                 var meta = 3;
                 LineupCards.RemoveAll(x => x.Meta == meta);
@@ -485,6 +489,8 @@ namespace BLM21.View
             }
             else
             {
+                stkInjury.Children.Clear();
+                LineupCards.RemoveAll(x => x.Meta == 3);
                 stkInjuryContainer.IsVisible = false;
             }
         }
@@ -548,6 +554,7 @@ namespace BLM21.View
                     var otherAthlete = otherCard.Athlete;
 
                     var cardPosition = card.Position;
+                    var otherCardPosition = otherCard.Position;
                     var autoMinutes = new List<int>();
 
                     // Si other player vide
@@ -569,7 +576,7 @@ namespace BLM21.View
                     {
                         Team.LineUp.Switch(otherCard.Athlete, athlete);
                         otherCard.SetPlayer(athlete, Team, cardPosition, otherCard.PositionLabel.Text, otherCard.Meta != 2);
-                        card.SetPlayer(otherAthlete, Team, otherCard.Position, card.PositionLabel.Text, card.Meta != 2);
+                        card.SetPlayer(otherAthlete, Team, otherCardPosition, card.PositionLabel.Text, card.Meta != 2);
                     }
 
                     // A bench or scratched card that ends up empty after the swap is hidden. Empty
