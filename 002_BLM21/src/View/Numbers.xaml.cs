@@ -355,6 +355,7 @@ namespace BLM21.View {
                             // runs.
                             Team.UnRetireNumber(i.Number);
                             SetRetiredNumbers(team);
+                            SetGameController();
                             Rg.Plugins.Popup.Services.PopupNavigation.Instance.PopAsync();
                         };
                         buttons[1].OnClick += () => {
