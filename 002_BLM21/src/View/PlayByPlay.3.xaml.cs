@@ -160,7 +160,7 @@ namespace BLM21.View
 			};
 			swipeToLeft.Swiped += (s, e) =>
 			{
-				if (ActiveTab > 0)
+				if (ActiveTab > 1)
 				{
 					ActiveTab -= 1;
 					SetTab(ActiveTab);
