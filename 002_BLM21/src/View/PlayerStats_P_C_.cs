@@ -32,6 +32,7 @@ namespace BLM21.View
             // SetStats reads PerGame, so it has to be set before Constructor runs. The default is
             // per-game, which matches badge 0 of the stat mode row.
             PerGame = true;
+            From = from;
             InitializeComponent();
             Render();
             Constructor(from, team);
@@ -97,7 +98,7 @@ namespace BLM21.View
         private void SetFilter()
         {
             Filter = new FilterBottomSheet(Controller.GetPrimaryColor(UserTeam));
-            List<string> teams = GetTeamString(SportLeague.Instance.TeamList);
+            List<string> teams = GetTeamString(GetTeamList(Category));
             string categoryId = "Category"; string teamDropDownName = "Team"; string positionName = "Position"; string statModeName = "Stat Mode";
             List<string> positions = LegacyCore.Utils.Enum<BasketballLegacyManager.Utils.Position>.ToStrings(false);
             positions.Insert(0, "ALL");
@@ -224,20 +225,21 @@ namespace BLM21.View
 
             List<Athlete> sortedAthletes = new List<Athlete>();
             bool forceRenderInternational = false;
+            LeagueId league = MajorLeague ? LeagueId.NBA : LeagueId.UFO;
 
             if(Category == 0)
             {
                 // Players with no stats row or zero games are dropped. The rest are ranked by
                 // total points, whatever the per-game or total display mode.
                 sortedAthletes = SportLeague.Instance.PlayerList.
-                    Where(x => x.ThisYearStats(SportLeague.Instance.ActiveLeague) != null && x.ThisYearStats(SportLeague.Instance.ActiveLeague).GamePlayed > 0).
-                    OrderByDescending(x => x.ThisYearStats(SportLeague.Instance.ActiveLeague).Points).ToList();
+                    Where(x => x.ThisYearStats(league) != null && x.ThisYearStats(league).GamePlayed > 0).
+                    OrderByDescending(x => x.ThisYearStats(league).Points).ToList();
             }
             else if(Category == 1)
             {
                 sortedAthletes = SportLeague.Instance.PlayerList.
-                    Where(x => x.ThisYearStatsPlayoffs(SportLeague.Instance.ActiveLeague) != null && x.ThisYearStatsPlayoffs(SportLeague.Instance.ActiveLeague).GamePlayed > 0).
-                    OrderByDescending(x => x.ThisYearStatsPlayoffs(SportLeague.Instance.ActiveLeague).Points).ToList();
+                    Where(x => x.ThisYearStatsPlayoffs(league) != null && x.ThisYearStatsPlayoffs(league).GamePlayed > 0).
+                    OrderByDescending(x => x.ThisYearStatsPlayoffs(league).Points).ToList();
             }else if(Category == 2)
             {
                 // International categories show nationality flags instead of team logos, so the
@@ -257,8 +259,8 @@ namespace BLM21.View
             foreach (var player in sortedAthletes)
             {
                 BasketballLegacyManager.Model.PlayerStats stats = null;
-                if (Category == 0) stats = player.ThisYearStats(SportLeague.Instance.ActiveLeague) as BasketballLegacyManager.Model.PlayerStats; 
-                else if (Category == 1) stats = player.ThisYearStatsPlayoffs(SportLeague.Instance.ActiveLeague) as BasketballLegacyManager.Model.PlayerStats;
+                if (Category == 0) stats = player.ThisYearStats(league) as BasketballLegacyManager.Model.PlayerStats; 
+                else if (Category == 1) stats = player.ThisYearStatsPlayoffs(league) as BasketballLegacyManager.Model.PlayerStats;
                 else if (Category == 2) stats = player.CareerStats.FirstOrDefault(y => y.Season == SportLeague.Instance.Year && y.Type == StatType.InternationalSeason) as BasketballLegacyManager.Model.PlayerStats;
 				else if (Category == 3) stats = player.CareerStats.FirstOrDefault(y => y.Season == SportLeague.Instance.Year && y.Type == StatType.InternationalPlayoffs) as BasketballLegacyManager.Model.PlayerStats;
 
@@ -306,6 +308,7 @@ namespace BLM21.View
                     {
                         await Rg.Plugins.Popup.Services.PopupNavigation.Instance.PushAsync(new WaitingNotification(""), true);
                         Listview.Build();
+                        SetGameController();
                         Listview.AddHeaderClick(()=> { Listview.OrderBy(Order.Number, 0); }, 0);
                         Listview.AddHeaderClick(()=> { Listview.OrderBy(Order.ShortName, 1); }, 1);
                         Listview.AddHeaderClick(()=> { Listview.OrderBy(Order.Text, 2); }, 2);
@@ -406,6 +409,7 @@ namespace BLM21.View
 		{
 			base.OnTeamChanged();
             Constructor(From);
+            SetGameController();
 		}
 
         public void OnTeamChanged(bool major)
@@ -420,6 +424,7 @@ namespace BLM21.View
 			}
 			base.OnTeamChanged();
 			Constructor(From);
+            SetGameController();
             // Constructor reads ActiveLeague into MajorLeague and SetStats ranks by it, so the
             // league is switched only while the page rebuilds and is then set back to NBA for the
             // rest of the app.
