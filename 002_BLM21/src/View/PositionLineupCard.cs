@@ -340,6 +340,7 @@ namespace BLM21.View
 		            // With the right panel hidden, Minutes is forced to 0 instead of being read
 		            // from the lineup.
 		            Minutes = showRightPanel ? lineUp.GetMinutes(athlete) : 0;
+		            MinuteText.Text = "Minutes";
 		            MinuteLabel.Text = Minutes.ToString();
 		            
 		            if (Meta == 0)
@@ -363,8 +364,8 @@ namespace BLM21.View
 	            }
 
                 NameLabel.Text = athlete.ShortName;
-                // Names of 17 characters or more drop the font by 3 points. Each call lowers it
-                // again, because the size is never reset.
+                // Names of 17 characters or more drop the font by 3 points from the default size.
+                NameLabel.FontSize = 20;
                 if (NameLabel.Text.Length >= 17)
                 {
                     NameLabel.FontSize -= 3;
@@ -433,7 +434,8 @@ namespace BLM21.View
             {
                 if (ViewMode == 0)
                 {
-                    DescriptionLabel.Text = Athlete.GetShortPlayerTypeString() + " | " + Athlete.Age;
+                    var rookie = SportLeague.Instance.RookieList.FirstOrDefault(x => x.Id == Athlete.Id) as Rookie;
+                    DescriptionLabel.Text = (rookie != null && rookie.VisiblePlayerType == -1 ? "" : Athlete.GetShortPlayerTypeString() + " | ") + Athlete.Age;
                     DescriptionLabel.IsVisible = true;
                     PotentialView.IsVisible = false;
                 }
