@@ -534,7 +534,7 @@ namespace BLM21.View
             }
             else if (Page == 2)
             {
-                Listview = SetReorientation();
+                Listview = SetReorientation() ?? ReorientationListview;
                 GenericView = new GenericView("Reorientation", Listview, false);
                 GenericView.Build();
                 Controller.Push(GenericView);
