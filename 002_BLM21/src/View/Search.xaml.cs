@@ -186,8 +186,8 @@ namespace BLM21.View
             // GetMaxSal adds the min multiplier to the max index, and the max list starts at that
             // multiplier, so the index is one step too high; the -1 corrects it. Example: min
             // index 2 and max index 1 give GetMaxSal 3, so sx = 2 * 500000 = 1,000,000, which is
-            // the first max entry.
-            var sx = (GetMaxSal() - 1) * 500000;
+            // the first max entry. With no max chosen, 0 leaves the salary unbounded above.
+            var sx = ddSalMax.SelectedIndex <= 0 ? 0 : (GetMaxSal() - 1) * 500000;
             var lm = GetMinLgt();
             var lx = GetMaxLgt();
 
