@@ -34,12 +34,12 @@ namespace BLM21.View
             {
                 items.Add(new[] { " " + stats.Season + " ", $"{stats.Win}", $"{stats.Loss}", stats.FormattedPointPercentage, stats.FormattedPointsForPerGame, stats.FormattedPointsAgainstPerGame, stats.FormattedDifferential, stats.Result.GetString() });
                 var color = Color.Transparent;
-                if (stats.Result == TeamResult.ChampionWinnerConference) color = Controller.GetColor(Motivation.Awful);
-                else if (stats.Result == TeamResult.ChampionLooserConference) color = Controller.GetColor(Motivation.Bad);
-                else if (stats.Result == TeamResult.QualifiedPlayoffs) color = Controller.GetColor(Motivation.Neutral);
-                else if (stats.Result == TeamResult.WinDraftLottery) color = Controller.GetColor(Motivation.Good);
-                else if (stats.Result == TeamResult.DidNotQualify) color = Controller.GetColor(Motivation.Great);
-                else if (stats.Result == TeamResult.TeamErased) color = Controller.GetColor(Motivation.Excellent);
+                if (stats.Result == TeamResult.ChampionWinnerConference) color = Controller.GetColor(Motivation.Excellent);
+                else if (stats.Result == TeamResult.ChampionLooserConference) color = Controller.GetColor(Motivation.Great);
+                else if (stats.Result == TeamResult.QualifiedPlayoffs) color = Controller.GetColor(Motivation.Good);
+                else if (stats.Result == TeamResult.WinDraftLottery) color = Controller.GetColor(Motivation.Neutral);
+                else if (stats.Result == TeamResult.DidNotQualify) color = Controller.GetColor(Motivation.Bad);
+                else if (stats.Result == TeamResult.TeamErased) color = Controller.GetColor(Motivation.Awful);
                 var team = LayoutFactory.GenerateColorArray(headers.Length);
                 // Index 7 is the RESULT column; only that cell gets a badge colour, and results
                 // not matched above keep Transparent.
