@@ -577,8 +577,13 @@ namespace BLM21.View
             team.Jersey = this.Jersey;
 
             // A logo picked during editing waits as pending.png and is only moved to the team's
-            // file on save. Any old file is deleted first so the move does not fail on an existing
-            // target.
+            // file on save, unless a delete came after the pick. Any old file is deleted first so
+            // the move does not fail on an existing target.
+            if (this.LogoPath == "" && File.Exists(SportLeague.Instance.ActiveRoster.GetLogos() + "pending.png"))
+            {
+                File.Delete(SportLeague.Instance.ActiveRoster.GetLogos() + "pending.png");
+            }
+
             if (File.Exists(SportLeague.Instance.ActiveRoster.GetLogos() + "pending.png"))
             {
                 if (File.Exists(SportLeague.Instance.ActiveRoster.GetLogo(team.Id)))
