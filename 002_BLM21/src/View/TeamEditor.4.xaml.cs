@@ -38,7 +38,7 @@ namespace BLM21.View
         {
             // The binding context is set before InitializeComponent, so bindings created from the
             // XAML see the view model at once.
-            BindingContext = new HLMViewModel(viewModel);
+            BindingContext = viewModel;
 
             InitializeComponent();
             
@@ -289,16 +289,15 @@ namespace BLM21.View
             SelectedModelInx = SelectedModelInx > JerseyModels.Count - 1 ? 0 : SelectedModelInx;
             string destJerseyPath = JerseyModels[SelectedModelInx];
             // A name ending in "pdf" is cut at its first dot, so "model.pdf" becomes
-            // "BLMUtilities.iOssets.bundle/model". Any other name is used whole and gets ".png"
+            // "BLMUtilities.iOssets.bundle/model". Any other name is used whole. Both get ".png"
             // appended below.
             string srcJerseyPath = System.IO.Path.Combine("BLMUtilities.iOssets.bundle/", (destJerseyPath.EndsWith("pdf")? destJerseyPath.Substring(0, destJerseyPath.IndexOf(".")): destJerseyPath));
 
             //source location
             System.Reflection.Assembly assembly;
             assembly = Xamarin.Forms.DependencyService.Get<LegacyCore.Interfaces.IAssemblyService>().GetAssembly();
-            // Only non-pdf names get the ".png" suffix, so the resource name matches how the path
-            // was built above.
-            string fileName = destJerseyPath.EndsWith("pdf") ? srcJerseyPath : System.String.Concat(srcJerseyPath, ".png");
+            // Every name gets the ".png" suffix, so the resource name always carries an extension.
+            string fileName = System.String.Concat(srcJerseyPath, ".png");
             Stream stream = assembly.GetManifestResourceStream(fileName);
 
             //renderer and destination location
