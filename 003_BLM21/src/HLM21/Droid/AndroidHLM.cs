@@ -193,9 +193,13 @@ namespace HLM21.Droid
             // Reads the whole published "roster" collection to find the current count, then writes
             // count + 1, so two concurrent downloads can both write the same value.
             var rosters = await GetRosters(false);
-            // Throws NullReferenceException when no published roster has this id, because
-            // FirstOrDefault returns null; this happens before the try block, so it is not caught.
-            int downloads = Convert.ToInt32(rosters.FirstOrDefault(x => x["id"] == documentId)["download"]) + 1;
+            // Returns without writing when no published roster has this id.
+            var roster = rosters.FirstOrDefault(x => x["id"] == documentId);
+            if (roster == null)
+            {
+                return;
+            }
+            int downloads = Convert.ToInt32(roster["download"]) + 1;
 
             try
             {
