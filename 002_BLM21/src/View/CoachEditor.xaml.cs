@@ -389,10 +389,13 @@ namespace BLM21.View {
 
         /// <summary>
         /// A picked image first lands in "pending.png" and is moved to the coach's "c"+Id face file
-        /// only on save, replacing any older file; cancelling leaves the pending file for
-        /// OnDisappearing to delete.
+        /// only on save, replacing any older file, unless the face was deleted after it was picked;
+        /// cancelling leaves the pending file for OnDisappearing to delete.
         /// </summary>
         private void ManageFace(LegacyCoach p) {
+            if(this.FacePath == "" && File.Exists(SportLeague.Instance.ActiveRoster.GetFaces() + "pending.png")) {
+                File.Delete(SportLeague.Instance.ActiveRoster.GetFaces() + "pending.png");
+            }
             if(File.Exists(SportLeague.Instance.ActiveRoster.GetFaces() + "pending.png")) {
                 if(File.Exists(SportLeague.Instance.ActiveRoster.GetFace("c" + p.Id.ToString()))) {
                     File.Delete(SportLeague.Instance.ActiveRoster.GetFace("c" + p.Id.ToString()));

@@ -1122,12 +1122,16 @@ namespace BLM21.View
             }
         }
         /// <summary>
-        /// A pending.png left by the image picker takes priority: it replaces any existing face
-        /// file for this id. With no pending file and an empty FacePath, a face the user deleted is
-        /// removed from disk.
+        /// A pending.png left by the image picker replaces any existing face file for this id,
+        /// unless the face was deleted after it was picked. With an empty FacePath, a face the
+        /// user deleted is removed from disk.
         /// </summary>
         private void ManageFace(Athlete p)
         {
+            if (FacePath == "" && File.Exists(SportLeague.Instance.ActiveRoster.GetFaces() + "pending.png"))
+            {
+                File.Delete(SportLeague.Instance.ActiveRoster.GetFaces() + "pending.png");
+            }
             if (File.Exists(SportLeague.Instance.ActiveRoster.GetFaces() + "pending.png"))
             {
                 if (File.Exists(SportLeague.Instance.ActiveRoster.GetFace(p.Id, false)))

@@ -276,8 +276,13 @@ namespace BLM21.View
             LegacyLeague lgl = SportLeague.Instance.Leagues.FirstOrDefault(x => (x.Id == league.Id));
             lgl.Name = league.Name;
             lgl.Abbreviation = league.Abbreviation;
-            // A logo picked on iOS waits in pending.png until the edit is saved. Any existing logo
+            // A logo picked on iOS waits in pending.png until the edit is saved, and a delete after
+            // the pick drops it. Any existing logo
             // file is deleted first, because File.Move throws when the target file already exists.
+            if (LogoPath == "" && File.Exists(SportLeague.Instance.ActiveRoster.GetLogos() + "pending.png"))
+            {
+                File.Delete(SportLeague.Instance.ActiveRoster.GetLogos() + "pending.png");
+            }
             if (File.Exists(SportLeague.Instance.ActiveRoster.GetLogos() + "pending.png"))
             {
                 if (File.Exists(SportLeague.Instance.ActiveRoster.GetLogo(logoId)))
