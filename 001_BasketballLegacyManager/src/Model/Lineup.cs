@@ -89,8 +89,8 @@ namespace BasketballLegacyManager.Model
             // Each position list is sorted by Overall. Starters take slots 0 to 4 in the order C,
             // PG, PF, SF, SG, the order of GetStartingFiveIndexFromPosition.
             var goodC = organisedPlayers.Where(x => x.GetPosition() == 4).OrderByDescending(x => x.Overall).ToList();
-            var goodPF = organisedPlayers.Where(x => x.GetPosition() == 0).OrderByDescending(x => x.Overall).ToList();
-            var goodPG = organisedPlayers.Where(x => x.GetPosition() == 3).OrderByDescending(x => x.Overall).ToList();
+            var goodPG = organisedPlayers.Where(x => x.GetPosition() == 0).OrderByDescending(x => x.Overall).ToList();
+            var goodPF = organisedPlayers.Where(x => x.GetPosition() == 3).OrderByDescending(x => x.Overall).ToList();
             var goodSF = organisedPlayers.Where(x => x.GetPosition() == 2).OrderByDescending(x => x.Overall).ToList();
             var goodSG = organisedPlayers.Where(x => x.GetPosition() == 1).OrderByDescending(x => x.Overall).ToList();
             if (goodC.Count > 0)
@@ -98,14 +98,14 @@ namespace BasketballLegacyManager.Model
                 lineup.Add(goodC[0]);
             }
 
-            if (goodPF.Count > 0)
-            {
-                lineup.Add(goodPF[0]);
-            }
-
             if (goodPG.Count > 0)
             {
                 lineup.Add(goodPG[0]);
+            }
+
+            if (goodPF.Count > 0)
+            {
+                lineup.Add(goodPF[0]);
             }
 
             if (goodSF.Count > 0)
@@ -125,14 +125,14 @@ namespace BasketballLegacyManager.Model
                 lineup.Add(goodC[1]);
             }
 
-            if (goodPF.Count > 1)
-            {
-                lineup.Add(goodPF[1]);
-            }
-
             if (goodPG.Count > 1)
             {
                 lineup.Add(goodPG[1]);
+            }
+
+            if (goodPF.Count > 1)
+            {
+                lineup.Add(goodPF[1]);
             }
 
             if (goodSF.Count > 1)

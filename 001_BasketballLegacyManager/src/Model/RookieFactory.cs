@@ -67,21 +67,21 @@ namespace BasketballLegacyManager.Model
             float health = GetHealth();
             var discipline = GetDiscipline();
 
-            // Offense (min) and defense (max) start at overall, and a coin flip lowers one of them
+            // Offense and defense start at overall, and a coin flip lowers one of them
             // by 0 to 3 points.
             int delta = SportLeague.Instance.Generator.Next(0, 4);
             bool add = (SportLeague.Instance.Generator.Next(0,2) == 0);
-            int min = overall, max = overall;
+            int offense = overall, defense = overall;
             if (add)
-                min -= delta;
+                offense -= delta;
             else
-                max -= delta;
+                defense -= delta;
 
             // The upper bound is exclusive, so jersey numbers run from MIN_JERSEY_NUMBER up to 99.
             int jersey = SportLeague.Instance.Generator.Next(SportLeague.Instance.MIN_JERSEY_NUMBER, 100);
 
             var rookie = new Rookie(SportLeague.Instance.GetId(), name.Item1, name.Item2, position, playerType,
-                handed, potential, motivation, min, max,
+                handed, potential, motivation, offense, defense,
                 null, birthday, height, weight, country, draftClass, health, year, 
                 -1, jersey, discipline);
 
