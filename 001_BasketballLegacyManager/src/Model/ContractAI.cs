@@ -117,11 +117,11 @@ namespace BasketballLegacyManager.Model
 
                     // The tiers are built after the positional pass, so players already signed
                     // there have been removed. Each tier is handled in descending Value.
-                    List<Athlete> player6 = teamSigned.Where(x => x.Overall >= 85).OrderByDescending(x => x.Value).ToList();
-                    List<Athlete> player7 = teamSigned.Where(x => x.Overall >= 78 && x.Overall < 85).OrderByDescending(x => x.Value).ToList();
-                    List<Athlete> player8 = teamSigned.Where(x => x.Overall < 78).OrderByDescending(x => x.Value).ToList();
+                    List<Athlete> topTier = teamSigned.Where(x => x.Overall >= 85).OrderByDescending(x => x.Value).ToList();
+                    List<Athlete> middleTier = teamSigned.Where(x => x.Overall >= 78 && x.Overall < 85).OrderByDescending(x => x.Value).ToList();
+                    List<Athlete> lowTier = teamSigned.Where(x => x.Overall < 78).OrderByDescending(x => x.Value).ToList();
 
-                    foreach (Player player in player6)
+                    foreach (Player player in topTier)
                     {
                         bool alreadySigned = false;
                         player.GetAskContract();
@@ -150,7 +150,7 @@ namespace BasketballLegacyManager.Model
                         }
                     }
 
-                    foreach (Player player in player7)
+                    foreach (Player player in middleTier)
                     {
                         int next = 0;
                         player.GetAskContract();
@@ -178,7 +178,7 @@ namespace BasketballLegacyManager.Model
                         }
                     }
 
-                    foreach (Player player in player8)
+                    foreach (Player player in lowTier)
                     {
                         int next = 0;
                         player.GetAskContract();

@@ -251,14 +251,14 @@ namespace BasketballLegacyManager.Model
             int b = 0;
             foreach (var ath in players)
             {
-                var thing = Convert.ToInt32(Math.Max(-6, Math.Min(6, ath.Overall - avg)));
+                var gap = Convert.ToInt32(Math.Max(-6, Math.Min(6, ath.Overall - avg)));
                 // A base share runs from 0 to 36 minutes. It is (gap + 6) * 3, so a gap of 0 gives
                 // 18, +6 gives 36 and -6 gives 0. Example: Overalls 80 and 74 average 77, with
                 // gaps +3 and -3, giving 27 and 9 minutes (36 in total, 12 left).
-                int min = (thing + 6) * 3;
+                int share = (gap + 6) * 3;
 
-                remainingMinutes -= min;
-                minutes[b] = min;
+                remainingMinutes -= share;
+                minutes[b] = share;
                 b++;
             }
 

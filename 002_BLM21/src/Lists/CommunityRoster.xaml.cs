@@ -68,10 +68,10 @@ namespace BLM21.Lists
 
             // The filter sheet returns [filter index as int, search text as string]. Any other
             // shape throws an InvalidCastException here.
-            int arr0_Filter = (int)arr[0];
-            string arr1_Search = (string)arr[1];
+            int filter = (int)arr[0];
+            string search = (string)arr[1];
 
-            Items = GetList(arr1_Search, arr0_Filter);
+            Items = GetList(search, filter);
 
             SetList(Items);
         }

@@ -190,16 +190,16 @@ namespace BLM21.View
         bool Compare()
         {
             List<string> list = BuildStringArray();
-            bool xBool = true;
-            if (xBool)
+            bool unchanged = true;
+            if (unchanged)
             {
-                for (int i = 0; i < list.Count && xBool; i++)
+                for (int i = 0; i < list.Count && unchanged; i++)
                 {
-                    xBool = (list[i] == StringArray[i]);
+                    unchanged = (list[i] == StringArray[i]);
                 }
             }
-            xBool = (xBool && !IsLogoUpdated);
-            return xBool;
+            unchanged = (unchanged && !IsLogoUpdated);
+            return unchanged;
         }
 
         void Create()

@@ -116,16 +116,16 @@ namespace BLM21.View
             List<int> ids = new List<int>();
 
             string[] titles = {"", "NAME", "SIZE" };
-            int size = 0;
+            int index = 0;
 
             foreach(var roster in Controller.Rosters)
             {
-                var caca = roster.GetSize();
+                var sizeInMb = roster.GetSize();
                 // The first column holds the row's position in Controller.Rosters as text.
                 // ListView_ItemTapped turns it back into an index, so the rows must stay in the
                 // same order as Controller.Rosters. That is why Constructor is rebuilt after every
                 // add, remove or rename.
-                row.Add(new string[] { size.ToString(), " " + roster.Name, caca.ToString("0.00").Replace(",", ".")+"MB" });
+                row.Add(new string[] { index.ToString(), " " + roster.Name, sizeInMb.ToString("0.00").Replace(",", ".")+"MB" });
                 // The name and size of the active roster are bold, and the hidden index column
                 // stays plain.
                 fontAttribute.Add(new FontAttributes[] { 0, roster == SportLeague.Instance.ActiveRoster ? FontAttributes.Bold : 0, roster == SportLeague.Instance.ActiveRoster ? FontAttributes.Bold : 0 });
@@ -140,7 +140,7 @@ namespace BLM21.View
 
                 color.Add(cClr);
 
-                size++;
+                index++;
             }
 
             Listview = new DataListView(row, titles, Theme.RowColor, Theme.AlternateRowColor, ListViewCachingStrategy.RecycleElement);
@@ -362,11 +362,11 @@ namespace BLM21.View
                             {
                                 if (onDevice)
                                 {
-                                    var folderThing = DependencyService.Get<IHLM>().GetDownloadFolderPath();
+                                    var downloadFolder = DependencyService.Get<IHLM>().GetDownloadFolderPath();
 
                                     // An empty path is treated as permission not yet granted. The
                                     // user is asked to retry after the platform prompt.
-                                    if (folderThing == "")
+                                    if (downloadFolder == "")
                                     {
                                         Controller.Notification("Requiring permission, try again", NotificationType.Warning);
                                     }
@@ -377,7 +377,7 @@ namespace BLM21.View
                                             // The file name is "roster" followed by year, month,
                                             // day, hour, minute and second, joined with no padding
                                             // or separators.
-                                            roster.Duplicate(folderThing, "roster" + DateTime.Now.Date.Year.ToString() + DateTime.Now.Date.Month.ToString() +
+                                            roster.Duplicate(downloadFolder, "roster" + DateTime.Now.Date.Year.ToString() + DateTime.Now.Date.Month.ToString() +
                                                                                      DateTime.Now.Date.Day.ToString() + DateTime.Now.Hour.ToString() +
                                                                                      DateTime.Now.Minute.ToString() + DateTime.Now.Second.ToString());
 

@@ -409,8 +409,8 @@ namespace BLM21.View
 
 		private void LongPress_Open(object o)
         {
-			int text = Convert.ToInt32(((IOnClick)o).Text);
-			Controller.Push(new PlayerCard(SportLeague.Instance.GetPlayer(BlockListView.GetId(text)),true),true);
+			int row = Convert.ToInt32(((IOnClick)o).Text);
+			Controller.Push(new PlayerCard(SportLeague.Instance.GetPlayer(BlockListView.GetId(row)),true),true);
 		}
 
 		private void ListView_ItemTapped_Open(object o)
@@ -422,16 +422,16 @@ namespace BLM21.View
 				TradeFinder = false;
 				Controller.Pop();
 			}
-			int text = Convert.ToInt32(((IOnClick)o).Text);
-			Athlete athlete = SportLeague.Instance.GetPlayer(BlockListView.GetId(text));
+			int row = Convert.ToInt32(((IOnClick)o).Text);
+			Athlete athlete = SportLeague.Instance.GetPlayer(BlockListView.GetId(row));
 			LegacyTeam team = athlete.GetTeam();
 			ShowFindTradeNotification(athlete, team);
 		}
 
 		private void UntradeablePress(object o)
         {
-			int text = Convert.ToInt32(((IOnClick)o).Text);
-			Controller.Push(new PlayerCard(SportLeague.Instance.GetPlayer(UntradeableListView.GetId(text)),true),true);
+			int row = Convert.ToInt32(((IOnClick)o).Text);
+			Controller.Push(new PlayerCard(SportLeague.Instance.GetPlayer(UntradeableListView.GetId(row)),true),true);
 		}
 
 		protected override void OnAppearing()

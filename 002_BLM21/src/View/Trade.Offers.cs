@@ -39,19 +39,19 @@ namespace BLM21.View
                 // The second item of the response names the team, player or pick the error is
                 // about, so the message can include it. The checks below run in this order: team,
                 // then player, then pick, then no subject.
-                var obj = response.Item2 != null && response.Item2 is LegacyTeam ? ((LegacyTeam)response.Item2) : null;
-                var obj2 = response.Item2 != null && response.Item2 is Athlete ? ((Athlete)response.Item2) : null;
-                var obj3 = response.Item2 != null && response.Item2 is LegacyPick ? ((LegacyPick)response.Item2) : null;
+                var errorTeam = response.Item2 != null && response.Item2 is LegacyTeam ? ((LegacyTeam)response.Item2) : null;
+                var errorAthlete = response.Item2 != null && response.Item2 is Athlete ? ((Athlete)response.Item2) : null;
+                var errorPick = response.Item2 != null && response.Item2 is LegacyPick ? ((LegacyPick)response.Item2) : null;
                 // A warning from HelpTrade is shown first and stops the trade even when CheckTrade
                 // passed.
                 if (help != Help.Valide)
                     await Rg.Plugins.Popup.Services.PopupNavigation.Instance.PushAsync(new Notification(Controller.GetMessage(help), NotificationType.Warning));
-                else if (r != Response.Valide && obj != null)
-                    await Rg.Plugins.Popup.Services.PopupNavigation.Instance.PushAsync(new Notification(Controller.GetMessage(r, obj.City), NotificationType.Error));
-                else if (r != Response.Valide && obj2 != null)
-                    await Rg.Plugins.Popup.Services.PopupNavigation.Instance.PushAsync(new Notification(Controller.GetMessage(r, obj2.ShortName), NotificationType.Error));
-                else if (r != Response.Valide && obj3 != null)
-                    await Rg.Plugins.Popup.Services.PopupNavigation.Instance.PushAsync(new Notification(Controller.GetMessage(r, obj3.ToString()), NotificationType.Error));
+                else if (r != Response.Valide && errorTeam != null)
+                    await Rg.Plugins.Popup.Services.PopupNavigation.Instance.PushAsync(new Notification(Controller.GetMessage(r, errorTeam.City), NotificationType.Error));
+                else if (r != Response.Valide && errorAthlete != null)
+                    await Rg.Plugins.Popup.Services.PopupNavigation.Instance.PushAsync(new Notification(Controller.GetMessage(r, errorAthlete.ShortName), NotificationType.Error));
+                else if (r != Response.Valide && errorPick != null)
+                    await Rg.Plugins.Popup.Services.PopupNavigation.Instance.PushAsync(new Notification(Controller.GetMessage(r, errorPick.ToString()), NotificationType.Error));
                 else if (r != Response.Valide)
                     await Rg.Plugins.Popup.Services.PopupNavigation.Instance.PushAsync(new Notification(Controller.GetMessage(r), NotificationType.Error));
                 else
