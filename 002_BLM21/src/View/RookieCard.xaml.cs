@@ -438,81 +438,81 @@ namespace BLM21.View
 
 		private void SetSeasonStats()
 		{
-			List<string[]> list = new List<string[]>();
-			List<string[]> list2 = new List<string[]>();
-			List<int> list3 = new List<int>();
-			string[] array = LayoutFactory.AddRange(new string[3]
+			List<string[]> rows = new List<string[]>();
+			List<string[]> images = new List<string[]>();
+			List<int> ids = new List<int>();
+			string[] titles = LayoutFactory.AddRange(new string[3]
 			{
 				"",
 				"YEAR",
 				"TEAM"
 			}, LayoutFactory.GetPlayerStatsHeader());
-			List<FontAttributes[]> list4 = new List<FontAttributes[]>();
-			List<BasketballLegacyManager.Model.PlayerStats> list5 = (from x in Rookie.CareerStats.Where((LegacyStats x) => x.Type != StatType.Playoffs)
+			List<FontAttributes[]> fontAttributes = new List<FontAttributes[]>();
+			List<BasketballLegacyManager.Model.PlayerStats> seasonStats = (from x in Rookie.CareerStats.Where((LegacyStats x) => x.Type != StatType.Playoffs)
 				where x is BasketballLegacyManager.Model.PlayerStats
 				select x as BasketballLegacyManager.Model.PlayerStats).ToList();
-			foreach (BasketballLegacyManager.Model.PlayerStats item in list5)
+			foreach (BasketballLegacyManager.Model.PlayerStats item in seasonStats)
 			{
 				Team team = SportLeague.Instance.GetTeam(item.Team) as Team;
 				if (team != null)
 				{
-					string text = team.ShortCity;
-					string text2 = "";
-					string text3 = "";
+					string teamCity = team.ShortCity;
+					string competition = "";
+					string leagueLogo = "";
 					if (item.Type == StatType.Cup)
 					{
-						text2 = "WC";
-						text3 = "";
+						competition = "WC";
+						leagueLogo = "";
 					}
 					else if (item.Type == StatType.ROTW)
 					{
-						text2 = "WJ";
-						text3 = "";
+						competition = "WJ";
+						leagueLogo = "";
 					}
 					else
 					{
-						text3 = Controller.GetLeagueLogo(SportLeague.Instance.Leagues.First((LegacyLeague x) => x.LeagueId == team.LeagueId), ImageSize.Small, false);
+						leagueLogo = Controller.GetLeagueLogo(SportLeague.Instance.Leagues.First((LegacyLeague x) => x.LeagueId == team.LeagueId), ImageSize.Small, false);
 					}
-					string text4 = item.Season + "/" + (item.Season + 1);
-					list.Add(LayoutFactory.AddRange(new string[3]
+					string season = item.Season + "/" + (item.Season + 1);
+					rows.Add(LayoutFactory.AddRange(new string[3]
 					{
 						"",
-						text4[2] + text4[3].ToString() + "/" + text4[7] + text4[8] + " " + text2,
-						text
+						season[2] + season[3].ToString() + "/" + season[7] + season[8] + " " + competition,
+						teamCity
 					}, LayoutFactory.GetPlayerStatsStats(item, true)));
-					list2.Add(LayoutFactory.AddRange(new string[3]
+					images.Add(LayoutFactory.AddRange(new string[3]
 					{
 						"",
-						text3,
+						leagueLogo,
 						Controller.GetTeamLogo(team, ImageSize.Small, false)
 					}, LayoutFactory.GetPlayerStatsImages()));
-					FontAttributes[] collection = LayoutFactory.GenerateFontAttributeArray(array.Length, (item.Season == SportLeague.Instance.Year) ? FontAttributes.Bold : FontAttributes.None);
-					list4.Add(collection);
+					FontAttributes[] rowFont = LayoutFactory.GenerateFontAttributeArray(titles.Length, (item.Season == SportLeague.Instance.Year) ? FontAttributes.Bold : FontAttributes.None);
+					fontAttributes.Add(rowFont);
 				}
 			}
 			BasketballLegacyManager.Model.PlayerStats playerStats = new BasketballLegacyManager.Model.PlayerStats(LeagueId.Finland, 0, StatType.Regular, 0, 0);
-			if (list5.Count > 0)
+			if (seasonStats.Count > 0)
 			{
-				playerStats = list5[0];
-				for (int num = 1; num < list5.Count; num++)
+				playerStats = seasonStats[0];
+				for (int i = 1; i < seasonStats.Count; i++)
 				{
-					playerStats = playerStats.Add(list5[num]) as BasketballLegacyManager.Model.PlayerStats;
+					playerStats = playerStats.Add(seasonStats[i]) as BasketballLegacyManager.Model.PlayerStats;
 				}
 			}
-			list.Add(LayoutFactory.AddRange(new string[3]
+			rows.Add(LayoutFactory.AddRange(new string[3]
 			{
 				"",
 				"TOTAL",
 				"   "
 			}, LayoutFactory.GetPlayerStatsStats(playerStats, true)));
-			list2.Add(LayoutFactory.AddRange(new string[3]
+			images.Add(LayoutFactory.AddRange(new string[3]
 			{
 				"",
 				"",
 				""
 			}, LayoutFactory.GetPlayerStatsImages()));
-			list4.Add(LayoutFactory.GenerateFontAttributeArray(array.Length, FontAttributes.None));
-			Listview = new DataListView(list, array, Theme.RowColor, Theme.AlternateRowColor, ListViewCachingStrategy.RecycleElement);
+			fontAttributes.Add(LayoutFactory.GenerateFontAttributeArray(titles.Length, FontAttributes.None));
+			Listview = new DataListView(rows, titles, Theme.RowColor, Theme.AlternateRowColor, ListViewCachingStrategy.RecycleElement);
 			Listview.Width = LayoutFactory.AddRange(new int[3]
 			{
 				0,
@@ -520,17 +520,17 @@ namespace BLM21.View
 				Controller.GetListWidth(ListWidth.Six)
 			}, LayoutFactory.GetPlayerStatsWidth());
 			Listview.TextAlignment = LayoutFactory.AddRange(new TextAlignment[3], LayoutFactory.GetPlayerStatsTextAlignment());
-			Listview.AddImages(list2);
+			Listview.AddImages(images);
 			Listview.SetInformations(LayoutFactory.AddRange(new string[3]
 			{
 				"Rank",
 				"Name",
 				"Team"
 			}, LayoutFactory.GetPlayerStatsAbbreviations()));
-			Listview.FontAttributes = list4;
+			Listview.FontAttributes = fontAttributes;
 			Listview.SetIsBounceEnabled(false);
 			Listview.InputTransparent = true;
-			Listview.SetId(list3);
+			Listview.SetId(ids);
 			Listview.Build();
 			Listview.ListViewVerticalOptions = LayoutOptions.FillAndExpand;
 			stkStats.Children.Clear();
