@@ -109,9 +109,7 @@ namespace BasketballLegacyManager.Utils
         /// </summary>
         public static Position GetPosition(this string pos)
         {
-            var poses = Enum<Position>.ToList();
-            var posn = poses.FirstOrDefault(x => x.ToString() == pos);
-            return posn;
+            return Enum<Position>.ToList().FirstOrDefault(x => x.ToString() == pos);
         }
     }
 }

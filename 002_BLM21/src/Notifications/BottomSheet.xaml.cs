@@ -145,7 +145,7 @@ namespace BLM21.Notifications
             var buttona = (CustomButton)taba.Children[0];
             var buttonb = (CustomButton)tabb.Children[0];
 
-            GameControllerArray.AddRow(new List<IGameController>() { (IGameController)buttona, (IGameController)buttonb });
+            GameControllerArray.AddRow(new List<IGameController>() { buttona, buttonb });
 
             foreach (Xamarin.Forms.View v in stack.Children)
             {
@@ -313,13 +313,13 @@ namespace BLM21.Notifications
             this.SetDynamicText();
 
             foreach(CustomButton btn in Buttons){
-                GameControllerArray.AddRow(new List<IGameController>() { (IGameController)btn });
+                GameControllerArray.AddRow(new List<IGameController>() { btn });
                 this.btnLayout.Children.Add(btn);
             }
             if(Buttons.Count > 0){
                 // Focus moves to the first added button, replacing the focus chosen by
                 // SetGameController.
-                GameControllerArray.SetActive((IGameController)Buttons[0]);
+                GameControllerArray.SetActive(Buttons[0]);
             }
         }
 

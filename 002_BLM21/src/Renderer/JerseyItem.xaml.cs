@@ -81,7 +81,7 @@ namespace BLM21.Renderer
             InitializeComponent();
             Jersey = jersey;
             Player = player;
-            Constructor(jersey, ((Person)Player).LastName.ToUpper(), Player.Number.ToString());
+            Constructor(jersey, Player.LastName.ToUpper(), Player.Number.ToString());
         }
 
         public JerseyItem(LegacyJersey jersey, Athlete player, int number)
@@ -89,13 +89,13 @@ namespace BLM21.Renderer
             InitializeComponent();
             Jersey = jersey;
             Player = player;
-            Constructor(jersey, ((Person)Player).LastName.ToUpper(), number.ToString());
+            Constructor(jersey, Player.LastName.ToUpper(), number.ToString());
         }
         public void Update(int number)
         {
             // This depends on Player having been set. The name/number constructor leaves it unset,
             // so Update only suits the Athlete constructors.
-            Constructor(Jersey, ((Person)Player).LastName.ToUpper(), number.ToString());
+            Constructor(Jersey, Player.LastName.ToUpper(), number.ToString());
         }
 
 

@@ -1520,7 +1520,7 @@ namespace BLM21.Renderer
             else if (notification.Id == 0)
             {
                 //Championship notification
-                ChampionNotification champion = new ChampionNotification(SportLeague.Instance.GetTeam(Convert.ToInt32((int)notification.Metadata)));
+                ChampionNotification champion = new ChampionNotification(SportLeague.Instance.GetTeam((int)notification.Metadata));
 
                 champion.GetDismissButton().OnClick = () =>
                 {

@@ -114,7 +114,7 @@ namespace BLM21.View
             // The thumbstick's vertical axis scrolls the page; the horizontal value is ignored
             // because there is only one column.
             this.LeftThumbStick = new Action<float, float>((x, y) => {
-                Control.LayoutFactory.ScrollViewScroll(sv, xLayout, (float)y);
+                Control.LayoutFactory.ScrollViewScroll(sv, xLayout, y);
             });
             this.GameControllerArray.AddRow(new List<IGameController>() { btnContact });
             this.GameControllerArray.AddRow(new List<IGameController>() { btnSendCareer });

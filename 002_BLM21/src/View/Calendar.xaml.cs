@@ -420,7 +420,7 @@ namespace BLM21.View
 					// finding today's cell.
 					if (CalendarItems.Count < 35)
 						CalendarItems.Add(cal);
-					list.Add((IGameController)cal);
+					list.Add(cal);
 					cal.Tapped = new Action(async () =>
 					{
 						if (cal.Day != null)

@@ -26,8 +26,8 @@ namespace BLM21.View
 
         private void Constructor()
         {
-            frameHistory.BorderColor = ((Theme)Theme).SeparatorColor;
-            frameHistory.BackgroundColor = ((Theme)Theme).ItemColor;
+            frameHistory.BorderColor = Theme.SeparatorColor;
+            frameHistory.BackgroundColor = Theme.ItemColor;
             stkHistoryHeader.BackgroundColor = Controller.GetSecondaryColor(UserTeam);
             // The cast assumes the career stat is always a TeamStats; any other type throws here.
             TeamStats teamStat = (TeamStats)SportLeague.Instance.Manager.GetCareerStat();
@@ -61,20 +61,20 @@ namespace BLM21.View
         }
         public override void SetColors()
         {
-            xLayout.BackgroundColor = ((Theme)Theme).ContentColor;
-            lblName.TextColor = ((Theme)Theme).MainTextColor;
-            frameInfo.BackgroundColor = ((Theme)Theme).ItemColor;
-            frameAwards.BackgroundColor = ((Theme)Theme).ItemColor;
-            frameAwards.BorderColor = ((Theme)Theme).SeparatorColor;
-            lblAwards.TextColor = ((Theme)Theme).MainTextColor;
-            frameInfo.BorderColor = ((Theme)Theme).SeparatorColor;
-            lblLegacy.TextColor = ((Theme)Theme).MainTextColor;
-            descLegacy.TextColor = ((Theme)Theme).MainTextColor;
-            lblPresident.TextColor = ((Theme)Theme).MainTextColor;
-            descPresident.TextColor = ((Theme)Theme).MainTextColor;
-            lblMinor.TextColor = ((Theme)Theme).MainTextColor;
-            descMinor.TextColor = ((Theme)Theme).MainTextColor;
-            lblDescription.TextColor = ((Theme)Theme).LightTextColor;
+            xLayout.BackgroundColor = Theme.ContentColor;
+            lblName.TextColor = Theme.MainTextColor;
+            frameInfo.BackgroundColor = Theme.ItemColor;
+            frameAwards.BackgroundColor = Theme.ItemColor;
+            frameAwards.BorderColor = Theme.SeparatorColor;
+            lblAwards.TextColor = Theme.MainTextColor;
+            frameInfo.BorderColor = Theme.SeparatorColor;
+            lblLegacy.TextColor = Theme.MainTextColor;
+            descLegacy.TextColor = Theme.MainTextColor;
+            lblPresident.TextColor = Theme.MainTextColor;
+            descPresident.TextColor = Theme.MainTextColor;
+            lblMinor.TextColor = Theme.MainTextColor;
+            descMinor.TextColor = Theme.MainTextColor;
+            lblDescription.TextColor = Theme.LightTextColor;
         }
         private void SetAwards()
         {
@@ -182,8 +182,8 @@ namespace BLM21.View
 
             DataListView lst = new DataListView(dataList, 
                                        header, 
-                                       ((Theme)Theme).RowColor, 
-                                       ((Theme)Theme).AlternateRowColor, 
+                                       Theme.RowColor, 
+                                       Theme.AlternateRowColor, 
                                        ListViewCachingStrategy.RecycleElement);
             // Four widths and four alignments, one per header column; all of them have to change
             // together with the header.

@@ -565,13 +565,13 @@ namespace BLM21.View
 						.Where(x => this.Eligible((x as Player).Position) && x.CareerStats.Count(y => y.Type == stat && y.League == LeagueId.Regular && (this.SelectedTeam == -1 || y.Team == this.SelectedTeam)) > 0)
 						.OrderByDescending(x => x.CareerStats.Where(y => y.Type == stat && y.League == LeagueId.Regular && (this.SelectedTeam == -1 || y.Team == this.SelectedTeam))
 						.OfType<BasketballLegacyManager.Model.PlayerStats>().Sum(playerSumBy))
-						.Take((int)50).ToList();
+						.Take(50).ToList();
 
 			// With the active filter on, retired players are skipped entirely, so the lists hold
 			// only players from the current player list.
 			var retired = activeOnly ? new List<Retired>() : SportLeague.Instance.RetiredList
 				.Where(x => this.Eligible((BasketballLegacyManager.Utils.Position)(x as Retired).Position) && x.PlayedFor(this.SelectedTeam))
-				.OfType<Retired>().OrderByDescending(retiredSumBy).Take((int)50).ToList();
+				.OfType<Retired>().OrderByDescending(retiredSumBy).Take(50).ToList();
 
 			foreach (var r in retired)
 			{
@@ -608,7 +608,7 @@ namespace BLM21.View
 			// With fewer than 50 retired rows the floor is -1000, so every active player goes on
 			// to the merge; with 50 rows the floor is the last retired value in list order, and an
 			// active player must beat it to be added.
-			int last = toReturn.Count < (int)50 ? -1000 : System.Convert.ToInt32(toReturn.Last<string[]>()[lastIndex]);
+			int last = toReturn.Count < 50 ? -1000 : System.Convert.ToInt32(toReturn.Last<string[]>()[lastIndex]);
 			foreach (var p in players)
 			{
 				if (p.CareerStats.Where(x => x.Type == stat && x.League == LeagueId.Regular && (this.SelectedTeam == -1 || x.Team == this.SelectedTeam)).OfType<BasketballLegacyManager.Model.PlayerStats>().Sum(playerSumBy) > last)
@@ -648,7 +648,7 @@ namespace BLM21.View
 			// Retired and active rows are merged here and re-sorted on the chosen column, so the
 			// final order does not depend on which group was added first; at most 50 rows are
 			// returned.
-			return toReturn.OrderByDescending(x => System.Convert.ToInt32(x[lastIndex])).Take((int)50).ToList();
+			return toReturn.OrderByDescending(x => System.Convert.ToInt32(x[lastIndex])).Take(50).ToList();
 		}
 
 
