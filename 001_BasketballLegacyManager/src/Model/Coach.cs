@@ -33,9 +33,9 @@ namespace BasketballLegacyManager.Model
             }
         }
 
-        public int Offense { get { return GetRating(0); } set { Attributes[0] = value; } }
-        public int Defense { get { return GetRating(1); } set { Attributes[1] = value; } }
-        public int Development { get { return GetRating(2); } set { Attributes[2] = value; } }
+        public int Offense { get { return GetRating(OFFENSE); } set { Attributes[OFFENSE] = value; } }
+        public int Defense { get { return GetRating(DEFENSE); } set { Attributes[DEFENSE] = value; } }
+        public int Development { get { return GetRating(DEVELOPMENT); } set { Attributes[DEVELOPMENT] = value; } }
 
         public Coach(int id, string firstName, string lastName, Country nationality, DateTime birthday) : base(id, firstName, lastName, nationality, birthday)
         {

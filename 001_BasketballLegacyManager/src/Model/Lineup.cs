@@ -178,7 +178,7 @@ namespace BasketballLegacyManager.Model
         {
             // Only the first 13 slots count for minutes; slots 13 and 14 hold scratched players
             // and never get minutes here.
-            List<LegacyCore.Model.Athlete> pos = this.Players.Take(13).ToList();
+            List<LegacyCore.Model.Athlete> pos = this.Players.Take(SCRATCHED_START_INDEX).ToList();
             List<LegacyCore.Model.Athlete> fourth = pos.Skip(5).Where(x => x != null && x.GetPosition() == (int)position).OrderByDescending(x => x.Overall).ToList();
             // The starter for this position is placed first, so SetMinute treats index 0 as the
             // starter. Bench players are sorted by Overall after it.
@@ -469,7 +469,7 @@ namespace BasketballLegacyManager.Model
         /// </summary>
         public override List<LegacyCore.Model.Athlete> GetScratched()
         {
-            return (new List<LegacyCore.Model.Athlete>() { Players[13], Players[14] }).Where(x => x != null).ToList();
+            return (new List<LegacyCore.Model.Athlete>() { Players[SCRATCHED_START_INDEX], Players[SCRATCHED_START_INDEX + 1] }).Where(x => x != null).ToList();
         }
 
         ///<summary>

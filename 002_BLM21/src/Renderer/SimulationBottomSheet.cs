@@ -1352,7 +1352,7 @@ namespace BLM21.Renderer
                     SportLeague.Instance.Today.Notifications.RemoveAt(0);
                 }
             }
-            else if(notification != null && SportLeague.Instance.GameConfig.ChampionNotifications && notification.Id == 0)
+            else if(notification != null && SportLeague.Instance.GameConfig.ChampionNotifications && notification.Id == (int)NotifId.PlayoffChampion)
             {
                 IsSimming = false;
                 PauseSimulation();
@@ -1517,7 +1517,7 @@ namespace BLM21.Renderer
                     UnpauseSimulation();
                 };
             }
-            else if (notification.Id == 0)
+            else if (notification.Id == (int)NotifId.PlayoffChampion)
             {
                 //Championship notification
                 ChampionNotification champion = new ChampionNotification(SportLeague.Instance.GetTeam((int)notification.Metadata));

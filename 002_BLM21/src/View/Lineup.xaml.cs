@@ -821,7 +821,7 @@ namespace BLM21.View
             // The remaining minutes are recomputed from the cards on every press rather than kept
             // as a running total, so earlier rounding or skipped presses can't make the count
             // drift.
-            MinuteAvailable = 48 - cards.Sum(x => x.Minutes);
+            MinuteAvailable = BasketballLegacyManager.Model.Lineup.MINUTES_PER_GAME - cards.Sum(x => x.Minutes);
             var min = card.Minutes;
 
             if (plus)
@@ -1174,7 +1174,7 @@ namespace BLM21.View
 
                 // For example, results summing to 48 leave 0 available and turn the label to the
                 // complete color.
-                SetMinuteRemainingLabel(48 - optimalMinutes.Sum(x => x.Item2));
+                SetMinuteRemainingLabel(BasketballLegacyManager.Model.Lineup.MINUTES_PER_GAME - optimalMinutes.Sum(x => x.Item2));
             };
 
             lblBestMinutes.GestureRecognizers.Add(tgrBestMinutes);
