@@ -415,15 +415,14 @@ namespace BLM21.View
         {
             var players = ((Team.LineUp as BasketballLegacyManager.Model.Lineup).GetScratched()).OrderBy(x => x.GetShortPositionString()).ToList();
 
-            // When there are no scratched players, the old cards are removed and the whole
-            // container is hidden.
+            // The old cards are removed first, and the whole container is hidden when
+            // there are no scratched players.
+            stkScratched.Children.Clear();
+            var meta = 2;
+            LineupCards.RemoveAll(x => x.Meta == meta);
+            stkScratchedContainer.IsVisible = players.Count > 0;
             if (players.Count > 0)
             {
-                stkScratchedContainer.IsVisible = true;
-                stkScratched.Children.Clear();
-                var meta = 2;
-                LineupCards.RemoveAll(x => x.Meta == meta);
-
                 foreach (var p in (players))
                 {
                     var card = new PositionLineupCard();
@@ -445,25 +444,20 @@ namespace BLM21.View
                     stkScratched.Children.Add(card);
                 }
             }
-            else
-            {
-                stkScratched.Children.Clear();
-                LineupCards.RemoveAll(x => x.Meta == 2);
-                stkScratchedContainer.IsVisible = false;
-            }
         }
 
         private void SetInjured()
         {
             var players = ((Team.LineUp as BasketballLegacyManager.Model.Lineup).GetInjured().OrderBy(x => x.GetPosition())).ToList();
 
+            // The old cards are removed first, and the whole container is hidden when
+            // there are no injured players.
+            stkInjury.Children.Clear();
+            var meta = 3;
+            LineupCards.RemoveAll(x => x.Meta == meta);
+            stkInjuryContainer.IsVisible = players.Count > 0;
             if (players.Count > 0)
             {
-                stkInjuryContainer.IsVisible = true;
-                stkInjury.Children.Clear();
-                var meta = 3;
-                LineupCards.RemoveAll(x => x.Meta == meta);
-
                 foreach (var p in (players))
                 {
                     var card = new PositionLineupCard();
@@ -486,12 +480,6 @@ namespace BLM21.View
                     LineupCards.Add(card);
                     stkInjury.Children.Add(card);
                 }
-            }
-            else
-            {
-                stkInjury.Children.Clear();
-                LineupCards.RemoveAll(x => x.Meta == 3);
-                stkInjuryContainer.IsVisible = false;
             }
         }
 
