@@ -260,7 +260,8 @@ namespace BLM21.Control
             else if (GameControllers.Count > 0)
             {
                 var list = GameControllers[Y];
-                if (list.Count > 0)
+                // A row with nothing selectable, or no items, keeps the current X.
+                if (list.Any(i => i.GCIsSelectable))
                 {
                     var x = X;
                     this.X++;
@@ -273,14 +274,9 @@ namespace BLM21.Control
                     if (X != x)
                     {
                         // Target cannot be selected, so clear the old item and step again from the
-                        // new X; a row with nothing selectable keeps the current X.
+                        // new X.
                         if (!list[this.X].GCIsSelectable)
                         {
-                            if (!list.Any(i => i.GCIsSelectable))
-                            {
-                                this.X = x;
-                                return;
-                            }
                             list[x].GCSelected = false;
                             this.Right();
                             return;
@@ -314,7 +310,8 @@ namespace BLM21.Control
             else if (GameControllers.Count > 0)
             {
                 var list = GameControllers[Y];
-                if (list.Count > 0)
+                // A row with nothing selectable, or no items, keeps the current X.
+                if (list.Any(i => i.GCIsSelectable))
                 {
                     var x = X;
                     this.X--;
@@ -326,14 +323,9 @@ namespace BLM21.Control
                     if (X != x)
                     {
                         // Target cannot be selected, so clear the old item and step again from the
-                        // new X; a row with nothing selectable keeps the current X.
+                        // new X.
                         if (!list[this.X].GCIsSelectable)
                         {
-                            if (!list.Any(i => i.GCIsSelectable))
-                            {
-                                this.X = x;
-                                return;
-                            }
                             list[x].GCSelected = false;
                             this.Left();
                             return;
