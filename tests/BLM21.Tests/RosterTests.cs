@@ -402,6 +402,15 @@ namespace BLM21Tests
                 Submit(OpenLogin(app), "fan@example.com", "secret1", "fan");
                 Assert.Equal("Account created", LastNotification());
                 Assert.IsType<RosterSelector>(Current(app));
+                // The config file keeps no password, yet the phone, started again, signs in with
+                // what it holds: the export goes on to its form.
+                Assert.DoesNotContain("secret1", File.ReadAllText(Path.Combine(Environment.GetEnvironmentVariable("BLM21_DATA"), "appconfig.txt")));
+                app = StartPro(false);
+                Press(OpenRosterMenu(app), "ROSTERS");
+                RosterAction(app, "Community", "EXPORT");
+                ClickPopup("COMMUNITY");
+                Assert.True(AppFixture.RunUiLoopUntil(() => AppFixture.Descendants(PopupNavigation.Instance.PopupStack.Last()).OfType<Button>().Any(x => x.Text == "SEND")));
+                Assert.IsType<RosterSelector>(Current(app));
 
                 // Another phone on the same service, whose user is not signed in.
                 app = StartPro();

@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using BasketballLegacyManager.Model;
 using BLM21;
+using BLM21.Control;
 using BLM21.Host;
 using BLM21.Notifications;
 using BLM21.Renderer;
@@ -159,6 +160,10 @@ namespace BLM21Tests
             Click("DELETE");
             Click("DELETE");
             Assert.Equal(new[] { "Second career" }, saves());
+            // The gamepad's A opens the save that is left, not the row of one the list dropped.
+            Controller.ControllerButtonA();
+            HostApp.RunUiLoop();
+            Assert.Contains(AppFixture.Descendants(PopupNavigation.Instance.PopupStack.Last()).OfType<Label>(), x => x.Text == "Second career");
         }
 
         [Fact]

@@ -220,6 +220,14 @@ namespace BLM21Tests
             Assert.Contains(shifts, x => x.Item1 == promoted && x.Item2 == 0);
             Assert.DoesNotContain(shifts, x => x.Item1 == benched && x.Item2 == 0);
             Assert.True(seconds(benched) < seconds(promoted));
+
+            // A player out for 10 days since 3 days ago has 7 days left on his card.
+            Athlete hurt = lineup.GetBench().First(x => !x.Injured);
+            hurt.Injuries.Add(new LegacyInjury { Recovery = 10, Date = league.Today.Date.AddDays(-3) });
+            page = Assert.IsType<LineupPage>(Open(app, "Lineup"));
+            Frame card = AppFixture.Descendants(page).OfType<Frame>().Last(x => AppFixture.Descendants(x).OfType<Label>().Any(y => y.Text == hurt.ShortName));
+            Assert.Contains(AppFixture.Descendants(card).OfType<Label>(), x => x.Text == "Days");
+            Assert.Contains(AppFixture.Descendants(card).OfType<Label>(), x => x.Text == "7");
         }
 
         [Fact]

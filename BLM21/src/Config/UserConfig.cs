@@ -19,6 +19,10 @@ namespace BLM21.Config
         public string Email { get; set; }
         public string Username { get; set; }
         public string Password { get; set; }
+        /// <summary>
+        /// The SecureStorage key that holds the password, which the config file leaves empty.
+        /// </summary>
+        public const string PasswordKey = "password";
 
         public int LastUploadDay { get; set; }
 
@@ -42,7 +46,7 @@ namespace BLM21.Config
 
             properties.Add(Email);
             properties.Add(Username);
-            properties.Add(Password);
+            properties.Add("");
 
             properties.Add(LastUploadDay.ToString());
 
@@ -92,6 +96,7 @@ namespace BLM21.Config
             this.Email = email;
             this.Username = username;
             this.Password = password;
+            Xamarin.Essentials.SecureStorage.SetAsync(PasswordKey, password);
 
             LegacySaveUtil.SaveAppConfig(Controller.UserConfig.Stringify(), FileSystem.Current.LocalStorage.Path);
         }
@@ -102,6 +107,7 @@ namespace BLM21.Config
             this.Email = "";
             this.Username = "";
             this.Password = "";
+            Xamarin.Essentials.SecureStorage.SetAsync(PasswordKey, "");
 
             LegacySaveUtil.SaveAppConfig(Controller.UserConfig.Stringify(), FileSystem.Current.LocalStorage.Path);
         }

@@ -2362,7 +2362,8 @@ namespace BLM21.Control
 
         public static async Task Login() {
             var email = UserConfig.Email == null ? "" : UserConfig.Email;
-            var password = UserConfig.Password == null ? "" : UserConfig.Password;
+            // A config file written before the password moved to SecureStorage still holds it.
+            var password = await Xamarin.Essentials.SecureStorage.GetAsync(UserConfig.PasswordKey) ?? UserConfig.Password ?? "";
 
             if (!UserConfig.LoggedIn)
             {
@@ -2430,6 +2431,7 @@ namespace BLM21.Control
                     UserConfig.Email = email;
                     UserConfig.Username = username;
                     UserConfig.Password = password;
+                    await Xamarin.Essentials.SecureStorage.SetAsync(UserConfig.PasswordKey, password);
                     UserConfig.LoggedIn = true;
 
                     LegacySaveUtil.SaveAppConfig(UserConfig.Stringify(), FileSystem.Current.LocalStorage.Path);

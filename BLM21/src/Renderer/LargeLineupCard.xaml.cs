@@ -118,10 +118,9 @@ namespace BLM21.Renderer
                     labelLeftBottom.Text = "Days";
                     labelLeftBottom.TextColor = Controller.GetColor(Motivation.Angry);
                     var injury = athlete.Injuries[0];
-                    // Days shown are Recovery minus GetTimeLeft for today's date, for example 10
-                    // and 4 give 6. Only the first entry in Injuries is used, so an injured
-                    // athlete must have at least one.
-                    labelLeft.Text = (injury.Recovery-injury.GetTimeLeft(LegacyCore.Model.SportLeague.Instance.Today.Date)).ToString();
+                    // Days shown are the days of recovery left on today's date. Only the first
+                    // entry in Injuries is used, so an injured athlete must have at least one.
+                    labelLeft.Text = injury.GetTimeLeft(LegacyCore.Model.SportLeague.Instance.Today.Date).ToString();
                     labelLeft.TextColor = Controller.GetColor(Motivation.Angry);
                 }
                 else

@@ -176,7 +176,7 @@ namespace BLM21.Renderer {
                 stkInjury.IsVisible = true;
                 stkLock.IsVisible = false;
                 var inj = Player.Injuries.First();
-                int weeks = inj.Recovery - inj.GetTimeLeft(SportLeague.Instance.Today.Date);
+                int weeks = inj.GetTimeLeft(SportLeague.Instance.Today.Date);
                 lblInjury.Text = weeks + "d";
                 lblInjury.FontSize = Controller.Theme.VerySmallTextSize;
             } else {
@@ -233,7 +233,7 @@ namespace BLM21.Renderer {
                 }
 
                 if (stats != null) {
-                    lblDesc.Text = stats.GamePlayed + "GP " + stats.GamePlayed + "G " + stats.GamePlayed + "A " + stats.GamePlayed + "P";
+                    lblDesc.Text = stats.GamePlayed + "GP " + ((BasketballLegacyManager.Model.PlayerStats)stats).FieldGoals + "G " + ((BasketballLegacyManager.Model.PlayerStats)stats).Assists + "A " + stats.Points + "P";
                 } else {
                     lblDesc.Text = "0GP 0G 0A 0P";
                 }

@@ -438,10 +438,8 @@ namespace BLM21.View {
                         // value 0 and index 2 to value 1; the cast relies on the role enum's
                         // numbering following that same order.
                         CoachingRole role = (CoachingRole)(this.ddRole.SelectedIndex - 1);
-                        // This list is ordered by City while the Team dropdown and Create order by
-                        // CityName, so the team picked here matches the dropdown only when both
-                        // orderings agree.
-                        int team = SportLeague.Instance.TeamList.Where(x => x.Id != 55).OrderBy(x => x.City).ToList()[this.ddTeam.SelectedIndex - 1].Id;
+                        // Ordered by CityName, as the Team dropdown and Create are.
+                        int team = SportLeague.Instance.TeamList.Where(x => x.Id != 55).OrderBy(x => x.CityName).ToList()[this.ddTeam.SelectedIndex - 1].Id;
                         if(this.CreateMode) {
                             bool getProblem = false;
                             if(role == CoachingRole.ASSISTANT_COACH) {

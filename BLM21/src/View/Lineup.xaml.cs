@@ -39,7 +39,8 @@ namespace BLM21.View
 
         /// <summary>
         /// This is the user's own editable lineup. Without a forced league it follows the active
-        /// team and league. A minor-league request shows the user's minor-league team.
+        /// team and league. A minor-league request shows the user's minor-league team, any other
+        /// league the user's team.
         /// </summary>
         public Lineup(int page = 0, LeagueId? forceLeague = null, int viewMode = (int)DisplayMode.Information) : base(true)
         {
@@ -53,6 +54,11 @@ namespace BLM21.View
                 if (forceLeague == LeagueId.MinorLeague)
                 {
                     Team = SportLeague.Instance.MinorUserTeam;
+                    FromLeague = forceLeague.Value;
+                }
+                else
+                {
+                    Team = SportLeague.Instance.UserTeam;
                     FromLeague = forceLeague.Value;
                 }
             }          

@@ -44,8 +44,10 @@ namespace BLM21.View
         /// </summary>
         private void Init()
         {
-            // Clears the old rows first so a rebuild does not add the saves a second time.
+            // Clears the old rows and their gamepad rows first so a rebuild does not add the saves
+            // a second time.
             xLayout.Children.Clear();
+            GameControllerArray.ClearRows();
 
             List<string> directories = Directory.GetDirectories(LegacyCore.Model.SportLeague.Instance.FileLoad.Path() + "/Save").ToList();
             List<object[]> times = new List<object[]>();

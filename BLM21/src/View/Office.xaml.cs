@@ -196,7 +196,6 @@ namespace BLM21.View
             // playoff panel, the stats view and the gamepad rows.
             Playoff = SportLeague.Instance.Today.Playoffs && !SportLeague.Instance.Today.OffSeason;
             SetImages();
-            SetPlayerStats();
             SetTeamStanding();
             SetMyTeamContainer();
             // Ratings are treated as 0..100 and mapped to a 0..1 fraction. For example, Offense 75
@@ -213,6 +212,7 @@ namespace BLM21.View
             {
                 Playoff &= SportLeague.Instance.MinorPlayoffs.HasParticipated(MinorUserTeam);
             }
+            SetPlayerStats();
             if (Playoff)
             {
                 List<LegacySerie> matchups = !ActiveTeam.IsMinor ? SportLeague.Instance.MajorPlayoffs.PlayoffList : SportLeague.Instance.MinorPlayoffs.PlayoffList;
@@ -529,7 +529,7 @@ namespace BLM21.View
                 imgurls.Add(new string[] { "", Controller.GetTeamLogo(team, ImageSize.Small), "", "" });
                 // The first column holds rank (i + 1). The tap handlers parse it back to find the
                 // row id, so it must stay a 1-based number.
-                informations.Add(new string[] { (i + 1).ToString(), " " + a.ShortName, injury.InjuryType.ToString().ToSpaceCapital(), (injury.Recovery - injury.GetTimeLeft(SportLeague.Instance.Today.Date)).ToString() });
+                informations.Add(new string[] { (i + 1).ToString(), " " + a.ShortName, injury.InjuryType.ToString().ToSpaceCapital(), injury.GetTimeLeft(SportLeague.Instance.Today.Date).ToString() });
                 ids.Add(a.Id);
             }
             string[] headers = new string[] { "", "NAME", "INJURY", "DAYS" };

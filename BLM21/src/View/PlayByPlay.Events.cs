@@ -612,9 +612,9 @@ namespace BLM21.View
 			var homeTeamScoring = Game.Home.Id == e.LegacyTeam;
 			var team = SportLeague.Instance.GetTeam(e.LegacyTeam);
 			Athlete scorer = SportLeague.Instance.GetPlayer(e.Players.First());
-            scorer.GetThisYearStats(Game.StatType, Game.LeagueId);
+            LegacyStats scorerStats = scorer.GetThisYearStats(Game.StatType, Game.LeagueId);
 
-            int annualGoals = 0;
+            int annualGoals = scorerStats == null ? 0 : ((BasketballLegacyManager.Model.PlayerStats)scorerStats).FieldGoals;
 
 			Frame goalLayout = new Frame()
 			{
@@ -683,8 +683,8 @@ namespace BLM21.View
 				for (int i = 1; i < e.Players.Count; i++)
 				{
 					Athlete assister = SportLeague.Instance.GetPlayer(e.Players[i]);
-					assister.GetThisYearStats(Game.StatType, SportLeague.Instance.ActiveLeague);
-					int annualAssists = 0;
+					LegacyStats assisterStats = assister.GetThisYearStats(Game.StatType, SportLeague.Instance.ActiveLeague);
+					int annualAssists = assisterStats == null ? 0 : ((BasketballLegacyManager.Model.PlayerStats)assisterStats).Assists;
 					// Each name ends with ", " so the next one can be appended.
 					assisterName.Text = assisterName.Text + assister.ShortName + (WasAlreadySimmed ? ", " : " (" + annualAssists.ToString() + "), ");
 				}

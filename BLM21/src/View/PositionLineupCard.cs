@@ -330,9 +330,8 @@ namespace BLM21.View
 		            // Only the first entry in Injuries is read, so an injured athlete must have at
 		            // least one injury or this throws.
 		            var injury = athlete.Injuries[0];
-		            // Shows the injury's Recovery minus GetTimeLeft for today's date; for example,
-		            // Recovery 10 and a GetTimeLeft of 3 shows 7.
-		            MinuteLabel.Text = (injury.Recovery - injury.GetTimeLeft(SportLeague.Instance.Today.Date)).ToString();
+		            // Shows the days of recovery left on today's date.
+		            MinuteLabel.Text = injury.GetTimeLeft(SportLeague.Instance.Today.Date).ToString();
 		            MinuteLabel.TextColor = Controller.GetColor(Motivation.Bad);
 	            }	            
 	            else

@@ -192,6 +192,8 @@ namespace BLM21.View
 			teamLogo.IsVisible = true;
 			SetLogo(Team);
 
+            // The label stays hidden unless the block below finds an affiliate.
+            lblAffiliation.IsVisible = false;
 			if (team.LeagueId != LeagueId.Custom)
 			{
                 // An affiliate is looked up outside a running game, or inside one only when minor
@@ -206,10 +208,6 @@ namespace BLM21.View
                     }
                 }
 			}
-
-            // This runs after the affiliation block and hides the label in every case, whatever
-            // that block set.
-            lblAffiliation.IsVisible = false;
 
 			Constructor();
 			// Constructor() runs before this check, so the jersey controls are hidden only after

@@ -234,6 +234,7 @@ namespace BLM21.View
         private void SetHome(bool showAll)
         {
             homeLayout.Children.Clear();
+            TeamStandingListView.Clear();
             // Advancing a day only makes sense while the tournament is running.
             simDay.IsVisible = (Tournament.Status != TournamentStatus.Setup && Tournament.Status != TournamentStatus.Ended);
 
@@ -682,8 +683,7 @@ namespace BLM21.View
                 // cards for games added since the last build.
                 SetGames();
               
-                // SetHome rebuilds the home page from scratch. TeamStandingListView is never
-                // cleared, so every call appends another set of standings list views.
+                // SetHome rebuilds the home page, and its standings list views, from scratch.
                 SetHome(false);
             });
 

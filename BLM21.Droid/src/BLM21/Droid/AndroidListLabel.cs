@@ -27,6 +27,11 @@ namespace BLM21.Droid
         protected override void OnElementChanged(ElementChangedEventArgs<Xamarin.Forms.View> e)
         {
             base.OnElementChanged(e);
+            // A renderer being detached gets no new element, and has nothing to draw.
+            if (e.NewElement == null)
+            {
+                return;
+            }
 
             TextView = new TextView(Context);
 
