@@ -168,20 +168,30 @@ namespace BLM21Tests
         public void A_created_coach_with_a_team_is_updated_on_the_coach_editor()
         {
             App app = StartPro();
-            RosterMenu menu = OpenRosterMenu(app);
-            Press(menu, "COACHES");
-            ClickPopup("CREATE");
-            CoachEditor form = Assert.IsType<CoachEditor>(Current(app));
-            form.FindByName<TextField>("tfFirstname").Text = "Ada";
-            form.FindByName<TextField>("tfLastname").Text = "Brightwater";
-            form.FindByName<TextField>("tfSalary").Text = SportLeague.Instance.MIN_COACH_SALARY.ToString();
             LegacyTeam team = SportLeague.Instance.TeamList.Where(x => x.Id != 55).OrderBy(x => x.CityName).Skip(4).First();
-            DropDown teams = form.FindByName<DropDown>("ddTeam");
-            teams.SelectedItem = teams.ItemsSource.Cast<string>().Single(x => x.EndsWith("(" + team.ShortCity + ")"));
-            foreach (DropDown dd in AppFixture.Descendants(form).OfType<DropDown>().Where(x => x.SelectedIndex == 0 && x.ItemsSource?.Count > 1))
+            // A team of the same city listed before it in the league, whose name comes after its
+            // own: ordered by city alone, the two swap places.
+            LegacyTeam twin = SportLeague.Instance.TeamList.First(x => x.Id != 55 && x != team);
+            (twin.City, twin.Name) = (team.City, team.Name + "s");
+            RosterMenu menu = OpenRosterMenu(app);
+            // The CREATE form, filled in for a head coach of the team.
+            CoachEditor Create(string lastName)
             {
-                dd.SelectedIndex = 1;
+                Press(menu, "COACHES");
+                ClickPopup("CREATE");
+                CoachEditor created = Assert.IsType<CoachEditor>(Current(app));
+                created.FindByName<TextField>("tfFirstname").Text = "Ada";
+                created.FindByName<TextField>("tfLastname").Text = lastName;
+                created.FindByName<TextField>("tfSalary").Text = SportLeague.Instance.MIN_COACH_SALARY.ToString();
+                DropDown teams = created.FindByName<DropDown>("ddTeam");
+                teams.SelectedItem = teams.ItemsSource.Cast<string>().Single(x => x.EndsWith("(" + team.ShortCity + ")"));
+                foreach (DropDown dd in AppFixture.Descendants(created).OfType<DropDown>().Where(x => x.SelectedIndex == 0 && x.ItemsSource?.Count > 1))
+                {
+                    dd.SelectedIndex = 1;
+                }
+                return created;
             }
+            CoachEditor form = Create("Brightwater");
             AppFixture.Click(form, "CREATE");
             Assert.Equal(team.Id, Assert.Single(SportLeague.Instance.CustomsCoaches).TeamId);
 
@@ -197,6 +207,13 @@ namespace BLM21Tests
             Assert.Equal(("Stillwater", team.Id), (coach.LastName, coach.TeamId));
             Assert.Single(SportLeague.Instance.ActiveRoster.GetLines(LegacyRoster.COACHES), x => x.Contains("Ada") && x.Contains("Stillwater"));
             Assert.DoesNotContain(SportLeague.Instance.ActiveRoster.GetLines(LegacyRoster.COACHES), x => x.Contains("Brightwater"));
+
+            // A second head coach for the team is refused.
+            AppFixture.CloseAllPopups();
+            form = Create("Ironside");
+            AppFixture.Click(form, "CREATE");
+            Assert.Same(form, Current(app));
+            Assert.Single(SportLeague.Instance.CustomsCoaches);
         }
 
         /// <summary>
@@ -474,6 +491,14 @@ namespace BLM21Tests
             ClickPopup("YES");
             Assert.Empty(SportLeague.Instance.CustomTeamList);
             Assert.DoesNotContain(AppFixture.Descendants(Current(app)).OfType<DataListView>().Single().RowItems, x => x.Text.Any(t => t.Trim() == "LKS"));
+
+            // A league team with an affiliate opens in the editor with the affiliate shown.
+            (LegacyTeam team, LegacyTeam affiliate) = (SportLeague.Instance.TeamList[0], SportLeague.Instance.TeamList[1]);
+            team.Affiliate = affiliate.Id;
+            PressRow(Current(app), team.ShortCity);
+            Label shown = Assert.IsType<TeamEditor>(Current(app)).FindByName<Label>("lblAffiliation");
+            Assert.True(shown.IsVisible);
+            Assert.Equal("Minor team " + affiliate.CityName, shown.Text);
         }
     }
 }

@@ -76,10 +76,19 @@ namespace BLM21Tests
             App app = CareerTests.StartCareer();
             LegacySportLeague league = SportLeague.Instance;
             int year = league.Year;
+            // The user's team, without a win in the last days of the season, misses the playoffs.
+            league.Sim(Day(league, 4, 1).Id);
+            ((TeamStats)league.UserTeam.Stats).Win = 0;
             league.Sim(Day(league, 4, 11).Id);
             Dictionary<int, int> lengths = league.PlayerList.Where(x => x.HasValidContract() && x.TeamId < league.UFA_TEAM_ID).ToDictionary(x => x.Id, x => x.Contract.Length);
             Assert.Equal(16, league.MajorPlayoffs.GetRound(1).Count * 2);
             Assert.All(league.TeamList, x => Assert.Equal(league.MajorPlayoffs.HasParticipated(x), x.Playoffs));
+            Assert.False(league.UserTeam.Playoffs);
+            // On the playoffs' first day its office shows its season leaders, not the playoff
+            // leaders it has none of.
+            league.Sim(Day(league, 4, 12).Id);
+            Office office = AppFixture.Open<Office>(app, "Office");
+            Assert.Equal(5, AppFixture.Descendants(office.FindByName<StackLayout>("playerStatsContainer")).OfType<DataListView>().Single().Data.Count);
 
             league.Sim(Day(league, 6, 19).Id);
 
