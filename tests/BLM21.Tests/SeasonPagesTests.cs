@@ -177,7 +177,9 @@ namespace BLM21Tests
             league.Sim(league.DayManager.DayList.Last().Id + 1);
             AppFixture.CloseAllPopups();
 
-            // A sim of one day from the Office's calendar stops on the progression popup.
+            // A sim of one day from the Office's calendar stops on the progression popup (the
+            // answers to contract offers, which the day can bring, turned off in the settings).
+            league.GameConfig.ContractNotifications = false;
             Office office = Assert.IsType<Office>(Open(app, "Office"));
             AppFixture.Descendants(office).OfType<CalendarItem>().Single(x => x.Day.Id == league.Today.Id + 1).Tapped();
             AppFixture.Click(AppFixture.Descendants(PopupNavigation.Instance.PopupStack.Last()).OfType<CustomButton>().Single(x => x.Text.StartsWith("SIM TO ")));
