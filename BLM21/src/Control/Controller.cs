@@ -2428,13 +2428,7 @@ namespace BLM21.Control
 
                     await Register(email, username);
 
-                    UserConfig.Email = email;
-                    UserConfig.Username = username;
-                    UserConfig.Password = password;
-                    await Xamarin.Essentials.SecureStorage.SetAsync(UserConfig.PasswordKey, password);
-                    UserConfig.LoggedIn = true;
-
-                    LegacySaveUtil.SaveAppConfig(UserConfig.Stringify(), FileSystem.Current.LocalStorage.Path);
+                    UserConfig.Login(email, username, password);
 
                     return 0;
                 }

@@ -54,13 +54,12 @@ namespace BLM21.View
                 if (forceLeague == LeagueId.MinorLeague)
                 {
                     Team = SportLeague.Instance.MinorUserTeam;
-                    FromLeague = forceLeague.Value;
                 }
                 else
                 {
                     Team = SportLeague.Instance.UserTeam;
-                    FromLeague = forceLeague.Value;
                 }
+                FromLeague = forceLeague.Value;
             }          
 
             InitializeComponent();
